@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Values follow declaration order from 0. Reordering changes any stored numbers.
+/// </summary>
+public enum Scat
+{
+	a,
+	u,
+	i,
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// start is 0, so a defaulted state reads as start.
+/// </summary>
+internal enum gameStates
+{
+	start,
+	running,
+	finished
+}
