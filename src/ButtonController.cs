@@ -2606,7 +2606,7 @@ public class ButtonController : MonoBehaviour {
           objectType == objectTypes.coconutBoost && !PlayerController.instance.big &&
           PlayerController.instance.targetController != null && PlayerController.instance.targetController.health > 0 &&
           (PlayerController.instance.groundContact == PlayerController.groundContacts.ground ||
-           PlayerController.instance.groundContact == PlayerController.groundContacts.start)) {
+           PlayerController.instance.groundContact == PlayerController.groundContacts.tree)) {
         // make the button active immediately
         ActivateButton();
       }

@@ -333,7 +333,7 @@ public class EnemyController : NpcController
 					}
 
 					// cut tree grunt
-					if (audioGrunt != audioTypes.NULL)
+					if (audioGrunt != audioTypes.none)
 					{
 						if (UnityEngine.Random.Range(0, 100) > 50 || objectType == objectTypes.jackBigTruck)
 						{

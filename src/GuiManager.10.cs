@@ -207,7 +207,7 @@ public partial class GuiManager : MonoBehaviour {
         PrefabManager.instance.upgradeResetConfirm.objectKind = (objectKinds)objectKind;
         PrefabManager.instance.upgradeResetConfirm.objectType = (objectTypes)objectType;
         // Reset count is capped at 99 for display only. The stored amount is unchanged.
-        PrefabManager.instance.upgradeResetAmount.text = "x" + Mathf.Clamp(DataManager.unlockDataList[GameManager.IndexOfInt(DataManager.unlockList, (int)unlockTypes.upgradeReset)]["amount"], 0, 99);
+        PrefabManager.instance.upgradeResetAmount.text = "x" + Mathf.Clamp(DataManager.unlockDataList[GameManager.IndexOfInt(DataManager.unlockList, (int)objectTypes.upgradeReset)]["amount"], 0, 99);
         if(PrefabManager.instance.upgradeResetButton != null && buttonList.ContainsKey(PrefabManager.instance.upgradeResetButton.transform)) {
             // A reset is offered only above level 1, since level 1 has nothing to refund, and
             // never during the map tutorial step 1. A disabled reset shows its count dimmed to
@@ -245,7 +245,7 @@ public partial class GuiManager : MonoBehaviour {
         
             // handle sbuy
             if(objectKind == (int)objectKinds.unit
-            && objectType != (int)objectTypes.apeBasic
+            && objectType != (int)objectTypes.player
             && PrefabManager.instance.mapShopButton.buttonActive) {
                 if(GameManager.IntArrayContains(SManager.sList, objectType) && GameManager.IntArrayContains(DataManager.unlockList, objectType)) {
                     var buyButton = PrefabManager.instance.sUnitBuyButton;
@@ -282,8 +282,8 @@ public partial class GuiManager : MonoBehaviour {
                                 }
 
                                 // each star adds 20% hp
-                                if(objectType == (int)objectTypes.apeTank) {
-                                    // Shown hp adds 20% per star for apeTank only. For example, 2
+                                if(objectType == (int)objectTypes.panda) {
+                                    // Shown hp adds 20% per star for panda only. For example, 2
                                     // stars on 100 base hp gives RoundToInt(100 × 1.4) = 140. This
                                     // overwrites the hp text set earlier.
                                     PrefabManager.instance.upgradeDetailsHp.text = string.Empty + Mathf.RoundToInt(GameManager.CalculateUnitHp(dataRow["lv"], dataRow["hp"]) * (1f + starAmount * 0.2f));
@@ -347,8 +347,8 @@ public partial class GuiManager : MonoBehaviour {
                     buttonList[PrefabManager.instance.upgradeTabUnits.parent].upgradeTabActive();
                 }
                 // Switching tabs always forces a full update and selects the first object of the
-                // kind: apeBasic for units, coconutSmall for actions.
-                ToggleUpgradeDetails(kind, (int)objectTypes.apeBasic, true);
+                // kind: player for units, coconutBoost for actions.
+                ToggleUpgradeDetails(kind, (int)objectTypes.player, true);
                 break;
             case (int)objectKinds.action:
                 PrefabManager.instance.upgradeTabUnitsBehind.gameObject.layer = 25;
@@ -363,7 +363,7 @@ public partial class GuiManager : MonoBehaviour {
                 if(buttonList.ContainsKey(PrefabManager.instance.upgradeTabActions.parent)) {
                     buttonList[PrefabManager.instance.upgradeTabActions.parent].upgradeTabActive();
                 }
-                ToggleUpgradeDetails(kind, (int)objectTypes.coconutSmall, true);
+                ToggleUpgradeDetails(kind, (int)objectTypes.coconutBoost, true);
                 break;
         }
     }
@@ -375,7 +375,7 @@ public partial class GuiManager : MonoBehaviour {
             // Raising buttonLayer to 27 limits input to the confirm dialog while it is open.
             // Hiding restores 26.
             buttonLayer = 27;
-            if(DataManager.unlockDataList[GameManager.IndexOfInt(DataManager.unlockList, (int)unlockTypes.upgradeReset)]["amount"] > 0) {
+            if(DataManager.unlockDataList[GameManager.IndexOfInt(DataManager.unlockList, (int)objectTypes.upgradeReset)]["amount"] > 0) {
                 PrefabManager.instance.upgradeResetText.text = TextManager.GetText("reset upgrades question");
             }
             else {
@@ -410,7 +410,7 @@ public partial class GuiManager : MonoBehaviour {
     internal void UpgradeReset(int objectKind, int objectType) {
         // Does nothing without a reset charge. The dialog already steers the player to buying one
         // in that case.
-        if(DataManager.unlockDataList[GameManager.IndexOfInt(DataManager.unlockList, (int)unlockTypes.upgradeReset)]["amount"] > 0) {
+        if(DataManager.unlockDataList[GameManager.IndexOfInt(DataManager.unlockList, (int)objectTypes.upgradeReset)]["amount"] > 0) {
             int level = 0;
             int leafRestoreAmount = 0;
 
@@ -440,7 +440,7 @@ public partial class GuiManager : MonoBehaviour {
             DataManager.instance.UpdateLeafAmount();
 
             // Uses one charge. The clamp keeps the count at 0 or above.
-            DataManager.unlockDataList[GameManager.IndexOfInt(DataManager.unlockList, (int)unlockTypes.upgradeReset)]["amount"] = Mathf.Clamp(DataManager.unlockDataList[GameManager.IndexOfInt(DataManager.unlockList, (int)unlockTypes.upgradeReset)]["amount"] - 1, 0, DataManager.unlockDataList[GameManager.IndexOfInt(DataManager.unlockList, (int)unlockTypes.upgradeReset)]["amount"]);
+            DataManager.unlockDataList[GameManager.IndexOfInt(DataManager.unlockList, (int)objectTypes.upgradeReset)]["amount"] = Mathf.Clamp(DataManager.unlockDataList[GameManager.IndexOfInt(DataManager.unlockList, (int)objectTypes.upgradeReset)]["amount"] - 1, 0, DataManager.unlockDataList[GameManager.IndexOfInt(DataManager.unlockList, (int)objectTypes.upgradeReset)]["amount"]);
 
             // This is not a forced update, and the type is unchanged, so only stats, cost and
             // buttons refresh. The portrait and texts stay as they are.
@@ -450,7 +450,7 @@ public partial class GuiManager : MonoBehaviour {
             AudioManager.instance.PlayCollection(audioTypes.confirmDing);
 
             // get 'Resetter' achievement status
-            AchievementManager.CheckAStatus((int)achievementIndexes.Resetter);
+            AchievementManager.CheckAStatus((int)achievementCat.upgradeReset);
         }
     }
 
@@ -495,22 +495,22 @@ public partial class GuiManager : MonoBehaviour {
     }
     
     private void PlayUnitActionSounds(int objectType) {
-        if(objectType == (int)objectTypes.bananaMine || objectType == (int)objectTypes.bananaBomb) {
+        if(objectType == (int)objectTypes.coconuts || objectType == (int)objectTypes.bambooSticks) {
             // These types build a short sound sequence from fixed delays in seconds. Other types
             // fall back to a clip named after the enum plus "Start".
             AudioManager.instance.PlayCollection(audioTypes.unitPickup, CameraController.instance.audioListener.transform.position);
             AudioManager.instance.PlayCollectionDelayed(audioTypes.apeGrunt, CameraController.instance.audioListener.transform.position, 0.15f);
         }
-        else if(objectType == (int)objectTypes.instaBanana) {
+        else if(objectType == (int)objectTypes.instantBanana) {
             AudioManager.instance.PlayCollection(audioTypes.instantBanana, CameraController.instance.audioListener.transform.position);
         }
-        else if(objectType == (int)objectTypes.coconutSmall) {
+        else if(objectType == (int)objectTypes.coconutBoost) {
             AudioManager.instance.PlayCollection(audioTypes.throwCoconut, CameraController.instance.audioListener.transform.position);
             AudioManager.instance.PlayCollectionDelayed(audioTypes.punchLight, CameraController.instance.audioListener.transform.position, 0.30f);
             AudioManager.instance.PlayCollectionDelayed(audioTypes.throwCoconut, CameraController.instance.audioListener.transform.position, 0.55f);
             AudioManager.instance.PlayCollectionDelayed(audioTypes.punchLight, CameraController.instance.audioListener.transform.position, 0.85f);
         }
-        else if(objectType == (int)objectTypes.critter) {
+        else if(objectType == (int)objectTypes.fish) {
             AudioManager.instance.PlayCollectionDelayed(audioTypes.throwCoconut, CameraController.instance.audioListener.transform.position, 0.40f);
             AudioManager.instance.PlayCollectionDelayed(audioTypes.punchLight, CameraController.instance.audioListener.transform.position, 0.70f);
             AudioManager.instance.PlayCollectionDelayed(audioTypes.pelican, CameraController.instance.audioListener.transform.position, 1.50f);

@@ -7,10 +7,10 @@ public partial class GuiManager : MonoBehaviour {
 	private Transform CreateUpgradePortrait(int objectKind, int objectType, Transform parentTransform) {
 		// Effect portraits use fixed meshes. A type other than these three leaves tempPortrait as
 		// it was.
-		if(objectKind == (int) objectKinds.effectsPortrait) {
-			if(objectType == (int) effectPortraitTypes.maxUnits || objectType == (int) effectPortraitTypes.maxActions) {
+		if(objectKind == (int) objectKinds.specialUnlock) {
+			if(objectType == (int) objectTypes.unitSlot1Unlock || objectType == (int) objectTypes.unitSlot2Unlock) {
 				tempPortrait = (Transform) Instantiate(PrefabManager.instance.unitSlotMesh, parentTransform.position, Quaternion.identity);
-			} else if(objectType == (int) effectPortraitTypes.endless) {
+			} else if(objectType == (int) objectTypes.endlessUnlock) {
 				tempPortrait = (Transform) Instantiate(PrefabManager.instance.endlessButtonMesh, parentTransform.position, Quaternion.identity);
 			}
 		} else if(objectType == (int) objectTypes.coconut) {
@@ -32,13 +32,13 @@ public partial class GuiManager : MonoBehaviour {
 				tempPortrait.animation.Play("idle");
 				
 				switch(objectType) {
-					case (int) unitTypes.crocFoot: {
+					case (int) objectTypes.player: {
 						tempPortrait.localPosition = new Vector2(-0.33f, -0.7f);
 						tempPortrait.Find("PlayerBig").gameObject.SetActive(false);
 						tempPortrait.Find("PlayerBigCap").gameObject.SetActive(false);
-						// Once FLYING is unlocked the capped model is kept and the plain one is
+						// Once the cap is unlocked the capped model is kept and the plain one is
 						// hidden; otherwise the reverse. The big models are always hidden.
-						if(DataManager.unlockDataList[System.Array.IndexOf(DataManager.unlockList, (int) unlockTypes.FLYING)]["amount"] > 0) {
+						if(DataManager.unlockDataList[System.Array.IndexOf(DataManager.unlockList, (int) objectTypes.playerCap)]["amount"] > 0) {
 							tempPortrait.Find("Player").gameObject.SetActive(false);
 						} else {
 							tempPortrait.Find("PlayerCap").gameObject.SetActive(false);
@@ -49,34 +49,34 @@ public partial class GuiManager : MonoBehaviour {
 						tempShadow.localScale = new Vector3(1.7f, 0.65f, 1f);
 						tempShadow.parent = tempPortrait;
 						break;
-					} case (int) unitTypes.ape: {
+					} case (int) objectTypes.ape: {
 						tempPortrait.localPosition = new Vector2(-0.33f, -0.57f);
 						break;
-					} case (int) unitTypes.big: {
+					} case (int) objectTypes.gorilla: {
 						tempPortrait.localPosition = new Vector2(-0.24f, -0.33f);
 						break;
-					} case (int) unitTypes.croc: {
+					} case (int) objectTypes.tiger: {
 						tempPortrait.localPosition = new Vector2(-0.29f, -0.6f);
 						break;
-					} case (int) unitTypes.moletail: {
+					} case (int) objectTypes.crocodile: {
 						tempPortrait.localPosition = new Vector2(-0.25f, -0.62f);
 						break;
-					} case (int) unitTypes.turby: {
+					} case (int) objectTypes.cobra: {
 						tempPortrait.localPosition = new Vector2(0.42f, -0.93f);
 						break;
-					} case (int) unitTypes.jm: {
+					} case (int) objectTypes.panda: {
 						tempPortrait.localPosition = new Vector2(-0.25f, -0.52f);
 						break;
-					} case (int) unitTypes.birdy: {
+					} case (int) objectTypes.kangaroo: {
 						tempPortrait.localPosition = new Vector2(-0.17f, -0.33f);
 						break;
-					} case (int) unitTypes.moletopus: {
+					} case (int) objectTypes.lion: {
 						tempPortrait.localPosition = new Vector2(-0.27f, -0.48f);
 						break;
-					} case (int) unitTypes.birdum: {
+					} case (int) objectTypes.deer: {
 						tempPortrait.localPosition = new Vector2(-0.48f, -0.42f);
 						break;
-					} case (int) unitTypes.cat: {
+					} case (int) objectTypes.rhino: {
 						tempPortrait.localPosition = new Vector2(-0.93f, -0.23f);
 						break;
 					}
@@ -90,7 +90,7 @@ public partial class GuiManager : MonoBehaviour {
 				}
 				
 				switch(objectType) {
-					case (int) actionTypes.stick: {
+					case (int) objectTypes.bambooSticks: {
 						tempPortrait.localPosition = new Vector3(0.22f, -0.57f, 1f);
 						
 						// The ape prop is placed 1 unit nearer along z and to the left of the
@@ -100,7 +100,7 @@ public partial class GuiManager : MonoBehaviour {
 						tempPortrait2.parent = tempPortrait;
 						tempPortrait2.animation.Play("idle");
 						break;
-					} case (int) actionTypes.coconut: {
+					} case (int) objectTypes.coconuts: {
 						tempPortrait.localPosition = new Vector3(0.65f, -0.67f, 1f);
 						
 						tempPortrait2 = (Transform) Instantiate(PrefabManager.instance.prefabTable[(int) objectTypes.apeCoconut].Find(GameManager.UppercaseFirst(objectTypes.apeCoconut + "Mesh")), new Vector3(tempPortrait.position.x - 1.46f, tempPortrait.position.y + 0.04f, tempPortrait.position.z - 1f), Quaternion.identity);
@@ -119,8 +119,8 @@ public partial class GuiManager : MonoBehaviour {
 					}
 				}
 				break;
-			case (int) objectKinds.effectsPortrait:
-				if(objectType == (int) effectPortraitTypes.endless) {
+			case (int) objectKinds.specialUnlock:
+				if(objectType == (int) objectTypes.endlessUnlock) {
 					tempPortrait.localPosition = new Vector3(0.54f, -0.2f, 0f);
 				} else {
 					tempPortrait.localPosition = new Vector3(0f, -0.15f, 0f);
@@ -131,26 +131,26 @@ public partial class GuiManager : MonoBehaviour {
 		// Stick and coconut skills run this block too. Their lock state belongs to the ape, so the
 		// lock children are looked up on the ape prop child (tempPortrait2), not on the skill
 		// mesh. This test checks objectType whatever objectKind is.
-		if(objectKind == (int) objectKinds.unit || objectType == (int) actionTypes.stick || objectType == (int) actionTypes.coconut) {
+		if(objectKind == (int) objectKinds.unit || objectType == (int) objectTypes.bambooSticks || objectType == (int) objectTypes.coconuts) {
 			int unlockType = objectType,
 				prefabType = objectType;
 			tempPortrait3 = tempPortrait;
 			
-			if(objectType == (int) actionTypes.stick) {
+			if(objectType == (int) objectTypes.bambooSticks) {
 				unlockType = (int) objectTypes.ape;
 				prefabType = (int) objectTypes.apeStick;
 				tempPortrait3 = tempPortrait2;
-			} else if(objectType == (int) actionTypes.coconut) {
+			} else if(objectType == (int) objectTypes.coconuts) {
 				unlockType = (int) objectTypes.ape;
 				prefabType = (int) objectTypes.apeCoconut;
 				tempPortrait3 = tempPortrait2;
 			}
 			
 			if(GameManager.instance.gameScene == gameScenes.mapMenu) {
-				// The crocFoot portrait shows the locked or unlocked look from the FLYING unlock,
+				// The player portrait shows the locked or unlocked look from the cap unlock,
 				// not from its own unit type.
-				if(objectType == (int) unitTypes.crocFoot) {
-					unlockType = (int) unlockTypes.FLYING;
+				if(objectType == (int) objectTypes.player) {
+					unlockType = (int) objectTypes.playerCap;
 				}
 				// Types missing from unlockList keep both children visible. An unlocked type hides
 				// its plain-named child, and a locked one hides its "Unlock" child.

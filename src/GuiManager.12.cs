@@ -599,9 +599,9 @@ public partial class GuiManager : MonoBehaviour
 							// of side 0 on the field.
 							if(PlayerController.instance.thisTransform.position.x > 19)
 							{
-								if(!GameManager.instance.objectListTable[0].ContainsKey((int)objectTypes.mermaid) || GameManager.instance.objectListTable[0][(int)objectTypes.mermaid].Count == 0)
+								if(!GameManager.instance.objectListTable[0].ContainsKey((int)objectTypes.ape) || GameManager.instance.objectListTable[0][(int)objectTypes.ape].Count == 0)
 								{
-									if(!GameManager.instance.objectListTable[0].ContainsKey((int)objectTypes.person) || GameManager.instance.objectListTable[0][(int)objectTypes.person].Count == 0)
+									if(!GameManager.instance.objectListTable[0].ContainsKey((int)objectTypes.gorilla) || GameManager.instance.objectListTable[0][(int)objectTypes.gorilla].Count == 0)
 									{
 										NewTooltip(8);
 									}

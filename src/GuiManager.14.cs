@@ -347,7 +347,7 @@ public partial class GuiManager : MonoBehaviour {
                 }
                 if (unitsPlayed.Count > 0) {
                     int commonUnit = unitsPlayed[UnityEngine.Random.Range(0, unitsPlayed.Count)];
-                    PopUpShow((int)popUpTypes.doNotPlay, commonUnit);
+                    PopUpShow((int)popUpTypes.unitUnlock, commonUnit);
                     // The unit is marked so the same pop-up is not shown for it again.
                     DataManager.unitPopup[GameManager.IndexOfInt(DataManager.unitList, commonUnit)] = 1;
                 }
@@ -387,7 +387,7 @@ public partial class GuiManager : MonoBehaviour {
                         instance.PopUpHide();
                     };
                     break;
-                case (int)popUpTypes.doNotPlay:
+                case (int)popUpTypes.unitUnlock:
                     PrefabManager.instance.popUpButton.thisMesh.renderer.sharedMaterial.mainTexture = (Texture)Resources.Load("PopUp/PopUp_" + (objectTypes)objectType, typeof(Texture));
                     if (PrefabManager.instance.popUpButton.thisMesh.renderer.sharedMaterial.mainTexture == null)
                         return;

@@ -132,8 +132,8 @@ public partial class GuiManager : MonoBehaviour {
                 GameManager.instance.acornLevelCollected = Mathf.FloorToInt(GameManager.instance.enemiesAmount * (DataManager.dropDataList[2][0] * 0.01f));
             }
 
-            if (GameManager.instance.objectListTable.ContainsKey(objectTypes.eagle)) {
-                foreach (KeyValuePair<int, List<Transform>> eagleIndex in GameManager.instance.objectListTable[objectTypes.eagle]) {
+            if (GameManager.instance.objectListTable.ContainsKey((int)objectKinds.enemy)) {
+                foreach (KeyValuePair<int, List<Transform>> eagleIndex in GameManager.instance.objectListTable[(int)objectKinds.enemy]) {
                     for (int i = 0; i < eagleIndex.Value.Count; i++) {
                         npcController = GameManager.instance.npcControllerTable[eagleIndex.Value[i]];
                         if (npcController.actionState != NpcController.actionStates.dead) {
@@ -151,8 +151,8 @@ public partial class GuiManager : MonoBehaviour {
                 }
             }
 
-            if (GameManager.instance.objectListTable.ContainsKey(objectTypes.animal)) {
-                foreach (KeyValuePair<int, List<Transform>> animalIndex in GameManager.instance.objectListTable[objectTypes.animal]) {
+            if (GameManager.instance.objectListTable.ContainsKey((int)objectKinds.unit)) {
+                foreach (KeyValuePair<int, List<Transform>> animalIndex in GameManager.instance.objectListTable[(int)objectKinds.unit]) {
                     for (int i = 0; i < animalIndex.Value.Count; i++) {
                         npcController = GameManager.instance.npcControllerTable[animalIndex.Value[i]];
                         if (npcController.actionState != NpcController.actionStates.dead) {
@@ -177,8 +177,8 @@ public partial class GuiManager : MonoBehaviour {
     /// </summary>
     internal void FakeD() {
         if (Loader.debugMode && GameManager.instance.gameState != gameStates.finished) {
-            if (GameManager.instance.objectListTable.ContainsKey(objectTypes.eagle)) {
-                foreach (KeyValuePair<int, List<Transform>> eagleIndex in GameManager.instance.objectListTable[objectTypes.eagle]) {
+            if (GameManager.instance.objectListTable.ContainsKey((int)objectKinds.enemy)) {
+                foreach (KeyValuePair<int, List<Transform>> eagleIndex in GameManager.instance.objectListTable[(int)objectKinds.enemy]) {
                     for (int i = 0; i < eagleIndex.Value.Count; i++) {
                         npcController = GameManager.instance.npcControllerTable[eagleIndex.Value[i]];
                         if (npcController.actionState != NpcController.actionStates.dead) {
@@ -191,8 +191,8 @@ public partial class GuiManager : MonoBehaviour {
                 }
             }
 
-            if (GameManager.instance.objectListTable.ContainsKey(objectTypes.animal)) {
-                foreach (KeyValuePair<int, List<Transform>> animalIndex in GameManager.instance.objectListTable[objectTypes.animal]) {
+            if (GameManager.instance.objectListTable.ContainsKey((int)objectKinds.unit)) {
+                foreach (KeyValuePair<int, List<Transform>> animalIndex in GameManager.instance.objectListTable[(int)objectKinds.unit]) {
                     for (int i = 0; i < animalIndex.Value.Count; i++) {
                         npcController = GameManager.instance.npcControllerTable[animalIndex.Value[i]];
                         if (npcController.actionState != NpcController.actionStates.dead) {

@@ -248,7 +248,7 @@ public partial class GuiManager : MonoBehaviour {
         } else if (progress == 2) {
             // Stage 2 is skipped if acorns were already spent or the player cap was already
             // bought.
-            if (DataManager.acornAB != 0 || DataManager.acornAS != 0 || DataManager.unlockDataList [GameManager.IndexOfInt(DataManager.unlockList, (int)unlocks.buyPlayerCap)] ["amount"] != 0) {
+            if (DataManager.acornAB != 0 || DataManager.acornAS != 0 || DataManager.unlockDataList [GameManager.IndexOfInt(DataManager.unlockList, (int)objectTypes.playerCap)] ["amount"] != 0) {
                 DataManager.mapTutorial = 3;
                 MapTutorialTooltip(3);
             } else {
@@ -287,7 +287,7 @@ public partial class GuiManager : MonoBehaviour {
                 // shop straight at the player cap unlock, then hands the button back to its usual
                 // handler.
                 PrefabManager.instance.mapShopButton.onReleaseProcedure = () => {
-                    instance.ToggleSWindow(Scat.u, (int)unlocks.buyPlayerCap, true, true);
+                    instance.ToggleSWindow(Scat.u, (int)objectTypes.playerCap, true, true);
                     PrefabManager.instance.mapShopButton.onReleaseProcedure = mapShopButtonProcedure;
                 };
 
@@ -325,7 +325,7 @@ public partial class GuiManager : MonoBehaviour {
                         m.color = colorNormal;
                     }
 
-                    SManager.Ba((int)storeCategory.unlock, (int)unlocks.buyPlayerCap, playerCapButton, false);
+                    SManager.Ba((int)objectKinds.sUnlock, (int)objectTypes.playerCap, playerCapButton, false);
                     playerCapButton.buttonActive = false;
 
                     PrefabManager.instance.sDoneButton.ActivateButton();
@@ -360,7 +360,7 @@ public partial class GuiManager : MonoBehaviour {
             }
         } else if (progress == 3) {
             // Stage 3 is skipped if the player berry unlock was already bought.
-            if (DataManager.unlockDataList [GameManager.IndexOfInt(DataManager.unlockList, (int)unlocks.buyPlayerBerry)] ["amount"] != 0) {
+            if (DataManager.unlockDataList [GameManager.IndexOfInt(DataManager.unlockList, (int)objectTypes.mapUnlock)] ["amount"] != 0) {
                 DataManager.mapTutorial = 4;
                 MapTutorialTooltip(4);
             } else {
@@ -417,8 +417,8 @@ public partial class GuiManager : MonoBehaviour {
             // Refreshes the achievement status before reading it.
             AchievementManager.CheckAStatus(0);
 
-            int aFirstIndex = GameManager.IndexOfInt(AchievementManager.achievementList, (int)achievements.firstBerry);
-            int aDoubleIndex = GameManager.IndexOfInt(AchievementManager.achievementList, (int)achievements.doubleKill);
+            int aFirstIndex = GameManager.IndexOfInt(AchievementManager.achievementList, (int)achievement.tutorialComplete);
+            int aDoubleIndex = GameManager.IndexOfInt(AchievementManager.achievementList, (int)achievement.ape);
             // If either index falls outside the status array, the check is skipped and the stage
             // goes on.
             if (AchievementManager.achievementStatus.Length > aFirstIndex && AchievementManager.achievementStatus.Length > aDoubleIndex) {

@@ -25,7 +25,7 @@ public partial class GuiManager : MonoBehaviour {
 			if(PrefabManager.instance.tooltipHead != null){
 				GameManager.SetLayer(PrefabManager.instance.tooltipHead, 26);
 				if(GameManager.instance.gameScene == gameScenes.mapMenu){
-					if(DataManager.unlockDataList[GameManager.IndexOfInt(DataManager.unlockList, (int)unlockTypes.miniCupOne)]["amount"] > 0 && PrefabManager.instance.tooltipCap != null) {
+					if(DataManager.unlockDataList[GameManager.IndexOfInt(DataManager.unlockList, (int)objectTypes.playerCap)]["amount"] > 0 && PrefabManager.instance.tooltipCap != null) {
 						PrefabManager.instance.tooltipHead.localPosition = new Vector3(PrefabManager.instance.tooltipHead.localPosition.x, 0.2f, PrefabManager.instance.tooltipHead.localPosition.z);
 						PrefabManager.instance.tooltipCap.gameObject.layer = 25;
 					}else if(PrefabManager.instance.tooltipHead.localPosition.y != 0.35f){
@@ -375,12 +375,12 @@ public partial class GuiManager : MonoBehaviour {
 			//Juice label
 			if(PrefabManager.instance.toolTipAnimal != null && PrefabManager.instance.toolTipItem != null) {
 				//animal
-				if(DataManager.language != sysLanguage.English) PrefabManager.instance.toolTipAnimal.text = TextManager.GetText("animals") + "!";
+				if(DataManager.language != languages.en) PrefabManager.instance.toolTipAnimal.text = TextManager.GetText("animals") + "!";
 				// The layer is set on the grandparent so the whole label group shows, not only the
 				// text mesh.
 				GameManager.SetLayer(PrefabManager.instance.toolTipAnimal.transform.parent.parent, 25);
 				//item
-				if(DataManager.language != sysLanguage.English) PrefabManager.instance.toolTipItem.text = TextManager.GetText("items") + "!";
+				if(DataManager.language != languages.en) PrefabManager.instance.toolTipItem.text = TextManager.GetText("items") + "!";
 				GameManager.SetLayer(PrefabManager.instance.toolTipItem.transform.parent.parent, 25);
 				
 				yield return new WaitForSeconds(4f);

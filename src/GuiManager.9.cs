@@ -2,10 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using KS;
 using SaveModels;
-using SaveSerializer;
-using uMobileMetrics;
 
 public partial class GuiManager : MonoBehaviour
 {
@@ -430,7 +427,7 @@ public partial class GuiManager : MonoBehaviour
             {
                 if (DataManager.language == languages.cn || (DataManager.instance.variablesforSaving.saveSlot2["active"][0] == 0 && DataManager.instance.variablesforSaving.saveSlot3["active"][0] == 0))
                 {
-                    StartCoroutine(SetSaveSlot());
+                    StartCoroutine(SetSaveSlot(1));
                 }
             }
             else
@@ -511,7 +508,7 @@ public partial class GuiManager : MonoBehaviour
             if (window == PrefabManager.instance.upgradeWindow)
             {
                 upgradeWindowOpen = true;
-                ToggleUpgradeTabs();
+                ToggleUpgradeTabs((int)objectKinds.unit);
                 TrackManager.Track(trackEventNames.pageEnter, 5);
             }
             else if (window == PrefabManager.instance.dailyWindow)

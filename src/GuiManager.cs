@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using UnityEngine;
-using SaveSerializer;
 public partial class GuiManager : MonoBehaviour {
 	internal static GuiManager instance;
 	/// <summary>

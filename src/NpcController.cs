@@ -208,7 +208,7 @@ public class NpcController: MonoBehaviour {public float health = 100;
       // enemies.
       moveDirection = - Vector2.right;
       takeDamageProcedure += new Procedure(TakeDamageEnemy);
-      if (audioIdle != audioTypes.noSound && DataManager.settings["sfx"] == 1) {
+      if (audioIdle != audioTypes.none && DataManager.settings["sfx"] == 1) {
        startProcedure += new Procedure(IdleSound);
        deadProcedure += new Procedure(IdleSoundStop);
       }
@@ -720,7 +720,7 @@ public class NpcController: MonoBehaviour {public float health = 100;
    }
    if (objectType == objectTypes.jackBigTruck) {
     AudioManager.instance.PlayCollection(audioGrunt, new Vector3(thisCollider.bounds.min.x, 0, 0));
-   } else if (audioGrunt != audioTypes.noSound && Random.Range(0, 100) > 60) {
+   } else if (audioGrunt != audioTypes.none && Random.Range(0, 100) > 60) {
     AudioManager.instance.PlayCollection(audioGrunt, thisTransform.position);
    }
    thisMesh.animation.CrossFade(attackAnimation, 0.1f);

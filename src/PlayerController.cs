@@ -429,7 +429,7 @@ public class PlayerController : NpcController
 						{
 							// In swipe mode, walking left off a grounded tree near x 0 turns the
 							// player back instead of leaving them on it.
-							if(thisRigidbody.position.x < 0 && GameManager.instance.treeControllerTable.ContainsKey(treeGround) && GameManager.instance.treeControllerTable[treeGround].actionState == TreeController.actionStates.ground)
+							if(thisRigidbody.position.x < 0 && GameManager.instance.treeControllerTable.ContainsKey(treeGround) && GameManager.instance.treeControllerTable[treeGround].actionState == TreeController.actionStates.idle)
 							{
 								HomeTreeTurn();
 							}
@@ -443,7 +443,7 @@ public class PlayerController : NpcController
 									if(thisRigidbody.position.x < treeGround.position.x - 0.2f)
 									{
 										// react if tree has no rope, and no controller sit there
-										if(GameManager.instance.treeControllerTable.ContainsKey(treeGround) && GameManager.instance.treeControllerTable[treeGround].haveLeftRope == false && GameManager.instance.treeControllerTable[treeGround].actionState == TreeController.actionStates.ground)
+										if(GameManager.instance.treeControllerTable.ContainsKey(treeGround) && GameManager.instance.treeControllerTable[treeGround].haveLeftRope == false && GameManager.instance.treeControllerTable[treeGround].actionState == TreeController.actionStates.idle)
 										{
 											moveStopProcedure();
 											oldTreeStop = treeGround;
@@ -459,7 +459,7 @@ public class PlayerController : NpcController
 								if(thisRigidbody.position.x > treeGround.position.x + 0.2f)
 								{
 									// react if tree has no rope, and no controller sit there
-									if(GameManager.instance.treeControllerTable.ContainsKey(treeGround) && GameManager.instance.treeControllerTable[treeGround].haveRightRope == false && GameManager.instance.treeControllerTable[treeGround].actionState == TreeController.actionStates.ground)
+									if(GameManager.instance.treeControllerTable.ContainsKey(treeGround) && GameManager.instance.treeControllerTable[treeGround].haveRightRope == false && GameManager.instance.treeControllerTable[treeGround].actionState == TreeController.actionStates.idle)
 									{
 										moveStopProcedure();
 										oldTreeStop = treeGround;
@@ -1580,7 +1580,7 @@ public class PlayerController : NpcController
 			bananaController[i].thisTransform.parent = null;
 			// Bananas on a standing tree are set upright before they fly. Those on a grounded tree
 			// keep their rotation.
-			if(bananaController[i].treeController.actionState != TreeController.actionStates.ground)
+			if(bananaController[i].treeController.actionState != TreeController.actionStates.idle)
 			{
 				bananaController[i].thisTransform.rotation = Quaternion.AngleAxis(0, Vector3.forward);
 			}

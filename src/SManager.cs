@@ -36,36 +36,36 @@ public class SManager : MonoBehaviour
 
 	// SHOP
 	internal static readonly int[] sList = {
-			(int)objectTypes.sAcornS,
-		    (int)objectTypes.sAcornM,
-		    (int)objectTypes.sAcornL,
-			(int)objectTypes.sAcornXL,
-			(int)objectTypes.sAcornXXL,
-			(int)objectTypes.sAcornXXXL,
-			(int)objectTypes.sAcornXXXXL,
-			(int)objectTypes.sAcornXXXXXL,
-			(int)objectTypes.sAcornXXXXXXL,
-			(int)objectTypes.uslotBuy,					// = 63
-			(int)objectTypes.slotBuy,
-			(int)objectTypes.liveBuy,
-			(int)objectTypes.uResetBuy,
-			(int)objectTypes.mapBuy,
-			(int)objectTypes.melonBuy,
-			(int)objectTypes.fatalBuy,
-			(int)objectTypes.magnetBuy,
-			(int)objectTypes.burgerBuy,
-			(int)objectTypes.timeTrickBuy,
-			(int)objectTypes.hotPepperBuy,
-			(int)objectTypes.toughenBuy,
-			(int)objectTypes.championBuy,
-			(int)objectTypes.shapeshiftBuy,
-			(int)objectTypes.teethBuy,
-			(int)objectTypes.infectionBuy,
-			(int)objectTypes.protectionBuy,
-			(int)objectTypes.stunBootsBuy,
-			(int)objectTypes.hurriedHealBuy,
-			(int)objectTypes.megaRoarBuy,
-			(int)objectTypes.enragedBuy
+			(int)objectTypes.sacorn1,
+		    (int)objectTypes.sacorn2,
+		    (int)objectTypes.sacorn3,
+			(int)objectTypes.sacorn4,
+			(int)objectTypes.sacorn5,
+			(int)objectTypes.sacorn6,
+			(int)objectTypes.sacorn7,
+			(int)objectTypes.sacorn8,
+			(int)objectTypes.sacorn9,
+			(int)objectTypes.unitSlotAdd,					// = 63
+			(int)objectTypes.actionSlotAdd,
+			(int)objectTypes.upgradeReset,
+			(int)objectTypes.playerCap,
+			(int)objectTypes.mapUnlock,
+			(int)objectTypes.inventoryMelon,
+			(int)objectTypes.inventoryMushroom,
+			(int)objectTypes.inventoryMagnet,
+			(int)objectTypes.inventoryBurger,
+			(int)objectTypes.inventoryTime,
+			(int)objectTypes.inventoryPepper,
+			(int)objectTypes.ape,
+			(int)objectTypes.gorilla,
+			(int)objectTypes.tiger,
+			(int)objectTypes.crocodile,
+			(int)objectTypes.cobra,
+			(int)objectTypes.panda,
+			(int)objectTypes.kangaroo,
+			(int)objectTypes.deer,
+			(int)objectTypes.lion,
+			(int)objectTypes.rhino
 	};
 
 	internal static Hashtable[] sData = {
@@ -408,22 +408,22 @@ public class SManager : MonoBehaviour
 					amount = max - 1;
 				}
 				switch (type) {
-				case (int)objectTypes.uslotBuy:
-				case (int)objectTypes.mapBuy:
+				case (int)objectTypes.unitSlotAdd:
+				case (int)objectTypes.mapUnlock:
 					for(int i = 0; i < amount; i++) {
 						price += (p * 2f);
 					}
 					break;
-				case (int)objectTypes.protectionBuy:
-				case (int)objectTypes.stunBootsBuy:
-				case (int)objectTypes.enragedBuy:
-				case (int)objectTypes.megaRoarBuy:
-				case (int)objectTypes.hurriedHealBuy:
-				case (int)objectTypes.championBuy:
-				case (int)objectTypes.shapeshiftBuy:
-				case (int)objectTypes.infectionBuy:
-				case (int)objectTypes.teethBuy:
-				case (int)objectTypes.toughenBuy:
+				case (int)objectTypes.panda:
+				case (int)objectTypes.kangaroo:
+				case (int)objectTypes.rhino:
+				case (int)objectTypes.lion:
+				case (int)objectTypes.deer:
+				case (int)objectTypes.gorilla:
+				case (int)objectTypes.tiger:
+				case (int)objectTypes.cobra:
+				case (int)objectTypes.crocodile:
+				case (int)objectTypes.ape:
 					for(int i = 0; i < amount; i++) {
 						price += (p * 0.5f);
 					}
@@ -540,12 +540,12 @@ public class SManager : MonoBehaviour
 					}
 				} else if ((int)sData [GameManager.IndexOfInt (sList, objectType)] [(object)"cat"] == (int)Scat.u) {
 					int saveType;
-					if (objectKind == (int)menuTypes.unlockMenu) {
+					if (objectKind == (int)objectKinds.specialUnlock) {
 						if (GameManager.IntArrayContains (DataManager.specialUnlockList, objectType)) {		// ON/OFF
 							indexOfSelected = GameManager.IndexOfInt (DataManager.specialUnlockList, objectType);
 							if (DataManager.specialUnlockDataList.Length > indexOfSelected && DataManager.specialUnlockDataList [indexOfSelected] != null) {
 								switch (objectType) {
-								case (int)objectTypes.jmurInvite:
+								case (int)objectTypes.endlessUnlock:
 									DataManager.specialUnlockDataList [indexOfSelected] ["lv"] = 1;
 									if (PrefabManager.instance.mapEndlessButton != null) {
 										GameManager.SetLayer (PrefabManager.instance.mapEndlessButton.transform, 25);
@@ -554,7 +554,7 @@ public class SManager : MonoBehaviour
 								}
 							}
 						}
-					} else if (objectKind == (int)menuTypes.sMenu) {			// UnlockDataList
+					} else if (objectKind == (int)objectKinds.sUnlock) {			// UnlockDataList
 						indexOfSelected = GameManager.IndexOfInt (DataManager.unlockList, objectType);
 						saveType = GameManager.IndexOfInt (sList, objectType);
 						if (DataManager.unlockDataList.Length > indexOfSelected && DataManager.unlockDataList [indexOfSelected] != null && 
@@ -563,20 +563,20 @@ public class SManager : MonoBehaviour
 							DataManager.unlockDataList [indexOfSelected] ["amount"] += Mathf.Clamp (amountB, 1, DataManager.unlockDataList [indexOfSelected] ["max"]);
 							DataManager.unlockDataList [indexOfSelected] ["buy"]++;
 							switch (objectType) {
-							case (int)objectTypes.uResetBuy:
-								GuiManager.instance.ToggleUpgradeDetails (0, (int)infoTypes.reset, true);
+							case (int)objectTypes.upgradeReset:
+								GuiManager.instance.ToggleUpgradeDetails (0, (int)objectTypes.player, true);
 								break;
-							case (int)objectTypes.uslotBuy:
+							case (int)objectTypes.unitSlotAdd:
 								if (GameManager.instance.gameScene == gameScenes.selectMenu) {
 									GuiManager.instance.UpdateUnitSlotAmount ();
 								}
 								break;
-							case (int)objectTypes.slotBuy:
+							case (int)objectTypes.actionSlotAdd:
 								if (GameManager.instance.gameScene == gameScenes.selectMenu) {
 									GuiManager.instance.UpdateActionSlotAmount ();
 								}
 								break;
-							case (int)objectTypes.mapBuy:
+							case (int)objectTypes.mapUnlock:
 								if (GameManager.instance.gameScene == gameScenes.mapMenu) {
 									GuiManager.instance.CreateLevelUnlockButtons ();
 								}
@@ -593,8 +593,8 @@ public class SManager : MonoBehaviour
 					}
 				}
 
-				AchievementManager.CheckAStatus ((int)ach.acBought);		// achievements
-				AchievementManager.CheckAStatus ((int)ach.acBoughtOpenIn);
+				AchievementManager.CheckAStatus ((int)achievementCat.buy);		// achievements
+				AchievementManager.CheckAStatus ((int)achievementCat.unlock);
 
 				DataManager.instance.UpdateAcornAmount ();
 				DataManager.instance.SaveData ();

@@ -96,13 +96,13 @@ public class UnitController : NpcController {
 	private void UnitUnlockEffect(int type){
 		var amount=DataManager.unlockDataList[GameManager.IndexOfInt(DataManager.unlockList,type)]["amount"];
 			switch(type){
-				case (int)objectTypes.apeCoconut:
+				case (int)objectTypes.ape:
 					// Cut by 20% per amount, never below 0.2: amount 2 turns 1.0 into 0.6.
 					attackSpeed=Mathf.Clamp(attackSpeed*(1-(amount*2*0.1f)),0.2f,attackSpeed);
 				break;
-				case (int)objectTypes.apeStick:
+				case (int)objectTypes.gorilla:
 					#region talent: ape lv
-						damageType=NpcController.damageTypes.knockBack;
+						damageType=damageTypes.knockBack;
 						// Amounts outside 1 to 3 leave these values unchanged here and in the
 						// other amount switches.
 						switch(amount){
@@ -121,23 +121,23 @@ public class UnitController : NpcController {
 						}
 					#endregion
 				break;
-				case (int)objectTypes.antelope:
+				case (int)objectTypes.tiger:
 					// Amount 1 gives times 1.2, amount 2 gives times 1.3.
 					speed=speed*(1.1f+(amount*0.1f));
 				break;
-				case (int)objectTypes.lion:
+				case (int)objectTypes.crocodile:
 					snareUnlock=2+(amount*1.5f);
 				break;
-				case (int)objectTypes.parrot:
+				case (int)objectTypes.cobra:
 					dotUnlock=0.5f+amount;
 				break;
-				case (int)objectTypes.gorilla:
+				case (int)objectTypes.panda:
 					health=health*(1f+(amount*0.2f));
 				break;
-				case (int)objectTypes.zebra:
+				case (int)objectTypes.kangaroo:
 					stunUnlock=amount*1.5f;
 				break;
-				case (int)objectTypes.pelican:
+				case (int)objectTypes.deer:
 						switch(amount){
 									case 1:
 									healSpeed=1.5f;
@@ -150,7 +150,7 @@ public class UnitController : NpcController {
 									break;
 						}
 				break;
-				case (int)objectTypes.boar:
+				case (int)objectTypes.lion:
 						switch(amount){
 									case 1:
 									boostPower=boostPower*1.5f;
@@ -163,7 +163,7 @@ public class UnitController : NpcController {
 									break;
 						}
 				break;
-				case (int)objectTypes.rhinoceros:
+				case (int)objectTypes.rhino:
 						switch(amount){
 									case 1:
 									enrageUnlock=1.5f;
