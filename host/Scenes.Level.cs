@@ -1,0 +1,182 @@
+using UnityEngine;
+
+/// <summary>
+/// The "Level" scene (the select menu, then the level itself): its windows and buttons, and the
+/// prefabs of what a level spawns, each carrying the controller that its object kind implies.
+/// </summary>
+static partial class Scenes {
+	static void LevelUI() {
+		Transform pause = Obj("PauseWindow").transform;
+		prefabs.pauseWindow = pause;
+		prefabs.pauseWindowTitle = Child<TextMesh>(pause, "PauseWindowTitle");
+		Button(buttonTypes.unPause, pause);
+		Button(buttonTypes.pauseMapMenu, pause);
+		Button(buttonTypes.pauseRestart, pause);
+		pause.gameObject.SetActive(false);
+		prefabs.victoryWindow = Obj("VictoryWindow", null, 1).transform;
+		prefabs.defeatWindow = Obj("DefeatWindow", null, 1).transform;
+		Button(buttonTypes.gameOverSkip, prefabs.victoryWindow);
+		Button(buttonTypes.gameOverSkip, prefabs.defeatWindow);
+		prefabs.victoryButton = Button(buttonTypes.victoryButton, null, "VictoryButton");
+		prefabs.inventoryButton = Button(buttonTypes.inventoryToggle, null, "InventoryButton");
+		prefabs.inventoryMelonButton = Button(buttonTypes.inventoryItem, null, "InventoryMelonButton");
+		prefabs.inventoryMushroomButton = Button(buttonTypes.inventoryItem, null, "InventoryMushroomButton");
+		prefabs.consumeMelonButton = AssetButton(buttonTypes.consumeItem, "ConsumeMelonButton");
+		prefabs.consumeMelonButton.objectType = objectTypes.inventoryMelon;
+		prefabs.consumeMushroomButton = AssetButton(buttonTypes.consumeItem, "ConsumeMushroomButton");
+		prefabs.consumeMushroomButton.objectType = objectTypes.inventoryMushroom;
+		prefabs.buySlotButton = AssetButton(buttonTypes.buySlot, "BuySlotButton");
+		Transform buyUnit = Obj("BuyUnitSlotWindow", null, 1).transform;
+		prefabs.buyUnitSlotItem = ShopItem(buyUnit, objectTypes.unitSlotAdd, Scat.u);
+		Button(buttonTypes.closeBuyItem, buyUnit);
+		Transform buyAction = Obj("BuyActionSlotWindow", null, 1).transform;
+		prefabs.buyActionSlotItem = ShopItem(buyAction, objectTypes.actionSlotAdd, Scat.u);
+		Button(buttonTypes.closeBuyItem, buyAction);
+		Transform confirm = Obj("SConfirm", null, 1).transform;
+		prefabs.sConfirmText = Child<TextMesh>(confirm, "SConfirmText");
+		prefabs.sConfirmBuy = Button(buttonTypes.sConfirmBuy, confirm);
+		prefabs.sConfirmCancel = Button(buttonTypes.sConfirmCancel, confirm);
+		prefabs.sConfirmBuyAcorn = Button(buttonTypes.sConfirmBuyAcorn, confirm);
+		Transform tooltip = Obj("Tooltip", null, 1).transform;
+		prefabs.tooltipButtonController = Button(buttonTypes.toolTipNext, tooltip);
+		prefabs.tooltipText = Child<TextMesh>(tooltip, "TooltipText");
+		// The power-up choice before a level: a panel, its group, the countdown and four items.
+		Transform panel = Obj("PowerUpPanel", null, 1).transform;
+		Transform group = Obj("PowerUpGroup", panel).transform;
+		Transform countdown = Obj("PowerUpCountdown", group).transform;
+		prefabs.powerUpTimer = new Transform[4];
+		for (int i = 0; i < 4; i++) {
+			prefabs.powerUpTimer[i] = Obj("PowerUpTimer" + i, countdown, 1).transform;
+		}
+		prefabs.powerUpText1 = Child<TextMesh>(panel, "PowerUpText1");
+		prefabs.powerUpText2 = Child<TextMesh>(panel, "PowerUpText2");
+		foreach (objectTypes type in new[] { objectTypes.inventoryMagnet, objectTypes.inventoryBurger, objectTypes.inventoryTime, objectTypes.inventoryPepper }) {
+			Button(buttonTypes.powerUpSelect, panel, "PowerUp" + type).objectType = type;
+		}
+		LevelPrefabs();
+	}
+
+	/// <summary>
+	/// What PrefabManager.prefabTable holds, as GameManager.PrepareObject reads it by object kind.
+	/// </summary>
+	static void LevelPrefabs() {
+		PlayerController player = Npc<PlayerController>("Player", objectTypes.player, objectKinds.player);
+		player.bulletType = objectTypes.coconut;
+		player.gameObject.AddComponent<CapsuleCollider>();
+		player.gameObject.AddComponent<Rigidbody>();
+		prefabs.player = player.transform;
+		prefabs.ape = Npc<UnitController>("Ape", objectTypes.ape, objectKinds.unit).transform;
+		prefabs.apeCoconut = Npc<UnitController>("ApeCoconut", objectTypes.apeCoconut, objectKinds.unit).transform;
+		prefabs.apeStick = Npc<UnitController>("ApeStick", objectTypes.apeStick, objectKinds.unit).transform;
+		prefabs.gorilla = Npc<UnitController>("Gorilla", objectTypes.gorilla, objectKinds.unit).transform;
+		prefabs.tiger = Npc<UnitController>("Tiger", objectTypes.tiger, objectKinds.unit).transform;
+		UnitController cobra = Npc<UnitController>("Cobra", objectTypes.cobra, objectKinds.unit);
+		cobra.attackType = attackTypes.ranged;
+		cobra.bulletType = objectTypes.cobraSpit;
+		prefabs.cobra = cobra.transform;
+		prefabs.crocodile = Npc<UnitController>("Crocodile", objectTypes.crocodile, objectKinds.unit).transform;
+		prefabs.panda = Npc<UnitController>("Panda", objectTypes.panda, objectKinds.unit).transform;
+		prefabs.kangaroo = Npc<UnitController>("Kangaroo", objectTypes.kangaroo, objectKinds.unit).transform;
+		prefabs.lion = Npc<UnitController>("Lion", objectTypes.lion, objectKinds.unit).transform;
+		prefabs.deer = Npc<UnitController>("Deer", objectTypes.deer, objectKinds.unit).transform;
+		prefabs.rhino = Npc<UnitController>("Rhino", objectTypes.rhino, objectKinds.unit).transform;
+		prefabs.jackAxe = Npc<EnemyController>("JackAxe", objectTypes.jackAxe, objectKinds.enemy).transform;
+		prefabs.jackSaw = Npc<EnemyController>("JackSaw", objectTypes.jackSaw, objectKinds.enemy).transform;
+		prefabs.jackAxeHelmet = Npc<EnemyController>("JackAxeHelmet", objectTypes.jackAxeHelmet, objectKinds.enemy).transform;
+		prefabs.jackSawHelmet = Npc<EnemyController>("JackSawHelmet", objectTypes.jackSawHelmet, objectKinds.enemy).transform;
+		prefabs.jackChainsaw = Npc<EnemyController>("JackChainsaw", objectTypes.jackChainsaw, objectKinds.enemy).transform;
+		prefabs.jackMedic = Npc<EnemyController>("JackMedic", objectTypes.jackMedic, objectKinds.enemy).transform;
+		prefabs.jackRifle = Ranged("JackRifle", objectTypes.jackRifle, objectTypes.bullet);
+		prefabs.jackBoss = Npc<EnemyController>("JackBoss", objectTypes.jackBoss, objectKinds.enemy).transform;
+		prefabs.jackBigAxe = Npc<EnemyController>("JackBigAxe", objectTypes.jackBigAxe, objectKinds.enemy).transform;
+		prefabs.jackTruck = Npc<EnemyController>("JackTruck", objectTypes.jackTruck, objectKinds.enemy).transform;
+		prefabs.jackRunner = Npc<EnemyController>("JackRunner", objectTypes.jackRunner, objectKinds.enemy).transform;
+		prefabs.jackParachute = Npc<EnemyController>("JackParachute", objectTypes.jackParachute, objectKinds.enemy).transform;
+		prefabs.jackDynamite = Ranged("JackDynamite", objectTypes.jackDynamite, objectTypes.dynamite);
+		prefabs.jackGun = Ranged("JackGun", objectTypes.jackGun, objectTypes.bulletGun);
+		prefabs.jackNinja = Npc<EnemyController>("JackNinja", objectTypes.jackNinja, objectKinds.enemy).transform;
+		prefabs.jackBigTruck = Npc<EnemyController>("JackBigTruck", objectTypes.jackBigTruck, objectKinds.enemy).transform;
+		prefabs.acorn = Collect("Acorn", objectTypes.acorn);
+		prefabs.banana = Collect("Banana", objectTypes.banana);
+		prefabs.meat = Collect("Meat", objectTypes.meat);
+		prefabs.meatBig = Collect("MeatBig", objectTypes.meatBig);
+		prefabs.dropMelon = Collect("DropMelon", objectTypes.inventoryMelon);
+		prefabs.dropPepper = Collect("DropPepper", objectTypes.inventoryPepper);
+		prefabs.dropMagnet = Collect("DropMagnet", objectTypes.inventoryMagnet);
+		prefabs.dropTimeTrick = Collect("DropTimeTrick", objectTypes.inventoryTime);
+		prefabs.dropBigBurger = Collect("DropBigBurger", objectTypes.inventoryBurger);
+		prefabs.dropSmallBurger = Collect("DropSmallBurger", objectTypes.burger);
+		prefabs.dropMushroom = Collect("DropMushroom", objectTypes.inventoryMushroom);
+		prefabs.dropLeaf = Collect("DropLeaf", objectTypes.leaf);
+		prefabs.bambooSticks = Action("BambooSticks", objectTypes.bambooSticks);
+		prefabs.coconuts = Action("Coconuts", objectTypes.coconuts);
+		prefabs.instantBanana = Action("InstantBanana", objectTypes.instantBanana);
+		prefabs.beeHive = Action("BeeHive", objectTypes.beeHive);
+		prefabs.beaver = Action("Beaver", objectTypes.beaver);
+		prefabs.fish = Action("Fish", objectTypes.fish);
+		prefabs.coconut = Bullet("Coconut", objectTypes.coconut);
+		prefabs.bullet = Bullet("Bullet", objectTypes.bullet);
+		prefabs.bulletGun = Bullet("BulletGun", objectTypes.bulletGun);
+		prefabs.cobraSpit = Bullet("CobraSpit", objectTypes.cobraSpit);
+		prefabs.dynamite = Bullet("Dynamite", objectTypes.dynamite);
+		prefabs.homeTree = Tree("HomeTree", "homeTree");
+		prefabs.tree = Tree("Tree", "Untagged");
+		GameObject rope = EnginePlayer.Asset("Rope");
+		RopeController ropeController = rope.AddComponent<RopeController>();
+		ropeController.pointA = Obj("PointA", rope.transform);
+		ropeController.pointA.AddComponent<Rigidbody>();
+		ropeController.pointB = Obj("PointB", rope.transform);
+		ropeController.pointB.AddComponent<Rigidbody>();
+		ropeController.line = rope.AddComponent<LineRenderer>();
+		prefabs.rope = rope.transform;
+	}
+
+	static T Npc<T>(string name, objectTypes type, objectKinds kind) where T : NpcController {
+		T npc = EnginePlayer.Asset(name).AddComponent<T>();
+		npc.objectType = type;
+		npc.objectKind = kind;
+		npc.thisActive = true;
+		return npc;
+	}
+
+	static Transform Ranged(string name, objectTypes type, objectTypes bullet) {
+		EnemyController enemy = Npc<EnemyController>(name, type, objectKinds.enemy);
+		enemy.attackType = attackTypes.ranged;
+		enemy.bulletType = bullet;
+		return enemy.transform;
+	}
+
+	static Transform Collect(string name, objectTypes type) {
+		CollectController collect = EnginePlayer.Asset(name).AddComponent<CollectController>();
+		collect.objectType = type;
+		return collect.transform;
+	}
+
+	static Transform Action(string name, objectTypes type) {
+		ActionController action = EnginePlayer.Asset(name).AddComponent<ActionController>();
+		action.objectType = type;
+		action.objectKind = objectKinds.action;
+		return action.transform;
+	}
+
+	static Transform Bullet(string name, objectTypes type) {
+		BulletController bullet = EnginePlayer.Asset(name).AddComponent<BulletController>();
+		bullet.objectType = type;
+		return bullet.transform;
+	}
+
+	static Transform Tree(string name, string tag) {
+		GameObject tree = EnginePlayer.Asset(name);
+		tree.tag = tag;
+		TreeController controller = tree.AddComponent<TreeController>();
+		controller.leftJoint = Obj("LeftJoint", tree.transform).AddComponent<FixedJoint>();
+		controller.rightJoint = Obj("RightJoint", tree.transform).AddComponent<FixedJoint>();
+		controller.trunk = Obj("Trunk", tree.transform).transform;
+		controller.trunk.gameObject.AddComponent<BoxCollider>();
+		controller.treeTrunk = new Transform[7];
+		for (int i = 0; i < 7; i++) {
+			controller.treeTrunk[i] = Obj("TreeTrunk" + i, controller.trunk).transform;
+		}
+		return tree.transform;
+	}
+}

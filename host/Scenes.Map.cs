@@ -1,0 +1,176 @@
+using UnityEngine;
+
+/// <summary>
+/// The map menu's scene objects: the map with its level spots, the windows that the map opens
+/// (upgrades, daily reward, shop, achievements, endless) and their buttons.
+/// </summary>
+static partial class Scenes {
+	static void MapMenuUI() {
+		Transform map = Obj("Map").transform;
+		prefabs.map = map;
+		prefabs.mapMenu = map;
+		Transform spots = Obj("MapButtons", map).transform;
+		prefabs.mapButtons = spots;
+		for (int level = 1; level < 67; level++) {
+			Obj("Level" + level, spots, 1).transform.localPosition = new Vector3(level % 11 * 2f - 10f, level / 11 * 1.5f - 4f, 0);
+		}
+		prefabs.mapButton = EnginePlayer.Asset("UIMapButton").transform;
+		prefabs.mapButtonTutorial = EnginePlayer.Asset("UIMapAnimalButton").transform;
+		prefabs.mapAxe = Obj("MapAxe", Obj("MapAxeParent", map).transform).transform;
+		Transform top = Obj("TopBar").transform;
+		Transform bottom = Obj("BottomBar").transform;
+		prefabs.mapMenuTopBar = Obj("MapMenuTopBar", top).transform;
+		prefabs.mapMenuBottomBar = Obj("MapMenuBottomBar", bottom).transform;
+		prefabs.mapLeafAmount = Child<TextMesh>(Obj("LeafAmount", top).transform, "MapLeafAmount");
+		prefabs.mapAcornAmount = Child<TextMesh>(Obj("AcornAmount", top).transform, "MapAcornAmount");
+		prefabs.mapBackButton = Button(buttonTypes.mainMenu, bottom, "MapBackButton");
+		prefabs.mapSettingsButton = Button(buttonTypes.settings, bottom, "MapSettingsButton");
+		prefabs.mapScoreButton = Button(buttonTypes.score, bottom, "MapScoreButton");
+		prefabs.mapAchievementButton = Button(buttonTypes.aToggle, bottom, "MapAchievementButton");
+		prefabs.mapUpgradeButton = Button(buttonTypes.upgradeWindow, bottom, "MapUpgradeButton");
+		prefabs.mapEndlessButton = Button(buttonTypes.endless, bottom, "MapEndlessButton");
+		prefabs.mapShopButton = Button(buttonTypes.sToggle, bottom, "MapShopButton");
+		prefabs.mapShopButton.sCat = Scat.i;
+		prefabs.mapAcornAmountButton = Button(buttonTypes.sToggle, top, "MapAcornAmountButton");
+		prefabs.mapAcornAmountButton.sCat = Scat.a;
+		prefabs.dailyWindowButton = Button(buttonTypes.dailyWindowToggle, bottom, "DailyWindowButton");
+		prefabs.buyUnlockMapButton = Button(buttonTypes.unlockMap, bottom, "BuyUnlockMapButton");
+		prefabs.tooltipUpgrade = AssetButton(buttonTypes.upgradeWindow, "TooltipUpgrade").transform;
+		prefabs.tooltipStartHere = AssetButton(buttonTypes.toolTipStart, "TooltipStartHere").transform;
+		prefabs.tooltipContinueHere = AssetButton(buttonTypes.toolTipContinue, "TooltipContinueHere").transform;
+		Transform tooltip = Obj("Tooltip", null, 1).transform;
+		prefabs.tooltipButtonController = Button(buttonTypes.toolTipNext, tooltip);
+		prefabs.tooltipText = Child<TextMesh>(tooltip, "TooltipText");
+		Transform tutorial = Obj("TutorialDialog", null, 1).transform;
+		prefabs.tutorialText = Child<TextMesh>(tutorial, "TutorialText");
+		prefabs.tutorialContinue = Button(buttonTypes.tutorialContinue, tutorial);
+		prefabs.tutorialRestart = Button(buttonTypes.tutorialRestart, tutorial);
+		Transform comingSoon = Obj("ComingSoon", null, 1).transform;
+		prefabs.comingSoonText = Child<TextMesh>(comingSoon, "ComingSoonText");
+		Button(buttonTypes.comingSoonClose, comingSoon);
+		Transform endless = Obj("EndlessWindow", null, 1).transform;
+		prefabs.endlessWindow = endless;
+		prefabs.endlessNotifText = Child<TextMesh>(endless, "EndlessNotifText");
+		Button(buttonTypes.endlessWindowClose, endless);
+		Transform buyMap = Obj("BuyUnlockMapWindow", null, 1).transform;
+		prefabs.buyUnlockMapItem = ShopItem(buyMap, objectTypes.mapUnlock, Scat.u);
+		prefabs.buyUnlockMapItemClose = Button(buttonTypes.closeBuyItem, buyMap);
+		UpgradeWindow();
+		DailyWindow();
+		ShopWindow();
+		AchievementWindow();
+	}
+
+	static void UpgradeWindow() {
+		Transform window = Obj("UpgradeWindow", null, 0, 500).transform;
+		prefabs.upgradeWindow = window;
+		prefabs.upgradeWindowTitle = Child<TextMesh>(window, "UpgradeWindowTitle");
+		ButtonController units = Button(buttonTypes.upgradeTab, window, "UpgradeTabUnits");
+		units.objectKind = objectKinds.unit;
+		prefabs.upgradeTabUnits = Obj("Tab", units.transform).transform;
+		ButtonController actions = Button(buttonTypes.upgradeTab, window, "UpgradeTabActions");
+		actions.objectKind = objectKinds.action;
+		prefabs.upgradeTabActions = Obj("Tab", actions.transform).transform;
+		prefabs.upgradeButtonController = Button(buttonTypes.upgrade, window, "UpgradeButton");
+		prefabs.upgradeResetButton = Button(buttonTypes.upgradeReset, window, "UpgradeResetButton");
+		prefabs.upgradeDone = Button(buttonTypes.upgradeDone, window, "UpgradeDone");
+		prefabs.sUnitBuyButton = Button(buttonTypes.upgradeUnitBuy, window, "UnitBuyButton");
+		Button(buttonTypes.upgradeLevelInfo, window);
+		Transform reset = Obj("UpgradeResetDialog", null, 1).transform;
+		prefabs.upgradeResetText = Child<TextMesh>(reset, "UpgradeResetText");
+		prefabs.upgradeResetConfirm = Button(buttonTypes.upgradeResetConfirm, reset);
+		prefabs.upgradeResetCancel = Button(buttonTypes.upgradeResetCancel, reset);
+		prefabs.upgradeResetBuy = Button(buttonTypes.upgradeResetBuy, reset);
+		prefabs.upgradeResetBuy.gameObject.SetActive(false);
+	}
+
+	static void DailyWindow() {
+		Transform window = Obj("DailyWindow", null, 0, 500).transform;
+		prefabs.dailyWindow = window;
+		prefabs.dailyTitle = Child<TextMesh>(window, "DailyTitle");
+		prefabs.dailyItemContainer = Obj("DailyItemContainer", window).transform;
+		Button(buttonTypes.dailyWindowToggle, window, "DoneButton");
+		ButtonController item = AssetButton(buttonTypes.dailyItem, "DailyItem");
+		prefabs.dailyItem = item;
+		Transform claim = Obj("DailyClaimWindow", null, 1).transform;
+		prefabs.dailyClaimWindow = claim;
+		prefabs.dailyClaimTitle = Child<TextMesh>(claim, "DailyClaimTitle");
+		prefabs.dailyAcceptButton = Button(buttonTypes.dailyAccept, claim);
+	}
+
+	static void ShopWindow() {
+		Transform window = Obj("SWindow", null, 0, 500).transform;
+		prefabs.sWindow = window;
+		prefabs.sCamera = Obj("SCamera").AddComponent<Camera>();
+		prefabs.sAAmount = Child<TextMesh>(window, "SAAmount");
+		prefabs.sCategory = Obj("SCategory", window).transform;
+		prefabs.sDoneButton = Button(buttonTypes.sToggle, window, "DoneButton");
+		Scat[] cats = { Scat.i, Scat.u, Scat.a };
+		prefabs.sTabsControllers = new ButtonController[cats.Length];
+		for (int i = 0; i < cats.Length; i++) {
+			ButtonController tab = Button(buttonTypes.sTab, window, "STab" + cats[i]);
+			tab.sCat = cats[i];
+			tab.scTransform = Obj("Catalogue" + cats[i], window).transform;
+			tab.scSliderTransform = Button(buttonTypes.sSlider, tab.scTransform, "Slider").transform;
+			tab.scContainerTransform = Obj("Container", tab.scTransform).transform;
+			tab.sCatTopText = Child<TextMesh>(tab.scTransform, "TopText");
+			tab.sCatBottomText = Child<TextMesh>(tab.scTransform, "BottomText");
+			prefabs.sTabsControllers[i] = tab;
+			for (int j = 0; j < SManager.sList.Length; j++) {
+				if ((int)SManager.sData[j]["cat"] == (int)cats[i]) {
+					ShopItem(tab.scContainerTransform, (objectTypes)SManager.sList[j], cats[i]);
+				}
+			}
+		}
+		Transform confirm = Obj("SConfirm", null, 1).transform;
+		prefabs.sConfirmText = Child<TextMesh>(confirm, "SConfirmText");
+		prefabs.sConfirmBuy = Button(buttonTypes.sConfirmBuy, confirm);
+		prefabs.sConfirmCancel = Button(buttonTypes.sConfirmCancel, confirm);
+		prefabs.sConfirmBuyAcorn = Button(buttonTypes.sConfirmBuyAcorn, confirm);
+		Transform failed = Obj("SFailed", null, 1).transform;
+		prefabs.sFailedText = Child<TextMesh>(failed, "SFailedText");
+		prefabs.sFailedRetry = Button(buttonTypes.sFailedRetry, failed);
+		Button(buttonTypes.sFailedCancel, failed);
+		Transform wait = Obj("SWait", null, 1).transform;
+		prefabs.sWaitText = Child<TextMesh>(wait, "SWaitText");
+		prefabs.sWaitCancel = Button(buttonTypes.sWaitCancel, wait);
+		Transform inventory = Obj("SInventory", window).transform;
+		prefabs.sInventory = inventory;
+	}
+
+	/// <summary>
+	/// A shop item button for one SManager.sList entry, with the texts that SetSItemText fills.
+	/// </summary>
+	static ButtonController ShopItem(Transform parent, objectTypes type, Scat cat) {
+		ButtonController item = Button(buttonTypes.sItem, parent, "SItem" + type);
+		item.objectType = type;
+		item.objectKind = cat == Scat.u && System.Array.IndexOf(DataManager.unlockList, (int)type) >= 0 ? objectKinds.sUnlock : objectKinds.special;
+		item.sCat = cat;
+		item.sd = Child<TextMesh>(item.transform, "Description");
+		item.sp = Child<TextMesh>(item.transform, "Price");
+		item.sAmount = Child<TextMesh>(item.transform, "Amount");
+		return item;
+	}
+
+	static void AchievementWindow() {
+		Transform window = Obj("AWindow", null, 0, 500).transform;
+		prefabs.aWindow = window;
+		prefabs.aCamera = Obj("ACamera").AddComponent<Camera>();
+		prefabs.aDoneButton = Button(buttonTypes.aToggle, window, "DoneButton");
+		aCategories[] cats = { aCategories.unClaimed, aCategories.claimed };
+		prefabs.aTabsControllers = new ButtonController[cats.Length];
+		for (int i = 0; i < cats.Length; i++) {
+			ButtonController tab = Button(buttonTypes.aTab, window, "ATab" + cats[i]);
+			tab.aCategory = cats[i];
+			tab.acTransform = Obj("Catalogue" + cats[i], window).transform;
+			tab.acSliderTransform = Button(buttonTypes.aSlider, tab.acTransform, "Slider").transform;
+			tab.acContainerTransform = Obj("Container", tab.acTransform).transform;
+			prefabs.aTabsControllers[i] = tab;
+		}
+		prefabs.aItem = AssetButton(buttonTypes.aItem, "AItem");
+		Transform claim = Obj("AClaimWindow", null, 1).transform;
+		prefabs.aClaimWindow = claim;
+		prefabs.aRewardText = Child<TextMesh>(claim, "ARewardText");
+		prefabs.aAcceptButton = Button(buttonTypes.aAccept, claim);
+	}
+}

@@ -1,0 +1,299 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// The scenes that the game loads, built as the engine's player would load them: each holds the
+/// project components whose singletons that scene's code reaches, and the objects and buttons
+/// that its code looks up. Art is not here: what nothing assigns is a blank placeholder.
+/// </summary>
+static partial class Scenes {
+	/// <summary>
+	/// The Unity project's script execution order: GuiManager starts after the scene's buttons,
+	/// which register with it when they wake.
+	/// </summary>
+	static readonly Dictionary<Type, int> startOrder = new Dictionary<Type, int>() {
+		{ typeof(GameManager), -30 }, { typeof(DataManager), -20 }, { typeof(PrefabManager), -10 }, { typeof(GuiManager), 100 }
+	};
+
+	static PrefabManager prefabs;
+
+	internal static void Build(string scene) {
+		EnginePlayer.startOrder = startOrder;
+		switch (scene) {
+			case "Loader":
+				BuildLoader();
+				break;
+			case "MainMenu":
+			case "MapMenu":
+			case "Level":
+			case "MovieIntro":
+				BuildGameScene(scene);
+				break;
+			default:
+				throw new ArgumentException("No scene " + scene);
+		}
+	}
+
+	static void BuildLoader() {
+		GameObject loader = Obj("Loader");
+		loader.AddComponent<Loader>();
+		loader.AddComponent<Intro>();
+		Obj("LoadingScreen").AddComponent<MeshRenderer>();
+		MainCamera();
+	}
+
+	static void MainCamera() {
+		GameObject camera = Obj("Main Camera");
+		camera.AddComponent<Camera>();
+		camera.AddComponent<CameraController>();
+	}
+
+	static void BuildGameScene(string scene) {
+		Obj("GameManager").AddComponent<GameManager>();
+		GameObject gui = Obj("GuiManager");
+		gui.AddComponent<Camera>();
+		gui.AddComponent<GuiManager>();
+		MainCamera();
+		Obj("DataManager").AddComponent<DataManager>();
+		AudioManager audio = Obj("AudioManager").AddComponent<AudioManager>();
+		audio.thisMusic = Child<AudioSource>(audio.transform, "Music");
+		audio.thisAudioSources = new AudioSource[] { Child<AudioSource>(audio.transform, "Sfx1"), Child<AudioSource>(audio.transform, "Sfx2") };
+		audio.audioCollections = new AudioCollection[0];
+		Obj("ScoreManager").AddComponent<ScoreManager>();
+		Obj("SManager").AddComponent<SManager>();
+		Obj("PurchaseManager").AddComponent<PurchaseManager>();
+		prefabs = Obj("PrefabManager").AddComponent<PrefabManager>();
+		CommonUI();
+		switch (scene) {
+			case "MainMenu":
+				MainMenuUI();
+				break;
+			case "MapMenu":
+				MapMenuUI();
+				break;
+			case "Level":
+				LevelUI();
+				break;
+			case "MovieIntro":
+				MovieIntro();
+				break;
+		}
+		FillPrefabManager();
+	}
+
+	/// <summary>
+	/// Windows and dialogs that every game scene's code may open.
+	/// </summary>
+	static void CommonUI() {
+		prefabs.loadingScreen = Obj("LoadingScreen", null, 23).transform;
+		prefabs.fadeScreen = Obj("FadeScreen", null, 1).transform;
+		Transform quit = Obj("QuitWindow", null, 1).transform;
+		prefabs.quitWindow = quit;
+		prefabs.quitWindowText = Child<TextMesh>(quit, "QuitWindowText");
+		Button(buttonTypes.quit, quit);
+		Button(buttonTypes.cancelQuit, quit);
+		// Settings, with the credits they open.
+		Transform settings = Obj("SettingsWindow", null, 0, 10).transform;
+		prefabs.settingsWindow = settings;
+		Button(buttonTypes.settings, settings, "Done");
+		Button(buttonTypes.musicToggle, settings);
+		Button(buttonTypes.sfxToggle, settings);
+		Button(buttonTypes.tooltipToggle, settings);
+		Button(buttonTypes.analyticsToggle, settings);
+		Button(buttonTypes.creditsToggle, settings, "CreditsLegal");
+		prefabs.facebookSettingsButton = Button(buttonTypes.facebookToggle, settings).transform;
+		prefabs.leaderboardSettingsButton = Button(buttonTypes.leaderboardToggle, settings).transform;
+		prefabs.googlePlayConnectButton = Button(buttonTypes.googlePlayConnect, settings).transform;
+		prefabs.amazonConnectButton = Button(buttonTypes.amazonConnect, settings).transform;
+		prefabs.googlePlayButton = Button(buttonTypes.score, settings, "GooglePlay").transform;
+		prefabs.amazonButton = Button(buttonTypes.score, settings, "Amazon").transform;
+		prefabs.settingsTitle = Child<TextMesh>(settings, "SettingsTitle");
+		prefabs.settingsText = Child<TextMesh>(settings, "SettingsText");
+		Transform credits = Obj("Credits").transform;
+		prefabs.credits = credits;
+		Button(buttonTypes.creditsToggle, credits, "Close");
+		Button(buttonTypes.zalneliaWebsite, credits);
+		Button(buttonTypes.eulaWebsite, credits);
+		Button(buttonTypes.privacyWebsite, credits);
+		credits.gameObject.SetActive(false);
+		// The rate window and the pop-up.
+		Transform rate = Obj("RateWindow", null, 1).transform;
+		prefabs.rateText = Child<TextMesh>(rate, "RateText");
+		Transform stars = Obj("Stars", rate).transform;
+		prefabs.rateStars = new ButtonController[5];
+		for (int i = 0; i < 5; i++) {
+			prefabs.rateStars[i] = Button(buttonTypes.rateStar, stars, "Star" + (i + 1));
+			prefabs.rateStars[i].rateValue = i + 1;
+		}
+		prefabs.rateSubmitYes = Button(buttonTypes.rateYes, rate);
+		prefabs.rateSubmitNo = Button(buttonTypes.rateNo, rate);
+		prefabs.rateSubmitYes.gameObject.SetActive(false);
+		prefabs.rateSubmitNo.gameObject.SetActive(false);
+		Transform popUp = Obj("PopUp", null, 1, 22).transform;
+		prefabs.popUpButton = Button(buttonTypes.PopUpAction, popUp);
+		prefabs.popUpCloseButton = Button(buttonTypes.PopUpClose, popUp);
+		prefabs.popUpFeedback = Button(buttonTypes.mailFeedback, popUp, "Feedback");
+		prefabs.newVersion = Button(buttonTypes.newVersion, popUp, "NewVersion").transform;
+	}
+
+	static void MainMenuUI() {
+		prefabs.mainMenuPlayButton = Button(buttonTypes.play, null, "PlayButton").transform;
+		Transform slots = Obj("SaveSlotWindow", null, 0, 10).transform;
+		prefabs.saveSlotWindow = slots;
+		prefabs.saveSlotTitle = Child<TextMesh>(slots, "SaveSlotTitle");
+		for (int slot = 1; slot <= 3; slot++) {
+			Button(buttonTypes.saveSlot, slots, "SaveSlot" + slot).thisSaveSlot = slot;
+		}
+		Button(buttonTypes.saveWindowClose, slots);
+		prefabs.deleteSaveSlot = AssetButton(buttonTypes.deleteSaveSlot).transform;
+		prefabs.deleteSaveSlotYes = AssetButton(buttonTypes.deleteSaveSlotYes).transform;
+		prefabs.deleteSaveSlotNo = AssetButton(buttonTypes.deleteSaveSlotNo).transform;
+		Transform confirm = Obj("SaveSlotConfirm", null, 1).transform;
+		prefabs.saveSlotConfirmText = Child<TextMesh>(confirm, "SaveSlotConfirmText");
+		prefabs.saveSlotConfirmDelete = Button(buttonTypes.saveSlotConfirmDelete, confirm);
+		prefabs.saveSlotConfirmCancel = Button(buttonTypes.saveSlotConfirmCancel, confirm);
+		prefabs.settingsButton = Button(buttonTypes.settings, null, "SettingsButton").transform;
+		prefabs.facebookButton = Button(buttonTypes.facebook, null).transform;
+		prefabs.twitterButton = Button(buttonTypes.twitter, null).transform;
+		prefabs.mailFeedbackButton = Button(buttonTypes.mailFeedback, null).transform;
+		prefabs.gamecenterButton = Button(buttonTypes.gamecenterToggle, null).transform;
+		Transform question = Obj("FacebookQuestion", null, 1).transform;
+		prefabs.facebookQuestion = question;
+		prefabs.facebookQuestionYes = Button(buttonTypes.facebookQuesionYes, question).transform;
+		prefabs.facebookQuestionNo = Button(buttonTypes.facebookQuestionNo, question).transform;
+		prefabs.facebookShare = Button(buttonTypes.facebookShare, null).transform;
+		Button(buttonTypes.twitterShare, prefabs.facebookShare.parent);
+	}
+
+	static void MovieIntro() {
+		MovieController movie = Obj("Movie").AddComponent<MovieController>();
+		movie.thisTransform = movie.transform;
+		foreach (FieldInfo field in typeof(MovieController).GetFields()) {
+			if (field.GetValue(movie) == null) {
+				field.SetValue(movie, Obj(field.Name, movie.transform).transform);
+			}
+		}
+		movie.skipButton = Button(buttonTypes.movieSkip, movie.transform, "SkipButton").transform;
+	}
+
+	// ----- building blocks -----
+
+	/// <summary>
+	/// A blank scene object; its missing children and engine components are made when asked.
+	/// </summary>
+	internal static GameObject Obj(string name, Transform parent = null, int layer = 0, float y = 0) {
+		GameObject obj = EnginePlayer.Placeholder(name);
+		obj.layer = layer;
+		if (parent != null) {
+			obj.transform.parent = parent;
+		}
+		obj.transform.localPosition = new Vector3(0, y, 0);
+		return obj;
+	}
+
+	internal static T Child<T>(Transform parent, string name) where T : Component {
+		return Obj(name, parent, parent == null ? 0 : parent.gameObject.layer).AddComponent<T>();
+	}
+
+	/// <summary>
+	/// A button as the inspector sets one up: its type, a mesh and a text as children.
+	/// </summary>
+	internal static ButtonController Button(buttonTypes type, Transform parent, string name = null) {
+		GameObject obj = Obj(name ?? type.ToString(), parent, parent == null ? 25 : parent.gameObject.layer);
+		return Dress(obj.AddComponent<ButtonController>(), type);
+	}
+
+	static ButtonController Dress(ButtonController button, buttonTypes type) {
+		button.buttonType = type;
+		button.thisMesh = Child<MeshFilter>(button.transform, "Mesh");
+		button.thisMesh2 = Child<MeshFilter>(button.transform, "Mesh2");
+		button.textMesh = Child<TextMesh>(button.transform, "Text");
+		button.textMesh2 = Child<TextMesh>(button.transform, "Text2");
+		return button;
+	}
+
+	/// <summary>
+	/// A prefab (an asset, not in the scene) that is a button of the given type.
+	/// </summary>
+	internal static ButtonController AssetButton(buttonTypes type, string name = null) {
+		GameObject obj = EnginePlayer.Asset(name ?? type.ToString());
+		obj.layer = 25;
+		return Dress(obj.AddComponent<ButtonController>(), type);
+	}
+
+	/// <summary>
+	/// What the scene leaves unassigned in PrefabManager gets a blank placeholder named after the
+	/// field: a prefab for what the code instantiates, else a scene object. Arrays get the length
+	/// the code reads.
+	/// </summary>
+	static void FillPrefabManager() {
+		foreach (FieldInfo field in typeof(PrefabManager).GetFields(BindingFlags.Public | BindingFlags.Instance)) {
+			Type type = field.FieldType;
+			if (type.IsArray) {
+				if (field.GetValue(prefabs) == null) {
+					Type element = type.GetElementType();
+					int length = arrayLengths.TryGetValue(field.Name, out int n) ? n : 0;
+					Array array = Array.CreateInstance(element, length);
+					for (int i = 0; i < length; i++) {
+						array.SetValue(Blank(element, field.Name + i, assets.Contains(field.Name)), i);
+					}
+					field.SetValue(prefabs, array);
+				}
+			} else if (typeof(UnityEngine.Object).IsAssignableFrom(type) && field.GetValue(prefabs) == null) {
+				field.SetValue(prefabs, Blank(type, field.Name, assets.Contains(field.Name)));
+			}
+		}
+	}
+
+	internal static object Blank(Type type, string name, bool asset) {
+		if (typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject)) {
+			GameObject obj = asset ? EnginePlayer.Asset(name) : Obj(name, prefabs.transform);
+			if (type == typeof(GameObject)) {
+				return obj;
+			}
+			if (type == typeof(Transform)) {
+				return obj.transform;
+			}
+			Component component = obj.AddComponent(type);
+			if (component is ButtonController button) {
+				Dress(button, buttonTypes.unitSelect);
+			}
+			return component;
+		}
+		UnityEngine.Object blank = (UnityEngine.Object)Activator.CreateInstance(type, true);
+		blank.name = name;
+		return blank;
+	}
+
+	static readonly Dictionary<string, int> arrayLengths = new Dictionary<string, int>() {
+		{ "aIcons", 13 }, { "sInventoryIcons", 6 }, { "sInventoryAmounts", 6 }, { "powerUpTimer", 4 }, { "unitMaterialFade", 7 }
+	};
+
+	/// <summary>
+	/// PrefabManager's prefabs: the fields that the code instantiates.
+	/// </summary>
+	static readonly HashSet<string> assets = new HashSet<string>() {
+		"lockedIcon", "bottomBar", "tooltipStartHere", "hpBar", "unitButtonEmpty", "topBar", "tooltipUpgrade", "selectWindow",
+		"mapButtonItem", "mapButtonAnimal", "mapButton", "levelContinueBar", "grassLine", "buySlotButton", "background", "x3",
+		"upgradeArrow", "unlockWindow", "unitSlotMesh", "truckSmoke", "tree", "tooltipPath", "tooltipContinueHere", "timerIcon",
+		"systemTracker", "stunEffect", "stopSign", "smallShadow", "rope", "playerHpBar", "playerGround", "pauseButton",
+		"mapButtonTutorialDone", "mapButtonTutorial", "mapButtonItemGrey", "mapButtonGrey", "mapButtonDone75", "mapButtonDone50",
+		"mapButtonDone25", "mapButtonAnimalGrey", "lumberTruck", "levelTimer", "iconLeaf", "homeTree", "fontTitle", "fontNumber",
+		"fontNormal", "fontBold", "fontArial", "fadeTimer", "factoryBigMesh", "endlessTimer", "endlessButtonMesh", "deleteSaveSlotYes",
+		"deleteSaveSlotNo", "deleteSaveSlot", "dailyItem", "consumeMushroomButton", "consumeMelonButton", "checkButton", "ItemSlide",
+		"defaultButton", "defaultButtonLarge", "iconAcorn", "iconAcornMedium", "iconMelon", "iconPepper", "iconMagnet", "iconTimeTrick",
+		"iconBurger", "iconMushroom", "aIcons", "aItem", "ropeGround",
+		"unitButtonPlayer", "unitButtonApe", "unitButtonGorilla", "unitButtonTiger", "unitButtonCobra", "unitButtonCrocodile",
+		"unitButtonPanda", "unitButtonKangaroo", "unitButtonLion", "unitButtonDeer", "unitButtonRhino",
+		"actionButtonCoconutBoost", "actionButtonCoconuts", "actionButtonInstantBanana", "actionButtonPlayerBig",
+		"actionButtonBambooSticks", "actionButtonBeeHive", "actionButtonBeaver", "actionButtonFish",
+		"player", "ape", "apeCoconut", "apeStick", "gorilla", "tiger", "cobra", "crocodile", "panda", "kangaroo", "lion", "deer", "rhino",
+		"bambooSticks", "coconuts", "instantBanana", "playerBig", "beeHive", "beaver", "fish", "coconut",
+		"banana", "meat", "meatBig", "acorn", "dropMelon", "dropPepper", "dropMagnet", "dropTimeTrick", "dropBigBurger", "dropSmallBurger",
+		"dropMushroom", "dropLeaf", "jackAxe", "jackSaw", "jackAxeHelmet", "jackSawHelmet", "jackChainsaw", "jackMedic", "jackRifle",
+		"jackBoss", "jackBigAxe", "jackTruck", "jackRunner", "jackParachute", "jackDynamite", "jackGun", "jackNinja", "jackBigTruck",
+		"bullet", "bulletGun", "cobraSpit", "dynamite", "acornLarge", "cage", "bag"
+	};
+}
