@@ -177,6 +177,7 @@ static partial class Scenes {
 		for (int i = 0; i < 7; i++) {
 			controller.treeTrunk[i] = Obj("TreeTrunk" + i, controller.trunk).transform;
 		}
+		Children(controller);
 		return tree.transform;
 	}
 }

@@ -20,6 +20,7 @@ static partial class Scenes {
 	static PrefabManager prefabs;
 
 	internal static void Build(string scene) {
+		Debug.Log("Scene " + scene);
 		EnginePlayer.startOrder = startOrder;
 		switch (scene) {
 			case "Loader":
@@ -169,13 +170,8 @@ static partial class Scenes {
 
 	static void MovieIntro() {
 		MovieController movie = Obj("Movie").AddComponent<MovieController>();
-		movie.thisTransform = movie.transform;
-		foreach (FieldInfo field in typeof(MovieController).GetFields()) {
-			if (field.GetValue(movie) == null) {
-				field.SetValue(movie, Obj(field.Name, movie.transform).transform);
-			}
-		}
 		movie.skipButton = Button(buttonTypes.movieSkip, movie.transform, "SkipButton").transform;
+		Children(movie);
 	}
 
 	// ----- building blocks -----
@@ -191,6 +187,18 @@ static partial class Scenes {
 		}
 		obj.transform.localPosition = new Vector3(0, y, 0);
 		return obj;
+	}
+
+	/// <summary>
+	/// Gives a component's unassigned Transform fields its own transform (thisTransform) or a
+	/// blank child named after the field, so that copies of it keep their parts.
+	/// </summary>
+	internal static void Children(Component component) {
+		foreach (FieldInfo field in component.GetType().GetFields()) {
+			if (field.FieldType == typeof(Transform) && field.GetValue(component) == null) {
+				field.SetValue(component, field.Name == "thisTransform" ? component.transform : Obj(field.Name, component.transform).transform);
+			}
+		}
 	}
 
 	internal static T Child<T>(Transform parent, string name) where T : Component {
