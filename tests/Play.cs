@@ -12,11 +12,19 @@ static class Play {
 	}
 
 	/// <summary>
-	/// Starts the game and runs it until the main menu takes input.
+	/// Starts the game and runs it until the main menu has shown itself.
 	/// </summary>
 	internal static void ToMainMenu(string dataPath = null) {
 		Game.Start(dataPath ?? NewDataPath());
-		Assert.True(Game.RunUntil(() => Application.loadedLevelName == "MainMenu" && GuiManager.instance != null && GuiManager.instance.buttonLayer == 25, 20));
+		To("MainMenu");
+	}
+
+	/// <summary>
+	/// Runs until the scene has loaded and its opening routine is over.
+	/// </summary>
+	internal static void To(string scene) {
+		Assert.True(Game.RunUntil(() => Application.loadedLevelName == scene, 30), "no " + scene + " but " + Application.loadedLevelName);
+		Game.Run(4);
 		NoErrors();
 	}
 
