@@ -891,7 +891,7 @@ public class ButtonController : MonoBehaviour {
               } else {
                 // show the text in the summary window back button, that tells the player not to lose his progress
                 if (DataManager.instance.variablesforSaving.saveSlot2["active"][0] == 0 &&
-                    DataManager.instance.variablesforSaving.saveSlot2["active"][0] == 0) {
+                    DataManager.instance.variablesforSaving.saveSlot3["active"][0] == 0) {
                   sCatTopText.text = "";
                 } else {
                   sCatTopText.text = TextManager.GetText("store top text");
