@@ -27,10 +27,12 @@ static class Fresh
 	}
 
 	/// <summary>
-	/// Runs body (a lambda that captures nothing) in a fresh context.
+	/// Runs body (a lambda that captures nothing) in a fresh context, with the game's files in
+	/// dataPath (a new folder if none): running it again on the same folder restarts the game.
 	/// </summary>
-	public static void Run(Action body)
+	public static void Run(Action body, string dataPath = null)
 	{
+		Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath ?? Play.NewDataPath());
 		var context = new Context();
 		try {
 			var type = context.LoadFromAssemblyName(new AssemblyName("Tests")).GetType(body.Method.DeclaringType.FullName);

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -12,10 +13,10 @@ static class Play {
 	}
 
 	/// <summary>
-	/// Starts the game and runs it until the main menu has shown itself.
+	/// Starts the game on the test's data folder and runs it until the main menu has shown itself.
 	/// </summary>
 	internal static void ToMainMenu(string dataPath = null) {
-		Game.Start(dataPath ?? NewDataPath());
+		Game.Start(dataPath ?? Environment.GetEnvironmentVariable("GAME_DATA_PATH"));
 		To("MainMenu");
 	}
 
