@@ -1,4 +1,4 @@
-// Stands in for the game's missing AchievementManager: the achievement list and data, the statuses DataManager saves, and the checks that make entries claimable.
+// The achievement list and data, the statuses DataManager saves, and the checks that make entries claimable.
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Stands in for the game's missing spawn tables: rows of {seconds after the previous row, enemy objectType}, -1 = wave message, -2 = final wave message.
+// Spawn tables: rows of {seconds after the previous row, enemy objectType}, -1 = wave message, -2 = final wave message.
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,4 +1,4 @@
-// Stands in for the game's missing text table: every UI text the code asks for, in English and Chinese, by key.
+// The game's texts by key, in English and Chinese.
 using UnityEngine;
 using System.Collections.Generic;
 
