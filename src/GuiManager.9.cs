@@ -420,15 +420,11 @@ public partial class GuiManager : MonoBehaviour
                 dragLayer = 30;
             }
 
-            // Outside debug mode the save-slot window does not run the show animation here. It
-            // only starts SetSaveSlot, for Chinese or when slots 2 and 3 are both inactive. No
-            // back action is set on this path.
-            if (window == PrefabManager.instance.saveSlotWindow && !Loader.debugMode)
+            // Outside debug mode the save-slot window is skipped for Chinese or when slots 2 and 3
+            // are both inactive: SetSaveSlot(1) starts at once and no back action is set.
+            if (window == PrefabManager.instance.saveSlotWindow && !Loader.debugMode && (DataManager.language == languages.cn || (DataManager.instance.variablesforSaving.saveSlot2["active"][0] == 0 && DataManager.instance.variablesforSaving.saveSlot3["active"][0] == 0)))
             {
-                if (DataManager.language == languages.cn || (DataManager.instance.variablesforSaving.saveSlot2["active"][0] == 0 && DataManager.instance.variablesforSaving.saveSlot3["active"][0] == 0))
-                {
-                    StartCoroutine(SetSaveSlot(1));
-                }
+                StartCoroutine(SetSaveSlot(1));
             }
             else
             {
