@@ -97,6 +97,7 @@ static partial class Scenes {
 		Button(buttonTypes.cancelQuit, quit);
 		// Settings, with the credits they open.
 		Transform settings = Obj("SettingsWindow", null, 0, 10).transform;
+		SmallWindow(settings);
 		prefabs.settingsWindow = settings;
 		Button(buttonTypes.settings, settings, "Done");
 		Button(buttonTypes.musicToggle, settings);
@@ -142,6 +143,7 @@ static partial class Scenes {
 	static void MainMenuUI() {
 		prefabs.mainMenuPlayButton = Button(buttonTypes.play, null, "PlayButton").transform;
 		Transform slots = Obj("SaveSlotWindow", null, 0, 10).transform;
+		SmallWindow(slots);
 		prefabs.saveSlotWindow = slots;
 		prefabs.saveSlotTitle = Child<TextMesh>(slots, "SaveSlotTitle");
 		for (int slot = 1; slot <= 3; slot++) {
@@ -199,6 +201,20 @@ static partial class Scenes {
 				field.SetValue(component, field.Name == "thisTransform" ? component.transform : Obj(field.Name, component.transform).transform);
 			}
 		}
+	}
+
+	/// <summary>
+	/// A window that GuiManager.ToggleSmallWindow opens and closes: closed at y 10, its show clip
+	/// brings it down to 0 and its hide clip back up.
+	/// </summary>
+	static void SmallWindow(Transform window) {
+		Animation animation = window.animation;
+		AnimationClip show = new AnimationClip();
+		show.SetCurve("", typeof(Transform), "localPosition.y", AnimationCurve.Linear(0, 10, 0.5f, 0));
+		animation.AddClip(show, "SmallWindowShow");
+		AnimationClip hide = new AnimationClip();
+		hide.SetCurve("", typeof(Transform), "localPosition.y", AnimationCurve.Linear(0, 0, 0.5f, 10));
+		animation.AddClip(hide, "SmallWindowHide");
 	}
 
 	internal static T Child<T>(Transform parent, string name) where T : Component {

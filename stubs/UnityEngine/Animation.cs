@@ -1,4 +1,5 @@
-// Part of the stand-in for the Unity 4.x engine (not available here): Animation and its states, which keep and advance their times; nothing moves.
+// Part of the stand-in for the Unity 4.x engine (not available here): Animation and its states, which keep and advance their times; only a clip's local position curves move anything.
+using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -10,10 +11,41 @@ namespace UnityEngine
 		public static implicit operator bool(TrackedReference o) { return !ReferenceEquals(o, null); }
 	}
 
+	/// <summary>A straight line from its first key to its last.</summary>
+	public class AnimationCurve
+	{
+		float m_TimeStart, m_ValueStart, m_TimeEnd, m_ValueEnd;
+
+		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+		{
+			return new AnimationCurve { m_TimeStart = timeStart, m_ValueStart = valueStart, m_TimeEnd = timeEnd, m_ValueEnd = valueEnd };
+		}
+
+		internal float end { get { return m_TimeEnd; } }
+
+		public float Evaluate(float time)
+		{
+			float t = m_TimeEnd > m_TimeStart ? (time - m_TimeStart) / (m_TimeEnd - m_TimeStart) : 1f;
+			return m_ValueStart + (m_ValueEnd - m_ValueStart) * Math.Max(0f, Math.Min(1f, t));
+		}
+	}
+
 	public class AnimationClip : Object
 	{
-		/// <summary>Seconds; a blank clip lasts 1 s.</summary>
+		/// <summary>Seconds; a blank clip lasts 1 s, one with curves as long as its last key.</summary>
 		public float length { get; set; } = 1f;
+
+		internal readonly Dictionary<string, AnimationCurve> curves = new Dictionary<string, AnimationCurve>();
+
+		/// <summary>Only the animated object's own "localPosition.x/y/z" are kept.</summary>
+		public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
+		{
+			if (relativePath == "" && type == typeof(Transform) && propertyName.StartsWith("localPosition."))
+			{
+				curves[propertyName] = curve;
+				length = curve.end;
+			}
+		}
 	}
 
 	public enum AnimationCullingType
@@ -142,9 +174,30 @@ namespace UnityEngine
 				if (!s.enabled)
 					continue;
 				s.time += dt * s.speed;
-				if (s.time >= s.length || s.time < 0f)
+				bool end = s.time >= s.length || s.time < 0f;
+				Pose(s.clip, end ? (s.time < 0f ? 0f : s.length) : s.time);
+				if (end)
 					Halt(s);
 			}
+		}
+
+		/// <summary>Sets the local position that the clip's curves give at time.</summary>
+		void Pose(AnimationClip clip, float time)
+		{
+			if (clip == null || clip.curves.Count == 0)
+				return;
+			Vector3 p = transform.localPosition;
+			foreach (KeyValuePair<string, AnimationCurve> c in clip.curves)
+			{
+				float v = c.Value.Evaluate(time);
+				switch (c.Key)
+				{
+					case "localPosition.x": p.x = v; break;
+					case "localPosition.y": p.y = v; break;
+					case "localPosition.z": p.z = v; break;
+				}
+			}
+			transform.localPosition = p;
 		}
 
 		internal override void Copied()
