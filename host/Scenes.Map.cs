@@ -26,8 +26,8 @@ static partial class Scenes {
 		prefabs.mapBackButton = Button(buttonTypes.mainMenu, bottom, "MapBackButton");
 		prefabs.mapSettingsButton = Button(buttonTypes.settings, bottom, "MapSettingsButton");
 		prefabs.mapScoreButton = Button(buttonTypes.score, bottom, "MapScoreButton");
-		prefabs.mapAchievementButton = Button(buttonTypes.aToggle, bottom, "MapAchievementButton");
-		prefabs.mapUpgradeButton = Button(buttonTypes.upgradeWindow, bottom, "MapUpgradeButton");
+		prefabs.mapAchievementButton = Notif(Button(buttonTypes.aToggle, bottom, "MapAchievementButton"));
+		prefabs.mapUpgradeButton = Notif(Button(buttonTypes.upgradeWindow, bottom, "MapUpgradeButton"));
 		prefabs.mapEndlessButton = Button(buttonTypes.endless, bottom, "MapEndlessButton");
 		prefabs.mapShopButton = Button(buttonTypes.sToggle, bottom, "MapShopButton");
 		prefabs.mapShopButton.sCat = Scat.i;
@@ -59,6 +59,15 @@ static partial class Scenes {
 		DailyWindow();
 		ShopWindow();
 		AchievementWindow();
+	}
+
+	/// <summary>
+	/// A map button's badge: the bubble and the count in it.
+	/// </summary>
+	static ButtonController Notif(ButtonController button) {
+		button.notif = Obj("Notif", button.transform, button.gameObject.layer).transform;
+		button.notifText = Child<TextMesh>(button.notif, "NotifText");
+		return button;
 	}
 
 	static void UpgradeWindow() {
@@ -143,12 +152,19 @@ static partial class Scenes {
 	/// </summary>
 	static ButtonController ShopItem(Transform parent, objectTypes type, Scat cat) {
 		ButtonController item = Button(buttonTypes.sItem, parent, "SItem" + type);
+		item.transform.localPosition = new Vector3((parent.childCount - 1) * 2.6f, 0, 0);
+		item.gameObject.AddComponent<BoxCollider>();
 		item.objectType = type;
 		item.objectKind = cat == Scat.u && System.Array.IndexOf(DataManager.unlockList, (int)type) >= 0 ? objectKinds.sUnlock : objectKinds.special;
 		item.sCat = cat;
 		item.sd = Child<TextMesh>(item.transform, "Description");
 		item.sp = Child<TextMesh>(item.transform, "Price");
 		item.sAmount = Child<TextMesh>(item.transform, "Amount");
+		item.saleIcon = Obj("SaleIcon", item.transform, item.gameObject.layer).transform;
+		item.saleIcon.gameObject.SetActive(false);
+		for (int i = 0; i < item.stars.Length; i++) {
+			item.stars[i] = Obj("Star" + i, item.transform, item.gameObject.layer).transform;
+		}
 		return item;
 	}
 
@@ -168,6 +184,7 @@ static partial class Scenes {
 			prefabs.aTabsControllers[i] = tab;
 		}
 		prefabs.aItem = AssetButton(buttonTypes.aItem, "AItem");
+		prefabs.aItem.gameObject.AddComponent<BoxCollider>();
 		Transform claim = Obj("AClaimWindow", null, 1).transform;
 		prefabs.aClaimWindow = claim;
 		prefabs.aRewardText = Child<TextMesh>(claim, "ARewardText");

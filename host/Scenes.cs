@@ -54,6 +54,8 @@ static partial class Scenes {
 	static void BuildGameScene(string scene) {
 		Obj("GameManager").AddComponent<GameManager>();
 		GameObject gui = Obj("GuiManager");
+		// The UI camera stands before the UI it looks at (z 0), as touches are cast from it.
+		gui.transform.position = new Vector3(0, 0, -10);
 		gui.AddComponent<Camera>();
 		gui.AddComponent<GuiManager>();
 		MainCamera();

@@ -959,9 +959,9 @@ public class ButtonController : MonoBehaviour {
             }
           }
         }
-        // Only items in category i are bought directly. Unlocks and acorns go through a
-        // confirmation window first.
-        if (sCat == Scat.i) {
+        // Only acorn packs (category a) are bought directly from the store. Items and unlocks go
+        // through a confirmation window first.
+        if (sCat == Scat.a) {
           // check if there is any sale on
           if (SManager.sale > 0) {
             CheckSale();
@@ -971,7 +971,7 @@ public class ButtonController : MonoBehaviour {
             SManager.B((int)objectType);
           };
         } else {
-          // if this is an unlock or acorn Sitem action it to buy opan open the confirm window
+          // if this is an item or unlock Sitem action it to buy opan open the confirm window
           onReleaseProcedure += delegate {
             GuiManager.instance.ToggleSConfirmWindow(true, this, (int)objectKind, (int)objectType);
           };
