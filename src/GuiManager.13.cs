@@ -555,8 +555,10 @@ public partial class GuiManager : MonoBehaviour
     		GameManager.SetLayer(aItem.transform, (int) layerTypes.hidden);
     			
 			int aIndex = GameManager.IndexOfInt(AchievementManager.achievementList, aItem.aType);
+			// Only a ready entry pays; aClaim below marks it complete.
 			if(AchievementManager.achievementDataList.Length > aIndex
-			&& AchievementManager.achievementDataList[aIndex] != null)
+			&& AchievementManager.achievementDataList[aIndex] != null
+			&& AchievementManager.achievementStatus[aIndex] == AchievementManager.aSTATUS_READY)
 			{
 				int[] rewards = (int[]) AchievementManager.achievementDataList[aIndex]["reward"];
 				int[] amounts = (int[]) AchievementManager.achievementDataList[aIndex]["amount"];
