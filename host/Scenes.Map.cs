@@ -6,7 +6,11 @@ using UnityEngine;
 /// </summary>
 static partial class Scenes {
 	static void MapMenuUI() {
-		Transform map = Obj("Map").transform;
+		// The map is what a touch on the drag layer (27) takes hold of (GuiManager.DetectTouch); it
+		// lies behind the windows and bars.
+		Transform map = Obj("Map", null, 27).transform;
+		map.position = new Vector3(0, 0, 1);
+		map.gameObject.AddComponent<BoxCollider>().size = new Vector3(40, 24, 1);
 		prefabs.map = map;
 		prefabs.mapMenu = map;
 		Transform spots = Obj("MapButtons", map).transform;
@@ -35,6 +39,11 @@ static partial class Scenes {
 		prefabs.mapAcornAmountButton.sCat = Scat.a;
 		prefabs.dailyWindowButton = Button(buttonTypes.dailyWindowToggle, bottom, "DailyWindowButton");
 		prefabs.buyUnlockMapButton = Button(buttonTypes.unlockMap, bottom, "BuyUnlockMapButton");
+		Notif(prefabs.dailyWindowButton);
+		Notif(prefabs.mapUpgradeButton);
+		Notif(prefabs.mapAchievementButton);
+		Button(buttonTypes.mapDebug, bottom);
+		Button(buttonTypes.mapNumbers, bottom);
 		prefabs.tooltipUpgrade = AssetButton(buttonTypes.upgradeWindow, "TooltipUpgrade").transform;
 		prefabs.tooltipStartHere = AssetButton(buttonTypes.toolTipStart, "TooltipStartHere").transform;
 		prefabs.tooltipContinueHere = AssetButton(buttonTypes.toolTipContinue, "TooltipContinueHere").transform;
@@ -59,6 +68,14 @@ static partial class Scenes {
 		DailyWindow();
 		ShopWindow();
 		AchievementWindow();
+	}
+
+	/// <summary>
+	/// The notification bubble of a map button, with its text.
+	/// </summary>
+	static void Notif(ButtonController button) {
+		button.notif = Obj("Notif", button.transform, button.gameObject.layer).transform;
+		button.notifText = Child<TextMesh>(button.notif, "NotifText");
 	}
 
 	static void UpgradeWindow() {
@@ -149,6 +166,12 @@ static partial class Scenes {
 		item.sd = Child<TextMesh>(item.transform, "Description");
 		item.sp = Child<TextMesh>(item.transform, "Price");
 		item.sAmount = Child<TextMesh>(item.transform, "Amount");
+		// An animal's item shows the stars bought for it (sItemActiveCheck).
+		if (System.Array.IndexOf(DataManager.unitList, (int)type) >= 0) {
+			for (int i = 0; i < item.stars.Length; i++) {
+				item.stars[i] = Obj("Star" + (i + 1), item.transform, item.gameObject.layer).transform;
+			}
+		}
 		return item;
 	}
 
