@@ -190,7 +190,10 @@ static partial class Scenes {
 			tab.acContainerTransform = Obj("Container", tab.acTransform).transform;
 			prefabs.aTabsControllers[i] = tab;
 		}
-		prefabs.aItem = AssetButton(buttonTypes.aItem, "AItem");
+		ButtonController item = AssetButton(buttonTypes.aItem, "AItem");
+		item.aClaimButton = Obj("AClaimButton", item.transform, 25).transform;
+		item.aClaimButtonText = Child<TextMesh>(item.aClaimButton, "AClaimButtonText");
+		prefabs.aItem = item;
 		Transform claim = Obj("AClaimWindow", null, 1).transform;
 		prefabs.aClaimWindow = claim;
 		prefabs.aRewardText = Child<TextMesh>(claim, "ARewardText");
