@@ -6,7 +6,11 @@ using UnityEngine;
 /// </summary>
 static partial class Scenes {
 	static void MapMenuUI() {
-		Transform map = Obj("Map").transform;
+		// The map is what a touch on the drag layer (27) takes hold of (GuiManager.DetectTouch); it
+		// lies behind the windows and bars.
+		Transform map = Obj("Map", null, 27).transform;
+		map.position = new Vector3(0, 0, 1);
+		map.gameObject.AddComponent<BoxCollider>().size = new Vector3(40, 24, 1);
 		prefabs.map = map;
 		prefabs.mapMenu = map;
 		Transform spots = Obj("MapButtons", map).transform;
@@ -35,6 +39,9 @@ static partial class Scenes {
 		prefabs.mapAcornAmountButton.sCat = Scat.a;
 		prefabs.dailyWindowButton = Button(buttonTypes.dailyWindowToggle, bottom, "DailyWindowButton");
 		prefabs.buyUnlockMapButton = Button(buttonTypes.unlockMap, bottom, "BuyUnlockMapButton");
+		Notif(prefabs.dailyWindowButton);
+		Button(buttonTypes.mapDebug, bottom);
+		Button(buttonTypes.mapNumbers, bottom);
 		prefabs.tooltipUpgrade = AssetButton(buttonTypes.upgradeWindow, "TooltipUpgrade").transform;
 		prefabs.tooltipStartHere = AssetButton(buttonTypes.toolTipStart, "TooltipStartHere").transform;
 		prefabs.tooltipContinueHere = AssetButton(buttonTypes.toolTipContinue, "TooltipContinueHere").transform;
@@ -183,8 +190,12 @@ static partial class Scenes {
 			tab.acContainerTransform = Obj("Container", tab.acTransform).transform;
 			prefabs.aTabsControllers[i] = tab;
 		}
-		prefabs.aItem = AssetButton(buttonTypes.aItem, "AItem");
-		prefabs.aItem.gameObject.AddComponent<BoxCollider>();
+		ButtonController item = AssetButton(buttonTypes.aItem, "AItem");
+		// aStatusCheck shows and hides the claim button's holder, not the item.
+		item.aClaimButton = Obj("AClaimButton", Obj("AClaim", item.transform, 25).transform, 25).transform;
+		item.aClaimButtonText = Child<TextMesh>(item.aClaimButton, "AClaimButtonText");
+		item.gameObject.AddComponent<BoxCollider>();
+		prefabs.aItem = item;
 		Transform claim = Obj("AClaimWindow", null, 1).transform;
 		prefabs.aClaimWindow = claim;
 		prefabs.aRewardText = Child<TextMesh>(claim, "ARewardText");
