@@ -1,4 +1,4 @@
-// Part of the stand-in for the Unity 4.x engine (not available here): Physics queries against collider bounds, colliders, Rigidbody motion and joints (no collision response).
+// Part of the stand-in for the Unity 4.x engine (not available here): Physics queries against collider bounds, colliders, Rigidbody motion (a falling body lands on what is below it) and joints.
 using System;
 using System.Collections.Generic;
 
@@ -238,9 +238,31 @@ namespace UnityEngine
 				v.y = 0f;
 			if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0)
 				v.z = 0f;
-			m_Velocity = v;
+			Collider own = v.y < 0f ? EnginePlayer.colliders.Find(c => c.gameObject == gameObject) : null;
+			Bounds before = own != null ? own.bounds : default(Bounds);
 			if (v.x != 0f || v.y != 0f || v.z != 0f)
 				transform.position += v * dt;
+			if (own != null)
+				Land(own, before, ref v);
+			m_Velocity = v;
+		}
+
+		/// <summary>A falling body comes to rest on the top of a collider that it was above before the step.</summary>
+		void Land(Collider own, Bounds before, ref Vector3 v)
+		{
+			Bounds after = own.bounds;
+			foreach (Collider c in EnginePlayer.colliders)
+			{
+				if (c == own || c.destroyed || !c.enabled || !c.gameObject.activeInHierarchy)
+					continue;
+				Bounds b = c.bounds;
+				if (before.min.y >= b.max.y && after.min.y < b.max.y && after.max.x > b.min.x && after.min.x < b.max.x)
+				{
+					transform.position += new Vector3(0f, b.max.y - after.min.y, 0f);
+					v.y = 0f;
+					return;
+				}
+			}
 		}
 	}
 
