@@ -13,8 +13,15 @@ static partial class Scenes {
 		Button(buttonTypes.pauseMapMenu, pause);
 		Button(buttonTypes.pauseRestart, pause);
 		pause.gameObject.SetActive(false);
-		prefabs.victoryWindow = Obj("VictoryWindow", null, 1).transform;
-		prefabs.defeatWindow = Obj("DefeatWindow", null, 1).transform;
+		// The results: both windows in one frame, with the rows of the amounts they share.
+		Transform gameOver = Obj("GameOverWindow", null, 1).transform;
+		prefabs.victoryWindow = Obj("VictoryWindow", gameOver, 1).transform;
+		prefabs.defeatWindow = Obj("DefeatWindow", gameOver, 1).transform;
+		prefabs.collectedAmountText = Child<TextMesh>(Obj("Collected", gameOver, 1).transform, "CollectedAmountText");
+		prefabs.jacksWhackedAmountText = Child<TextMesh>(Obj("JacksWhacked", gameOver, 1).transform, "JacksWhackedAmountText");
+		prefabs.treesSavedAmountText = Child<TextMesh>(Obj("TreesSaved", gameOver, 1).transform, "TreesSavedAmountText");
+		prefabs.timeAmountText = Child<TextMesh>(Obj("Time", gameOver, 1).transform, "TimeAmountText");
+		prefabs.acornAwardText = Child<TextMesh>(gameOver, "AcornAwardText");
 		Button(buttonTypes.gameOverSkip, prefabs.victoryWindow);
 		Button(buttonTypes.gameOverSkip, prefabs.defeatWindow);
 		prefabs.victoryButton = Button(buttonTypes.victoryButton, null, "VictoryButton");
@@ -53,6 +60,11 @@ static partial class Scenes {
 		foreach (objectTypes type in new[] { objectTypes.inventoryMagnet, objectTypes.inventoryBurger, objectTypes.inventoryTime, objectTypes.inventoryPepper }) {
 			Button(buttonTypes.powerUpSelect, panel, "PowerUp" + type).objectType = type;
 		}
+		// The unlock shown after a first win: the cage to tap and the way back to the map.
+		Transform unlock = EnginePlayer.Asset("UnlockWindow").transform;
+		prefabs.unlockWindow = unlock;
+		Button(buttonTypes.unlockObject, unlock);
+		Button(buttonTypes.levelContinue, unlock);
 		LevelPrefabs();
 	}
 
@@ -121,6 +133,11 @@ static partial class Scenes {
 		prefabs.dynamite = Bullet("Dynamite", objectTypes.dynamite);
 		prefabs.homeTree = Tree("HomeTree", "homeTree");
 		prefabs.tree = Tree("Tree", "Untagged");
+		// The ground the player walks on, layer 8, which PlayerController casts down for.
+		GameObject ground = EnginePlayer.Asset("PlayerGround");
+		ground.layer = 8;
+		ground.AddComponent<BoxCollider>().size = new Vector3(200, 1, 10);
+		prefabs.playerGround = ground.transform;
 		GameObject rope = EnginePlayer.Asset("Rope");
 		RopeController ropeController = rope.AddComponent<RopeController>();
 		ropeController.pointA = Obj("PointA", rope.transform);
@@ -133,6 +150,8 @@ static partial class Scenes {
 
 	static T Npc<T>(string name, objectTypes type, objectKinds kind) where T : NpcController {
 		T npc = EnginePlayer.Asset(name).AddComponent<T>();
+		// The layers the code casts for: 10 the player, 13 enemies, 16 units (RemoveObject resets to these).
+		npc.gameObject.layer = kind == objectKinds.enemy ? 13 : kind == objectKinds.unit ? 16 : 10;
 		npc.objectType = type;
 		npc.objectKind = kind;
 		npc.thisActive = true;
@@ -168,11 +187,18 @@ static partial class Scenes {
 	static Transform Tree(string name, string tag) {
 		GameObject tree = EnginePlayer.Asset(name);
 		tree.tag = tag;
+		// Layer 18, which the jacks cast for at y 0.5: the trunk's box stands on the ground.
+		tree.layer = 18;
+		BoxCollider box = tree.AddComponent<BoxCollider>();
+		box.center = new Vector3(0, -1, 0);
+		box.size = new Vector3(1, 8, 1);
 		TreeController controller = tree.AddComponent<TreeController>();
 		controller.leftJoint = Obj("LeftJoint", tree.transform).AddComponent<FixedJoint>();
 		controller.rightJoint = Obj("RightJoint", tree.transform).AddComponent<FixedJoint>();
 		controller.trunk = Obj("Trunk", tree.transform).transform;
 		controller.trunk.gameObject.AddComponent<BoxCollider>();
+		// Shots at a tree aim at its trunk, which GameManager.CustomUpdate tells by layer 18.
+		controller.trunk.gameObject.layer = 18;
 		controller.treeTrunk = new Transform[7];
 		for (int i = 0; i < 7; i++) {
 			controller.treeTrunk[i] = Obj("TreeTrunk" + i, controller.trunk).transform;

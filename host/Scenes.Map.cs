@@ -35,6 +35,10 @@ static partial class Scenes {
 		prefabs.mapAcornAmountButton.sCat = Scat.a;
 		prefabs.dailyWindowButton = Button(buttonTypes.dailyWindowToggle, bottom, "DailyWindowButton");
 		prefabs.buyUnlockMapButton = Button(buttonTypes.unlockMap, bottom, "BuyUnlockMapButton");
+		// The notification bubbles that the map tutorial hides and shows.
+		foreach (ButtonController button in new[] { prefabs.dailyWindowButton, prefabs.mapUpgradeButton, prefabs.mapAchievementButton }) {
+			button.notif = Obj("Notif", button.transform, button.gameObject.layer).transform;
+		}
 		prefabs.tooltipUpgrade = AssetButton(buttonTypes.upgradeWindow, "TooltipUpgrade").transform;
 		prefabs.tooltipStartHere = AssetButton(buttonTypes.toolTipStart, "TooltipStartHere").transform;
 		prefabs.tooltipContinueHere = AssetButton(buttonTypes.toolTipContinue, "TooltipContinueHere").transform;
