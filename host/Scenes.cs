@@ -42,6 +42,7 @@ static partial class Scenes {
 		loader.AddComponent<Loader>();
 		loader.AddComponent<Intro>();
 		Obj("LoadingScreen").AddComponent<MeshRenderer>();
+		Obj("GA_SystemTracker").AddComponent<GA_SystemTracker>();
 		MainCamera();
 	}
 
@@ -92,6 +93,7 @@ static partial class Scenes {
 	static void CommonUI() {
 		prefabs.loadingScreen = Obj("LoadingScreen", null, 23).transform;
 		prefabs.fadeScreen = Obj("FadeScreen", null, 1).transform;
+		prefabs.systemTracker = EnginePlayer.Asset("GA_SystemTracker").AddComponent<GA_SystemTracker>().transform;
 		Transform quit = Obj("QuitWindow", null, 1).transform;
 		prefabs.quitWindow = quit;
 		prefabs.quitWindowText = Child<TextMesh>(quit, "QuitWindowText");

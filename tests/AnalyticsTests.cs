@@ -24,6 +24,21 @@ public class AnalyticsTests {
 	});
 
 	[Fact]
+	public void WithAnalyticsOffTheTrackerIsGoneAfterARestart() {
+		string dataPath = Play.NewDataPath();
+		Fresh.Run(() => {
+			Play.ToMainMenu();
+			Assert.True(GA_SystemTracker.GA_SYSTEMTRACKER);
+			DataManager.settings["analytics"] = 0;
+			DataManager.instance.SaveSettings();
+		}, dataPath);
+		Fresh.Run(() => {
+			Play.ToMainMenu();
+			Assert.False(GA_SystemTracker.GA_SYSTEMTRACKER);
+		}, dataPath);
+	}
+
+	[Fact]
 	public void DataManagersJsonRoundTripKeepsTheTable() => Fresh.Run(() => {
 		Hashtable table = new Hashtable() { { "ab", "250" }, { "aStatus", new ArrayList() { "0", "1", "2" } } };
 		Hashtable back = DataManager.JsonToHashtable(DataManager.HashtableToJson(table));

@@ -1,4 +1,4 @@
-// Stand-in for the GameAnalytics Unity SDK's tracker component (analytics service, not available here): only keeps the instance.
+// Stand-in for the GameAnalytics Unity SDK's tracker component (analytics service, not available here): only keeps the instance, across scenes.
 using UnityEngine;
 
 public class GA_SystemTracker : MonoBehaviour
@@ -8,5 +8,6 @@ public class GA_SystemTracker : MonoBehaviour
 	void Awake()
 	{
 		GA_SYSTEMTRACKER = this;
+		DontDestroyOnLoad(gameObject);
 	}
 }
