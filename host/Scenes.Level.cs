@@ -75,7 +75,16 @@ static partial class Scenes {
 		PlayerController player = Npc<PlayerController>("Player", objectTypes.player, objectKinds.player);
 		player.bulletType = objectTypes.coconut;
 		player.gameObject.AddComponent<CapsuleCollider>();
-		player.gameObject.AddComponent<Rigidbody>();
+		// Drag holds the walk (force 30 + 0.6 a level) to some 3 units a second.
+		player.gameObject.AddComponent<Rigidbody>().drag = 10;
+		// The hands the player hangs by on a rope (layer 9): they catch it only as layer 11, which
+		// the player takes on a rope, and pass through everything as layer 1.
+		GameObject hands = Obj("ClimbObject", player.transform, 1, 1.22f);
+		hands.AddComponent<BoxCollider>().size = new Vector3(0.2f, 0.2f, 1);
+		for (int layer = 0; layer < 32; layer++) {
+			Physics.IgnoreLayerCollision(1, layer);
+			Physics.IgnoreLayerCollision(11, layer, layer != 9);
+		}
 		prefabs.player = player.transform;
 		prefabs.ape = Npc<UnitController>("Ape", objectTypes.ape, objectKinds.unit).transform;
 		prefabs.apeCoconut = Npc<UnitController>("ApeCoconut", objectTypes.apeCoconut, objectKinds.unit).transform;
@@ -131,14 +140,18 @@ static partial class Scenes {
 		prefabs.bulletGun = Bullet("BulletGun", objectTypes.bulletGun);
 		prefabs.cobraSpit = Bullet("CobraSpit", objectTypes.cobraSpit);
 		prefabs.dynamite = Bullet("Dynamite", objectTypes.dynamite);
-		prefabs.homeTree = Tree("HomeTree", "homeTree");
-		prefabs.tree = Tree("Tree", "Untagged");
+		// Placed at y 3.1 and 4.1: both tops stand at 4.38, where the player stands after a climb
+		// (5.38) and hangs by the hands from the ropes (6.45).
+		prefabs.homeTree = Tree("HomeTree", "homeTree", 1.28f);
+		prefabs.tree = Tree("Tree", "Untagged", 0.28f);
 		// The ground the player walks on, layer 8, which PlayerController casts down for.
 		GameObject ground = EnginePlayer.Asset("PlayerGround");
 		ground.layer = 8;
 		ground.AddComponent<BoxCollider>().size = new Vector3(200, 1, 10);
 		prefabs.playerGround = ground.transform;
 		GameObject rope = EnginePlayer.Asset("Rope");
+		// Layer 9, which the player casts down for from the hands; the segments take it.
+		rope.layer = 9;
 		RopeController ropeController = rope.AddComponent<RopeController>();
 		ropeController.pointA = Obj("PointA", rope.transform);
 		ropeController.pointA.AddComponent<Rigidbody>();
@@ -184,7 +197,7 @@ static partial class Scenes {
 		return bullet.transform;
 	}
 
-	static Transform Tree(string name, string tag) {
+	static Transform Tree(string name, string tag, float top) {
 		GameObject tree = EnginePlayer.Asset(name);
 		tree.tag = tag;
 		// Layer 18, which the jacks cast for at y 0.5: the trunk's box stands on the ground.
@@ -192,6 +205,12 @@ static partial class Scenes {
 		BoxCollider box = tree.AddComponent<BoxCollider>();
 		box.center = new Vector3(0, -1, 0);
 		box.size = new Vector3(1, 8, 1);
+		// The tree is one body, so a cast that hits any of its colliders answers the tree.
+		tree.AddComponent<Rigidbody>().isKinematic = true;
+		// Layer 14, which the player casts for: ahead on the ground to climb, down to stand on the top.
+		BoxCollider stand = Obj("TreeTop", tree.transform, 14).AddComponent<BoxCollider>();
+		stand.center = new Vector3(0, top - 2.25f, 0);
+		stand.size = new Vector3(2.6f, 4.5f, 1);
 		TreeController controller = tree.AddComponent<TreeController>();
 		controller.leftJoint = Obj("LeftJoint", tree.transform).AddComponent<FixedJoint>();
 		controller.rightJoint = Obj("RightJoint", tree.transform).AddComponent<FixedJoint>();

@@ -1,4 +1,4 @@
-// Part of the stand-in for the Unity 4.x engine (not available here): Physics queries against collider bounds, colliders, Rigidbody motion (a falling body lands on what is below it) and joints.
+// Part of the stand-in for the Unity 4.x engine (not available here): Physics queries against collider bounds, colliders, Rigidbody motion (a falling body lands on what is below it, a fixed joint holds its body) and joints.
 using System;
 using System.Collections.Generic;
 
@@ -9,7 +9,8 @@ namespace UnityEngine
 		internal Collider m_Collider;
 
 		public Collider collider { get { return m_Collider; } }
-		public Transform transform { get { return m_Collider == null ? null : m_Collider.transform; } }
+		/// <summary>The transform of the rigidbody the collider belongs to, or else of the collider.</summary>
+		public Transform transform { get { return m_Collider == null ? null : m_Collider.attachedRigidbody != null ? m_Collider.attachedRigidbody.transform : m_Collider.transform; } }
 		public Vector3 point { get; internal set; }
 		public float distance { get; internal set; }
 	}
@@ -21,6 +22,22 @@ namespace UnityEngine
 	public static class Physics
 	{
 		internal static readonly Vector3 gravity = new Vector3(0f, -9.81f, 0f);
+		static readonly HashSet<int> ignored = new HashSet<int>();
+
+		/// <summary>The layer collision matrix (project settings): bodies on these layers pass through each other.</summary>
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+		{
+			int key = Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2);
+			if (ignore)
+				ignored.Add(key);
+			else
+				ignored.Remove(key);
+		}
+
+		public static bool GetIgnoreLayerCollision(int layer1, int layer2)
+		{
+			return ignored.Contains(Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2));
+		}
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
 		{
@@ -118,6 +135,18 @@ namespace UnityEngine
 		public bool enabled { get; set; } = true;
 		public PhysicMaterial material { get; set; }
 
+		/// <summary>The rigidbody on this object or the nearest parent.</summary>
+		public Rigidbody attachedRigidbody
+		{
+			get
+			{
+				for (Transform t = transform; t != null; t = t.parent)
+					if (t.gameObject.FindComponent(typeof(Rigidbody)) is Rigidbody body)
+						return body;
+				return null;
+			}
+		}
+
 		/// <summary>World axis-aligned bounds, scaled by the lossy scale.</summary>
 		public Bounds bounds { get { return WorldBounds(); } }
 
@@ -175,7 +204,7 @@ namespace UnityEngine
 		FreezeAll = 126,
 	}
 
-	/// <summary>Each fixed step a non-kinematic awake body takes force/mass, gravity and drag, and moves its transform.</summary>
+	/// <summary>Each fixed step a non-kinematic awake body that no fixed joint holds takes force/mass, gravity and drag, and moves its transform.</summary>
 	public class Rigidbody : Component
 	{
 		Vector3 m_Velocity;
@@ -226,7 +255,7 @@ namespace UnityEngine
 		{
 			Vector3 force = m_Force;
 			m_Force = Vector3.zero;
-			if (isKinematic || m_Sleeping)
+			if (isKinematic || m_Sleeping || gameObject.FindComponent(typeof(FixedJoint)) != null)
 				return;
 			Vector3 v = m_Velocity + force * (dt / mass);
 			if (useGravity)
@@ -238,25 +267,29 @@ namespace UnityEngine
 				v.y = 0f;
 			if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0)
 				v.z = 0f;
-			Collider own = v.y < 0f ? EnginePlayer.colliders.Find(c => c.gameObject == gameObject) : null;
-			Bounds before = own != null ? own.bounds : default(Bounds);
+			List<Collider> own = v.y < 0f ? EnginePlayer.colliders.FindAll(c => !c.destroyed && c.enabled && c.gameObject.activeInHierarchy && c.attachedRigidbody == this) : new List<Collider>();
+			Bounds[] before = own.ConvertAll(c => c.bounds).ToArray();
 			if (v.x != 0f || v.y != 0f || v.z != 0f)
 				transform.position += v * dt;
-			if (own != null)
-				Land(own, before, ref v);
+			for (int i = 0; i < own.Count && v.y < 0f; i++)
+				Land(own[i], before[i], ref v);
 			m_Velocity = v;
 		}
 
-		/// <summary>A falling body comes to rest on the top of a collider that it was above before the step.</summary>
+		/// <summary>
+		/// A falling body comes to rest on the top of a collider that one of its colliders was above
+		/// before the step (or sunk into by less than the 0.01 the engine lets contacts overlap).
+		/// </summary>
 		void Land(Collider own, Bounds before, ref Vector3 v)
 		{
 			Bounds after = own.bounds;
 			foreach (Collider c in EnginePlayer.colliders)
 			{
-				if (c == own || c.destroyed || !c.enabled || !c.gameObject.activeInHierarchy)
+				if (c.destroyed || !c.enabled || !c.gameObject.activeInHierarchy)
 					continue;
 				Bounds b = c.bounds;
-				if (before.min.y >= b.max.y && after.min.y < b.max.y && after.max.x > b.min.x && after.min.x < b.max.x)
+				if (before.min.y >= b.max.y - 0.01f && after.min.y < b.max.y && after.max.x > b.min.x && after.min.x < b.max.x
+					&& !Physics.GetIgnoreLayerCollision(own.gameObject.layer, c.gameObject.layer) && c.attachedRigidbody != this)
 				{
 					transform.position += new Vector3(0f, b.max.y - after.min.y, 0f);
 					v.y = 0f;
