@@ -1,0 +1,81 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Level 1's tutorial stages played as a touch plays them, and the hint buttons in a level.
+/// </summary>
+public class TutorialLevelTests {
+	/// <summary>
+	/// Main menu, play, the intro skipped: level 1 at tutorial stage 0.
+	/// </summary>
+	static void ToStageZero() {
+		Play.ToMainMenu();
+		Game.Press(buttonTypes.play);
+		Play.To("MovieIntro");
+		Game.Press(buttonTypes.movieSkip);
+		Play.To("Level");
+	}
+
+	/// <summary>
+	/// A screen point left of the middle, where the GUI camera shows no button.
+	/// </summary>
+	static Vector2 Free() {
+		return GuiManager.instance.camera.WorldToScreenPoint(new Vector3(-4, -2, 0));
+	}
+
+	static void Touch(Vector2 from, Vector2 to) {
+		EnginePlayer.Touch(from, TouchPhase.Began);
+		Game.Run(0.2f);
+		EnginePlayer.Touch(to, TouchPhase.Ended);
+		Game.Run(0.1f);
+	}
+
+	static bool Hint(int n) {
+		return PrefabManager.instance.tooltipText.text == DataManager.tooltipText[n];
+	}
+
+	[Fact]
+	public void StageZeroLeadsThroughItsHintsToAWinAndSavesTheNextStage() {
+		string dataPath = Play.NewDataPath();
+		Fresh.Run(() => {
+			ToStageZero();
+			PlayerController player = PlayerController.instance;
+			GameManager game = GameManager.instance;
+			Assert.True(Hint(0));
+			// Swipe right: the player walks over the trees and ropes and stops by the last tree.
+			Touch(Free(), Free() + new Vector2(200, 0));
+			Assert.True(Game.RunUntil(() => Hint(1), 20));
+			Assert.Equal(0, player.xSpeed);
+			Assert.Equal(game.levelTreeList[2], player.treeGround);
+			// Swipe left: back to the first tree, where the game stops for the stop hint.
+			Game.Run(1);
+			Touch(Free(), Free() - new Vector2(200, 0));
+			Assert.False(GuiManager.instance.tooltipShowing);
+			Assert.True(Game.RunUntil(() => Hint(30), 20));
+			Assert.Equal(0, Time.timeScale);
+			Assert.Equal(game.levelTreeList[1], player.treeGround);
+			// A tap stops the player, a tap behind the player turns it, and the stage is won.
+			Touch(Free(), Free());
+			Assert.Equal(1, Time.timeScale);
+			Assert.Equal(0, player.xSpeed);
+			Assert.True(Game.RunUntil(() => Hint(31), 5));
+			Game.Run(1);
+			Vector2 behind = (Vector2)CameraController.instance.camera.WorldToScreenPoint(player.thisTransform.position) + new Vector2(100, 0);
+			Touch(behind, behind);
+			Assert.Equal(Vector2.right, player.moveDirection);
+			Assert.True(Game.RunUntil(() => game.gameState == gameStates.finished, 10));
+			Game.Run(5);
+			Play.NoErrors();
+			Assert.True(game.victory);
+			Assert.Equal(1, DataManager.tutorialLevel);
+			Assert.Equal(1, DataManager.instance.variablesforSaving.saveSlot1["tutorial"][0]);
+			Assert.Equal(0, DataManager.levelDataList[1]["status"]);
+		}, dataPath);
+		Fresh.Run(() => {
+			Play.ToMainMenu();
+			Game.Press(buttonTypes.play);
+			Play.To("MapMenu");
+			Assert.Equal(1, DataManager.tutorialLevel);
+		}, dataPath);
+	}
+}
