@@ -34,6 +34,36 @@ public class TutorialLevelTests {
 		return PrefabManager.instance.tooltipText.text == DataManager.tooltipText[n];
 	}
 
+	/// <summary>
+	/// Through the intro into the tutorial, then the slot as wins of the levels before level
+	/// leave it, and the map.
+	/// </summary>
+	static void ToMap(int level) {
+		ToStageZero();
+		var slot = DataManager.instance.variablesforSaving.saveSlot1;
+		slot["tutorial"][0] = 3;
+		for (int i = 1; i < level; i++) {
+			slot["levelStatus"][i] = 1;
+			slot["levelVictory"][i] = 1;
+			slot["levelPercent"][i] = 100;
+		}
+		slot["unitLevels"][1] = 1;
+		slot["actionLevels"][2] = 1;
+		GameManager.instance.StartCoroutine(GameManager.instance.LoadScene("MapMenu"));
+		Play.To("MapMenu");
+	}
+
+	/// <summary>
+	/// In the select menu once the camera has come to it: continue (one action leaves no action
+	/// choice) into the level.
+	/// </summary>
+	static void Select() {
+		Assert.True(Game.RunUntil(() => CameraController.instance.moveFinished, 60));
+		Game.Run(2);
+		Game.Press(buttonTypes.selectContinue);
+		Game.Run(8);
+	}
+
 	[Fact]
 	public void StageZeroLeadsThroughItsHintsToAWinAndSavesTheNextStage() {
 		string dataPath = Play.NewDataPath();
@@ -78,4 +108,27 @@ public class TutorialLevelTests {
 			Assert.Equal(1, DataManager.tutorialLevel);
 		}, dataPath);
 	}
+
+	[Fact]
+	public void AnEndlessRunLostWithANewItemShowsItsSlideOnContinue() => Fresh.Run(() => {
+		ToMap(17);
+		Game.Press(Game.Button(buttonTypes.endless, b => b == PrefabManager.instance.mapEndlessButton));
+		Play.To("Level");
+		Select();
+		// A box of gold bananas (inventory entry 1) dropped as a jack drops it, and picked up.
+		Transform drop = GameManager.instance.AddObject(2, 51, PlayerController.instance.thisTransform.position);
+		GameManager.instance.collectControllerTable[drop].Collect();
+		Assert.True(Game.RunUntil(() => GameManager.instance.gameState == gameStates.finished, 900));
+		Game.Run(10);
+		Play.NoErrors();
+		Assert.Null(Game.Button(buttonTypes.levelRetry));
+		Game.Press(buttonTypes.continueInventoryTooltip);
+		Game.Run(3);
+		Play.NoErrors();
+		Assert.Equal(1, DataManager.inventoryData[1]["amount"]);
+		Assert.Equal(new[] { 0, 1, 0, 0, 0, 0 }, DataManager.inventoryTooltip);
+		Assert.Equal(1, DataManager.instance.variablesforSaving.saveSlot1["inventoryTooltip"][1]);
+		Assert.NotNull(Game.Button(buttonTypes.levelRetry));
+		Assert.NotNull(Game.Button(buttonTypes.pauseMapMenu));
+	});
 }
