@@ -439,7 +439,7 @@ public partial class GuiManager : MonoBehaviour {
 			PrefabManager.instance.tooltipText.transform.parent.position = new Vector3(0, PrefabManager.instance.tooltipText.transform.parent.position.y - 4.44f, PrefabManager.instance.fadeScreen.position.z - 0.2f);
 			yield return new WaitForSeconds(0.5f);
 			//set the preload done mark
-			PrefabManager.instance.tooltipButtonController.nextTooltip = 12;
+			PrefabManager.instance.tooltipButtonController.nextTooltip = 13;
 			//bring up the BG
 			GameManager.SetLayer(PrefabManager.instance.tooltipBG, 25);
 			//wait for 4 sec
