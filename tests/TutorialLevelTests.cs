@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -38,7 +39,7 @@ public class TutorialLevelTests {
 	/// Through the intro into the tutorial, then the slot as wins of the levels before level
 	/// leave it, and the map.
 	/// </summary>
-	static void ToMap(int level) {
+	static void ToMap(int level, int unitLevel = 1) {
 		ToStageZero();
 		var slot = DataManager.instance.variablesforSaving.saveSlot1;
 		slot["tutorial"][0] = 3;
@@ -47,18 +48,21 @@ public class TutorialLevelTests {
 			slot["levelVictory"][i] = 1;
 			slot["levelPercent"][i] = 100;
 		}
-		slot["unitLevels"][1] = 1;
+		slot["unitLevels"][1] = unitLevel;
+		slot["unitLevels"][2] = unitLevel;
 		slot["actionLevels"][2] = 1;
 		GameManager.instance.StartCoroutine(GameManager.instance.LoadScene("MapMenu"));
 		Play.To("MapMenu");
 	}
 
 	/// <summary>
-	/// In the select menu once the camera has come to it: continue (one action leaves no action
-	/// choice) into the level.
+	/// In the select menu once the camera has come to it: continue past the units and the actions
+	/// into the level.
 	/// </summary>
 	static void Select() {
 		Assert.True(Game.RunUntil(() => CameraController.instance.moveFinished, 60));
+		Game.Run(2);
+		Game.Press(buttonTypes.selectContinue);
 		Game.Run(2);
 		Game.Press(buttonTypes.selectContinue);
 		Game.Run(8);
@@ -130,5 +134,29 @@ public class TutorialLevelTests {
 		Assert.Equal(1, DataManager.instance.variablesforSaving.saveSlot1["inventoryTooltip"][1]);
 		Assert.NotNull(Game.Button(buttonTypes.levelRetry));
 		Assert.NotNull(Game.Button(buttonTypes.pauseMapMenu));
+	});
+
+	[Fact]
+	public void TheHintAfterAWinWithATreeLostGoesOnToTheContinueBarWhenTapped() => Fresh.Run(() => {
+		// Upgraded units, sent only once the jacks have felled a tree: a win below 100%.
+		ToMap(9, 8);
+		Game.Press(Game.Button(buttonTypes.levelSelect, b => b.buttonLevel == 9));
+		Play.To("Level");
+		Select();
+		Assert.True(Game.RunUntil(() => GameManager.instance.treeLostAmount > 0, 300));
+		for (int t = 0; t < 600 && GameManager.instance.gameState != gameStates.finished; t++) {
+			foreach (ButtonController b in GuiManager.instance.buttonList.Values.Where(b => b && (b.buttonType == buttonTypes.unit || b.buttonType == buttonTypes.action) && b.buttonActive).ToList()) {
+				Game.Press(b);
+			}
+			Game.Run(1);
+		}
+		Assert.True(GameManager.instance.victory);
+		Assert.True(Game.RunUntil(() => Hint(12), 15));
+		Game.Run(1);
+		Assert.False(GuiManager.instance.levelContinueBar.animation["LevelContinueBarShow"].enabled);
+		Game.Press(PrefabManager.instance.tooltipButtonController);
+		Assert.False(GuiManager.instance.tooltipShowing);
+		Assert.True(GuiManager.instance.levelContinueBar.animation["LevelContinueBarShow"].enabled);
+		Play.NoErrors();
 	});
 }
