@@ -76,6 +76,11 @@ static partial class Scenes {
 		player.bulletType = objectTypes.coconut;
 		player.gameObject.AddComponent<CapsuleCollider>();
 		player.gameObject.AddComponent<Rigidbody>();
+		// The normal and the big monkey's meshes, plain and with the cap, that MonkeyBig swaps.
+		player.playerNormal = player.playerNormalMesh = Obj("PlayerNormalMesh", player.transform).transform;
+		player.playerBig = player.playerBigMesh = Obj("PlayerBigMesh", player.transform).transform;
+		player.playerNormalCapMesh = Obj("PlayerNormalCapMesh", player.transform).transform;
+		player.playerBigCapMesh = Obj("PlayerBigCapMesh", player.transform).transform;
 		prefabs.player = player.transform;
 		prefabs.ape = Npc<UnitController>("Ape", objectTypes.ape, objectKinds.unit).transform;
 		prefabs.apeCoconut = Npc<UnitController>("ApeCoconut", objectTypes.apeCoconut, objectKinds.unit).transform;
