@@ -1,0 +1,202 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class LevelPlayTests {
+	/// <summary>
+	/// From the main menu through the intro into the tutorial, then the slot as wins of the levels
+	/// before `level` leave it (with the action at `action` of DataManager.actionList learnt), and
+	/// the map.
+	/// </summary>
+	static void ToMap(int level, int action = 0) {
+		Play.ToMainMenu();
+		Game.Press(buttonTypes.play);
+		Play.To("MovieIntro");
+		Game.Press(buttonTypes.movieSkip);
+		Play.To("Level");
+		var slot = DataManager.instance.variablesforSaving.saveSlot1;
+		slot["tutorial"][0] = 3;
+		for (int i = 1; i < level; i++) {
+			slot["levelStatus"][i] = 1;
+			slot["levelVictory"][i] = 1;
+			slot["levelPercent"][i] = 100;
+		}
+		slot["actionLevels"][action] = 1;
+		GameManager.instance.StartCoroutine(GameManager.instance.LoadScene("MapMenu"));
+		Play.To("MapMenu");
+	}
+
+	/// <summary>
+	/// The level's spot on the map; with only the ape and the boost in the slot the select menu
+	/// passes by itself, and the level runs once its bars have come in and touches are read.
+	/// </summary>
+	static void ToLevel(int level) {
+		Game.Press(Game.Button(buttonTypes.levelSelect, b => b.buttonLevel == level));
+		Play.To("Level");
+		Assert.True(Game.RunUntil(() => GameManager.instance.levelStart > 0, 30));
+		Game.Run(0.2f);
+	}
+
+	/// <summary>A touch that begins at one screen point and ends at another a moment later.</summary>
+	static void Swipe(float fromX, float toX, float y = 550) {
+		EnginePlayer.Touch(new Vector2(fromX, y), TouchPhase.Began);
+		Game.Run(0.1f);
+		EnginePlayer.Touch(new Vector2(toX, y), TouchPhase.Ended);
+		Game.Run(Game.frameTime);
+	}
+
+	static Vector2 OnScreen(Vector3 world) {
+		Vector3 screen = CameraController.instance.camera.WorldToScreenPoint(world);
+		return new Vector2(screen.x, screen.y);
+	}
+
+	[Fact]
+	public void SwipesMoveThePlayerRightAndLeftAndATapStopsOrTurnsIt() => Fresh.Run(() => {
+		ToMap(9);
+		ToLevel(9);
+		PlayerController player = PlayerController.instance;
+		float x = player.thisTransform.position.x;
+		Swipe(500, 700);
+		Assert.Equal(1, player.xSpeed);
+		Assert.Equal(Vector2.right, player.moveDirection);
+		Game.Run(1);
+		Assert.True(player.thisTransform.position.x > x);
+		// A tap (no travel) stops a walking player.
+		Swipe(640, 640);
+		Assert.Equal(0, player.xSpeed);
+		x = player.thisTransform.position.x;
+		Swipe(700, 500);
+		Assert.Equal(-1, player.xSpeed);
+		Assert.Equal(-Vector2.right, player.moveDirection);
+		Game.Run(0.5f);
+		Assert.True(player.thisTransform.position.x < x);
+		Swipe(640, 640);
+		Assert.Equal(0, player.xSpeed);
+		// Standing, a tap on the side the player is not facing turns it.
+		Vector2 at = OnScreen(player.thisTransform.position) + new Vector2(200, 0);
+		Swipe(at.x, at.x, at.y);
+		Assert.Equal(Vector2.right, player.moveDirection);
+		Assert.Equal(0, player.xSpeed);
+		// A touch that begins and ends on a button is the button's, not a move.
+		Transform pause = Game.Button(buttonTypes.pause).transform;
+		Vector3 onPause = GuiManager.instance.camera.WorldToScreenPoint(pause.position);
+		Swipe(onPause.x, onPause.x, onPause.y);
+		Assert.True(PrefabManager.instance.pauseWindow.gameObject.activeSelf);
+		Assert.Equal(0, player.xSpeed);
+		Play.NoErrors();
+	});
+
+	[Fact]
+	public void TheBoostSpeedsThePlayersThrowsAndBigEndsItWithMoreHealth() => Fresh.Run(() => {
+		ToMap(9, 3);
+		// The big monkey beside the boost.
+		Game.Press(Game.Button(buttonTypes.levelSelect, b => b.buttonLevel == 9));
+		Play.To("Level");
+		Assert.True(Game.RunUntil(() => CameraController.instance.moveFinished, 60));
+		Game.Run(2);
+		Game.Press(Game.Button(buttonTypes.actionSelect, b => b.objectType == objectTypes.playerBig));
+		Game.Press(buttonTypes.selectContinue);
+		Assert.True(Game.RunUntil(() => GameManager.instance.levelStart > 0, 30));
+		Game.Run(0.2f);
+		PlayerController player = PlayerController.instance;
+		// Right along the ground until it stops, where the jacks come into range.
+		Swipe(500, 700);
+		Assert.True(Game.RunUntil(() => player.xSpeed == 0, 10));
+		ButtonController boost = Game.Button(buttonTypes.action, b => b.objectType == objectTypes.coconutBoost);
+		ButtonController big = Game.Button(buttonTypes.action, b => b.objectType == objectTypes.playerBig);
+		Assert.True(Game.RunUntil(() => boost.buttonActive, 40));
+		Game.Press(boost);
+		Assert.True(player.boost);
+		Assert.Equal(0.05f, player.currentAttackSpeed);
+		Assert.False(boost.buttonActive);
+		Assert.True(Game.RunUntil(() => big.buttonActive, 30));
+		float health = player.maxHealth;
+		Game.Press(big);
+		Assert.True(player.big);
+		Assert.False(player.boost);
+		Assert.True(player.maxHealth > health);
+		Assert.False(big.buttonActive);
+		// Some seconds later the monkey is small again, with its health as before.
+		Assert.True(Game.RunUntil(() => !player.big, 20));
+		Assert.Equal(health, player.maxHealth);
+		Play.NoErrors();
+	});
+
+	[Fact]
+	public void PowerUpsChosenBeforeTheLevelComeFromTheSlotAndWork() => Fresh.Run(() => {
+		ToMap(9);
+		// Two time tricks and a magnet in the slot's inventory.
+		DataManager.inventoryData[GameManager.IndexOfInt(DataManager.inventoryList, (int)objectTypes.inventoryTime)]["amount"] = 2;
+		DataManager.inventoryData[GameManager.IndexOfInt(DataManager.inventoryList, (int)objectTypes.inventoryMagnet)]["amount"] = 1;
+		Game.Press(Game.Button(buttonTypes.levelSelect, b => b.buttonLevel == 9));
+		Play.To("Level");
+		Assert.True(Game.RunUntil(() => GuiManager.instance.tooltipShowing, 30));
+		// The first time, a tip; a touch anywhere starts the countdown.
+		EnginePlayer.Touch(new Vector2(640, 550), TouchPhase.Began);
+		Game.Run(0.2f);
+		Assert.False(GuiManager.instance.tooltipShowing);
+		Game.Press(Game.Button(buttonTypes.powerUpSelect, b => b.objectType == objectTypes.inventoryTime));
+		Game.Press(Game.Button(buttonTypes.powerUpSelect, b => b.objectType == objectTypes.inventoryMagnet));
+		Assert.Equal(1, DataManager.inventoryData[GameManager.IndexOfInt(DataManager.inventoryList, (int)objectTypes.inventoryTime)]["amount"]);
+		Assert.Equal(0, DataManager.inventoryData[GameManager.IndexOfInt(DataManager.inventoryList, (int)objectTypes.inventoryMagnet)]["amount"]);
+		Assert.True(GameManager.instance.powerTime && GameManager.instance.powerMagnet);
+		Assert.False(GameManager.instance.powerBurger || GameManager.instance.powerPepper);
+		Assert.Equal(2, GuiManager.instance.powerUpIcons.Count);
+		// After the countdown the time trick halves the buttons' refresh (the boost's 6 to 3).
+		ButtonController boost = Game.Button(buttonTypes.action, b => b.objectType == objectTypes.coconutBoost);
+		Assert.True(Game.RunUntil(() => GameManager.instance.levelStart > 0, 30));
+		Assert.Equal(3, boost.currentRefreshTime);
+		Play.NoErrors();
+	});
+
+	[Fact]
+	public void ConsumedMelonAndMushroomComeOffTheSlotAndTakeEffect() => Fresh.Run(() => {
+		ToMap(9);
+		DataManager.inventoryData[GameManager.IndexOfInt(DataManager.inventoryList, (int)objectTypes.inventoryMelon)]["amount"] = 2;
+		DataManager.inventoryData[GameManager.IndexOfInt(DataManager.inventoryList, (int)objectTypes.inventoryMushroom)]["amount"] = 1;
+		ToLevel(9);
+		ButtonController melon = Game.Button(buttonTypes.consumeItem, b => b.objectType == objectTypes.inventoryMelon);
+		ButtonController mushroom = Game.Button(buttonTypes.consumeItem, b => b.objectType == objectTypes.inventoryMushroom);
+		Game.Press(melon);
+		Assert.Equal(1, DataManager.inventoryData[GameManager.IndexOfInt(DataManager.inventoryList, (int)objectTypes.inventoryMelon)]["amount"]);
+		Assert.Equal("1", melon.textMesh.text);
+		Assert.Equal(1, GameManager.instance.melonConsumed);
+		Game.Press(mushroom);
+		Assert.Equal(0, DataManager.inventoryData[GameManager.IndexOfInt(DataManager.inventoryList, (int)objectTypes.inventoryMushroom)]["amount"]);
+		Assert.True(GameManager.instance.mushroomEffect);
+		// An empty item does nothing more.
+		Game.Press(mushroom);
+		Assert.Equal(1, GameManager.instance.mushroomConsumed);
+		Play.NoErrors();
+	});
+
+	[Fact]
+	public void QuitFromThePauseWindowAsksAndGoesBackToTheMap() => Fresh.Run(() => {
+		ToMap(9);
+		ToLevel(9);
+		Game.Press(buttonTypes.pause);
+		Game.Press(buttonTypes.pauseMapMenu);
+		Assert.Equal(0, Time.timeScale);
+		Assert.Equal(30, PrefabManager.instance.quitWindow.gameObject.layer);
+		Game.Press(buttonTypes.quit);
+		Assert.Equal(1, Time.timeScale);
+		Assert.Equal(gameStates.finished, GameManager.instance.gameState);
+		Play.To("MapMenu");
+	});
+
+	[Fact]
+	public void SkipShowsTheResultsAtOnceAndTheirQuitGoesToTheMap() => Fresh.Run(() => {
+		ToMap(22);
+		ToLevel(22);
+		Assert.True(Game.RunUntil(() => PrefabManager.instance.defeatWindow.gameObject.layer == 25, 300));
+		Game.Press(Game.Button(buttonTypes.gameOverSkip, b => b.transform.parent == PrefabManager.instance.defeatWindow));
+		Assert.True(GuiManager.instance.skipAwardDisplay);
+		// The rows and the award come up in the same moment the skip is seen.
+		Game.Run(0.6f);
+		Assert.Equal(25, PrefabManager.instance.acornAwardText.gameObject.layer);
+		Game.Run(1);
+		Game.Press(Game.Button(buttonTypes.pauseMapMenu, b => b.gameObject.layer == 26));
+		Play.To("MapMenu");
+	});
+}
