@@ -85,6 +85,11 @@ static partial class Scenes {
 			Physics.IgnoreLayerCollision(1, layer);
 			Physics.IgnoreLayerCollision(11, layer, layer != 9);
 		}
+		// The normal and the big monkey's meshes, plain and with the cap, that MonkeyBig swaps.
+		player.playerNormal = player.playerNormalMesh = Obj("PlayerNormalMesh", player.transform).transform;
+		player.playerBig = player.playerBigMesh = Obj("PlayerBigMesh", player.transform).transform;
+		player.playerNormalCapMesh = Obj("PlayerNormalCapMesh", player.transform).transform;
+		player.playerBigCapMesh = Obj("PlayerBigCapMesh", player.transform).transform;
 		prefabs.player = player.transform;
 		prefabs.ape = Npc<UnitController>("Ape", objectTypes.ape, objectKinds.unit).transform;
 		prefabs.apeCoconut = Npc<UnitController>("ApeCoconut", objectTypes.apeCoconut, objectKinds.unit).transform;
