@@ -589,9 +589,7 @@ public partial class GuiManager : MonoBehaviour {
 				if (itemSlides.Length > i + 1) {
 					yield return new WaitForSeconds (0.4f);
 				}
-				// The tooltip flag is set by queue position i and not by inventory index. It only
-				// matches the right item when the queue order lines up with the inventory indices.
-				DataManager.inventoryTooltip [i] = 1;
+				DataManager.inventoryTooltip [GameManager.IndexOfInt (DataManager.inventoryList, inventoryToolTipShow [i])] = 1;
 			}
 			DataManager.instance.SaveData ();
 
