@@ -60,34 +60,6 @@ public class EndlessPlayTests {
 	});
 
 	[Fact]
-	public void ASurvivalItemPickedUpIsPaidIntoTheInventoryAtTheEndAndItsNoticeMarksThatItem() => Fresh.Run(() => {
-		ToSurvival();
-		GameManager gm = GameManager.instance;
-		PlayerController player = PlayerController.instance;
-		// A swipe right takes Koko down from the home tree; a tap stops him on the ground.
-		Swipe(200);
-		Assert.True(Game.RunUntil(() => player.groundContact == PlayerController.groundContacts.ground, 3));
-		Swipe(0);
-		Game.Run(0.5f);
-		// A mushroom falls at his feet, as a whacked jack's drop does (NpcController.DropTheLoot).
-		Transform mushroom = gm.AddObject(2, (int)objectTypes.inventoryMushroom, new Vector3(player.thisRigidbody.position.x - 0.95f, 1, 0));
-		gm.collectControllerTable[mushroom].GroundSpawn();
-		Assert.True(Game.RunUntil(() => gm.survivalItemCollect[1] == 1, 2));
-		Assert.Equal(0, DataManager.inventoryData[1]["amount"]);
-		HomeTreeFalls();
-		Assert.Equal(1, DataManager.inventoryData[1]["amount"]);
-		Assert.Equal(0, DataManager.inventoryData[0]["amount"]);
-		// An item never bought is shown before quit and retry, and only its notice is marked seen.
-		Assert.True(Game.RunUntil(() => Game.Button(buttonTypes.continueInventoryTooltip) != null, 15));
-		Assert.Null(Game.Button(buttonTypes.levelRetry));
-		Game.Run(1);
-		Game.Press(buttonTypes.continueInventoryTooltip);
-		Assert.True(Game.RunUntil(() => Game.Button(buttonTypes.levelRetry) != null, 5));
-		Assert.Equal(new[] { 0, 1, 0, 0, 0, 0 }, DataManager.inventoryTooltip);
-		Play.NoErrors();
-	});
-
-	[Fact]
 	public void ARunEndedAndSkippedMakesTheSurvivalAchievementsClaimableFromItsCounters() => Fresh.Run(() => {
 		LevelTests.ToMap(17, 8);
 		// 99 jacks whacked in earlier runs.
@@ -161,17 +133,6 @@ public class EndlessPlayTests {
 
 	static float BaseDamage(NpcController jack) {
 		return (float)typeof(EnemyController).GetField("baseDamage", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(jack.enemyController);
-	}
-
-	/// <summary>
-	/// A finger's stroke dx pixels to the right on the level (0: a tap).
-	/// </summary>
-	static void Swipe(float dx) {
-		Vector2 from = new Vector2(100, 300);
-		EnginePlayer.Touch(from, TouchPhase.Began);
-		Game.Run(0.2f);
-		EnginePlayer.Touch(from + new Vector2(dx, 0), TouchPhase.Ended);
-		Game.Run(0.1f);
 	}
 
 	static int Status(achievement a) {

@@ -122,6 +122,9 @@ public class TutorialLevelTests {
 		// A box of gold bananas (inventory entry 1) dropped as a jack drops it, and picked up.
 		Transform drop = GameManager.instance.AddObject(2, 51, PlayerController.instance.thisTransform.position);
 		GameManager.instance.collectControllerTable[drop].Collect();
+		// Counted for the run; paid into the slot only when the run ends.
+		Assert.Equal(1, GameManager.instance.survivalItemCollect[1]);
+		Assert.Equal(0, DataManager.inventoryData[1]["amount"]);
 		Assert.True(Game.RunUntil(() => GameManager.instance.gameState == gameStates.finished, 900));
 		Game.Run(10);
 		Play.NoErrors();
