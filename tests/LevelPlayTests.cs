@@ -147,6 +147,12 @@ public class LevelPlayTests {
 		ButtonController boost = Game.Button(buttonTypes.action, b => b.objectType == objectTypes.coconutBoost);
 		Assert.True(Game.RunUntil(() => GameManager.instance.levelStart > 0, 30));
 		Assert.Equal(3, boost.currentRefreshTime);
+		// With the magnet, an acorn and a leaf that fall as a whacked jack's loot are collected.
+		foreach (objectTypes loot in new[] { objectTypes.acorn, objectTypes.leaf }) {
+			Transform drop = GameManager.instance.AddObject(2, (int)loot, new Vector3(12, 1, 0));
+			GameManager.instance.collectControllerTable[drop].GroundSpawn();
+		}
+		Assert.True(Game.RunUntil(() => GameManager.instance.acornLevelCollected == 1 && GameManager.instance.leafLevelCollected == 1, 5));
 		Play.NoErrors();
 	});
 
