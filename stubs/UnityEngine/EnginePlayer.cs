@@ -83,7 +83,7 @@ namespace UnityEngine
 
 		sealed class Callbacks
 		{
-			internal MethodInfo awake, start, update, lateUpdate, fixedUpdate, levelLoaded, pause;
+			internal MethodInfo awake, start, update, lateUpdate, fixedUpdate, levelLoaded;
 		}
 
 		static readonly Dictionary<Type, Callbacks> s_Callbacks = new Dictionary<Type, Callbacks>();
@@ -213,10 +213,6 @@ namespace UnityEngine
 
 		public static void KeyUp(KeyCode key) { Input.QueueKeyUp(key); }
 
-		/// <summary>Button down at position (also sets Input.mousePosition) in the next frame.</summary>
-		public static void MouseDown(int button, Vector2 position) { Input.QueueMouse(button, true, position); }
-
-		public static void MouseUp(int button, Vector2 position) { Input.QueueMouse(button, false, position); }
 
 		/// <summary>A loaded GameObject standing for missing art (see GameObject.placeholder).</summary>
 		public static GameObject Placeholder(string name)
@@ -236,14 +232,6 @@ namespace UnityEngine
 			GameObject go = new GameObject(name, true);
 			go.placeholder = true;
 			return go;
-		}
-
-		/// <summary>OnApplicationPause(paused) on every live behaviour that has it.</summary>
-		public static void ApplicationPause(bool paused)
-		{
-			foreach (MonoBehaviour b in behaviours.ToArray())
-				if (!b.destroyed && Info(b).pause != null)
-					Call(b, Info(b).pause, new object[] { paused });
 		}
 
 		static bool Deferring { get { return inFrame || sceneDepth > 0 || busy > 0; } }
@@ -401,7 +389,6 @@ namespace UnityEngine
 					lateUpdate = FindMethod(t, "LateUpdate", 0),
 					fixedUpdate = FindMethod(t, "FixedUpdate", 0),
 					levelLoaded = FindMethod(t, "OnLevelWasLoaded", 0),
-					pause = FindMethod(t, "OnApplicationPause", 1),
 				};
 				s_Callbacks[t] = cb;
 			}

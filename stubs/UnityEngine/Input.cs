@@ -36,11 +36,6 @@ namespace UnityEngine
 	{
 		static readonly List<Touch> s_QueuedTouches = new List<Touch>(), s_Touches = new List<Touch>();
 		static readonly List<KeyCode> s_QueuedKeysUp = new List<KeyCode>(), s_KeysUp = new List<KeyCode>();
-		static readonly List<int> s_QueuedDown = new List<int>(), s_Down = new List<int>();
-		static readonly List<int> s_QueuedUp = new List<int>(), s_Up = new List<int>();
-		static Vector3 s_QueuedMouse;
-		static bool s_MouseQueued;
-		static Vector3 s_MousePosition;
 
 		static readonly Dictionary<string, KeyCode> s_Names = new Dictionary<string, KeyCode>
 		{
@@ -64,11 +59,12 @@ namespace UnityEngine
 			return s_Names.TryGetValue(name, out key) && GetKeyUp(key);
 		}
 
-		public static bool GetMouseButtonDown(int button) { return s_Down.Contains(button); }
+		/// <summary>There is no mouse here: the host and the tests give touches.</summary>
+		public static bool GetMouseButtonDown(int button) { return false; }
 
-		public static bool GetMouseButtonUp(int button) { return s_Up.Contains(button); }
+		public static bool GetMouseButtonUp(int button) { return false; }
 
-		public static Vector3 mousePosition { get { return s_MousePosition; } }
+		public static Vector3 mousePosition { get { return Vector3.zero; } }
 
 		internal static void QueueTouch(Vector2 position, TouchPhase phase)
 		{
@@ -77,30 +73,16 @@ namespace UnityEngine
 
 		internal static void QueueKeyUp(KeyCode key) { s_QueuedKeysUp.Add(key); }
 
-		internal static void QueueMouse(int button, bool down, Vector2 position)
-		{
-			(down ? s_QueuedDown : s_QueuedUp).Add(button);
-			s_QueuedMouse = position;
-			s_MouseQueued = true;
-		}
-
 		internal static void BeginFrame()
 		{
 			Move(s_QueuedTouches, s_Touches);
 			Move(s_QueuedKeysUp, s_KeysUp);
-			Move(s_QueuedDown, s_Down);
-			Move(s_QueuedUp, s_Up);
-			if (s_MouseQueued)
-				s_MousePosition = s_QueuedMouse;
-			s_MouseQueued = false;
 		}
 
 		internal static void EndFrame()
 		{
 			s_Touches.Clear();
 			s_KeysUp.Clear();
-			s_Down.Clear();
-			s_Up.Clear();
 		}
 
 		internal static void Clear()
@@ -108,10 +90,6 @@ namespace UnityEngine
 			EndFrame();
 			s_QueuedTouches.Clear();
 			s_QueuedKeysUp.Clear();
-			s_QueuedDown.Clear();
-			s_QueuedUp.Clear();
-			s_MouseQueued = false;
-			s_MousePosition = Vector3.zero;
 		}
 
 		static void Move<T>(List<T> from, List<T> to)
