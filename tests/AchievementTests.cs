@@ -118,13 +118,8 @@ public class AchievementTests {
 	});
 
 	static void ToMap() {
-		Play.ToMainMenu();
-		Game.Press(buttonTypes.play);
-		Play.To("MovieIntro");
-		Game.Press(buttonTypes.movieSkip);
-		Play.To("Level");
-		GameManager.instance.StartCoroutine(GameManager.instance.LoadScene("MapMenu"));
-		Play.To("MapMenu");
+		Play.ToLevelOne();
+		Play.ToMap();
 	}
 
 	/// <summary>

@@ -10,21 +10,10 @@ public class LevelPlayTests {
 	/// the map.
 	/// </summary>
 	static void ToMap(int level, int action = 0) {
-		Play.ToMainMenu();
-		Game.Press(buttonTypes.play);
-		Play.To("MovieIntro");
-		Game.Press(buttonTypes.movieSkip);
-		Play.To("Level");
-		var slot = DataManager.instance.variablesforSaving.saveSlot1;
-		slot["tutorial"][0] = 3;
-		for (int i = 1; i < level; i++) {
-			slot["levelStatus"][i] = 1;
-			slot["levelVictory"][i] = 1;
-			slot["levelPercent"][i] = 100;
-		}
-		slot["actionLevels"][action] = 1;
-		GameManager.instance.StartCoroutine(GameManager.instance.LoadScene("MapMenu"));
-		Play.To("MapMenu");
+		Play.ToLevelOne();
+		Play.WinsBefore(level);
+		DataManager.instance.variablesforSaving.saveSlot1["actionLevels"][action] = 1;
+		Play.ToMap();
 	}
 
 	/// <summary>

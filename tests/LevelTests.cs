@@ -15,23 +15,13 @@ public class LevelTests {
 	}
 
 	internal static void ToMap(int level, int unitLevel = 1) {
-		Play.ToMainMenu();
-		Game.Press(buttonTypes.play);
-		Play.To("MovieIntro");
-		Game.Press(buttonTypes.movieSkip);
-		Play.To("Level");
+		Play.ToLevelOne();
+		Play.WinsBefore(level);
 		var slot = DataManager.instance.variablesforSaving.saveSlot1;
-		slot["tutorial"][0] = 3;
-		for (int i = 1; i < level; i++) {
-			slot["levelStatus"][i] = 1;
-			slot["levelVictory"][i] = 1;
-			slot["levelPercent"][i] = 100;
-		}
 		slot["unitLevels"][1] = unitLevel;
 		slot["unitLevels"][2] = unitLevel;
 		slot["actionLevels"][2] = 1;
-		GameManager.instance.StartCoroutine(GameManager.instance.LoadScene("MapMenu"));
-		Play.To("MapMenu");
+		Play.ToMap();
 	}
 
 	/// <summary>

@@ -29,6 +29,38 @@ static class Play {
 		NoErrors();
 	}
 
+	/// <summary>
+	/// Plays a new slot from the main menu, past the intro movie, into level 1 (the tutorial).
+	/// </summary>
+	internal static void ToLevelOne() {
+		ToMainMenu();
+		Game.Press(buttonTypes.play);
+		To("MovieIntro");
+		Game.Press(buttonTypes.movieSkip);
+		To("Level");
+	}
+
+	/// <summary>
+	/// Writes slot 1 as wins of the levels before level leave it, with the tutorial done.
+	/// </summary>
+	internal static void WinsBefore(int level) {
+		var slot = DataManager.instance.variablesforSaving.saveSlot1;
+		slot["tutorial"][0] = 3;
+		for (int i = 1; i < level; i++) {
+			slot["levelStatus"][i] = 1;
+			slot["levelVictory"][i] = 1;
+			slot["levelPercent"][i] = 100;
+		}
+	}
+
+	/// <summary>
+	/// Leaves the scene for the map the code's way.
+	/// </summary>
+	internal static void ToMap() {
+		GameManager.instance.StartCoroutine(GameManager.instance.LoadScene("MapMenu"));
+		To("MapMenu");
+	}
+
 	internal static void NoErrors() {
 		Assert.True(EnginePlayer.errors.Count == 0, string.Join("\n", EnginePlayer.errors));
 	}

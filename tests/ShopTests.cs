@@ -188,13 +188,8 @@ public class ShopTests {
 	/// From the main menu: play, skip the intro movie, leave level 1 for the map the code's way.
 	/// </summary>
 	static void ToMap() {
-		Play.ToMainMenu();
-		Game.Press(buttonTypes.play);
-		Play.To("MovieIntro");
-		Game.Press(buttonTypes.movieSkip);
-		Play.To("Level");
-		GameManager.instance.StartCoroutine(GameManager.instance.LoadScene("MapMenu"));
-		Play.To("MapMenu");
+		Play.ToLevelOne();
+		Play.ToMap();
 	}
 
 	static ButtonController Item(objectTypes type) {

@@ -7,17 +7,6 @@ using Xunit;
 /// </summary>
 public class TutorialLevelTests {
 	/// <summary>
-	/// Main menu, play, the intro skipped: level 1 at tutorial stage 0.
-	/// </summary>
-	static void ToStageZero() {
-		Play.ToMainMenu();
-		Game.Press(buttonTypes.play);
-		Play.To("MovieIntro");
-		Game.Press(buttonTypes.movieSkip);
-		Play.To("Level");
-	}
-
-	/// <summary>
 	/// A screen point left of the middle, where the GUI camera shows no button.
 	/// </summary>
 	static Vector2 Free() {
@@ -33,26 +22,6 @@ public class TutorialLevelTests {
 
 	static bool Hint(int n) {
 		return PrefabManager.instance.tooltipText.text == DataManager.tooltipText[n];
-	}
-
-	/// <summary>
-	/// Through the intro into the tutorial, then the slot as wins of the levels before level
-	/// leave it, and the map.
-	/// </summary>
-	static void ToMap(int level, int unitLevel = 1) {
-		ToStageZero();
-		var slot = DataManager.instance.variablesforSaving.saveSlot1;
-		slot["tutorial"][0] = 3;
-		for (int i = 1; i < level; i++) {
-			slot["levelStatus"][i] = 1;
-			slot["levelVictory"][i] = 1;
-			slot["levelPercent"][i] = 100;
-		}
-		slot["unitLevels"][1] = unitLevel;
-		slot["unitLevels"][2] = unitLevel;
-		slot["actionLevels"][2] = 1;
-		GameManager.instance.StartCoroutine(GameManager.instance.LoadScene("MapMenu"));
-		Play.To("MapMenu");
 	}
 
 	/// <summary>
@@ -72,7 +41,7 @@ public class TutorialLevelTests {
 	public void StageZeroLeadsThroughItsHintsToAWinAndSavesTheNextStage() {
 		string dataPath = Play.NewDataPath();
 		Fresh.Run(() => {
-			ToStageZero();
+			Play.ToLevelOne();
 			PlayerController player = PlayerController.instance;
 			GameManager game = GameManager.instance;
 			Assert.True(Hint(0));
@@ -115,7 +84,7 @@ public class TutorialLevelTests {
 
 	[Fact]
 	public void AnEndlessRunLostWithANewItemShowsItsSlideOnContinue() => Fresh.Run(() => {
-		ToMap(17);
+		LevelTests.ToMap(17);
 		Game.Press(Game.Button(buttonTypes.endless, b => b == PrefabManager.instance.mapEndlessButton));
 		Play.To("Level");
 		Select();
@@ -142,7 +111,7 @@ public class TutorialLevelTests {
 	[Fact]
 	public void TheHintAfterAWinWithATreeLostGoesOnToTheContinueBarWhenTapped() => Fresh.Run(() => {
 		// Upgraded units, sent only once the jacks have felled a tree: a win below 100%.
-		ToMap(9, 8);
+		LevelTests.ToMap(9, 8);
 		Game.Press(Game.Button(buttonTypes.levelSelect, b => b.buttonLevel == 9));
 		Play.To("Level");
 		Select();
