@@ -39,14 +39,8 @@ static partial class Scenes {
 		Transform buyAction = Obj("BuyActionSlotWindow", null, 1).transform;
 		prefabs.buyActionSlotItem = ShopItem(buyAction, objectTypes.actionSlotAdd, Scat.u);
 		Button(buttonTypes.closeBuyItem, buyAction);
-		Transform confirm = Obj("SConfirm", null, 1).transform;
-		prefabs.sConfirmText = Child<TextMesh>(confirm, "SConfirmText");
-		prefabs.sConfirmBuy = Button(buttonTypes.sConfirmBuy, confirm);
-		prefabs.sConfirmCancel = Button(buttonTypes.sConfirmCancel, confirm);
-		prefabs.sConfirmBuyAcorn = Button(buttonTypes.sConfirmBuyAcorn, confirm);
-		Transform tooltip = Obj("Tooltip", null, 1).transform;
-		prefabs.tooltipButtonController = Button(buttonTypes.toolTipNext, tooltip);
-		prefabs.tooltipText = Child<TextMesh>(tooltip, "TooltipText");
+		ShopConfirm();
+		Tooltip();
 		// The power-up choice before a level: a panel, its group, the countdown and four items.
 		Transform panel = Obj("PowerUpPanel", null, 1).transform;
 		Transform group = Obj("PowerUpGroup", panel).transform;

@@ -45,9 +45,7 @@ static partial class Scenes {
 		prefabs.tooltipUpgrade = AssetButton(buttonTypes.upgradeWindow, "TooltipUpgrade").transform;
 		prefabs.tooltipStartHere = AssetButton(buttonTypes.toolTipStart, "TooltipStartHere").transform;
 		prefabs.tooltipContinueHere = AssetButton(buttonTypes.toolTipContinue, "TooltipContinueHere").transform;
-		Transform tooltip = Obj("Tooltip", null, 1).transform;
-		prefabs.tooltipButtonController = Button(buttonTypes.toolTipNext, tooltip);
-		prefabs.tooltipText = Child<TextMesh>(tooltip, "TooltipText");
+		Tooltip();
 		Transform tutorial = Obj("TutorialDialog", null, 1).transform;
 		prefabs.tutorialText = Child<TextMesh>(tutorial, "TutorialText");
 		prefabs.tutorialContinue = Button(buttonTypes.tutorialContinue, tutorial);
@@ -138,11 +136,7 @@ static partial class Scenes {
 				}
 			}
 		}
-		Transform confirm = Obj("SConfirm", null, 1).transform;
-		prefabs.sConfirmText = Child<TextMesh>(confirm, "SConfirmText");
-		prefabs.sConfirmBuy = Button(buttonTypes.sConfirmBuy, confirm);
-		prefabs.sConfirmCancel = Button(buttonTypes.sConfirmCancel, confirm);
-		prefabs.sConfirmBuyAcorn = Button(buttonTypes.sConfirmBuyAcorn, confirm);
+		ShopConfirm();
 		Transform failed = Obj("SFailed", null, 1).transform;
 		prefabs.sFailedText = Child<TextMesh>(failed, "SFailedText");
 		prefabs.sFailedRetry = Button(buttonTypes.sFailedRetry, failed);

@@ -144,6 +144,26 @@ static partial class Scenes {
 		prefabs.newVersion = Button(buttonTypes.newVersion, popUp, "NewVersion").transform;
 	}
 
+	/// <summary>
+	/// The shop's buy confirmation, which the map and a level open.
+	/// </summary>
+	static void ShopConfirm() {
+		Transform confirm = Obj("SConfirm", null, 1).transform;
+		prefabs.sConfirmText = Child<TextMesh>(confirm, "SConfirmText");
+		prefabs.sConfirmBuy = Button(buttonTypes.sConfirmBuy, confirm);
+		prefabs.sConfirmCancel = Button(buttonTypes.sConfirmCancel, confirm);
+		prefabs.sConfirmBuyAcorn = Button(buttonTypes.sConfirmBuyAcorn, confirm);
+	}
+
+	/// <summary>
+	/// The hint bubble of the map and the level, with its next button.
+	/// </summary>
+	static void Tooltip() {
+		Transform tooltip = Obj("Tooltip", null, 1).transform;
+		prefabs.tooltipButtonController = Button(buttonTypes.toolTipNext, tooltip);
+		prefabs.tooltipText = Child<TextMesh>(tooltip, "TooltipText");
+	}
+
 	static void MainMenuUI() {
 		prefabs.mainMenuPlayButton = Button(buttonTypes.play, null, "PlayButton").transform;
 		Transform slots = Obj("SaveSlotWindow", null, 0, 10).transform;
