@@ -143,44 +143,6 @@ namespace UnityEngine
 
 		public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
 
-		/// <summary>Degrees; Unity's order: around z, then x, then y.</summary>
-		public static Quaternion Euler(float x, float y, float z)
-		{
-			return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
-		}
-
-		public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
-
-		/// <summary>Degrees, each in [0, 360).</summary>
-		public Vector3 eulerAngles
-		{
-			get
-			{
-				// Rotation matrix elements of R = Ry * Rx * Rz.
-				float m00 = 1f - 2f * (y * y + z * z), m02 = 2f * (x * z + w * y);
-				float m10 = 2f * (x * y + w * z), m11 = 1f - 2f * (x * x + z * z), m12 = 2f * (y * z - w * x);
-				float m20 = 2f * (x * z - w * y), m22 = 1f - 2f * (x * x + y * y);
-				double ex = Math.Asin(Math.Max(-1f, Math.Min(1f, -m12))), ey, ez;
-				if (Math.Abs(m12) < 0.99999f)
-				{
-					ey = Math.Atan2(m02, m22);
-					ez = Math.Atan2(m10, m11);
-				}
-				else
-				{
-					ey = Math.Atan2(-m20, m00);
-					ez = 0.0;
-				}
-				return new Vector3(Deg360(ex), Deg360(ey), Deg360(ez));
-			}
-		}
-
-		static float Deg360(double rad)
-		{
-			float d = (float)(rad * (180.0 / Math.PI)) % 360f;
-			return d < 0f ? d + 360f : d;
-		}
-
 		public static Quaternion AngleAxis(float angle, Vector3 axis)
 		{
 			Vector3 n = axis.normalized;
@@ -327,44 +289,12 @@ namespace UnityEngine
 			return m;
 		}
 
-		/// <summary>Full transform with the divide by w.</summary>
-		public Vector3 MultiplyPoint(Vector3 p)
-		{
-			float w = 1f / (m30 * p.x + m31 * p.y + m32 * p.z + m33);
-			return new Vector3(
-				(m00 * p.x + m01 * p.y + m02 * p.z + m03) * w,
-				(m10 * p.x + m11 * p.y + m12 * p.z + m13) * w,
-				(m20 * p.x + m21 * p.y + m22 * p.z + m23) * w);
-		}
-
-		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
-		{
-			Matrix4x4 r = new Matrix4x4();
-			r.m00 = a.m00 * b.m00 + a.m01 * b.m10 + a.m02 * b.m20 + a.m03 * b.m30;
-			r.m01 = a.m00 * b.m01 + a.m01 * b.m11 + a.m02 * b.m21 + a.m03 * b.m31;
-			r.m02 = a.m00 * b.m02 + a.m01 * b.m12 + a.m02 * b.m22 + a.m03 * b.m32;
-			r.m03 = a.m00 * b.m03 + a.m01 * b.m13 + a.m02 * b.m23 + a.m03 * b.m33;
-			r.m10 = a.m10 * b.m00 + a.m11 * b.m10 + a.m12 * b.m20 + a.m13 * b.m30;
-			r.m11 = a.m10 * b.m01 + a.m11 * b.m11 + a.m12 * b.m21 + a.m13 * b.m31;
-			r.m12 = a.m10 * b.m02 + a.m11 * b.m12 + a.m12 * b.m22 + a.m13 * b.m32;
-			r.m13 = a.m10 * b.m03 + a.m11 * b.m13 + a.m12 * b.m23 + a.m13 * b.m33;
-			r.m20 = a.m20 * b.m00 + a.m21 * b.m10 + a.m22 * b.m20 + a.m23 * b.m30;
-			r.m21 = a.m20 * b.m01 + a.m21 * b.m11 + a.m22 * b.m21 + a.m23 * b.m31;
-			r.m22 = a.m20 * b.m02 + a.m21 * b.m12 + a.m22 * b.m22 + a.m23 * b.m32;
-			r.m23 = a.m20 * b.m03 + a.m21 * b.m13 + a.m22 * b.m23 + a.m23 * b.m33;
-			r.m30 = a.m30 * b.m00 + a.m31 * b.m10 + a.m32 * b.m20 + a.m33 * b.m30;
-			r.m31 = a.m30 * b.m01 + a.m31 * b.m11 + a.m32 * b.m21 + a.m33 * b.m31;
-			r.m32 = a.m30 * b.m02 + a.m31 * b.m12 + a.m32 * b.m22 + a.m33 * b.m32;
-			r.m33 = a.m30 * b.m03 + a.m31 * b.m13 + a.m32 * b.m23 + a.m33 * b.m33;
-			return r;
-		}
 	}
 
 	public static class Mathf
 	{
 		public const float Infinity = float.PositiveInfinity;
 		public const float Deg2Rad = (float)(Math.PI / 180.0);
-		public const float Rad2Deg = (float)(180.0 / Math.PI);
 
 		public static float Abs(float f) { return Math.Abs(f); }
 
@@ -449,12 +379,6 @@ namespace UnityEngine
 		{
 			Vector3 lo = min, hi = max;
 			return p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y && p.z >= lo.z && p.z <= hi.z;
-		}
-
-		public bool Intersects(Bounds o)
-		{
-			Vector3 lo = min, hi = max, olo = o.min, ohi = o.max;
-			return lo.x <= ohi.x && hi.x >= olo.x && lo.y <= ohi.y && hi.y >= olo.y && lo.z <= ohi.z && hi.z >= olo.z;
 		}
 
 		public void Encapsulate(Vector3 p)
