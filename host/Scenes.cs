@@ -326,7 +326,7 @@ static partial class Scenes {
 		"lockedIcon", "bottomBar", "tooltipStartHere", "hpBar", "unitButtonEmpty", "topBar", "tooltipUpgrade", "selectWindow",
 		"mapButtonItem", "mapButtonAnimal", "mapButton", "levelContinueBar", "grassLine", "buySlotButton", "background", "x3",
 		"upgradeArrow", "unlockWindow", "unitSlotMesh", "truckSmoke", "tree", "tooltipPath", "tooltipContinueHere", "timerIcon",
-		"systemTracker", "stunEffect", "stopSign", "smallShadow", "rope", "playerHpBar", "playerGround", "pauseButton",
+		"stunEffect", "stopSign", "smallShadow", "rope", "playerHpBar", "playerGround", "pauseButton",
 		"mapButtonTutorialDone", "mapButtonTutorial", "mapButtonItemGrey", "mapButtonGrey", "mapButtonDone75", "mapButtonDone50",
 		"mapButtonDone25", "mapButtonAnimalGrey", "lumberTruck", "levelTimer", "iconLeaf", "homeTree", "fontTitle", "fontNumber",
 		"fontNormal", "fontBold", "fontArial", "fadeTimer", "factoryBigMesh", "endlessTimer", "endlessButtonMesh", "deleteSaveSlotYes",
