@@ -64,12 +64,12 @@ namespace UnityEngine
 
 	public static class Resources
 	{
-		/// <summary>A blank placeholder of that type named after path (a placeholder asset for GameObject and components).</summary>
+		/// <summary>What the host builds for path, else a blank placeholder of that type named after path (a placeholder asset for GameObject and components).</summary>
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			if (systemTypeInstance == typeof(GameObject) || typeof(Component).IsAssignableFrom(systemTypeInstance))
 			{
-				GameObject go = EnginePlayer.Asset(path);
+				GameObject go = (EnginePlayer.resourceBuilder == null ? null : EnginePlayer.resourceBuilder(path)) ?? EnginePlayer.Asset(path);
 				return systemTypeInstance == typeof(GameObject) ? go : go.GetComponent(systemTypeInstance);
 			}
 			Object o = (Object)Activator.CreateInstance(systemTypeInstance, true);

@@ -16,6 +16,8 @@ namespace UnityEngine
 	{
 		/// <summary>Builds the named scene (called by a scene load, between BeginScene and EndScene).</summary>
 		public static Action<string> sceneBuilder;
+		/// <summary>Builds the named resource that Resources.Load asks for, or gives null for a blank placeholder.</summary>
+		public static Func<string, GameObject> resourceBuilder;
 		/// <summary>Where Debug.Log, OpenURL and exceptions are written.</summary>
 		public static Action<string> log = Console.WriteLine;
 		/// <summary>Set by Application.Quit.</summary>
