@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -26,6 +27,7 @@ public static class Game {
 	public static void Start(string dataPath) {
 		EnginePlayer.Reset(dataPath);
 		EnginePlayer.sceneBuilder = Scenes.Build;
+		EnginePlayer.resourceBuilder = Scenes.Resource;
 		Application.LoadLevel("Loader");
 	}
 
@@ -58,12 +60,26 @@ public static class Game {
 		return GuiManager.instance.buttonList.Values.FirstOrDefault(b => b && b.buttonType == type && b.gameObject.activeSelf && (where == null || where(b)));
 	}
 
+	static readonly FieldInfo touchCamera = typeof(GuiManager).GetField("touchCamera", BindingFlags.NonPublic | BindingFlags.Instance);
+
 	/// <summary>
-	/// Presses a button the way a touch ending on it does (GuiManager.DetectTouch), then lets a
-	/// frame pass.
+	/// Touches a button as a finger does: a touch that begins and ends on the button's point on
+	/// screen, as GuiManager's camera for touches sees it, so that the game's own touch handling
+	/// (GuiManager.DetectTouch or DetectTouchLevel) decides, in the frame the touch ends.
+	/// </summary>
+	internal static void Touch(ButtonController button) {
+		Vector2 point = ((Camera)touchCamera.GetValue(GuiManager.instance)).WorldToScreenPoint(button.collider.bounds.center);
+		EnginePlayer.Touch(point, TouchPhase.Began);
+		EnginePlayer.Step(frameTime);
+		EnginePlayer.Touch(point, TouchPhase.Ended);
+		EnginePlayer.Step(frameTime);
+	}
+
+	/// <summary>
+	/// Touches a button, then lets a frame pass.
 	/// </summary>
 	internal static void Press(ButtonController button) {
-		button.OnRelease(true);
+		Touch(button);
 		EnginePlayer.Step(frameTime);
 	}
 

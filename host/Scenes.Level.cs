@@ -6,15 +6,18 @@ using UnityEngine;
 /// </summary>
 static partial class Scenes {
 	static void LevelUI() {
-		Transform pause = Obj("PauseWindow").transform;
+		Transform pause = Obj("PauseWindow", null, 26).transform;
 		prefabs.pauseWindow = pause;
 		prefabs.pauseWindowTitle = Child<TextMesh>(pause, "PauseWindowTitle");
 		Button(buttonTypes.unPause, pause);
 		Button(buttonTypes.pauseMapMenu, pause);
 		Button(buttonTypes.pauseRestart, pause);
 		pause.gameObject.SetActive(false);
-		// The results: both windows in one frame, with the rows of the amounts they share.
+		// The results: both windows in one frame, with the rows of the amounts they share. The frame
+		// is what a tap skips the count-up on: it alone takes the buttons' layer 26 while its
+		// contents show on 25.
 		Transform gameOver = Obj("GameOverWindow", null, 1).transform;
+		Dress(gameOver.gameObject.AddComponent<ButtonController>(), buttonTypes.gameOverSkip).GetComponent<BoxCollider>().size = new Vector3(12, 8, 1);
 		prefabs.victoryWindow = Obj("VictoryWindow", gameOver, 1).transform;
 		prefabs.defeatWindow = Obj("DefeatWindow", gameOver, 1).transform;
 		prefabs.collectedAmountText = Child<TextMesh>(Obj("Collected", gameOver, 1).transform, "CollectedAmountText");
@@ -22,23 +25,21 @@ static partial class Scenes {
 		prefabs.treesSavedAmountText = Child<TextMesh>(Obj("TreesSaved", gameOver, 1).transform, "TreesSavedAmountText");
 		prefabs.timeAmountText = Child<TextMesh>(Obj("Time", gameOver, 1).transform, "TimeAmountText");
 		prefabs.acornAwardText = Child<TextMesh>(gameOver, "AcornAwardText");
-		Button(buttonTypes.gameOverSkip, prefabs.victoryWindow);
-		Button(buttonTypes.gameOverSkip, prefabs.defeatWindow);
 		prefabs.victoryButton = Button(buttonTypes.victoryButton, null, "VictoryButton");
 		prefabs.inventoryButton = Button(buttonTypes.inventoryToggle, null, "InventoryButton");
 		prefabs.inventoryMelonButton = Button(buttonTypes.inventoryItem, null, "InventoryMelonButton");
 		prefabs.inventoryMushroomButton = Button(buttonTypes.inventoryItem, null, "InventoryMushroomButton");
-		prefabs.consumeMelonButton = AssetButton(buttonTypes.consumeItem, "ConsumeMelonButton");
+		prefabs.consumeMelonButton = AssetButton(buttonTypes.consumeItem, 25, "ConsumeMelonButton");
 		prefabs.consumeMelonButton.objectType = objectTypes.inventoryMelon;
-		prefabs.consumeMushroomButton = AssetButton(buttonTypes.consumeItem, "ConsumeMushroomButton");
+		prefabs.consumeMushroomButton = AssetButton(buttonTypes.consumeItem, 25, "ConsumeMushroomButton");
 		prefabs.consumeMushroomButton.objectType = objectTypes.inventoryMushroom;
-		prefabs.buySlotButton = AssetButton(buttonTypes.buySlot, "BuySlotButton");
+		prefabs.buySlotButton = AssetButton(buttonTypes.buySlot, 25, "BuySlotButton");
 		Transform buyUnit = Obj("BuyUnitSlotWindow", null, 1).transform;
 		prefabs.buyUnitSlotItem = ShopItem(buyUnit, objectTypes.unitSlotAdd, Scat.u);
-		Button(buttonTypes.closeBuyItem, buyUnit);
+		Button(buttonTypes.closeBuyItem, prefabs.buyUnitSlotItem.transform);
 		Transform buyAction = Obj("BuyActionSlotWindow", null, 1).transform;
 		prefabs.buyActionSlotItem = ShopItem(buyAction, objectTypes.actionSlotAdd, Scat.u);
-		Button(buttonTypes.closeBuyItem, buyAction);
+		Button(buttonTypes.closeBuyItem, prefabs.buyActionSlotItem.transform);
 		ShopConfirm();
 		Tooltip();
 		// The power-up choice before a level: a panel, its group, the countdown and four items.
@@ -54,10 +55,23 @@ static partial class Scenes {
 		foreach (objectTypes type in new[] { objectTypes.inventoryMagnet, objectTypes.inventoryBurger, objectTypes.inventoryTime, objectTypes.inventoryPepper }) {
 			Button(buttonTypes.powerUpSelect, panel, "PowerUp" + type).objectType = type;
 		}
-		// The unlock shown after a first win: the cage to tap and the way back to the map.
-		Transform unlock = EnginePlayer.Asset("UnlockWindow").transform;
+		// The select menu's and the level's bars: made hidden beyond the screen's edge, and shown at it
+		// in their containers (GuiManager.topBarPos, bottomBarPos), whose contents stand by their
+		// origins. The select windows slide as the small windows do; the bar after a level rises
+		// from below the screen (y -7) to its bottom.
+		prefabs.topBar = Prefab("TopBar", 7.5f);
+		Slide(prefabs.topBar, "TopBar", 7f, 4.5f);
+		prefabs.bottomBar = Prefab("BottomBar", -7.5f);
+		Slide(prefabs.bottomBar, "BottomBar", -7f, -4.5f);
+		prefabs.selectWindow = Prefab("SelectWindow", 10f);
+		SmallWindow(prefabs.selectWindow);
+		prefabs.levelContinueBar = Prefab("LevelContinueBar", -7f);
+		Slide(prefabs.levelContinueBar, "LevelContinueBar", -7f, -4.5f);
+		// The unlock window after a first win, which ToggleWindow brings down from y 500 when the
+		// cage is tapped, with the way back to the map.
+		Transform unlock = Prefab("UnlockWindow", 500f);
+		unlock.gameObject.layer = 26;
 		prefabs.unlockWindow = unlock;
-		Button(buttonTypes.unlockObject, unlock);
 		Button(buttonTypes.levelContinue, unlock);
 		LevelPrefabs();
 	}
@@ -158,6 +172,27 @@ static partial class Scenes {
 		ropeController.pointB.AddComponent<Rigidbody>();
 		ropeController.line = rope.AddComponent<LineRenderer>();
 		prefabs.rope = rope.transform;
+	}
+
+	/// <summary>
+	/// The resources that the code loads by name: a level's end scene ("PreShow" + level, placed 15
+	/// past its width) holds the cage that a first win's unlock screen shows, with the world camera
+	/// 4.1 to its left, to tap (layer 0, buttonLayer 0 there).
+	/// </summary>
+	internal static GameObject Resource(string path) {
+		if (!path.StartsWith("PreShow")) {
+			return null;
+		}
+		GameObject preShow = EnginePlayer.Asset(path);
+		Button(buttonTypes.unlockObject, preShow.transform).transform.localPosition = new Vector3(-4.1f, 0, 0);
+		GameManager.SetLayer(preShow.transform, 0);
+		return preShow;
+	}
+
+	static Transform Prefab(string name, float y) {
+		Transform prefab = EnginePlayer.Asset(name).transform;
+		prefab.position = new Vector3(0, y, 0);
+		return prefab;
 	}
 
 	static T Npc<T>(string name, objectTypes type, objectKinds kind) where T : NpcController {

@@ -7,22 +7,24 @@ using UnityEngine;
 static partial class Scenes {
 	static void MapMenuUI() {
 		// The map is what a touch on the drag layer (27) takes hold of (GuiManager.DetectTouch); it
-		// lies behind the windows and bars.
+		// lies behind the windows and bars, and its board behind the level buttons on it.
 		Transform map = Obj("Map", null, 27).transform;
 		map.position = new Vector3(0, 0, 1);
-		map.gameObject.AddComponent<BoxCollider>().size = new Vector3(40, 24, 1);
+		BoxCollider board = map.gameObject.AddComponent<BoxCollider>();
+		board.center = new Vector3(0, 0, 1);
+		board.size = new Vector3(40, 24, 1);
 		prefabs.map = map;
 		prefabs.mapMenu = map;
 		Transform spots = Obj("MapButtons", map).transform;
 		prefabs.mapButtons = spots;
 		for (int level = 1; level < 67; level++) {
-			Obj("Level" + level, spots, 1).transform.localPosition = new Vector3(level % 11 * 2f - 10f, level / 11 * 1.5f - 4f, 0);
+			Obj("Level" + level, spots, 1).transform.localPosition = new Vector3((level - 1) % 17 * 1.1f - 8.8f, -1.5f - (level - 1) / 17, 0);
 		}
 		prefabs.mapButton = EnginePlayer.Asset("UIMapButton").transform;
 		prefabs.mapButtonTutorial = EnginePlayer.Asset("UIMapAnimalButton").transform;
 		prefabs.mapAxe = Obj("MapAxe", Obj("MapAxeParent", map).transform).transform;
-		Transform top = Obj("TopBar").transform;
-		Transform bottom = Obj("BottomBar").transform;
+		Transform top = Obj("TopBar", null, 25).transform;
+		Transform bottom = Obj("BottomBar", null, 25).transform;
 		prefabs.mapMenuTopBar = Obj("MapMenuTopBar", top).transform;
 		prefabs.mapMenuBottomBar = Obj("MapMenuBottomBar", bottom).transform;
 		prefabs.mapLeafAmount = Child<TextMesh>(Obj("LeafAmount", top).transform, "MapLeafAmount");
@@ -42,9 +44,9 @@ static partial class Scenes {
 		Notif(prefabs.dailyWindowButton);
 		Button(buttonTypes.mapDebug, bottom);
 		Button(buttonTypes.mapNumbers, bottom);
-		prefabs.tooltipUpgrade = AssetButton(buttonTypes.upgradeWindow, "TooltipUpgrade").transform;
-		prefabs.tooltipStartHere = AssetButton(buttonTypes.toolTipStart, "TooltipStartHere").transform;
-		prefabs.tooltipContinueHere = AssetButton(buttonTypes.toolTipContinue, "TooltipContinueHere").transform;
+		prefabs.tooltipUpgrade = AssetButton(buttonTypes.upgradeWindow, 25, "TooltipUpgrade").transform;
+		prefabs.tooltipStartHere = AssetButton(buttonTypes.toolTipStart, 25, "TooltipStartHere").transform;
+		prefabs.tooltipContinueHere = AssetButton(buttonTypes.toolTipContinue, 25, "TooltipContinueHere").transform;
 		Tooltip();
 		Transform tutorial = Obj("TutorialDialog", null, 1).transform;
 		prefabs.tutorialText = Child<TextMesh>(tutorial, "TutorialText");
@@ -59,7 +61,8 @@ static partial class Scenes {
 		Button(buttonTypes.endlessWindowClose, endless);
 		Transform buyMap = Obj("BuyUnlockMapWindow", null, 1).transform;
 		prefabs.buyUnlockMapItem = ShopItem(buyMap, objectTypes.mapUnlock, Scat.u);
-		prefabs.buyUnlockMapItemClose = Button(buttonTypes.closeBuyItem, buyMap);
+		// The close button is the offer's own: showing the offer shows it, and it hides its parent.
+		prefabs.buyUnlockMapItemClose = Button(buttonTypes.closeBuyItem, prefabs.buyUnlockMapItem.transform);
 		UpgradeWindow();
 		DailyWindow();
 		ShopWindow();
@@ -76,7 +79,7 @@ static partial class Scenes {
 	}
 
 	static void UpgradeWindow() {
-		Transform window = Obj("UpgradeWindow", null, 0, 500).transform;
+		Transform window = Obj("UpgradeWindow", null, 26, 500).transform;
 		prefabs.upgradeWindow = window;
 		prefabs.upgradeWindowTitle = Child<TextMesh>(window, "UpgradeWindowTitle");
 		ButtonController units = Button(buttonTypes.upgradeTab, window, "UpgradeTabUnits");
@@ -99,12 +102,14 @@ static partial class Scenes {
 	}
 
 	static void DailyWindow() {
-		Transform window = Obj("DailyWindow", null, 0, 500).transform;
+		Transform window = Obj("DailyWindow", null, 26, 500).transform;
 		prefabs.dailyWindow = window;
 		prefabs.dailyTitle = Child<TextMesh>(window, "DailyTitle");
-		prefabs.dailyItemContainer = Obj("DailyItemContainer", window).transform;
+		// The days' rows (seven 1.87 apart, PrepareDailyWindow) stand centred below the title.
+		prefabs.dailyItemContainer = Obj("DailyItemContainer", window, 26, 2f).transform;
+		prefabs.dailyItemContainer.localPosition = new Vector3(-5.61f, 2f, 0);
 		Button(buttonTypes.dailyWindowToggle, window, "DoneButton");
-		ButtonController item = AssetButton(buttonTypes.dailyItem, "DailyItem");
+		ButtonController item = AssetButton(buttonTypes.dailyItem, 26, "DailyItem");
 		prefabs.dailyItem = item;
 		Transform claim = Obj("DailyClaimWindow", null, 1).transform;
 		prefabs.dailyClaimWindow = claim;
@@ -113,7 +118,7 @@ static partial class Scenes {
 	}
 
 	static void ShopWindow() {
-		Transform window = Obj("SWindow", null, 0, 500).transform;
+		Transform window = Obj("SWindow", null, 26, 500).transform;
 		prefabs.sWindow = window;
 		prefabs.sCamera = Obj("SCamera").AddComponent<Camera>();
 		prefabs.sAAmount = Child<TextMesh>(window, "SAAmount");
@@ -121,12 +126,13 @@ static partial class Scenes {
 		prefabs.sDoneButton = Button(buttonTypes.sToggle, window, "DoneButton");
 		Scat[] cats = { Scat.i, Scat.u, Scat.a };
 		prefabs.sTabsControllers = new ButtonController[cats.Length];
+		Transform tabs = Tabs(window);
 		for (int i = 0; i < cats.Length; i++) {
-			ButtonController tab = Button(buttonTypes.sTab, window, "STab" + cats[i]);
+			ButtonController tab = Button(buttonTypes.sTab, tabs, "STab" + cats[i]);
 			tab.sCat = cats[i];
 			tab.scTransform = Obj("Catalogue" + cats[i], window).transform;
-			tab.scSliderTransform = Button(buttonTypes.sSlider, tab.scTransform, "Slider").transform;
-			tab.scContainerTransform = Obj("Container", tab.scTransform).transform;
+			tab.scSliderTransform = Slider(tab.scTransform, buttonTypes.sSlider);
+			tab.scContainerTransform = Obj("Container", tab.scSliderTransform).transform;
 			tab.sCatTopText = Child<TextMesh>(tab.scTransform, "TopText");
 			tab.sCatBottomText = Child<TextMesh>(tab.scTransform, "BottomText");
 			prefabs.sTabsControllers[i] = tab;
@@ -154,7 +160,6 @@ static partial class Scenes {
 	static ButtonController ShopItem(Transform parent, objectTypes type, Scat cat) {
 		ButtonController item = Button(buttonTypes.sItem, parent, "SItem" + type);
 		item.transform.localPosition = new Vector3((parent.childCount - 1) * 2.6f, 0, 0);
-		item.gameObject.AddComponent<BoxCollider>();
 		item.objectType = type;
 		item.objectKind = cat == Scat.u && System.Array.IndexOf(DataManager.unlockList, (int)type) >= 0 ? objectKinds.sUnlock : objectKinds.special;
 		item.sCat = cat;
@@ -169,26 +174,48 @@ static partial class Scenes {
 		return item;
 	}
 
+	/// <summary>
+	/// The row of a list window's tabs at its top: the tab switch puts each tab at y 0 in it.
+	/// </summary>
+	static Transform Tabs(Transform window) {
+		Transform tabs = Obj("Tabs", window, 26).transform;
+		tabs.localPosition = new Vector3(3f, 2.5f, 0);
+		return tabs;
+	}
+
+	/// <summary>
+	/// A list's slider: what a drag moves (GuiManager.sDragTransform), carrying the list's items;
+	/// a touch between the items takes hold of it, behind them.
+	/// </summary>
+	static Transform Slider(Transform catalogue, buttonTypes type) {
+		ButtonController slider = Button(type, catalogue, "Slider");
+		slider.transform.localPosition = Vector3.zero;
+		BoxCollider box = slider.GetComponent<BoxCollider>();
+		box.center = new Vector3(0, 0, 1);
+		box.size = new Vector3(40, 40, 1);
+		return slider.transform;
+	}
+
 	static void AchievementWindow() {
-		Transform window = Obj("AWindow", null, 0, 500).transform;
+		Transform window = Obj("AWindow", null, 26, 500).transform;
 		prefabs.aWindow = window;
 		prefabs.aCamera = Obj("ACamera").AddComponent<Camera>();
 		prefabs.aDoneButton = Button(buttonTypes.aToggle, window, "DoneButton");
 		aCategories[] cats = { aCategories.unClaimed, aCategories.claimed };
 		prefabs.aTabsControllers = new ButtonController[cats.Length];
+		Transform tabs = Tabs(window);
 		for (int i = 0; i < cats.Length; i++) {
-			ButtonController tab = Button(buttonTypes.aTab, window, "ATab" + cats[i]);
+			ButtonController tab = Button(buttonTypes.aTab, tabs, "ATab" + cats[i]);
 			tab.aCategory = cats[i];
 			tab.acTransform = Obj("Catalogue" + cats[i], window).transform;
-			tab.acSliderTransform = Button(buttonTypes.aSlider, tab.acTransform, "Slider").transform;
-			tab.acContainerTransform = Obj("Container", tab.acTransform).transform;
+			tab.acSliderTransform = Slider(tab.acTransform, buttonTypes.aSlider);
+			tab.acContainerTransform = Obj("Container", tab.acSliderTransform).transform;
 			prefabs.aTabsControllers[i] = tab;
 		}
-		ButtonController item = AssetButton(buttonTypes.aItem, "AItem");
+		ButtonController item = AssetButton(buttonTypes.aItem, 25, "AItem");
 		// aStatusCheck shows and hides the claim button's holder, not the item.
 		item.aClaimButton = Obj("AClaimButton", Obj("AClaim", item.transform, 25).transform, 25).transform;
 		item.aClaimButtonText = Child<TextMesh>(item.aClaimButton, "AClaimButtonText");
-		item.gameObject.AddComponent<BoxCollider>();
 		prefabs.aItem = item;
 		Transform claim = Obj("AClaimWindow", null, 1).transform;
 		prefabs.aClaimWindow = claim;

@@ -18,6 +18,7 @@ static partial class Scenes {
 	};
 
 	static PrefabManager prefabs;
+	static int rootButtons;
 
 	internal static void Build(string scene) {
 		Debug.Log("Scene " + scene);
@@ -48,16 +49,19 @@ static partial class Scenes {
 
 	static void MainCamera() {
 		GameObject camera = Obj("Main Camera");
+		// It looks at the level (z 0) from before it: the unlock screen's touches are cast from it.
+		camera.transform.position = new Vector3(0, 0, -10);
 		camera.AddComponent<Camera>();
 		camera.AddComponent<CameraController>();
 	}
 
 	static void BuildGameScene(string scene) {
+		rootButtons = 0;
 		Obj("GameManager").AddComponent<GameManager>();
 		GameObject gui = Obj("GuiManager");
-		// The UI camera stands before the UI it looks at (z 0), as touches are cast from it.
-		gui.transform.position = new Vector3(0, 0, -10);
-		gui.AddComponent<Camera>();
+		// The UI camera sees the UI on both sides of it, as touches are cast from it: the code puts
+		// the bar after a level and its buttons in front of it (z -5.5 from it).
+		gui.AddComponent<Camera>().nearClipPlane = -20;
 		gui.AddComponent<GuiManager>();
 		MainCamera();
 		Obj("DataManager").AddComponent<DataManager>();
@@ -100,24 +104,24 @@ static partial class Scenes {
 		Button(buttonTypes.quit, quit);
 		Button(buttonTypes.cancelQuit, quit);
 		// Settings, with the credits they open.
-		Transform settings = Obj("SettingsWindow", null, 0, 10).transform;
+		Transform settings = Obj("SettingsWindow", null, 26, 10).transform;
 		SmallWindow(settings);
 		prefabs.settingsWindow = settings;
 		Button(buttonTypes.settings, settings, "Done");
-		Button(buttonTypes.musicToggle, settings);
-		Button(buttonTypes.sfxToggle, settings);
-		Button(buttonTypes.tooltipToggle, settings);
-		Button(buttonTypes.analyticsToggle, settings);
+		Toggle(buttonTypes.musicToggle, settings);
+		Toggle(buttonTypes.sfxToggle, settings);
+		Toggle(buttonTypes.tooltipToggle, settings);
+		Toggle(buttonTypes.analyticsToggle, settings);
 		Button(buttonTypes.creditsToggle, settings, "CreditsLegal");
-		prefabs.facebookSettingsButton = Button(buttonTypes.facebookToggle, settings).transform;
-		prefabs.leaderboardSettingsButton = Button(buttonTypes.leaderboardToggle, settings).transform;
+		prefabs.facebookSettingsButton = Toggle(buttonTypes.facebookToggle, settings).transform;
+		prefabs.leaderboardSettingsButton = Toggle(buttonTypes.leaderboardToggle, settings).transform;
 		prefabs.googlePlayConnectButton = Button(buttonTypes.googlePlayConnect, settings).transform;
 		prefabs.amazonConnectButton = Button(buttonTypes.amazonConnect, settings).transform;
 		prefabs.googlePlayButton = Button(buttonTypes.score, settings, "GooglePlay").transform;
 		prefabs.amazonButton = Button(buttonTypes.score, settings, "Amazon").transform;
 		prefabs.settingsTitle = Child<TextMesh>(settings, "SettingsTitle");
 		prefabs.settingsText = Child<TextMesh>(settings, "SettingsText");
-		Transform credits = Obj("Credits").transform;
+		Transform credits = Obj("Credits", null, 25).transform;
 		prefabs.credits = credits;
 		Button(buttonTypes.creditsToggle, credits, "Close");
 		Button(buttonTypes.zalneliaWebsite, credits);
@@ -137,11 +141,14 @@ static partial class Scenes {
 		prefabs.rateSubmitNo = Button(buttonTypes.rateNo, rate);
 		prefabs.rateSubmitYes.gameObject.SetActive(false);
 		prefabs.rateSubmitNo.gameObject.SetActive(false);
-		Transform popUp = Obj("PopUp", null, 1, 22).transform;
+		// The pop-up shows at y 0 on the layer the loading screen leaves for it (26).
+		Transform popUp = Obj("PopUp", null, 26, 22).transform;
 		prefabs.popUpButton = Button(buttonTypes.PopUpAction, popUp);
 		prefabs.popUpCloseButton = Button(buttonTypes.PopUpClose, popUp);
 		prefabs.popUpFeedback = Button(buttonTypes.mailFeedback, popUp, "Feedback");
-		prefabs.newVersion = Button(buttonTypes.newVersion, popUp, "NewVersion").transform;
+		// The update bubble, which ShowMessageBubble shows on layer 25.
+		prefabs.newVersion = Button(buttonTypes.newVersion, null, "NewVersion").transform;
+		GameManager.SetLayer(prefabs.newVersion, 1);
 	}
 
 	/// <summary>
@@ -156,17 +163,20 @@ static partial class Scenes {
 	}
 
 	/// <summary>
-	/// The hint bubble of the map and the level, with its next button.
+	/// The hint of the map and the level: its bubble and its text, which move together, with the
+	/// button that goes on beside the text, as the code shows and awaits it (layer 26).
 	/// </summary>
 	static void Tooltip() {
 		Transform tooltip = Obj("Tooltip", null, 1).transform;
-		prefabs.tooltipButtonController = Button(buttonTypes.toolTipNext, tooltip);
+		prefabs.tooltipBG = Obj("TooltipBG", tooltip, 1).transform;
 		prefabs.tooltipText = Child<TextMesh>(tooltip, "TooltipText");
+		prefabs.tooltipButtonController = Button(buttonTypes.toolTipNext, prefabs.tooltipText.transform);
+		prefabs.tooltipButtonController.transform.localPosition = new Vector3(11f, -0.3f, 0);
 	}
 
 	static void MainMenuUI() {
 		prefabs.mainMenuPlayButton = Button(buttonTypes.play, null, "PlayButton").transform;
-		Transform slots = Obj("SaveSlotWindow", null, 0, 10).transform;
+		Transform slots = Obj("SaveSlotWindow", null, 26, 10).transform;
 		SmallWindow(slots);
 		prefabs.saveSlotWindow = slots;
 		prefabs.saveSlotTitle = Child<TextMesh>(slots, "SaveSlotTitle");
@@ -174,9 +184,9 @@ static partial class Scenes {
 			Button(buttonTypes.saveSlot, slots, "SaveSlot" + slot).thisSaveSlot = slot;
 		}
 		Button(buttonTypes.saveWindowClose, slots);
-		prefabs.deleteSaveSlot = AssetButton(buttonTypes.deleteSaveSlot).transform;
-		prefabs.deleteSaveSlotYes = AssetButton(buttonTypes.deleteSaveSlotYes).transform;
-		prefabs.deleteSaveSlotNo = AssetButton(buttonTypes.deleteSaveSlotNo).transform;
+		prefabs.deleteSaveSlot = AssetButton(buttonTypes.deleteSaveSlot, 26).transform;
+		prefabs.deleteSaveSlotYes = AssetButton(buttonTypes.deleteSaveSlotYes, 26).transform;
+		prefabs.deleteSaveSlotNo = AssetButton(buttonTypes.deleteSaveSlotNo, 26).transform;
 		Transform confirm = Obj("SaveSlotConfirm", null, 1).transform;
 		prefabs.saveSlotConfirmText = Child<TextMesh>(confirm, "SaveSlotConfirmText");
 		prefabs.saveSlotConfirmDelete = Button(buttonTypes.saveSlotConfirmDelete, confirm);
@@ -195,7 +205,7 @@ static partial class Scenes {
 	}
 
 	static void MovieIntro() {
-		MovieController movie = Obj("Movie").AddComponent<MovieController>();
+		MovieController movie = Obj("Movie", null, 25).AddComponent<MovieController>();
 		movie.skipButton = Button(buttonTypes.movieSkip, movie.transform, "SkipButton").transform;
 		Children(movie);
 	}
@@ -232,13 +242,20 @@ static partial class Scenes {
 	/// brings it down to 0 and its hide clip back up.
 	/// </summary>
 	static void SmallWindow(Transform window) {
-		Animation animation = window.animation;
+		Slide(window, "SmallWindow", 10, 0);
+	}
+
+	/// <summary>
+	/// Gives what the code shows and hides by the clips name + "Show" and name + "Hide" those
+	/// clips: half a second between its hidden and its shown local y.
+	/// </summary>
+	internal static void Slide(Transform t, string name, float hidden, float shown) {
 		AnimationClip show = new AnimationClip();
-		show.SetCurve("", typeof(Transform), "localPosition.y", AnimationCurve.Linear(0, 10, 0.5f, 0));
-		animation.AddClip(show, "SmallWindowShow");
+		show.SetCurve("", typeof(Transform), "localPosition.y", AnimationCurve.Linear(0, hidden, 0.5f, shown));
+		t.animation.AddClip(show, name + "Show");
 		AnimationClip hide = new AnimationClip();
-		hide.SetCurve("", typeof(Transform), "localPosition.y", AnimationCurve.Linear(0, 0, 0.5f, 10));
-		animation.AddClip(hide, "SmallWindowHide");
+		hide.SetCurve("", typeof(Transform), "localPosition.y", AnimationCurve.Linear(0, shown, 0.5f, hidden));
+		t.animation.AddClip(hide, name + "Hide");
 	}
 
 	internal static T Child<T>(Transform parent, string name) where T : Component {
@@ -250,11 +267,17 @@ static partial class Scenes {
 	/// </summary>
 	internal static ButtonController Button(buttonTypes type, Transform parent, string name = null) {
 		GameObject obj = Obj(name ?? type.ToString(), parent, parent == null ? 25 : parent.gameObject.layer);
+		// Each button has its own place on screen, in a grid whose columns stay apart when the code
+		// moves side buttons out by the extra width (GuiManager.cameraHOffset): a window's or bar's
+		// from its top, the scene's own from the bottom, below the dialogs that open over them.
+		int n = parent == null ? rootButtons++ : parent.childCount - 1;
+		obj.transform.localPosition = new Vector3(n % 5 * 3f - 6f, parent == null ? n / 5 * 1.5f - 4.5f : 4f - n / 5 * 1.5f, 0);
 		return Dress(obj.AddComponent<ButtonController>(), type);
 	}
 
 	static ButtonController Dress(ButtonController button, buttonTypes type) {
 		button.buttonType = type;
+		button.gameObject.AddComponent<BoxCollider>();
 		button.thisMesh = Child<MeshFilter>(button.transform, "Mesh");
 		button.thisMesh2 = Child<MeshFilter>(button.transform, "Mesh2");
 		button.textMesh = Child<TextMesh>(button.transform, "Text");
@@ -263,11 +286,21 @@ static partial class Scenes {
 	}
 
 	/// <summary>
+	/// A settings toggle: its first mesh shows the setting on, its second, hidden, off
+	/// (ButtonController.SettingsButtonsToggle flips them).
+	/// </summary>
+	static ButtonController Toggle(buttonTypes type, Transform parent) {
+		ButtonController toggle = Button(type, parent);
+		toggle.thisMesh2.gameObject.layer = 1;
+		return toggle;
+	}
+
+	/// <summary>
 	/// A prefab (an asset, not in the scene) that is a button of the given type.
 	/// </summary>
-	internal static ButtonController AssetButton(buttonTypes type, string name = null) {
+	internal static ButtonController AssetButton(buttonTypes type, int layer = 25, string name = null) {
 		GameObject obj = EnginePlayer.Asset(name ?? type.ToString());
-		obj.layer = 25;
+		obj.layer = layer;
 		return Dress(obj.AddComponent<ButtonController>(), type);
 	}
 

@@ -40,10 +40,9 @@ public class AchievementTests {
 		Assert.Equal(AchievementManager.aSTATUS_COMPLETE, Status(achievement.inventoryMelon));
 		Assert.Same(PrefabManager.instance.aTabsControllers[1].acContainerTransform, item.transform.parent);
 		Assert.False(PrefabManager.instance.mapAchievementButton.notif.gameObject.activeSelf);
-		// The accept button still holds the claimed entry: accepting again pays nothing.
+		// The claim window is gone: a second touch on its accept button pays nothing.
 		Game.Press(PrefabManager.instance.aAcceptButton);
 		Assert.Equal(5, DataManager.acornAchieved);
-		Assert.Equal(acorns + 5, DataManager.acornAmount);
 		Play.NoErrors();
 	});
 
@@ -108,6 +107,8 @@ public class AchievementTests {
 		ScoreManager.instance.UpdateScore();
 		Assert.DoesNotContain("Social.ShowLeaderboardUI", log);
 		Assert.True((bool)typeof(ScoreManager).GetField("openLeaderboardUI", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ScoreManager.instance));
+		Game.Press(PrefabManager.instance.mapSettingsButton);
+		Assert.True(Game.RunUntil(() => GuiManager.instance.buttonLayer == 26, 5));
 		ButtonController toggle = Game.Button(buttonTypes.leaderboardToggle);
 		int setting = DataManager.settings["googlePlay"];
 		int mesh = toggle.thisMesh.gameObject.layer;

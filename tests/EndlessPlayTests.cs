@@ -74,7 +74,7 @@ public class EndlessPlayTests {
 		HomeTreeFalls();
 		// A touch on the defeat window skips the pauses between its rows: the buttons come at once.
 		Assert.True(Game.RunUntil(() => PrefabManager.instance.defeatWindow.gameObject.layer == 25, 10));
-		Game.Press(Game.Button(buttonTypes.gameOverSkip, b => b.transform.parent == PrefabManager.instance.defeatWindow));
+		Game.Press(buttonTypes.gameOverSkip);
 		Assert.True(GuiManager.instance.skipAwardDisplay);
 		Assert.True(Game.RunUntil(() => Game.Button(buttonTypes.levelRetry) != null, 0.7f));
 		Assert.Equal(1, DataManager.levelDataList[0]["defeat"]);

@@ -6,13 +6,14 @@ using Xunit;
 public class LevelPlayTests {
 	/// <summary>
 	/// From the main menu through the intro into the tutorial, then the slot as wins of the levels
-	/// before `level` leave it (with the action at `action` of DataManager.actionList learnt), and
-	/// the map.
+	/// before `level` leave it (with the action at `action` of DataManager.actionList learnt and the
+	/// survival mode's hint seen), and the map.
 	/// </summary>
 	static void ToMap(int level, int action = 0) {
 		Play.ToLevelOne();
 		Play.WinsBefore(level);
 		DataManager.instance.variablesforSaving.saveSlot1["actionLevels"][action] = 1;
+		DataManager.instance.variablesforSaving.saveSlot1["tooltipStatus"][24] = 1;
 		Play.ToMap();
 	}
 
@@ -153,6 +154,8 @@ public class LevelPlayTests {
 		ToLevel(9);
 		ButtonController melon = Game.Button(buttonTypes.consumeItem, b => b.objectType == objectTypes.inventoryMelon);
 		ButtonController mushroom = Game.Button(buttonTypes.consumeItem, b => b.objectType == objectTypes.inventoryMushroom);
+		// The items' hint holds the level still for its five seconds.
+		Assert.True(Game.RunUntil(() => !GuiManager.instance.tooltipShowing, 10));
 		Game.Press(melon);
 		Assert.Equal(1, DataManager.inventoryData[GameManager.IndexOfInt(DataManager.inventoryList, (int)objectTypes.inventoryMelon)]["amount"]);
 		Assert.Equal("1", melon.textMesh.text);
@@ -185,13 +188,13 @@ public class LevelPlayTests {
 		ToMap(22);
 		ToLevel(22);
 		Assert.True(Game.RunUntil(() => PrefabManager.instance.defeatWindow.gameObject.layer == 25, 300));
-		Game.Press(Game.Button(buttonTypes.gameOverSkip, b => b.transform.parent == PrefabManager.instance.defeatWindow));
+		Game.Press(buttonTypes.gameOverSkip);
 		Assert.True(GuiManager.instance.skipAwardDisplay);
 		// The rows and the award come up in the same moment the skip is seen.
 		Game.Run(0.6f);
 		Assert.Equal(25, PrefabManager.instance.acornAwardText.gameObject.layer);
 		Game.Run(1);
-		Game.Press(Game.Button(buttonTypes.pauseMapMenu, b => b.gameObject.layer == 26));
+		Game.Press(Game.Button(buttonTypes.pauseMapMenu, b => b.transform.parent != PrefabManager.instance.pauseWindow));
 		Play.To("MapMenu");
 	});
 }

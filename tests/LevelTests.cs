@@ -160,6 +160,8 @@ public class LevelTests {
 	[Fact]
 	public void ALostHomeTreeIsADefeatAndRetryPlaysTheLevelAgain() => Fresh.Run(() => {
 		ToLevel(15);
+		Assert.True(Game.RunUntil(() => CameraController.instance.moveFinished, 60));
+		Game.Run(2);
 		Game.Press(buttonTypes.selectContinue);
 		Game.Run(2);
 		Game.Press(buttonTypes.selectContinue);

@@ -159,6 +159,16 @@ public class MainMenuTests {
 	});
 
 	[Fact]
+	public void TheUpdateBubbleOpensTheDownloadPage() => Fresh.Run(() => {
+		// The game's server answered that an update is out (it can't be reached here).
+		DataManager.update = true;
+		DataManager.language = languages.en;
+		Play.ToMainMenu();
+		Game.Press(PrefabManager.instance.newVersion.GetComponent<ButtonController>());
+		Assert.Equal(new[] { DataManager.downloadURL }, EnginePlayer.openedUrls);
+	});
+
+	[Fact]
 	public void TheBackKeyOpensTheQuitWindowAndCancelQuitClosesIt() => Fresh.Run(() => {
 		Play.ToMainMenu();
 		EnginePlayer.KeyUp(KeyCode.Escape);

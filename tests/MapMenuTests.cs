@@ -13,14 +13,15 @@ public class MapMenuTests {
 	}
 
 	/// <summary>
-	/// Main menu, slot 1 holding the finished tutorial, the given leaves and level percents
-	/// (level 1 first), then play and slot 1 into the map; the day's reward pop-up is put away with
-	/// the back key.
+	/// Main menu, slot 1 holding the finished tutorial and the survival mode's hint seen, the given
+	/// leaves and level percents (level 1 first), then play and slot 1 into the map; the day's
+	/// reward pop-up is put away with the back key.
 	/// </summary>
 	static void ToMap(int leaves, params int[] percents) {
 		Play.ToMainMenu();
 		Slot()["active"][0] = 1;
 		Slot()["tutorial"][0] = 3;
+		Slot()["tooltipStatus"][24] = 1;
 		Slot()["unitLevels"][1] = 1;
 		for (int i = 0; i < percents.Length; i++) {
 			Slot()["levelStatus"][i + 1] = 1;
@@ -30,19 +31,18 @@ public class MapMenuTests {
 	}
 
 	/// <summary>
-	/// From the main menu with the given leaves in slot 1: play, slot 1, and the day's reward
-	/// pop-up put away with the back key.
+	/// From the main menu with the given leaves in slot 1: play, slot 1 (its window shows in debug
+	/// mode), and the day's reward pop-up put away with the back key.
 	/// </summary>
 	static void Enter(int leaves) {
 		Slot()["acornCollected"][0] = leaves;
 		Game.Press(buttonTypes.play);
 		Game.Run(1);
-		Game.Press(Game.Button(buttonTypes.saveSlot, b => b.thisSaveSlot == 1));
-		Play.To("MapMenu");
-		if (GuiManager.instance.popUpShowing) {
-			EnginePlayer.KeyUp(KeyCode.Escape);
-			Game.Run(1);
+		if (Loader.debugMode) {
+			Assert.True(Game.RunUntil(() => GuiManager.instance.buttonLayer == 26, 5));
+			Game.Press(Game.Button(buttonTypes.saveSlot, b => b.thisSaveSlot == 1));
 		}
+		Play.ToMapMenu();
 	}
 
 	static ButtonController Level(int level) {
@@ -294,7 +294,6 @@ public class MapMenuTests {
 		Slot()["levelStatus"][1] = 1;
 		Game.Press(buttonTypes.play);
 		Game.Run(1);
-		Game.Press(Game.Button(buttonTypes.saveSlot, b => b.thisSaveSlot == 1));
 		Play.To("MapMenu");
 		Assert.True(GuiManager.instance.popUpShowing);
 		Assert.Equal(0, DataManager.dailyAwardIndex);
@@ -348,8 +347,7 @@ public class MapMenuTests {
 		}
 		Slot()["tooltipStatus"][24] = 1;
 		Game.Press(buttonTypes.play);
-		Game.Run(1);
-		Game.Press(Game.Button(buttonTypes.saveSlot, b => b.thisSaveSlot == 1));
+		Game.RunUntil(() => DataManager.saveSlot == 1);
 		DataManager.playedALevel = true;
 		DataManager.playedALevelNum = 2;
 		Play.To("MapMenu");
@@ -379,8 +377,7 @@ public class MapMenuTests {
 		}
 		Slot()["unitLevels"][GameManager.IndexOfInt(DataManager.unitList, (int)objectTypes.gorilla)] = 4;
 		Game.Press(buttonTypes.play);
-		Game.Run(1);
-		Game.Press(Game.Button(buttonTypes.saveSlot, b => b.thisSaveSlot == 1));
+		Game.RunUntil(() => DataManager.saveSlot == 1);
 		DataManager.playedALevel = true;
 		Play.To("MapMenu");
 	}
@@ -404,13 +401,6 @@ public class MapMenuTests {
 		Assert.True(GuiManager.instance.popUpClicked);
 		Assert.True(GuiManager.instance.sWindowOpen);
 		Play.NoErrors();
-	});
-
-	[Fact]
-	public void NewVersionOpensTheDownloadPage() => Fresh.Run(() => {
-		ToMap(0, 100);
-		Game.Press(PrefabManager.instance.newVersion.GetComponent<ButtonController>());
-		Assert.Equal(new[] { DataManager.downloadURL }, EnginePlayer.openedUrls);
 	});
 
 	[Fact]

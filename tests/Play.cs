@@ -30,6 +30,18 @@ static class Play {
 	}
 
 	/// <summary>
+	/// Runs until the map has loaded; the day's reward pop-up, where it shows, is put away with the
+	/// back key.
+	/// </summary>
+	internal static void ToMapMenu() {
+		To("MapMenu");
+		if (GuiManager.instance.popUpShowing) {
+			EnginePlayer.KeyUp(KeyCode.Escape);
+			Game.Run(1);
+		}
+	}
+
+	/// <summary>
 	/// Plays a new slot from the main menu, past the intro movie, into level 1 (the tutorial).
 	/// </summary>
 	internal static void ToLevelOne() {

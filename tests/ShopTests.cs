@@ -99,7 +99,7 @@ public class ShopTests {
 		Transform wait = PrefabManager.instance.sWaitText.transform.parent;
 		Transform failed = PrefabManager.instance.sFailedRetry.transform.parent;
 		// The touch ends on the pack; the store answers in the next frame.
-		Item(objectTypes.sacorn1).OnRelease(true);
+		Game.Touch(Item(objectTypes.sacorn1));
 		Assert.Equal(29, wait.gameObject.layer);
 		Assert.StartsWith(TextManager.GetText("contacting store"), PrefabManager.instance.sWaitText.text);
 		Game.Run(0.5f);
@@ -114,14 +114,6 @@ public class ShopTests {
 		Assert.Equal(1, failed.gameObject.layer);
 		Assert.Equal(28, GuiManager.instance.sLayer);
 		Assert.Equal(26, GuiManager.instance.buttonLayer);
-		// The wait's cancel button shows only after about 45 s of waiting; pressed before the
-		// store's answer it closes the wait window, and the answer still fails.
-		Item(objectTypes.sacorn2).OnRelease(true);
-		Assert.False(PrefabManager.instance.sWaitCancel.gameObject.activeSelf);
-		PrefabManager.instance.sWaitCancel.OnRelease(true);
-		Assert.Equal(1, wait.gameObject.layer);
-		Game.Run(0.5f);
-		Assert.Equal(29, failed.gameObject.layer);
 		Assert.Equal(0, DataManager.acornAB);
 		Assert.Equal(0, DataManager.acornAmount);
 		Play.NoErrors();

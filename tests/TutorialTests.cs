@@ -17,7 +17,6 @@ public class TutorialTests {
 	static void ChooseSlot() {
 		Game.Press(buttonTypes.play);
 		Game.Run(1);
-		Game.Press(Game.Button(buttonTypes.saveSlot, b => b.thisSaveSlot == 1));
 	}
 
 	/// <summary>
@@ -31,7 +30,7 @@ public class TutorialTests {
 		Slot()["levelStatus"][1] = 1;
 		Slot()["unitLevels"][1] = 2;
 		ChooseSlot();
-		Play.To("MapMenu");
+		Play.ToMapMenu();
 	}
 
 	static bool Locked(ButtonController button) {
@@ -98,7 +97,7 @@ public class TutorialTests {
 		Play.ToMainMenu();
 		Slot()["active"][0] = 1;
 		ChooseSlot();
-		Play.To("MapMenu");
+		Play.ToMapMenu();
 		Game.Press(buttonTypes.toolTipStart);
 		Play.To("Level");
 		Assert.Equal(1, GameManager.level);
@@ -119,7 +118,7 @@ public class TutorialTests {
 		Slot()["active"][0] = 1;
 		Slot()["tutorial"][0] = 1;
 		ChooseSlot();
-		Play.To("MapMenu");
+		Play.ToMapMenu();
 		Game.Press(Game.Button(buttonTypes.levelSelect, b => b.buttonLevel == 1));
 		Assert.Equal(26, PrefabManager.instance.tutorialText.transform.parent.gameObject.layer);
 		Assert.Equal(TextManager.GetText("continue tutorial"), PrefabManager.instance.tutorialText.text);
@@ -135,7 +134,7 @@ public class TutorialTests {
 		Slot()["active"][0] = 1;
 		Slot()["tutorial"][0] = 2;
 		ChooseSlot();
-		Play.To("MapMenu");
+		Play.ToMapMenu();
 		Game.Press(Game.Button(buttonTypes.levelSelect, b => b.buttonLevel == 1));
 		Game.Press(PrefabManager.instance.tutorialRestart);
 		Play.To("Level");
