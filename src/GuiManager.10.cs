@@ -164,9 +164,9 @@ public partial class GuiManager : MonoBehaviour {
         }
         
         // Preview of next-level stats, only while a higher level exists. Layer 1 hides a label.
-        // Nothing here moves it back to a visible layer, so it stays hidden until something else
-        // restores it.
         if(dataRow["lv"] + 1 <= DataManager.maxUpgradeLevel) {
+            GameManager.SetLayer(PrefabManager.instance.upgradeNextHp.transform, 26);
+            GameManager.SetLayer(PrefabManager.instance.upgradeNextDmg.transform, 26);
             // Next hp is previewed only when hp is nonzero. Next damage is always written, even
             // when dmg is 0.
             if(dataRow["hp"] != 0)

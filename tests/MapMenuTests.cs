@@ -144,6 +144,18 @@ public class MapMenuTests {
 	});
 
 	[Fact]
+	public void TheNextHpShowsForAUnitAfterTheActionsTab() => Fresh.Run(() => {
+		ToMap(0, 100);
+		OpenUpgrades();
+		Game.Press(Game.Button(buttonTypes.upgradeTab, b => b.objectKind == objectKinds.action));
+		Assert.Equal(1, PrefabManager.instance.upgradeNextHp.gameObject.layer);
+		Game.Press(Game.Button(buttonTypes.upgradeTab, b => b.objectKind == objectKinds.unit));
+		Assert.Equal(26, PrefabManager.instance.upgradeNextHp.gameObject.layer);
+		Assert.Equal(26, PrefabManager.instance.upgradeNextDmg.gameObject.layer);
+		Play.NoErrors();
+	});
+
+	[Fact]
 	public void UpgradeSpendsTheLeavesItAsksAndThenRefusesWhenShort() => Fresh.Run(() => {
 		ToMap(0, 100);
 		Slot()["unitLevels"][0] = 2;
