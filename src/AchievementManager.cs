@@ -340,12 +340,11 @@ internal static class AchievementManager
 
 	/// <summary>
 	/// Recounts the map's achievement badge, as the button does when the map opens, so a change
-	/// shows at once. During the map tutorial the tutorial handles the badge.
+	/// shows at once. While the map tutorial hides the badge (layer 1), the count waits there.
 	/// </summary>
 	private static void UpdateBadge()
 	{
-		if (GameManager.instance.gameScene == gameScenes.mapMenu && DataManager.mapTutorial == 0
-		 && PrefabManager.instance.mapAchievementButton != null){
+		if (GameManager.instance.gameScene == gameScenes.mapMenu && PrefabManager.instance.mapAchievementButton != null){
 			PrefabManager.instance.mapAchievementButton.AchievementNotification();
 		}
 	}

@@ -21,15 +21,19 @@ public class TutorialTests {
 	}
 
 	/// <summary>
-	/// Slot 1 holding level 1 won, tutorial stage 3 and the given map tutorial phase, into the map.
+	/// Slot 1 holding level 1 won, tutorial stage 3, the given map tutorial phase and the animals
+	/// rescued up to the given count, into the map.
 	/// </summary>
-	static void ToMapInPhase(int phase) {
+	static void ToMapInPhase(int phase, int animals = 2) {
 		Play.ToMainMenu();
 		Slot()["active"][0] = 1;
 		Slot()["tutorial"][0] = 3;
 		Slot()["mapTutorial"][0] = phase;
 		Slot()["levelStatus"][1] = 1;
 		Slot()["unitLevels"][1] = 2;
+		for (int i = 2; i < animals; i++) {
+			Slot()["unitLevels"][i] = 1;
+		}
 		ChooseSlot();
 		Play.To("MapMenu");
 	}
@@ -169,7 +173,7 @@ public class TutorialTests {
 
 	[Fact]
 	public void TheAchievementPhaseLeadsThroughBothClaimsAndThenFreesTheMap() => Fresh.Run(() => {
-		ToMapInPhase(4);
+		ToMapInPhase(4, 4);
 		PrefabManager pm = PrefabManager.instance;
 		Assert.Equal(4, DataManager.mapTutorial);
 		Assert.False(Locked(pm.mapAchievementButton));
@@ -188,6 +192,8 @@ public class TutorialTests {
 		Game.Press(pm.aDoneButton);
 		Game.Run(1);
 		Assert.Equal(0, DataManager.mapTutorial);
+		// The gorilla's and the tiger's entries are still to claim, and the badge counts them.
+		Assert.Equal("2", pm.mapAchievementButton.notifText.text);
 		Assert.False(Locked(pm.mapShopButton) || Locked(pm.mapUpgradeButton) || Locked(pm.buyUnlockMapButton) || Locked(pm.dailyWindowButton));
 		Play.NoErrors();
 	});
