@@ -10,11 +10,12 @@ using UnityEngine;
 /// </summary>
 static partial class Scenes {
 	/// <summary>
-	/// The Unity project's script execution order: GuiManager starts after the scene's buttons,
-	/// which register with it when they wake.
+	/// The Unity project's script execution order: DataManager loads the saved settings before
+	/// GameManager's first event, and GuiManager starts after the scene's buttons, which register
+	/// with it when they wake.
 	/// </summary>
 	static readonly Dictionary<Type, int> startOrder = new Dictionary<Type, int>() {
-		{ typeof(GameManager), -30 }, { typeof(DataManager), -20 }, { typeof(PrefabManager), -10 }, { typeof(GuiManager), 100 }
+		{ typeof(DataManager), -30 }, { typeof(GameManager), -20 }, { typeof(PrefabManager), -10 }, { typeof(GuiManager), 100 }
 	};
 
 	static PrefabManager prefabs;

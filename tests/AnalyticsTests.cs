@@ -35,6 +35,8 @@ public class AnalyticsTests {
 		Fresh.Run(() => {
 			Play.ToMainMenu();
 			Assert.False(GA_SystemTracker.GA_SYSTEMTRACKER);
+			Assert.DoesNotContain("GA Design NewEvent PageEnter:mainMenu", GA.sent);
+			Assert.Empty(MobclickAgent.sent);
 		}, dataPath);
 	}
 
