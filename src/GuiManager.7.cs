@@ -433,6 +433,11 @@ public partial class GuiManager : MonoBehaviour {
 		// Data is saved before the first wait, so the stats are kept even if the scene is left
 		// while the defeat screen is still running.
 		DataManager.instance.SaveData ();
+		if (GameManager.level == 0) {
+			ScoreManager.instance.EndlessPostScore ();
+		} else {
+			ScoreManager.instance.DefeatPostScore ();
+		}
 
 		yield return new WaitForSeconds (1f);
 		

@@ -326,6 +326,11 @@ public partial class GuiManager : MonoBehaviour
 			}
 		}
 
+		if(showUnlock)
+		{
+			ScoreManager.instance.PostUnlock(DataManager.levelDataList[GameManager.level]["unlockType"], DataManager.levelDataList[GameManager.level]["unlockKind"]);
+		}
+
 		Transform continueButton;
 
 		// Level 66 goes to the unlock screen on its first clear even when showUnlock is false.
@@ -351,6 +356,7 @@ public partial class GuiManager : MonoBehaviour
 		// Progress is saved before the results animation, so leaving during the animation does not
 		// lose it.
 		DataManager.instance.SaveData();
+		ScoreManager.instance.VictoryPostScore();
 		
 		yield return new WaitForSeconds(1.0f);
 		

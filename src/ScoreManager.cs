@@ -989,6 +989,7 @@ public class ScoreManager : MonoBehaviour {
 					DataManager.settings["googlePlay"] = 1;
 					DataManager.instance.SaveSettings();
 				}
+				UpdateScore();
 				if(!googleGotA) {
 					Social.LoadAchievements(GoogleOnLoadAC);
 				}
