@@ -117,7 +117,9 @@ static partial class Scenes {
 		prefabs.jackNinja = Npc<EnemyController>("JackNinja", objectTypes.jackNinja, objectKinds.enemy).transform;
 		prefabs.jackBigTruck = Npc<EnemyController>("JackBigTruck", objectTypes.jackBigTruck, objectKinds.enemy).transform;
 		prefabs.acorn = Collect("Acorn", objectTypes.acorn);
+		// A banana is 5 food: the magnet's 70% of it gives 4, the instant banana counts 5 a banana.
 		prefabs.banana = Collect("Banana", objectTypes.banana);
+		prefabs.banana.GetComponent<CollectController>().foodAmount = 5;
 		prefabs.meat = Collect("Meat", objectTypes.meat);
 		prefabs.meatBig = Collect("MeatBig", objectTypes.meatBig);
 		prefabs.dropMelon = Collect("DropMelon", objectTypes.inventoryMelon);
