@@ -68,6 +68,8 @@ static partial class Scenes {
 	static void LevelPrefabs() {
 		PlayerController player = Npc<PlayerController>("Player", objectTypes.player, objectKinds.player);
 		player.bulletType = objectTypes.coconut;
+		// The normal form throws within 8, as MonkeyBigEnd sets it back.
+		player.attackRange = 8;
 		player.gameObject.AddComponent<CapsuleCollider>();
 		// Drag holds the walk (force 30 + 0.6 a level) to some 3 units a second.
 		player.gameObject.AddComponent<Rigidbody>().drag = 10;
