@@ -194,4 +194,27 @@ public class LevelPlayTests {
 		Game.Press(Game.Button(buttonTypes.pauseMapMenu, b => b.gameObject.layer == 26));
 		Play.To("MapMenu");
 	});
+
+	[Fact]
+	public void BananasPickedUpByTouchFeedAUnitAndThePlayersThrowsKillJacks() => Fresh.Run(() => {
+		ToMap(3);
+		ToLevel(3);
+		PlayerController player = PlayerController.instance;
+		ButtonController ape = Game.Button(buttonTypes.unit, b => b.objectType == objectTypes.ape);
+		Assert.Equal(0, GameManager.instance.foodAmount);
+		// Along the trees the player picks their bananas, 5 food each, enough for the ape (20).
+		Swipe(500, 700);
+		Assert.True(Game.RunUntil(() => ape.buttonActive, 10));
+		Assert.Equal(0, GameManager.instance.foodAmount % 5);
+		Game.Press(ape);
+		Assert.Contains(GameManager.instance.activeNpcController, n => n.objectType == objectTypes.ape);
+		// On the last tree the player throws at the jacks that come to chop it, from 5 and more away,
+		// where the ape is not yet: the throws hit, and whack jacks.
+		Assert.True(Game.RunUntil(() => player.attacking && player.target.position.x > player.thisTransform.position.x + 5, 60));
+		NpcController jack = GameManager.instance.npcControllerTable[player.target];
+		float health = jack.health;
+		Assert.True(Game.RunUntil(() => jack.health < health, 5));
+		Assert.True(Game.RunUntil(() => GameManager.instance.enemiesKilled > 0, 60));
+		Play.NoErrors();
+	});
 }
