@@ -85,6 +85,10 @@ static partial class Scenes {
 				break;
 		}
 		FillPrefabManager();
+		// The scene holds its fixed texts in English: GameManager.OwnStart sets them only in another
+		// language. (PrefabManager wakes, and takes the same instance, once the scene is built.)
+		PrefabManager.instance = prefabs;
+		TextManager.TranslateStaticText(languages.en);
 	}
 
 	/// <summary>
