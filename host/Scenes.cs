@@ -262,9 +262,32 @@ static partial class Scenes {
 		button.thisMesh = Child<MeshFilter>(button.transform, "Mesh");
 		button.thisMesh2 = Child<MeshFilter>(button.transform, "Mesh2");
 		button.textMesh = Child<TextMesh>(button.transform, "Text");
+		if (labels.TryGetValue(button.name, out string label)) {
+			button.textMesh.text = TextManager.GetText(label);
+		}
 		button.textMesh2 = Child<TextMesh>(button.transform, "Text2");
 		return button;
 	}
+
+	/// <summary>
+	/// The labels that the scene's buttons hold, by the button's name: the keys of the texts that
+	/// ButtonController sets only in another language (the scene holds them in English).
+	/// </summary>
+	static readonly Dictionary<string, string> labels = new Dictionary<string, string>() {
+		{ "quit", "quit" }, { "cancelQuit", "cancel" }, { "Done", "done" }, { "analyticsToggle", "share data" },
+		{ "CreditsLegal", "credits and legal" }, { "Close", "close" }, { "zalneliaWebsite", "visit webpage" },
+		{ "eulaWebsite", "visit webpage" }, { "privacyWebsite", "visit webpage" }, { "rateYes", "yea" }, { "rateNo", "no" },
+		{ "sConfirmBuy", "buy" }, { "sConfirmCancel", "cancel" }, { "sConfirmBuyAcorn", "buy acorn" },
+		{ "saveWindowClose", "close" }, { "saveSlotConfirmDelete", "delete" }, { "saveSlotConfirmCancel", "cancel" },
+		{ "unPause", "unpause" }, { "pauseMapMenu", "quit" }, { "pauseRestart", "restart" }, { "levelContinue", "continue" },
+		{ "DoneButton", "done" }, { "TooltipStartHere", "start here" }, { "TooltipContinueHere", "continue here" },
+		{ "TooltipUpgrade", "upgrade available" }, { "comingSoonClose", "okay" }, { "tutorialRestart", "restart" },
+		{ "endlessWindowClose", "close" }, { "UpgradeTabUnits", "animals" }, { "UpgradeTabActions", "skills" },
+		{ "UpgradeResetButton", "reset upgrades" }, { "upgradeResetConfirm", "reset" }, { "upgradeResetCancel", "cancel" },
+		{ "upgradeResetBuy", "buy reset" }, { "dailyAccept", "accept" }, { "aAccept", "accept" }, { "sFailedRetry", "retry" },
+		{ "sFailedCancel", "cancel" }, { "sWaitCancel", "cancel" }, { "ATabclaimed", "claimed" }, { "ATabunClaimed", "unclaimed" },
+		{ "STabi", "items" }, { "STabu", "unlock" }, { "STaba", "acorn" }
+	};
 
 	/// <summary>
 	/// A prefab (an asset, not in the scene) that is a button of the given type.
