@@ -82,6 +82,8 @@ static partial class Scenes {
 	static void LevelPrefabs() {
 		PlayerController player = Npc<PlayerController>("Player", objectTypes.player, objectKinds.player);
 		player.bulletType = objectTypes.coconut;
+		// The normal form throws within 8, as MonkeyBigEnd sets it back.
+		player.attackRange = 8;
 		player.gameObject.AddComponent<CapsuleCollider>();
 		// Drag holds the walk (force 30 + 0.6 a level) to some 3 units a second.
 		player.gameObject.AddComponent<Rigidbody>().drag = 10;
@@ -131,7 +133,9 @@ static partial class Scenes {
 		prefabs.jackNinja = Npc<EnemyController>("JackNinja", objectTypes.jackNinja, objectKinds.enemy).transform;
 		prefabs.jackBigTruck = Npc<EnemyController>("JackBigTruck", objectTypes.jackBigTruck, objectKinds.enemy).transform;
 		prefabs.acorn = Collect("Acorn", objectTypes.acorn);
+		// A banana is 5 food: the magnet's 70% of it gives 4, the instant banana counts 5 a banana.
 		prefabs.banana = Collect("Banana", objectTypes.banana);
+		prefabs.banana.GetComponent<CollectController>().foodAmount = 5;
 		prefabs.meat = Collect("Meat", objectTypes.meat);
 		prefabs.meatBig = Collect("MeatBig", objectTypes.meatBig);
 		prefabs.dropMelon = Collect("DropMelon", objectTypes.inventoryMelon);
