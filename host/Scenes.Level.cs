@@ -29,11 +29,11 @@ static partial class Scenes {
 		prefabs.inventoryButton = Button(buttonTypes.inventoryToggle, null, "InventoryButton");
 		prefabs.inventoryMelonButton = Button(buttonTypes.inventoryItem, null, "InventoryMelonButton");
 		prefabs.inventoryMushroomButton = Button(buttonTypes.inventoryItem, null, "InventoryMushroomButton");
-		prefabs.consumeMelonButton = AssetButton(buttonTypes.consumeItem, 25, "ConsumeMelonButton");
+		prefabs.consumeMelonButton = AssetButton(buttonTypes.consumeItem, "ConsumeMelonButton");
 		prefabs.consumeMelonButton.objectType = objectTypes.inventoryMelon;
-		prefabs.consumeMushroomButton = AssetButton(buttonTypes.consumeItem, 25, "ConsumeMushroomButton");
+		prefabs.consumeMushroomButton = AssetButton(buttonTypes.consumeItem, "ConsumeMushroomButton");
 		prefabs.consumeMushroomButton.objectType = objectTypes.inventoryMushroom;
-		prefabs.buySlotButton = AssetButton(buttonTypes.buySlot, 25, "BuySlotButton");
+		prefabs.buySlotButton = AssetButton(buttonTypes.buySlot, "BuySlotButton");
 		Transform buyUnit = Obj("BuyUnitSlotWindow", null, 1).transform;
 		prefabs.buyUnitSlotItem = ShopItem(buyUnit, objectTypes.unitSlotAdd, Scat.u);
 		Button(buttonTypes.closeBuyItem, prefabs.buyUnitSlotItem.transform);

@@ -44,9 +44,9 @@ static partial class Scenes {
 		Notif(prefabs.dailyWindowButton);
 		Button(buttonTypes.mapDebug, bottom);
 		Button(buttonTypes.mapNumbers, bottom);
-		prefabs.tooltipUpgrade = AssetButton(buttonTypes.upgradeWindow, 25, "TooltipUpgrade").transform;
-		prefabs.tooltipStartHere = AssetButton(buttonTypes.toolTipStart, 25, "TooltipStartHere").transform;
-		prefabs.tooltipContinueHere = AssetButton(buttonTypes.toolTipContinue, 25, "TooltipContinueHere").transform;
+		prefabs.tooltipUpgrade = AssetButton(buttonTypes.upgradeWindow, "TooltipUpgrade").transform;
+		prefabs.tooltipStartHere = AssetButton(buttonTypes.toolTipStart, "TooltipStartHere").transform;
+		prefabs.tooltipContinueHere = AssetButton(buttonTypes.toolTipContinue, "TooltipContinueHere").transform;
 		Tooltip();
 		Transform tutorial = Obj("TutorialDialog", null, 1).transform;
 		prefabs.tutorialText = Child<TextMesh>(tutorial, "TutorialText");
@@ -106,10 +106,10 @@ static partial class Scenes {
 		prefabs.dailyWindow = window;
 		prefabs.dailyTitle = Child<TextMesh>(window, "DailyTitle");
 		// The days' rows (seven 1.87 apart, PrepareDailyWindow) stand centred below the title.
-		prefabs.dailyItemContainer = Obj("DailyItemContainer", window, 26, 2f).transform;
+		prefabs.dailyItemContainer = Obj("DailyItemContainer", window, 26).transform;
 		prefabs.dailyItemContainer.localPosition = new Vector3(-5.61f, 2f, 0);
 		Button(buttonTypes.dailyWindowToggle, window, "DoneButton");
-		ButtonController item = AssetButton(buttonTypes.dailyItem, 26, "DailyItem");
+		ButtonController item = AssetButton(buttonTypes.dailyItem, "DailyItem", 26);
 		prefabs.dailyItem = item;
 		Transform claim = Obj("DailyClaimWindow", null, 1).transform;
 		prefabs.dailyClaimWindow = claim;
@@ -212,7 +212,7 @@ static partial class Scenes {
 			tab.acContainerTransform = Obj("Container", tab.acSliderTransform).transform;
 			prefabs.aTabsControllers[i] = tab;
 		}
-		ButtonController item = AssetButton(buttonTypes.aItem, 25, "AItem");
+		ButtonController item = AssetButton(buttonTypes.aItem, "AItem");
 		// aStatusCheck shows and hides the claim button's holder, not the item.
 		item.aClaimButton = Obj("AClaimButton", Obj("AClaim", item.transform, 25).transform, 25).transform;
 		item.aClaimButtonText = Child<TextMesh>(item.aClaimButton, "AClaimButtonText");

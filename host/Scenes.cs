@@ -189,9 +189,9 @@ static partial class Scenes {
 			Button(buttonTypes.saveSlot, slots, "SaveSlot" + slot).thisSaveSlot = slot;
 		}
 		Button(buttonTypes.saveWindowClose, slots);
-		prefabs.deleteSaveSlot = AssetButton(buttonTypes.deleteSaveSlot, 26).transform;
-		prefabs.deleteSaveSlotYes = AssetButton(buttonTypes.deleteSaveSlotYes, 26).transform;
-		prefabs.deleteSaveSlotNo = AssetButton(buttonTypes.deleteSaveSlotNo, 26).transform;
+		prefabs.deleteSaveSlot = AssetButton(buttonTypes.deleteSaveSlot, null, 26).transform;
+		prefabs.deleteSaveSlotYes = AssetButton(buttonTypes.deleteSaveSlotYes, null, 26).transform;
+		prefabs.deleteSaveSlotNo = AssetButton(buttonTypes.deleteSaveSlotNo, null, 26).transform;
 		Transform confirm = Obj("SaveSlotConfirm", null, 1).transform;
 		prefabs.saveSlotConfirmText = Child<TextMesh>(confirm, "SaveSlotConfirmText");
 		prefabs.saveSlotConfirmDelete = Button(buttonTypes.saveSlotConfirmDelete, confirm);
@@ -329,7 +329,7 @@ static partial class Scenes {
 	/// <summary>
 	/// A prefab (an asset, not in the scene) that is a button of the given type.
 	/// </summary>
-	internal static ButtonController AssetButton(buttonTypes type, int layer = 25, string name = null) {
+	internal static ButtonController AssetButton(buttonTypes type, string name = null, int layer = 25) {
 		GameObject obj = EnginePlayer.Asset(name ?? type.ToString());
 		obj.layer = layer;
 		return Dress(obj.AddComponent<ButtonController>(), type);
