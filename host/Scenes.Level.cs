@@ -91,9 +91,11 @@ static partial class Scenes {
 		// the player takes on a rope, and pass through everything as layer 1.
 		GameObject hands = Obj("ClimbObject", player.transform, 1, 1.22f);
 		hands.AddComponent<BoxCollider>().size = new Vector3(0.2f, 0.2f, 1);
+		// The body (layer 10) rests on the ground (8) and tree tops (14) alone, what it casts down for.
 		for (int layer = 0; layer < 32; layer++) {
 			Physics.IgnoreLayerCollision(1, layer);
 			Physics.IgnoreLayerCollision(11, layer, layer != 9);
+			Physics.IgnoreLayerCollision(10, layer, layer != 8 && layer != 14);
 		}
 		// The normal and the big monkey's meshes, plain and with the cap, that MonkeyBig swaps.
 		player.playerNormal = player.playerNormalMesh = Obj("PlayerNormalMesh", player.transform).transform;
@@ -161,10 +163,13 @@ static partial class Scenes {
 		// (5.38) and hangs by the hands from the ropes (6.45).
 		prefabs.homeTree = Tree("HomeTree", "homeTree", 1.28f);
 		prefabs.tree = Tree("Tree", "Untagged", 0.28f);
-		// The ground the player walks on, layer 8, which PlayerController casts down for.
+		// The ground the player walks on, layer 8, which PlayerController casts down for. Its top is
+		// at its origin, so the player stands at about 0.32, below the 0.5 a jack hits it under.
 		GameObject ground = EnginePlayer.Asset("PlayerGround");
 		ground.layer = 8;
-		ground.AddComponent<BoxCollider>().size = new Vector3(200, 1, 10);
+		BoxCollider groundBox = ground.AddComponent<BoxCollider>();
+		groundBox.size = new Vector3(200, 1, 10);
+		groundBox.center = new Vector3(0, -0.5f, 0);
 		prefabs.playerGround = ground.transform;
 		GameObject rope = EnginePlayer.Asset("Rope");
 		// Layer 9, which the player casts down for from the hands; the segments take it.

@@ -220,4 +220,23 @@ public class LevelPlayTests {
 		Assert.True(Game.RunUntil(() => GameManager.instance.enemiesKilled > 0, 60));
 		Play.NoErrors();
 	});
+
+	[Fact]
+	public void AJackNextToThePlayerOnTheGroundHitsIt() => Fresh.Run(() => {
+		ToMap(3);
+		ToLevel(3);
+		PlayerController player = PlayerController.instance;
+		// Along the trees to the last one, where the player stops; a swipe on walks off it, down
+		// to the ground, where a tap stops it short of the level's edge and its damage over time.
+		Swipe(500, 700);
+		Assert.True(Game.RunUntil(() => player.xSpeed == 0, 20));
+		Swipe(500, 700);
+		Assert.True(Game.RunUntil(() => player.groundContact == PlayerController.groundContacts.ground, 5));
+		Swipe(640, 640);
+		Assert.True(player.thisTransform.position.y < 0.5f);
+		Assert.True(player.thisTransform.position.x + 1.2f < GameManager.instance.levelWidth);
+		Assert.True(Game.RunUntil(() => player.health < player.maxHealth, 30));
+		Assert.Contains(GameManager.instance.activeNpcController, n => n.objectKind == objectKinds.enemy && n.target == player.thisTransform);
+		Play.NoErrors();
+	});
 }
