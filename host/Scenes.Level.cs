@@ -138,14 +138,18 @@ static partial class Scenes {
 		// A banana is 5 food: the magnet's 70% of it gives 4, the instant banana counts 5 a banana.
 		prefabs.banana = Collect("Banana", objectTypes.banana);
 		prefabs.banana.GetComponent<CollectController>().foodAmount = 5;
+		// The jacks' meat, big meat and small burger are 5 food too: the code holds no other figure.
 		prefabs.meat = Collect("Meat", objectTypes.meat);
+		prefabs.meat.GetComponent<CollectController>().foodAmount = 5;
 		prefabs.meatBig = Collect("MeatBig", objectTypes.meatBig);
+		prefabs.meatBig.GetComponent<CollectController>().foodAmount = 5;
 		prefabs.dropMelon = Collect("DropMelon", objectTypes.inventoryMelon);
 		prefabs.dropPepper = Collect("DropPepper", objectTypes.inventoryPepper);
 		prefabs.dropMagnet = Collect("DropMagnet", objectTypes.inventoryMagnet);
 		prefabs.dropTimeTrick = Collect("DropTimeTrick", objectTypes.inventoryTime);
 		prefabs.dropBigBurger = Collect("DropBigBurger", objectTypes.inventoryBurger);
 		prefabs.dropSmallBurger = Collect("DropSmallBurger", objectTypes.burger);
+		prefabs.dropSmallBurger.GetComponent<CollectController>().foodAmount = 5;
 		prefabs.dropMushroom = Collect("DropMushroom", objectTypes.inventoryMushroom);
 		prefabs.dropLeaf = Collect("DropLeaf", objectTypes.leaf);
 		prefabs.bambooSticks = Action("BambooSticks", objectTypes.bambooSticks);

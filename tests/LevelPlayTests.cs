@@ -223,11 +223,32 @@ public class LevelPlayTests {
 
 	[Fact]
 	public void AJackNextToThePlayerOnTheGroundHitsIt() => Fresh.Run(() => {
+		PlayerController player = OnTheGround();
+		Assert.True(Game.RunUntil(() => player.health < player.maxHealth, 30));
+		Assert.Contains(GameManager.instance.activeNpcController, n => n.objectKind == objectKinds.enemy && n.target == player.thisTransform);
+		Play.NoErrors();
+	});
+
+	[Fact]
+	public void MeatDroppedInThePlayersPathOnTheGroundIsFood() => Fresh.Run(() => {
+		PlayerController player = OnTheGround();
+		int food = GameManager.instance.foodAmount;
+		// Dropped as a jack drops its loot: it lands 0.7 to 1.2 on, where the player stands.
+		Transform meat = GameManager.instance.AddObject(2, (int)objectTypes.meat, player.thisTransform.position + new Vector3(-0.95f, 1, 0));
+		GameManager.instance.collectControllerTable[meat].GroundSpawn();
+		Assert.True(Game.RunUntil(() => !GameManager.instance.objectListTable[2][(int)objectTypes.meat].Contains(meat), 5));
+		Assert.Equal(food + 5, GameManager.instance.foodAmount);
+		Play.NoErrors();
+	});
+
+	/// <summary>
+	/// Level 3, along the trees to the last one, where the player stops; a swipe on walks off it,
+	/// down to the ground, where a tap stops it short of the level's edge and its damage over time.
+	/// </summary>
+	static PlayerController OnTheGround() {
 		ToMap(3);
 		ToLevel(3);
 		PlayerController player = PlayerController.instance;
-		// Along the trees to the last one, where the player stops; a swipe on walks off it, down
-		// to the ground, where a tap stops it short of the level's edge and its damage over time.
 		Swipe(500, 700);
 		Assert.True(Game.RunUntil(() => player.xSpeed == 0, 20));
 		Swipe(500, 700);
@@ -235,8 +256,6 @@ public class LevelPlayTests {
 		Swipe(640, 640);
 		Assert.True(player.thisTransform.position.y < 0.5f);
 		Assert.True(player.thisTransform.position.x + 1.2f < GameManager.instance.levelWidth);
-		Assert.True(Game.RunUntil(() => player.health < player.maxHealth, 30));
-		Assert.Contains(GameManager.instance.activeNpcController, n => n.objectKind == objectKinds.enemy && n.target == player.thisTransform);
-		Play.NoErrors();
-	});
+		return player;
+	}
 }
