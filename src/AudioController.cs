@@ -159,9 +159,9 @@ public class AudioManager : MonoBehaviour
 	internal void SfxToggle()
 	{
 		if (DataManager.settings["sfx"] == 1) {
+			PlayCollection(audioTypes.click);
 			DataManager.settings["sfx"] = 0;
 			instance.MuteLoopingSound(true);
-			PlayCollection(audioTypes.click);
 		} else {
 			DataManager.settings["sfx"] = 1;
 			instance.MuteLoopingSound(false);
@@ -221,8 +221,8 @@ public class AudioManager : MonoBehaviour
 	
 	internal void PlayCollection(audioTypes audioType, Vector3 pos, bool checkRange)
 	{
-        // With checkRange true nothing plays at all; only false plays, without the range test.
-        if (!checkRange) {
+        // With checkRange true the sound plays only within range; false skips the range test.
+        if (!checkRange || AudioInRange(ref pos.x)) {
 			PlayFromCollection(ref audioType, ref pos);
 		}
 	}

@@ -808,10 +808,10 @@ public class ButtonController : MonoBehaviour {
         };
         break;
       case buttonTypes.rateYes:
+        if (DataManager.language != languages.en && textMesh != null) {
+          textMesh.text = TextManager.GetText("yea");
+        }
         onReleaseProcedure += delegate {
-          if (DataManager.language != languages.en && textMesh != null) {
-            TextManager.GetText("yea");
-          }
           GuiManager.instance.ToggleRateWindow(false);
           // The review page depends on the store build. The Kindle check runs before the Samsung
           // check, so the Kindle page is chosen when both flags are set. An exception from OpenURL
@@ -841,7 +841,7 @@ public class ButtonController : MonoBehaviour {
         break;
       case buttonTypes.rateNo:
         if (DataManager.language != languages.en && textMesh != null) {
-          TextManager.GetText("no");
+          textMesh.text = TextManager.GetText("no");
         }
         onReleaseProcedure += delegate {
           GuiManager.instance.ToggleRateWindow(false);
@@ -1104,12 +1104,12 @@ public class ButtonController : MonoBehaviour {
           }
           onReleaseProcedure += delegate {
             if (PrefabManager.instance.tutorialText != null) {
-              GuiManager.instance.ToggleFadeScreen(true);
+              GuiManager.instance.StartCoroutine(GuiManager.instance.ToggleFadeScreen(true));
               GameManager.SetLayer(PrefabManager.instance.tutorialText.transform.parent, 26);
               GuiManager.instance.buttonLayer = 26;
               // The back button undoes exactly the window state set above and then clears itself.
               GuiManager.instance.backButtonProcedure = delegate {
-                GuiManager.instance.ToggleFadeScreen(false);
+                GuiManager.instance.StartCoroutine(GuiManager.instance.ToggleFadeScreen(false));
                 if (PrefabManager.instance.tutorialText != null) {
                   GameManager.SetLayer(PrefabManager.instance.tutorialText.transform.parent, 1);
                 }
@@ -1164,7 +1164,7 @@ public class ButtonController : MonoBehaviour {
           }
           onReleaseProcedure += delegate {
             GuiManager.instance.backButtonProcedure = null;
-            GuiManager.instance.ToggleFadeScreen(false);
+            GuiManager.instance.StartCoroutine(GuiManager.instance.ToggleFadeScreen(false));
             GameManager.SetLayer(thisTransform.parent, 1);
             // set the button layer back 
             GuiManager.instance.buttonLayer = 25;
@@ -1179,7 +1179,7 @@ public class ButtonController : MonoBehaviour {
           }
           onReleaseProcedure += delegate {
             GuiManager.instance.backButtonProcedure = null;
-            GuiManager.instance.ToggleFadeScreen(false);
+            GuiManager.instance.StartCoroutine(GuiManager.instance.ToggleFadeScreen(false));
             GameManager.SetLayer(thisTransform.parent, 1);
             GameManager.level = 1;
             StartCoroutine(MapLevelSelect());
@@ -1192,7 +1192,7 @@ public class ButtonController : MonoBehaviour {
         }
         onReleaseProcedure += delegate {
           GuiManager.instance.backButtonProcedure = null;
-          GuiManager.instance.ToggleFadeScreen(false);
+          GuiManager.instance.StartCoroutine(GuiManager.instance.ToggleFadeScreen(false));
           GameManager.SetLayer(thisTransform.parent, 1);
           // A restart resets the tutorial to stage 0 before loading level 1.
           DataManager.tutorialLevel = 0;

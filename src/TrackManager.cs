@@ -361,13 +361,13 @@ class TrackManager {
                     // The branch depends on the current scene at the moment of the call, so
                     // callers must fire this before changing scene.
                     if(GameManager.instance.gameScene == gameScenes.mapMenu){
-                        GA.API.Design.NewEvent("TutorialFinish:Level", (float)1);
+                        GA.API.Design.NewEvent("TutorialFinish:Map", (float)1);
                         stringData.Add("Type", "mapTutorial");
                     }else{
-                        GA.API.Design.NewEvent("TutorialFinish:Map", (float)1);
+                        GA.API.Design.NewEvent("TutorialFinish:Level", (float)1);
                         stringData.Add("Type", "levelTutorial");
                     }
-                    MobclickAgent.onEventDuration("TutorialFinish", System.Convert.ToInt64(Time.realtimeSinceStartup));
+                    MobclickAgent.onEventDuration("TutorialFinish", stringData, System.Convert.ToInt64(Time.realtimeSinceStartup));
                     break;
                 }
                 case(trackEventNames.powerUpSelect):{
@@ -399,7 +399,7 @@ class TrackManager {
                         MobclickAgent.onEvent("Consume", "melon", GameManager.instance.melonConsumed);
                     }
                     if(GameManager.instance.mushroomConsumed > 0){
-                        GA.API.Design.NewEvent("Consume:Mushr0om", (float)GameManager.instance.mushroomConsumed);
+                        GA.API.Design.NewEvent("Consume:Mushroom", (float)GameManager.instance.mushroomConsumed);
                         MobclickAgent.onEvent("Consume", "mushroom", GameManager.instance.mushroomConsumed);
                     }
                     break;

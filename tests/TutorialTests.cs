@@ -126,10 +126,27 @@ public class TutorialTests {
 		Game.Press(Game.Button(buttonTypes.levelSelect, b => b.buttonLevel == 1));
 		Assert.Equal(26, PrefabManager.instance.tutorialText.transform.parent.gameObject.layer);
 		Assert.Equal(TextManager.GetText("continue tutorial"), PrefabManager.instance.tutorialText.text);
+		Game.Run(0.3f);
+		Assert.Equal(23, PrefabManager.instance.fadeScreen.gameObject.layer);
 		Game.Press(PrefabManager.instance.tutorialContinue);
 		Play.To("Level");
 		Assert.Equal(1, DataManager.tutorialLevel);
 		Assert.True(Game.RunUntil(() => PrefabManager.instance.tooltipText.text == DataManager.tooltipText[33], 10));
+	});
+
+	[Fact]
+	public void TutorialCancelClosesTheWindowAndItsFade() => Fresh.Run(() => {
+		ToMapInPhase(0);
+		Game.Press(Game.Button(buttonTypes.levelSelect, b => b.buttonLevel == 1));
+		Assert.Equal(TextManager.GetText("restart tutorial"), PrefabManager.instance.tutorialText.text);
+		Game.Run(0.3f);
+		Assert.Equal(23, PrefabManager.instance.fadeScreen.gameObject.layer);
+		Game.Press(PrefabManager.instance.tutorialContinue);
+		Game.Run(0.3f);
+		Assert.Equal(1, PrefabManager.instance.tutorialText.transform.parent.gameObject.layer);
+		Assert.Equal(1, PrefabManager.instance.fadeScreen.gameObject.layer);
+		Assert.Equal(25, GuiManager.instance.buttonLayer);
+		Assert.Equal("MapMenu", Application.loadedLevelName);
 	});
 
 	[Fact]
