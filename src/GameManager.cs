@@ -562,19 +562,20 @@ public class GameManager : MonoBehaviour {
 					newPos = new Vector3 (levelTreeList [Mathf.Clamp (levelTreeList.Count - 1, 0, 1)].position.x + UnityEngine.Random.Range (3.5f, 5), height, 0);
 				} else {
 					int random;
+					int first = 0;
 					if (level == 16) {
-						// Level 16 never picks the home tree when more than one tree exists. The
-						// minimum of 1 in the clamp excludes index 0 from the random range only
-						// when the count allows it.
-						random = UnityEngine.Random.Range (0, Mathf.Clamp (levelTreeList.Count - 1, 1, 20));
+						// Level 16 never picks the home tree when more than one tree exists: the
+						// range then starts at index 1.
+						first = Mathf.Clamp (levelTreeList.Count - 1, 0, 1);
+						random = UnityEngine.Random.Range (first, Mathf.Clamp (levelTreeList.Count - 1, 1, 20));
 					} else {
 						random = UnityEngine.Random.Range (0, Mathf.Clamp (levelTreeList.Count - 1, 0, 20));
 					}
 					// The same tree is never chosen twice in a row. The pick steps one tree left,
-					// or one right at index 0, and stays inside the list. oldTreePosSpawn is
-					// static, so the last pick carries over between scenes.
+					// or one right at the first index, and stays inside the list. oldTreePosSpawn
+					// is static, so the last pick carries over between scenes.
 					if (random == oldTreePosSpawn) {
-						if (random > 0) {
+						if (random > first) {
 							random--;
 						} else {
 							random = Mathf.Clamp (random + 1, 0, levelTreeList.Count - 1);

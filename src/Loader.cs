@@ -14,8 +14,9 @@ public class Loader : MonoBehaviour {
     }
 
     private void OwnOnLevelWasLoaded() {
-        // Returning to the Loader scene moves straight on to nextScene.
-        if (instance != null && Application.loadedLevelName == "Loader") {
+        // Returning to the Loader scene moves straight on to nextScene; the scene's own copy,
+        // destroyed at the end of the frame, does not.
+        if (instance == this && Application.loadedLevelName == "Loader") {
             LoadNextScene();
         }
     }

@@ -138,9 +138,8 @@ public class NpcController: MonoBehaviour {public float health = 100;
    thisMesh = thisTransform.Find(GameManager.UppercaseFirst(objectType + "Mesh")).transform;
   }
   if (thisActive) {
-   // This test is always true, since a scene cannot equal both values, so the block runs in every
-   // scene.
-   if (GameManager.instance.gameScene != gameScenes.mapMenu || GameManager.instance.gameScene != gameScenes.unlockMenu) {
+   // The block is skipped in the map and unlock menus.
+   if (GameManager.instance.gameScene != gameScenes.mapMenu && GameManager.instance.gameScene != gameScenes.unlockMenu) {
     if (thisMeshRenderer == null) {
      thisMeshRenderer = thisMesh.Find(GameManager.UppercaseFirst(objectType + string.Empty)).transform;
     }
@@ -203,6 +202,9 @@ public class NpcController: MonoBehaviour {public float health = 100;
      skeletonPos = thisSkeleton.localPosition;
      defaultAttackRange = attackRange;
      hpBarPosition = hpBar.localPosition;
+     if (stunEffect != null) {
+      stunEffectPos = stunEffect.parent.localPosition;
+     }
      if (objectKind == objectKinds.enemy) {
       // Enemies always face left. Units face right, except crocodiles, which move left like
       // enemies.
@@ -413,6 +415,8 @@ public class NpcController: MonoBehaviour {public float health = 100;
   thisBoostAmount = 0;
   enraged = false;
   gettingKnocked = false;
+  stunned = false;
+  damageState = damageStates.none;
   attackDelay = false;
   boosted = false;
   speedModifier = 1;
@@ -493,9 +497,8 @@ public class NpcController: MonoBehaviour {public float health = 100;
    setOffsetProcedure();
   }
   if (stunEffect != null) {
-   // The stun parent position is added to, not reset. Calling this more than once per spawn keeps
-   // raising the stun effect.
-   stunEffect.parent.localPosition = new Vector3(stunEffect.parent.localPosition.x, stunEffect.parent.localPosition.y + offset * 0.007f, - 0.01f);
+   // The stun parent is placed from its position saved in DefaultAwake, like the hp bar.
+   stunEffect.parent.localPosition = new Vector3(stunEffectPos.x, stunEffectPos.y + offset * 0.007f, - 0.01f);
   }
  }
 
@@ -738,10 +741,10 @@ public class NpcController: MonoBehaviour {public float health = 100;
    }
    if (attackType == attackTypes.melee) {
     if (damageType == damageTypes.knockBack && knockBackPowerBase > 0 && targetController.objectType != objectTypes.jackBigTruck) {
-     // Random.Range(100, 100) always returns 100, so this succeeds whenever knockBackChance is
-     // below 100. knockBackPower also alternates between base and 0 across hits, so at most every
-     // other hit knocks back. A hit that would kill the target never knocks back.
-     if (knockBackPower == 0 && Random.Range(100, 100) > knockBackChance && targetController.health - currentDamage > 0) {
+     // A hit knocks back with knockBackChance percent. knockBackPower also alternates between
+     // base and 0 across hits, so at most every other hit knocks back. A hit that would kill the
+     // target never knocks back.
+     if (knockBackPower == 0 && Random.Range(0, 100) < knockBackChance && targetController.health - currentDamage > 0) {
       knockBackPower = knockBackPowerBase;
       if (! targetController.gettingKnocked) {
        KnockEffect(targetController);
@@ -944,9 +947,7 @@ public class NpcController: MonoBehaviour {public float health = 100;
   if (objectKind == objectKinds.unit) {
    healSpeed = oldHealSpeed;
   }
-  // This subtracts half the boost from the base walk speed rather than restoring
-  // animationWalkSpeed. With a 0.1 boost the walk clip ends at 0.95 times the modifier.
-  thisMesh.animation["walk"].speed = (animationWalkSpeed - thisBoostAmount * 0.5f) * speedModifier;
+  thisMesh.animation["walk"].speed = animationWalkSpeed * speedModifier;
   if (thisMesh.animation["attack1"] != null) {
    thisMesh.animation["attack1"].speed -= thisBoostAmount * 0.5f;
   }
@@ -1170,15 +1171,15 @@ public class NpcController: MonoBehaviour {public float health = 100;
    NewActionState(actionStates.dead);
   }
   // A second dot hit that lands while this one runs only sets dotDamage, because TakeDamage starts
-  // no new coroutine then. Here that flag is seen and the dot restarts with the base damage field
-  // rather than the attacker's damage. If no new hit came, the state and colour are cleared.
+  // no new coroutine then. Here that flag is seen and the dot restarts with the attacker's damage.
+  // If no new hit came, the state and colour are cleared.
   if (! dotDamage) {
    damageState = damageStates.none;
    ResetColor();
   } else {
    dotDamage = false;
    if (GameManager.instance.gameState == gameStates.running && actionState != actionStates.cheer) {
-    StartCoroutine(DotDamage(damage, damageTime, attackerColor));
+    StartCoroutine(DotDamage(attackerDamage, damageTime, attackerColor));
    }
   }
   yield break;

@@ -232,8 +232,8 @@ public class TreeController : MonoBehaviour {
 		}
 		private void CheckCurrentSlider(){
 		// Below 40% the yellow bar is used; at 40% or more the green one is. The unused one goes
-		// to layer 1. A slider still null at 40% or more becomes green.
-		if(hpPercent<0.4f && hpBarSlider==hpBarGreen){
+		// to layer 1. A slider still null becomes the one for its percent.
+		if(hpPercent<0.4f && hpBarSlider!=hpBarYellow){
 					hpBarGreen.gameObject.layer=1;
 					hpBarYellow.gameObject.layer=0;
 					hpBarSlider=hpBarYellow;
@@ -266,7 +266,7 @@ public class TreeController : MonoBehaviour {
 			// Clamped to 0..maxHealth, so overkill damage leaves exactly 0.
 			health=Mathf.Clamp(health-attacker.damage,0,maxHealth);
 			GameManager.instance.FightCheck();
-			if (actionState!=actionStates.fall||actionState != actionStates.dead){
+			if (actionState!=actionStates.fall&&actionState != actionStates.dead){
 				
 				if(visibleRenderer.renderer.isVisible && !thisMesh.animation["shake"].enabled){
 					 Shake(); 
@@ -274,9 +274,9 @@ public class TreeController : MonoBehaviour {
 				UpdateHpBar();
 				
 				if(thisTransform.tag=="homeTree"){
-					// The tooltip shows once every other tree in levelTreeList is counted as lost,
+					// The tooltip shows once every other tree of the level is counted as lost,
 					// while the player is below x 4 and y 1.
-					if(DataManager.settings["tooltip"]==1 && DataManager.tooltipStatus[10]==0 && GameManager.instance.treeLostAmount==GameManager.instance.levelTreeList.Count-1){
+					if(DataManager.settings["tooltip"]==1 && DataManager.tooltipStatus[10]==0 && GameManager.instance.treeLostAmount==DataManager.levelTreePos[GameManager.level].Length){
 						if(PlayerController.instance.thisRigidbody.position.x<4){
 							if(PlayerController.instance.thisRigidbody.position.y<1){
 									GuiManager.instance.NewTooltip(10,false);

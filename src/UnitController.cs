@@ -34,7 +34,7 @@ public class UnitController : NpcController {
 							int tempID2=GameManager.IndexOfInt(DataManager.actionList,17);
 							health=GameManager.CalculateUnitHp(DataManager.unitDataList[tempID]["lv"],DataManager.unitDataList[tempID]["hp"]);
 						//damage 
-							damage=(GameManager.CalculateUnitDamage(DataManager.unitDataList[tempID2]["lv"],DataManager.unitDataList[tempID2]["dmg"])+GameManager.CalculateUnitDamage(DataManager.actionDataList[tempID2]["lv"],DataManager.actionDataList[tempID2]["dmg"]-2))*0.35f;
+							damage=(GameManager.CalculateUnitDamage(DataManager.unitDataList[tempID]["lv"],DataManager.unitDataList[tempID]["dmg"])+GameManager.CalculateUnitDamage(DataManager.actionDataList[tempID2]["lv"],DataManager.actionDataList[tempID2]["dmg"]-2))*0.35f;
 					}else if(objectType==objectTypes.apeStick){
 						tempType=14;
 						//health
@@ -42,7 +42,7 @@ public class UnitController : NpcController {
 							int tempID2=GameManager.IndexOfInt(DataManager.actionList,16);
 							health=GameManager.CalculateUnitHp(DataManager.unitDataList[tempID]["lv"],DataManager.unitDataList[tempID]["hp"]);
 						//damage 
-							damage=(GameManager.CalculateUnitDamage(DataManager.unitDataList[tempID2]["lv"],DataManager.unitDataList[tempID2]["dmg"])+GameManager.CalculateUnitDamage(DataManager.actionDataList[tempID2]["lv"],DataManager.actionDataList[tempID2]["dmg"]-2))*0.35f;
+							damage=(GameManager.CalculateUnitDamage(DataManager.unitDataList[tempID]["lv"],DataManager.unitDataList[tempID]["dmg"])+GameManager.CalculateUnitDamage(DataManager.actionDataList[tempID2]["lv"],DataManager.actionDataList[tempID2]["dmg"]-2))*0.35f;
 						//knock
 							knockBackPowerBase=20;
 							// lv times 25 clamped to 30..50: lv 0 or 1 gives 30, lv 2 or more
@@ -73,7 +73,7 @@ public class UnitController : NpcController {
 					
 					if(GameManager.IntArrayContains(DataManager.unlockList,tempType)){
 						if(!thisUnlockMesh && thisMesh.Find(GameManager.UppercaseFirst(objectType.ToString())+"Unlock")){
-								thisUnlockMesh=thisTransform.Find(GameManager.UppercaseFirst(objectType.ToString())+"Unlock");
+								thisUnlockMesh=thisMesh.Find(GameManager.UppercaseFirst(objectType.ToString())+"Unlock");
 						}
 						// With at least one unlock the unlock mesh becomes the renderer and its
 						// bonus applies. Otherwise the unlock mesh is hidden.

@@ -241,6 +241,82 @@ public class LevelPlayTests {
 		Play.NoErrors();
 	});
 
+	[Fact]
+	public void InLevelSixteenParachutersComeDownBesideATreeButNotTheHomeTree() => Fresh.Run(() => {
+		ToMap(16);
+		ToLevel(16);
+		// Level 16 has the home tree at 0 and trees at 10 and 18; a parachuter lands 3.5 to 5 past
+		// the tree it picks.
+		for (int i = 0; i < 4; i++) {
+			Transform jack = GameManager.instance.AddObject(1, (int)objectTypes.jackParachute, Vector3.zero);
+			Assert.True(jack.position.x > 10, "landed at " + jack.position.x);
+		}
+		Play.NoErrors();
+	});
+
+	[Fact]
+	public void TheApeCalledWithSticksHitsWithTheApesOwnStrengthAndTheSticks() => Fresh.Run(() => {
+		ToMap(9, 4);
+		Game.Press(Game.Button(buttonTypes.levelSelect, b => b.buttonLevel == 9));
+		Play.To("Level");
+		Assert.True(Game.RunUntil(() => CameraController.instance.moveFinished, 60));
+		Game.Run(2);
+		Game.Press(Game.Button(buttonTypes.actionSelect, b => b.objectType == objectTypes.bambooSticks));
+		Game.Press(buttonTypes.selectContinue);
+		Assert.True(Game.RunUntil(() => GameManager.instance.levelStart > 0, 30));
+		var ape = DataManager.unitDataList[GameManager.IndexOfInt(DataManager.unitList, (int)objectTypes.ape)];
+		var sticks = DataManager.actionDataList[GameManager.IndexOfInt(DataManager.actionList, (int)objectTypes.bambooSticks)];
+		NpcController stickApe = GameManager.instance.npcControllerTable[GameManager.instance.objectPoolTable[0][(int)objectTypes.apeStick][0]];
+		// With the day's bonus of 10% damage, which the slot holds from its start.
+		Assert.Equal(0, DataManager.dbFUnlock);
+		Assert.Equal((GameManager.CalculateUnitDamage(ape["lv"], ape["dmg"]) + GameManager.CalculateUnitDamage(sticks["lv"], sticks["dmg"] - 2)) * 0.35f * 1.1f, stickApe.damage, 4);
+		Play.NoErrors();
+	});
+
+	/// <summary>
+	/// Level 9 with a jack just come in at the right edge, far from the player.
+	/// </summary>
+	static NpcController AJack() {
+		ToMap(9);
+		ToLevel(9);
+		NpcController jack = GameManager.instance.npcControllerTable[GameManager.instance.AddObject(1, (int)objectTypes.jackAxe, Vector3.zero)];
+		Game.Run(0.5f);
+		return jack;
+	}
+
+	[Fact]
+	public void ASecondMushroomDotOnAJackStillSickGoesOnWithTheMushroomsDamage() => Fresh.Run(() => {
+		NpcController jack = AJack();
+		// The mushroom's dot: 20 damage at once, then a tick of 6 every 2 s for 10 s; a second one
+		// comes while the first runs, and its ticks follow the first's.
+		jack.MushroomDotDamage();
+		Game.Run(5);
+		jack.MushroomDotDamage();
+		Game.Run(6);
+		float health = jack.health;
+		Game.Run(2);
+		Assert.Equal(damageStates.dot, jack.damageState);
+		Assert.Equal(health - 6, jack.health);
+		Play.NoErrors();
+	});
+
+	[Fact]
+	public void AJackKilledWhileSickComesBackFromThePoolAbleToFallSickAgain() => Fresh.Run(() => {
+		NpcController jack = AJack();
+		jack.MushroomDotDamage();
+		Game.Run(0.1f);
+		Assert.Equal(damageStates.dot, jack.damageState);
+		jack.TakeDamage(attackColors.red, damageTypes.dd, 1, jack.health, Vector2.right);
+		Assert.True(Game.RunUntil(() => GameManager.instance.objectPoolTable[1][(int)objectTypes.jackAxe].Contains(jack.thisTransform), 10));
+		Assert.Same(jack.thisTransform, GameManager.instance.AddObject(1, (int)objectTypes.jackAxe, Vector3.zero));
+		Game.Run(0.5f);
+		jack.MushroomDotDamage();
+		float health = jack.health;
+		Game.Run(2.5f);
+		Assert.Equal(health - 6, jack.health);
+		Play.NoErrors();
+	});
+
 	/// <summary>
 	/// Level 3, along the trees to the last one, where the player stops; a swipe on walks off it,
 	/// down to the ground, where a tap stops it short of the level's edge and its damage over time.
