@@ -167,13 +167,15 @@ public partial class GuiManager : MonoBehaviour {
         if(dataRow["lv"] + 1 <= DataManager.maxUpgradeLevel) {
             GameManager.SetLayer(PrefabManager.instance.upgradeNextHp.transform, 26);
             GameManager.SetLayer(PrefabManager.instance.upgradeNextDmg.transform, 26);
-            // Next hp is previewed only when hp is nonzero. Next damage is always written, even
-            // when dmg is 0.
+            // Next hp and damage are previewed only when they are nonzero.
             if(dataRow["hp"] != 0)
                 PrefabManager.instance.upgradeNextHp.text = string.Empty + GameManager.CalculateUnitHp(dataRow["lv"] + 1, dataRow["hp"]);
             else
                 GameManager.SetLayer(PrefabManager.instance.upgradeNextHp.transform, 1);
-            PrefabManager.instance.upgradeNextDmg.text = string.Empty + GameManager.CalculateUnitDamage(dataRow["lv"] + 1, dataRow["dmg"]);
+            if(dataRow["dmg"] != 0)
+                PrefabManager.instance.upgradeNextDmg.text = string.Empty + GameManager.CalculateUnitDamage(dataRow["lv"] + 1, dataRow["dmg"]);
+            else
+                GameManager.SetLayer(PrefabManager.instance.upgradeNextDmg.transform, 1);
         }
         else {
             GameManager.SetLayer(PrefabManager.instance.upgradeNextHp.transform, 1);

@@ -324,6 +324,7 @@ public partial class GuiManager : MonoBehaviour
 		// slots and the buy button match the new maximum.
 		if(unitSelectBar != null) Destroy(unitSelectBar.gameObject);
 		unitSelectBar = null;
+		selectedUnitButtonTable.Clear();
 		CreateUnitSelectBar();
 
 		if(unitSelectBar != null) unitSelectBar.animation.Play("BottomBarShow");
@@ -335,6 +336,7 @@ public partial class GuiManager : MonoBehaviour
 
 		if(actionSelectBar != null) Destroy(actionSelectBar.gameObject);
 		actionSelectBar = null;
+		selectedActionButtonTable.Clear();
 		CreateActionSelectBar();
 
 		if(actionSelectBar != null) actionSelectBar.animation.Play("BottomBarShow");

@@ -274,8 +274,7 @@ public partial class GuiManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Five frames at x1.05 followed by five frames at x0.95 bring the scale back to about 0.9975
-    /// of the start, not exactly 1, so repeated highlights shrink the icon a little.
+    /// Five frames at x1.05 followed by five frames at /1.05 bring the scale back to the start.
     /// </summary>
     internal IEnumerator sInventoryHighlight(int i) {
 
@@ -289,8 +288,8 @@ public partial class GuiManager : MonoBehaviour {
         yield return new WaitForSeconds(.3f);
         //Scale down
         for (int n = 0; n < 5; n++) {
-            PrefabManager.instance.sInventoryIcons[i].transform.localScale = new Vector3(PrefabManager.instance.sInventoryIcons[i].transform.localScale.x * .95f,
-                                                                                         PrefabManager.instance.sInventoryIcons[i].transform.localScale.y * .95f,
+            PrefabManager.instance.sInventoryIcons[i].transform.localScale = new Vector3(PrefabManager.instance.sInventoryIcons[i].transform.localScale.x / 1.05f,
+                                                                                         PrefabManager.instance.sInventoryIcons[i].transform.localScale.y / 1.05f,
                                                                                          PrefabManager.instance.sInventoryIcons[i].transform.localScale.z);
             yield return 0;
         }
@@ -367,9 +366,8 @@ public partial class GuiManager : MonoBehaviour {
                     if (PrefabManager.instance.popUpButton.thisMesh.renderer.sharedMaterial.mainTexture == null)
                         return;
 
-                    // Handlers are added with += and never removed here, so showing the pop-up
-                    // several times leaves several handlers attached.
-                    PrefabManager.instance.popUpButton.onReleaseProcedure += delegate {
+                    // Each show sets the pop-up's one handler, in place of an earlier one.
+                    PrefabManager.instance.popUpButton.onReleaseProcedure = delegate {
                         instance.popUpClicked = true;
                         if (DataManager.settings["facebook"] != 1) {
                             if (PrefabManager.instance.facebookSettingsButton != null) {
@@ -392,7 +390,7 @@ public partial class GuiManager : MonoBehaviour {
                     if (PrefabManager.instance.popUpButton.thisMesh.renderer.sharedMaterial.mainTexture == null)
                         return;
 
-                    PrefabManager.instance.popUpButton.onReleaseProcedure += delegate {
+                    PrefabManager.instance.popUpButton.onReleaseProcedure = delegate {
                         instance.popUpClicked = true;
                         instance.ToggleSWindow(Scat.u, objectType, true, true);
                     };
@@ -411,8 +409,8 @@ public partial class GuiManager : MonoBehaviour {
         }
 
         if (PrefabManager.instance.popUpCloseButton != null) {
-            // The close handler is added even when the pop-up did not open.
-            PrefabManager.instance.popUpCloseButton.onReleaseProcedure += delegate { instance.PopUpHide(popUpType); };
+            // The close handler is set even when the pop-up did not open, in place of an earlier one.
+            PrefabManager.instance.popUpCloseButton.onReleaseProcedure = delegate { instance.PopUpHide(popUpType); };
         }
 
 
@@ -524,8 +522,7 @@ public partial class GuiManager : MonoBehaviour {
             // The width is measured after each word is added. When the line gets too long, the
             // break goes before that word.
             if (textMesh.renderer.bounds.size.x > lineLength) {
-                // Punctuation may not begin a line, so the word before it moves down with it. This
-                // assumes the previous word and the punctuation were joined with no space.
+                // Punctuation may not begin a line, so the word before it moves down with it.
                 if (words[i] != "." && words[i] != "," && words[i] != "!" &&
                     words[i] != "?" && words[i] != ")" && words[i] != "-" &&
                     words[i] != ":" && words[i] != "、") {
@@ -534,7 +531,8 @@ public partial class GuiManager : MonoBehaviour {
                     str = str + "\n" + words[i];
 
                 } else {
-                    str = str.Substring(0, str.Length - (words[i].Length + prev_w.Length));
+                    // Outside Chinese the space that joined the two words goes too.
+                    str = str.Substring(0, str.Length - (words[i].Length + prev_w.Length + (DataManager.language == languages.cn || i == 0 ? 0 : 1)));
                     str = str + "\n" + prev_w + words[i];
                 }
                 textMesh.text = str;

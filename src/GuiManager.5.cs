@@ -14,7 +14,7 @@ public partial class GuiManager : MonoBehaviour
         {
             // The power-up tooltip is shown once, and the routine waits in 0.1 second steps until
             // a new touch is seen before the countdown starts.
-            if(!tooltipShowing && DataManager.tooltipStatus[36] == 0)
+            if(!tooltipShowing && DataManager.tooltipStatus[36] == 0 && (GameManager.level == 1 || DataManager.settings["tooltip"] == 1))
             {
                 NewTooltip(36);
                 newTouch = false;
@@ -526,11 +526,14 @@ public partial class GuiManager : MonoBehaviour
             AudioManager.instance.MuteMusic(true);
             AudioManager.instance.MuteLoopingSound(true);
             AudioManager.instance.MuteSfx(true);
+            // The time scale is saved so that closing gives back what was before, such as the
+            // pause window's 0.
+            quitOldTimeScale = Time.timeScale;
             Time.timeScale = 0f;
         }
         else if(!state && PrefabManager.instance.quitWindow != null && PrefabManager.instance.quitWindow.gameObject.layer != 1)
         {
-            Time.timeScale = 1f;
+            Time.timeScale = quitOldTimeScale;
             if(!fadeWasShowing && PrefabManager.instance.fadeScreen != null)
             {
                 PrefabManager.instance.fadeScreen.gameObject.layer = 1;

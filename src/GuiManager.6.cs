@@ -29,7 +29,7 @@ public partial class GuiManager : MonoBehaviour {
 						PrefabManager.instance.tooltipHead.localPosition = new Vector3(PrefabManager.instance.tooltipHead.localPosition.x, 0.2f, PrefabManager.instance.tooltipHead.localPosition.z);
 						PrefabManager.instance.tooltipCap.gameObject.layer = 25;
 					}else if(PrefabManager.instance.tooltipHead.localPosition.y != 0.35f){
-						PrefabManager.instance.tooltipHead.localPosition = new Vector3(PrefabManager.instance.tooltipHead.localPosition.x, 0.2f, PrefabManager.instance.tooltipHead.localPosition.z);
+						PrefabManager.instance.tooltipHead.localPosition = new Vector3(PrefabManager.instance.tooltipHead.localPosition.x, 0.35f, PrefabManager.instance.tooltipHead.localPosition.z);
 					}
 				}
 			}
@@ -70,12 +70,9 @@ public partial class GuiManager : MonoBehaviour {
 				HideTooltip();
 				PlayerController.instance.moveRightProcedure = PlayerController.instance.MoveRight;
 			};
-			// This handler sets moveRightProcedure to MoveStop rather than resetting
-			// moveStopProcedure, so later stops keep calling NewTooltip(1) until another step
-			// replaces the stop procedure.
 			PlayerController.instance.moveStopProcedure += delegate() {		//moveStop procedure
 				instance.NewTooltip(1, false);
-				PlayerController.instance.moveRightProcedure = PlayerController.instance.MoveStop;
+				PlayerController.instance.moveStopProcedure = PlayerController.instance.MoveStop;
 			};
 			playerRightAllowed = true;
 			//clear stop functions
@@ -384,10 +381,10 @@ public partial class GuiManager : MonoBehaviour {
 				GameManager.SetLayer(PrefabManager.instance.toolTipItem.transform.parent.parent, 25);
 				
 				yield return new WaitForSeconds(4f);
-			}
 				//Hide
 				GameManager.SetLayer(PrefabManager.instance.toolTipAnimal.transform.parent.parent, 1);
 				GameManager.SetLayer(PrefabManager.instance.toolTipItem.transform.parent.parent, 1);
+			}
 				HideTooltip();
 				//bring up next tt
 				MapTutorialTooltip(4);

@@ -206,9 +206,9 @@ public partial class GuiManager : MonoBehaviour {
 	}
 	
 	internal void SetJackNumber (int amount) {
-		// Only four digit slots exist, so any count of 9999 or more leaves the display frozen at
-		// its last value.
-		if (amount < 9999) {
+		// Only four digit slots exist, so any count above 9999 leaves the display frozen at its
+		// last value.
+		if (amount <= 9999) {
 			jackArray = ToDigitArray (amount, 4);
 
 			// jackArray keeps the least significant digit in its last slot here: slot 3 is always

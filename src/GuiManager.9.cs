@@ -83,6 +83,7 @@ public partial class GuiManager : MonoBehaviour
         // The last step leaves factory1 on the highlight material and factory2 on the default one
         // when the fade begins.
         factoryMaterialHighlight(factory1);
+        factoryMaterialDefault(factory2);
         AudioManager.instance.PlayCollection(audioTypes.explosion, factory1.position);
 
         // The shadows are moved to layer 1 before the fade starts.
@@ -238,7 +239,7 @@ public partial class GuiManager : MonoBehaviour
         // 1.23. cameraHOffset 5 gives 5/10 = 0.5, so the scale is 1.48.
         if (cameraHOffset != 0f || cameraVOffset != 0f)
         {
-            if (cameraHOffset > cameraVOffset)
+            if (cameraVOffset > cameraHOffset)
             {
                 unlockWindow.localScale = new Vector3(1f + (0.98f - 7.5f / (7.5f + cameraVOffset)), 1f + (0.98f - 7.5f / (7.5f + cameraVOffset)), 1f);
             }

@@ -157,6 +157,7 @@ public partial class GuiManager : MonoBehaviour {
 	int[] oldJackArray = new int[4];
 	System.TimeSpan endlessTimeSpan = new TimeSpan(0,0,0);
 	float oldTimeScale = 1f;
+	float quitOldTimeScale = 1f;
 	List<ButtonController> consumeButtons = new List<ButtonController>();
 	internal Transform foodFieldEffect;
 	TextMesh endlessTimerText;

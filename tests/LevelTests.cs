@@ -85,6 +85,28 @@ public class LevelTests {
 	});
 
 	[Fact]
+	public void AUnitSlotBoughtInTheSelectMenuKeepsTheChosenUnitsWhichStillComeOff() => Fresh.Run(() => {
+		ToLevel(9);
+		DataManager.acornAC = 2000;
+		DataManager.instance.UpdateAcornAmount();
+		Assert.True(Game.RunUntil(() => CameraController.instance.moveFinished, 60));
+		Game.Run(2);
+		Game.Press(Game.Button(buttonTypes.unitSelect, b => b.objectType == objectTypes.gorilla));
+		Game.Press(Game.Button(buttonTypes.buySlot, b => b.objectKind == objectKinds.unit));
+		Game.Press(PrefabManager.instance.buyUnitSlotItem);
+		Game.Press(PrefabManager.instance.sConfirmBuy);
+		Game.Run(1);
+		Assert.Equal(new[] { 14, (int)objectTypes.gorilla }, DataManager.selectedUnits.Take(2));
+		// The new bar's buttons are the ones the menu keeps, not the old bar's.
+		ButtonController deselect = Game.Button(buttonTypes.unitDeSelect, b => b.objectType == objectTypes.gorilla);
+		Assert.Same(deselect, GuiManager.instance.selectedUnitButtonTable[(int)objectTypes.gorilla]);
+		Game.Press(deselect);
+		Assert.Equal(new[] { 14, 0 }, DataManager.selectedUnits.Take(2));
+		Assert.Equal(new[] { 14 }, GuiManager.instance.selectedUnitButtonTable.Keys);
+		Play.NoErrors();
+	});
+
+	[Fact]
 	public void AUnitSentCostsItsFoodAndRecharges() => Fresh.Run(() => {
 		ToLevel(9);
 		Select();
@@ -153,6 +175,8 @@ public class LevelTests {
 		Assert.Equal(gameScenes.unlockMenu, GameManager.instance.gameScene);
 		Game.Press(buttonTypes.unlockObject);
 		Game.Run(8);
+		// The window grows with the wider of the camera's offsets, here the horizontal one.
+		Assert.Equal(1f + (0.98f - 5f / (5f + GuiManager.instance.cameraHOffset)), GuiManager.instance.unlockWindow.localScale.x, 4);
 		Game.Press(buttonTypes.levelContinue);
 		Play.To("MapMenu");
 	});

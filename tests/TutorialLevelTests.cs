@@ -62,6 +62,8 @@ public class TutorialLevelTests {
 			Assert.Equal(1, Time.timeScale);
 			Assert.Equal(0, player.xSpeed);
 			Assert.True(Game.RunUntil(() => Hint(31), 5));
+			// This stop does not bring back the first stop's hint, which stays done.
+			Assert.Equal(2, DataManager.tooltipStatus[1]);
 			Game.Run(1);
 			Vector2 behind = (Vector2)CameraController.instance.camera.WorldToScreenPoint(player.thisTransform.position) + new Vector2(100, 0);
 			Touch(behind, behind);
