@@ -28,6 +28,21 @@ public class LevelPlayTests {
 		Game.Run(0.2f);
 	}
 
+	/// <summary>
+	/// The level's spot on the map, and in its select menu the action beside the boost; the level
+	/// runs once touches are read.
+	/// </summary>
+	static void ToLevel(int level, objectTypes action) {
+		Game.Press(Game.Button(buttonTypes.levelSelect, b => b.buttonLevel == level));
+		Play.To("Level");
+		Assert.True(Game.RunUntil(() => CameraController.instance.moveFinished, 60));
+		Game.Run(2);
+		Game.Press(Game.Button(buttonTypes.actionSelect, b => b.objectType == action));
+		Game.Press(buttonTypes.selectContinue);
+		Assert.True(Game.RunUntil(() => GameManager.instance.levelStart > 0, 30));
+		Game.Run(0.2f);
+	}
+
 	/// <summary>A touch that begins at one screen point and ends at another a moment later.</summary>
 	static void Swipe(float fromX, float toX, float y = 550) {
 		EnginePlayer.Touch(new Vector2(fromX, y), TouchPhase.Began);
@@ -81,14 +96,7 @@ public class LevelPlayTests {
 	public void TheBoostSpeedsThePlayersThrowsAndBigEndsItWithMoreHealth() => Fresh.Run(() => {
 		ToMap(9, 3);
 		// The big monkey beside the boost.
-		Game.Press(Game.Button(buttonTypes.levelSelect, b => b.buttonLevel == 9));
-		Play.To("Level");
-		Assert.True(Game.RunUntil(() => CameraController.instance.moveFinished, 60));
-		Game.Run(2);
-		Game.Press(Game.Button(buttonTypes.actionSelect, b => b.objectType == objectTypes.playerBig));
-		Game.Press(buttonTypes.selectContinue);
-		Assert.True(Game.RunUntil(() => GameManager.instance.levelStart > 0, 30));
-		Game.Run(0.2f);
+		ToLevel(9, objectTypes.playerBig);
 		PlayerController player = PlayerController.instance;
 		// Right along the ground until it stops, where the jacks come into range.
 		Swipe(500, 700);
@@ -257,13 +265,7 @@ public class LevelPlayTests {
 	[Fact]
 	public void TheApeCalledWithSticksHitsWithTheApesOwnStrengthAndTheSticks() => Fresh.Run(() => {
 		ToMap(9, 4);
-		Game.Press(Game.Button(buttonTypes.levelSelect, b => b.buttonLevel == 9));
-		Play.To("Level");
-		Assert.True(Game.RunUntil(() => CameraController.instance.moveFinished, 60));
-		Game.Run(2);
-		Game.Press(Game.Button(buttonTypes.actionSelect, b => b.objectType == objectTypes.bambooSticks));
-		Game.Press(buttonTypes.selectContinue);
-		Assert.True(Game.RunUntil(() => GameManager.instance.levelStart > 0, 30));
+		ToLevel(9, objectTypes.bambooSticks);
 		var ape = DataManager.unitDataList[GameManager.IndexOfInt(DataManager.unitList, (int)objectTypes.ape)];
 		var sticks = DataManager.actionDataList[GameManager.IndexOfInt(DataManager.actionList, (int)objectTypes.bambooSticks)];
 		NpcController stickApe = GameManager.instance.npcControllerTable[GameManager.instance.objectPoolTable[0][(int)objectTypes.apeStick][0]];
