@@ -538,7 +538,7 @@ public class ButtonController : MonoBehaviour {
       case buttonTypes.victoryButton:
         onReleaseProcedure += delegate {
           if (Loader.debugMode && GameManager.instance.gameScene == gameScenes.level) {
-            GuiManager.instance.FakeV();
+            GuiManager.instance.ForceVictory();
           }
         };
         break;

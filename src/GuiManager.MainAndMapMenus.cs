@@ -122,7 +122,7 @@ public partial class GuiManager : MonoBehaviour {
     /// This is a debug-only forced win. It does nothing unless debugMode is on and the level is not
     /// already finished.
     /// </summary>
-    internal void FakeV() {
+    internal void ForceVictory() {
         if (Loader.debugMode && GameManager.instance.gameState != gameStates.finished) {
             // All enemies count as killed. On levels above 2, acorns are granted at the drop
             // percentage read from dropDataList[2][0]. For example, 40 enemies at 25 give
@@ -143,7 +143,7 @@ public partial class GuiManager : MonoBehaviour {
                                 continue;
                             }
                             // Pending invokes are stopped so that queued actions cannot pull the
-                            // unit out of idle after the win. FakeD leaves them running.
+                            // unit out of idle after the win. ForceDefeat leaves them running.
                             npcController.StopAllInvokes();
                             npcController.NewActionState(NpcController.actionStates.idle);
                         }
@@ -172,10 +172,10 @@ public partial class GuiManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// This is a debug-only forced loss. It freezes and cheers NPCs the same way FakeV does, but
-    /// sets no kills or acorns.
+    /// This is a debug-only forced loss. It freezes and cheers NPCs the same way ForceVictory does,
+    /// but sets no kills or acorns.
     /// </summary>
-    internal void FakeD() {
+    internal void ForceDefeat() {
         if (Loader.debugMode && GameManager.instance.gameState != gameStates.finished) {
             if (GameManager.instance.objectListTable.ContainsKey((int)objectKinds.enemy)) {
                 foreach (KeyValuePair<int, List<Transform>> eagleIndex in GameManager.instance.objectListTable[(int)objectKinds.enemy]) {

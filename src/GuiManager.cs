@@ -419,10 +419,10 @@ public partial class GuiManager : MonoBehaviour {
 			}
 			if (Loader.debugMode == true && GameManager.instance.gameScene == gameScenes.level && GameManager.instance.gameState == gameStates.running) {
 				if (Input.GetKeyUp ("d")) {
-					FakeD ();
+					ForceDefeat ();
 				}
 				if (Input.GetKeyUp ("v")) {
-					FakeV ();
+					ForceVictory ();
 				}
 			}
 			// CatchQuit runs every frame, whether or not any input was handled.
