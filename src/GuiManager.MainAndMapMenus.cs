@@ -133,9 +133,9 @@ public partial class GuiManager : MonoBehaviour {
             }
 
             if (GameManager.instance.objectListTable.ContainsKey((int)objectKinds.enemy)) {
-                foreach (KeyValuePair<int, List<Transform>> eagleIndex in GameManager.instance.objectListTable[(int)objectKinds.enemy]) {
-                    for (int i = 0; i < eagleIndex.Value.Count; i++) {
-                        npcController = GameManager.instance.npcControllerTable[eagleIndex.Value[i]];
+                foreach (KeyValuePair<int, List<Transform>> enemiesOfType in GameManager.instance.objectListTable[(int)objectKinds.enemy]) {
+                    for (int i = 0; i < enemiesOfType.Value.Count; i++) {
+                        npcController = GameManager.instance.npcControllerTable[enemiesOfType.Value[i]];
                         if (npcController.actionState != NpcController.actionStates.dead) {
                             // Parachuting units still above their ground height are skipped, so
                             // they keep falling instead of freezing mid-air.
@@ -152,9 +152,9 @@ public partial class GuiManager : MonoBehaviour {
             }
 
             if (GameManager.instance.objectListTable.ContainsKey((int)objectKinds.unit)) {
-                foreach (KeyValuePair<int, List<Transform>> animalIndex in GameManager.instance.objectListTable[(int)objectKinds.unit]) {
-                    for (int i = 0; i < animalIndex.Value.Count; i++) {
-                        npcController = GameManager.instance.npcControllerTable[animalIndex.Value[i]];
+                foreach (KeyValuePair<int, List<Transform>> unitsOfType in GameManager.instance.objectListTable[(int)objectKinds.unit]) {
+                    for (int i = 0; i < unitsOfType.Value.Count; i++) {
+                        npcController = GameManager.instance.npcControllerTable[unitsOfType.Value[i]];
                         if (npcController.actionState != NpcController.actionStates.dead) {
                             npcController.NewActionState(NpcController.actionStates.cheer);
                         }
@@ -178,9 +178,9 @@ public partial class GuiManager : MonoBehaviour {
     internal void ForceDefeat() {
         if (Loader.debugMode && GameManager.instance.gameState != gameStates.finished) {
             if (GameManager.instance.objectListTable.ContainsKey((int)objectKinds.enemy)) {
-                foreach (KeyValuePair<int, List<Transform>> eagleIndex in GameManager.instance.objectListTable[(int)objectKinds.enemy]) {
-                    for (int i = 0; i < eagleIndex.Value.Count; i++) {
-                        npcController = GameManager.instance.npcControllerTable[eagleIndex.Value[i]];
+                foreach (KeyValuePair<int, List<Transform>> enemiesOfType in GameManager.instance.objectListTable[(int)objectKinds.enemy]) {
+                    for (int i = 0; i < enemiesOfType.Value.Count; i++) {
+                        npcController = GameManager.instance.npcControllerTable[enemiesOfType.Value[i]];
                         if (npcController.actionState != NpcController.actionStates.dead) {
                             if (npcController.objectType == objectTypes.jackParachute && npcController.thisTransform.position.y > npcController.enemyController.thisGroundPosY) {
                                 continue;
@@ -192,9 +192,9 @@ public partial class GuiManager : MonoBehaviour {
             }
 
             if (GameManager.instance.objectListTable.ContainsKey((int)objectKinds.unit)) {
-                foreach (KeyValuePair<int, List<Transform>> animalIndex in GameManager.instance.objectListTable[(int)objectKinds.unit]) {
-                    for (int i = 0; i < animalIndex.Value.Count; i++) {
-                        npcController = GameManager.instance.npcControllerTable[animalIndex.Value[i]];
+                foreach (KeyValuePair<int, List<Transform>> unitsOfType in GameManager.instance.objectListTable[(int)objectKinds.unit]) {
+                    for (int i = 0; i < unitsOfType.Value.Count; i++) {
+                        npcController = GameManager.instance.npcControllerTable[unitsOfType.Value[i]];
                         if (npcController.actionState != NpcController.actionStates.dead) {
                             npcController.NewActionState(NpcController.actionStates.cheer);
                         }

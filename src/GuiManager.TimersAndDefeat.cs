@@ -305,14 +305,14 @@ public partial class GuiManager : MonoBehaviour {
 	}
 	
 	private void StopFadeTimerButtons () {
-		foreach (KeyValuePair <int, ButtonController> unitActionButtons in selectedUnitButtonTable) {
-			if (!unitActionButtons.Value.buttonActive && unitActionButtons.Value.fadeTimer != null) {
-				unitActionButtons.Value.fadeTimer.animation.Stop ();
+		foreach (KeyValuePair <int, ButtonController> unitButton in selectedUnitButtonTable) {
+			if (!unitButton.Value.buttonActive && unitButton.Value.fadeTimer != null) {
+				unitButton.Value.fadeTimer.animation.Stop ();
 			}
 		}
-		foreach (KeyValuePair <int, ButtonController> treeUnitButtons in selectedActionButtonTable) {
-			if (!treeUnitButtons.Value.buttonActive && treeUnitButtons.Value.fadeTimer != null) {
-				treeUnitButtons.Value.fadeTimer.animation.Stop ();
+		foreach (KeyValuePair <int, ButtonController> actionButton in selectedActionButtonTable) {
+			if (!actionButton.Value.buttonActive && actionButton.Value.fadeTimer != null) {
+				actionButton.Value.fadeTimer.animation.Stop ();
 			}
 		}
 	}
