@@ -290,14 +290,14 @@ public partial class GuiManager : MonoBehaviour {
 	}
 	
 	private Transform CreateGuiButton(buttonTypes buttonType, string buttonText, Vector3 pos, Transform parent) {
-		Transform _newButton = null;
+		Transform buttonPrefab = null;
 		// Labels longer than 5 characters get the large button prefab.
 		if(buttonText.Length > 5) {
-			_newButton = PrefabManager.instance.defaultButtonLarge;
+			buttonPrefab = PrefabManager.instance.defaultButtonLarge;
 		} else {
-			_newButton = PrefabManager.instance.defaultButton;
+			buttonPrefab = PrefabManager.instance.defaultButton;
 		}
-		Transform newButton = (Transform) Instantiate(_newButton, new Vector3(parent.position.x + pos.x, parent.position.y + pos.y, parent.position.z + pos.z), Quaternion.identity);
+		Transform newButton = (Transform) Instantiate(buttonPrefab, new Vector3(parent.position.x + pos.x, parent.position.y + pos.y, parent.position.z + pos.z), Quaternion.identity);
 		newButton.gameObject.layer = 25;
 		newButton.parent = parent;
 		

@@ -137,8 +137,8 @@ public partial class GuiManager : MonoBehaviour
 	{
 		if (PrefabManager.instance.tooltipContinueHere != null)
 		{
-			Transform tmp22	= (Transform)Instantiate (PrefabManager.instance.tooltipContinueHere, new Vector3 (PrefabManager.instance.map.position.x-7.57f,PrefabManager.instance.map.position.y-3.4f,PrefabManager.instance.map.position.z-0.2f), Quaternion.identity);
-			tmp22.parent	= PrefabManager.instance.mapButtons.parent;
+			Transform continueHere	= (Transform)Instantiate (PrefabManager.instance.tooltipContinueHere, new Vector3 (PrefabManager.instance.map.position.x-7.57f,PrefabManager.instance.map.position.y-3.4f,PrefabManager.instance.map.position.z-0.2f), Quaternion.identity);
+			continueHere.parent	= PrefabManager.instance.mapButtons.parent;
 		}
 	}
 	

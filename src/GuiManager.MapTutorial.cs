@@ -337,7 +337,7 @@ public partial class GuiManager : MonoBehaviour {
                     playerCapButton.onReleaseProcedure = sItemProcedure;
                 });
 
-                Procedure sDoneButton = PrefabManager.instance.sDoneButton.onReleaseProcedure;
+                Procedure sDoneProcedure = PrefabManager.instance.sDoneButton.onReleaseProcedure;
                 PrefabManager.instance.sDoneButton.onReleaseProcedure += new Procedure(() => {
                     HideTooltip();
                     PulsateButton(PrefabManager.instance.sDoneButton.thisMesh.renderer, false);
@@ -355,7 +355,7 @@ public partial class GuiManager : MonoBehaviour {
 
                     DataManager.mapTutorial = 3;
                     MapTutorialTooltip(3);
-                    PrefabManager.instance.sDoneButton.onReleaseProcedure = sDoneButton;
+                    PrefabManager.instance.sDoneButton.onReleaseProcedure = sDoneProcedure;
                 });
             }
         } else if (progress == 3) {

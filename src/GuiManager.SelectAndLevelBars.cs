@@ -356,7 +356,7 @@ public partial class GuiManager : MonoBehaviour
 
 		Transform objButton = null;
 
-		int index = 0;
+		int selectedCount = 0;
 		// Level 1 always shows one fixed unit button of type 14, whatever was selected.
 		if(GameManager.level != 1)
 		{
@@ -365,7 +365,7 @@ public partial class GuiManager : MonoBehaviour
 				// This first pass counts the filled slots. The count is passed as the total, so
 				// shrinking depends on how many units are actually used, not on the number of
 				// slots.
-				if(DataManager.selectedUnits[i] != 0) index++;
+				if(DataManager.selectedUnits[i] != 0) selectedCount++;
 			}
 			
 			for(int i = 0; i < selectedUnitsMax; i++)
@@ -373,7 +373,7 @@ public partial class GuiManager : MonoBehaviour
 				if(DataManager.selectedUnits[i] != 0)
 				{
 					objButton = CreateUnitButton(DataManager.selectedUnits[i], buttonTypes.unit, new Vector3(unitBar.position.x + (xPos + PrefabManager.instance.unitButtonEmpty.localScale.x * 0.5f), unitBar.position.y, unitBar.position.z));
-					UnitSlotResize(objButton, i, index);
+					UnitSlotResize(objButton, i, selectedCount);
 					objButton.parent = unitBar;
 
 					xPos = objButton.localPosition.x + objButton.localScale.x * 0.5f + buttonMargin;

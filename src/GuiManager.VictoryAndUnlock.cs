@@ -202,11 +202,11 @@ public partial class GuiManager : MonoBehaviour
 		{
 			// If 48 is not found, the index may be negative. The length check only guards the
 			// upper bound.
-			int fistAchieveListIndex=GameManager.IndexOfInt(DataManager.specialUnlockList, 48);
+			int endlessUnlockIndex=GameManager.IndexOfInt(DataManager.specialUnlockList, 48);
 			
-			if( DataManager.specialUnlockDataList.Length>fistAchieveListIndex && DataManager.specialUnlockDataList[fistAchieveListIndex]!=null)
+			if( DataManager.specialUnlockDataList.Length>endlessUnlockIndex && DataManager.specialUnlockDataList[endlessUnlockIndex]!=null)
 			{
-				DataManager.specialUnlockDataList[fistAchieveListIndex]["lv"]=1;
+				DataManager.specialUnlockDataList[endlessUnlockIndex]["lv"]=1;
 			}
 		}
 		
