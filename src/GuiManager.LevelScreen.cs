@@ -160,7 +160,7 @@ public partial class GuiManager : MonoBehaviour
         {
             // A power-up counts as available when any of the four listed inventory items has a
             // positive amount; IndexOfInt is used to find each item's slot in inventoryData.
-            if(DataManager.inventoryData[GameManager.IndexOfInt(DataManager.inventoryList, 67)]["amount"] > 0 || DataManager.inventoryData[GameManager.IndexOfInt(DataManager.inventoryList, 52)]["amount"] > 0 || DataManager.inventoryData[GameManager.IndexOfInt(DataManager.inventoryList, 54)]["amount"] > 0 || DataManager.inventoryData[GameManager.IndexOfInt(DataManager.inventoryList, 53)]["amount"] > 0)
+            if(DataManager.inventoryData[GameManager.IndexOfInt(DataManager.inventoryList, (int)objectTypes.inventoryMagnet)]["amount"] > 0 || DataManager.inventoryData[GameManager.IndexOfInt(DataManager.inventoryList, (int)objectTypes.inventoryBurger)]["amount"] > 0 || DataManager.inventoryData[GameManager.IndexOfInt(DataManager.inventoryList, (int)objectTypes.inventoryPepper)]["amount"] > 0 || DataManager.inventoryData[GameManager.IndexOfInt(DataManager.inventoryList, (int)objectTypes.inventoryTime)]["amount"] > 0)
             {
                 powerUpAvailable = true;
                 GameManager.SetLayer(PrefabManager.instance.powerUpTimer[0].parent.parent.parent, 25);
@@ -377,7 +377,7 @@ public partial class GuiManager : MonoBehaviour
             float posx = 0.65f;
             if(PrefabManager.instance.consumeMelonButton != null)
             {
-                index = GameManager.IndexOfInt(DataManager.inventoryList, 50);
+                index = GameManager.IndexOfInt(DataManager.inventoryList, (int)objectTypes.inventoryMelon);
                 // The length check guards the index returned by IndexOfInt before the inventory
                 // slot is read.
                 if(DataManager.inventoryData.Length > index && DataManager.inventoryData[index] != null)
@@ -402,7 +402,7 @@ public partial class GuiManager : MonoBehaviour
             }
             if(PrefabManager.instance.consumeMushroomButton != null)
             {
-                index = GameManager.IndexOfInt(DataManager.inventoryList, 51);
+                index = GameManager.IndexOfInt(DataManager.inventoryList, (int)objectTypes.inventoryMushroom);
                 if(DataManager.inventoryData.Length > index && DataManager.inventoryData[index] != null)
                 {
                     amount = DataManager.inventoryData[index]["amount"];

@@ -430,9 +430,9 @@ public partial class GuiManager : MonoBehaviour {
         if (DataManager.mapTutorial == 0) {
             if (!DataManager.goToMarket) {
                 // The survival tutorial is shown once, only before any endless score exists, and
-                // only after level 16 is cleared or special unlock 48 is owned.
+                // only after level 16 is cleared or the endless unlock is owned.
                 if (DataManager.tooltipStatus[24] == 0 && DataManager.endlessTimeScore == 0 &&
-                    (DataManager.levelDataList[16]["status"] == 1 || DataManager.specialUnlockDataList[GameManager.IndexOfInt(DataManager.specialUnlockList, 48)]["lv"] > 0)) {
+                    (DataManager.levelDataList[16]["status"] == 1 || DataManager.specialUnlockDataList[GameManager.IndexOfInt(DataManager.specialUnlockList, (int)objectTypes.endlessUnlock)]["lv"] > 0)) {
                     MapTutorialButtons(5);
                     survivalTutorial = true;
                 } else {

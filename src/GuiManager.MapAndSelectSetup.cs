@@ -342,9 +342,9 @@ public partial class GuiManager : MonoBehaviour
 	
 	internal void CheckContinentUnlockStatus ()
 	{
-		// Unlock 65 holds the map unlock stage, from 0 to 4. Each stage below is only tried once
-		// the one before it passed, so a single call can raise the stage by several steps.
-		int unlockStatus	= DataManager.unlockDataList[GameManager.IndexOfInt (DataManager.unlockList, 65)]["amount"];
+		// The mapUnlock amount is the map unlock stage, from 0 to 4. Each stage below is only tried
+		// once the one before it passed, so a single call can raise the stage by several steps.
+		int unlockStatus	= DataManager.unlockDataList[GameManager.IndexOfInt (DataManager.unlockList, (int)objectTypes.mapUnlock)]["amount"];
 		
 		// allowed is never set back to true, so once one range still has an unplayed level, every
 		// later stage fails as well.
@@ -412,9 +412,9 @@ public partial class GuiManager : MonoBehaviour
 		
 		// The stored stage is only ever raised, never lowered, so an unlock that was already
 		// earned or bought is kept even when the level checks would give a smaller value.
-		if (unlockStatus > DataManager.unlockDataList[GameManager.IndexOfInt(DataManager.unlockList, 65)]["amount"])
+		if (unlockStatus > DataManager.unlockDataList[GameManager.IndexOfInt(DataManager.unlockList, (int)objectTypes.mapUnlock)]["amount"])
 		{
-			DataManager.unlockDataList[GameManager.IndexOfInt (DataManager.unlockList, 65)]["amount"]	= unlockStatus;
+			DataManager.unlockDataList[GameManager.IndexOfInt (DataManager.unlockList, (int)objectTypes.mapUnlock)]["amount"]	= unlockStatus;
 			if (PrefabManager.instance.buyUnlockMapButton != null)
 			{
 				sItemActiveCheck (PrefabManager.instance.buyUnlockMapButton);
@@ -424,7 +424,7 @@ public partial class GuiManager : MonoBehaviour
 	
 	internal void CreateLevelUnlockButtons ()
 	{
-		int unlockStatus	= DataManager.unlockDataList[GameManager.IndexOfInt (DataManager.unlockList, 65)]["amount"];
+		int unlockStatus	= DataManager.unlockDataList[GameManager.IndexOfInt (DataManager.unlockList, (int)objectTypes.mapUnlock)]["amount"];
 		
 		if (unlockStatus > 0)
 		{
@@ -681,23 +681,23 @@ public partial class GuiManager : MonoBehaviour
 	{
 		selectedUnitsMax	= 4;
 		
-		if (DataManager.specialUnlockDataList[GameManager.IndexOfInt(DataManager.specialUnlockList, 46)]["lv"] == 1 || DataManager.specialUnlockDataList[GameManager.IndexOfInt(DataManager.specialUnlockList, 47)]["lv"] == 1)
+		if (DataManager.specialUnlockDataList[GameManager.IndexOfInt(DataManager.specialUnlockList, (int)objectTypes.unitSlot1Unlock)]["lv"] == 1 || DataManager.specialUnlockDataList[GameManager.IndexOfInt(DataManager.specialUnlockList, (int)objectTypes.unitSlot2Unlock)]["lv"] == 1)
 		{
-			// Having either special unlock 46 or 47 adds one unit slot, giving at most 5. Unlock
-			// 63 then adds its amount on top, capped at 10. For example, 4 slots plus 1 plus 3
-			// from unlock 63 gives 8.
+			// Having either unitSlot1Unlock or unitSlot2Unlock adds one unit slot, giving at most 5.
+			// The unitSlotAdd amount is then added on top, capped at 10. For example, 4 slots plus
+			// 1 plus 3 from unitSlotAdd gives 8.
 			selectedUnitsMax	= Mathf.Clamp (selectedUnitsMax+1,selectedUnitsMax, 5);
 		}
 		
-		selectedUnitsMax		= Mathf.Clamp (selectedUnitsMax+DataManager.unlockDataList[GameManager.IndexOfInt (DataManager.unlockList, 63)]["amount"], selectedUnitsMax, 10);
+		selectedUnitsMax		= Mathf.Clamp (selectedUnitsMax+DataManager.unlockDataList[GameManager.IndexOfInt (DataManager.unlockList, (int)objectTypes.unitSlotAdd)]["amount"], selectedUnitsMax, 10);
 	}
 	
 	private void SetActionSlotAmount () 
 	{
 		selectedActionsMax	= 2;
 		
-		// There are 2 base action slots plus the amount of unlock 64, capped at 3.
-		selectedActionsMax	= Mathf.Clamp (selectedActionsMax+DataManager.unlockDataList[GameManager.IndexOfInt (DataManager.unlockList, 64)]["amount"], selectedActionsMax, 3);
+		// There are 2 base action slots plus the actionSlotAdd amount, capped at 3.
+		selectedActionsMax	= Mathf.Clamp (selectedActionsMax+DataManager.unlockDataList[GameManager.IndexOfInt (DataManager.unlockList, (int)objectTypes.actionSlotAdd)]["amount"], selectedActionsMax, 3);
 	}
 	
 	private void LevelUI () 

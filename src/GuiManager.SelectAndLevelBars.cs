@@ -357,7 +357,7 @@ public partial class GuiManager : MonoBehaviour
 		Transform objButton = null;
 
 		int selectedCount = 0;
-		// Level 1 always shows one fixed unit button of type 14, whatever was selected.
+		// Level 1 always shows one fixed ape button, whatever was selected.
 		if(GameManager.level != 1)
 		{
 			for(int i = 0; i < selectedUnitsMax; i++)
@@ -382,7 +382,7 @@ public partial class GuiManager : MonoBehaviour
 		}
 		else
 		{
-			objButton = CreateUnitButton(14, buttonTypes.unit, new Vector3(unitBar.position.x + (PrefabManager.instance.unitButtonEmpty.localScale.x * 0.5f), unitBar.position.y, unitBar.position.z));
+			objButton = CreateUnitButton((int)objectTypes.ape, buttonTypes.unit, new Vector3(unitBar.position.x + (PrefabManager.instance.unitButtonEmpty.localScale.x * 0.5f), unitBar.position.y, unitBar.position.z));
 			objButton.parent = unitBar;
 		}
 	}
@@ -396,7 +396,7 @@ public partial class GuiManager : MonoBehaviour
 		float xPos = 0;
 
 		Transform objButton = null;
-		// Level 1 always shows one fixed action button of type 31.
+		// Level 1 always shows one fixed coconut boost button.
 		if(GameManager.level != 1)
 		{
 			for(int i = 0; i < selectedActionsMax; i++)
@@ -415,7 +415,7 @@ public partial class GuiManager : MonoBehaviour
 		}
 		else
 		{
-			objButton = CreateActionButton(31, buttonTypes.action, new Vector3(actionBar.position.x + (-(PrefabManager.instance.unitButtonEmpty.localScale.x * 0.5f)), actionBar.position.y, actionBar.position.z));
+			objButton = CreateActionButton((int)objectTypes.coconutBoost, buttonTypes.action, new Vector3(actionBar.position.x + (-(PrefabManager.instance.unitButtonEmpty.localScale.x * 0.5f)), actionBar.position.y, actionBar.position.z));
 			objButton.parent = actionBar;
 		}
 	}

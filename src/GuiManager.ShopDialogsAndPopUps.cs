@@ -334,9 +334,9 @@ public partial class GuiManager : MonoBehaviour {
             if (DateTime.Now.CompareTo(DataManager.popUpDate) >= 0) {
                 List<int> unitsPlayed = new List<int>();
                 for (int i = 0; i < DataManager.unitList.Length; i++) {
-                    // A unit qualifies when it is not type 33, has not had a pop-up yet, is above
-                    // level 3, and its unlock entry has an amount below 1.
-                    if (DataManager.unitList[i] != 33
+                    // A unit qualifies when it is not the player, has not had a pop-up yet, is
+                    // above level 3, and its unlock entry has an amount below 1.
+                    if (DataManager.unitList[i] != (int)objectTypes.player
                         && DataManager.unitPopup[i] != 1
                         && DataManager.unitDataList[i]["lv"] > 3
                         && GameManager.IntArrayContains(DataManager.unlockList, DataManager.unitList[i])

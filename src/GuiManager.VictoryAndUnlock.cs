@@ -200,9 +200,9 @@ public partial class GuiManager : MonoBehaviour
 		
 		if(GameManager.level==16)
 		{
-			// If 48 is not found, the index may be negative. The length check only guards the
-			// upper bound.
-			int endlessUnlockIndex=GameManager.IndexOfInt(DataManager.specialUnlockList, 48);
+			// If the endless unlock is not found, the index may be negative. The length check only
+			// guards the upper bound.
+			int endlessUnlockIndex=GameManager.IndexOfInt(DataManager.specialUnlockList, (int)objectTypes.endlessUnlock);
 			
 			if( DataManager.specialUnlockDataList.Length>endlessUnlockIndex && DataManager.specialUnlockDataList[endlessUnlockIndex]!=null)
 			{
@@ -241,10 +241,10 @@ public partial class GuiManager : MonoBehaviour
 						DataManager.levelDataList[GameManager.level]["leaf"]+=2;
 					}
 
-					//Unlock Jack
-					if(DataManager.unitDataList[GameManager.IndexOfInt(DataManager.unitList, 14)]["lv"]<2)
+					//Unlock Ape
+					if(DataManager.unitDataList[GameManager.IndexOfInt(DataManager.unitList, (int)objectTypes.ape)]["lv"]<2)
 					{
-						DataManager.unitDataList[GameManager.IndexOfInt(DataManager.unitList, 14)]["lv"]=1;
+						DataManager.unitDataList[GameManager.IndexOfInt(DataManager.unitList, (int)objectTypes.ape)]["lv"]=1;
 					}
 
 					showUnlock=true;
