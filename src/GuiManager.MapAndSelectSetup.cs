@@ -630,7 +630,7 @@ public partial class GuiManager : MonoBehaviour
 			actionSelectWindow.position		= selectWindowStartPos;
 		}
 		
-		TrackManager.Track (trackEventNames.pageEnter, 2);
+		TrackManager.Track (trackEventNames.pageEnter, (int)pageTypes.selectMenu);
 		CameraController.instance.MoveToStartPos ();
 		StartCoroutine (SelectUIRoutine ());
 	}
@@ -711,7 +711,7 @@ public partial class GuiManager : MonoBehaviour
 		{
 			GA.SettingsGA.SetCustomArea ("Level " + GameManager.level);
 		}
-		TrackManager.Track (trackEventNames.pageEnter, 3);
+		TrackManager.Track (trackEventNames.pageEnter, (int)pageTypes.level);
 		Destroy (GameManager.instance.preShow.Find ("Enemy").gameObject);
 		
 		ClearGui ();

@@ -500,13 +500,13 @@ public partial class GuiManager : MonoBehaviour
                     StartCoroutine(ToggleWindow(window));
                 };
             }
-            // Page numbers 5 to 8 are tracked on entry and again on exit for the same window, so
-            // both lists must change together.
+            // The upgrade, daily, shop and achievement pages are tracked on entry and again on
+            // exit for the same window, so both lists must change together.
             if (window == PrefabManager.instance.upgradeWindow)
             {
                 upgradeWindowOpen = true;
                 ToggleUpgradeTabs((int)objectKinds.unit);
-                TrackManager.Track(trackEventNames.pageEnter, 5);
+                TrackManager.Track(trackEventNames.pageEnter, (int)pageTypes.upgrade);
             }
             else if (window == PrefabManager.instance.dailyWindow)
             {
@@ -519,7 +519,7 @@ public partial class GuiManager : MonoBehaviour
                         button.Value.DailyStatusCheck();
                     }
                 }
-                TrackManager.Track(trackEventNames.pageEnter, 6);
+                TrackManager.Track(trackEventNames.pageEnter, (int)pageTypes.daily);
             }
             else if (window == PrefabManager.instance.sWindow)
             {
@@ -529,7 +529,7 @@ public partial class GuiManager : MonoBehaviour
                 {
                     ToggleSWindow(Scat.i, -1);
                 };
-                TrackManager.Track(trackEventNames.pageEnter, 8);
+                TrackManager.Track(trackEventNames.pageEnter, (int)pageTypes.shop);
             }
             else if (window == PrefabManager.instance.aWindow)
             {
@@ -537,7 +537,7 @@ public partial class GuiManager : MonoBehaviour
                 {
                     ToggleAWindow(aCategories.unClaimed);
                 };
-                TrackManager.Track(trackEventNames.pageEnter, 7);
+                TrackManager.Track(trackEventNames.pageEnter, (int)pageTypes.achievement);
             }
         }
         else
@@ -557,20 +557,20 @@ public partial class GuiManager : MonoBehaviour
                         {
                             PrefabManager.instance.mapUpgradeButton.UpgradeNotification();
                         }
-                        TrackManager.Track(trackEventNames.pageExit, 5);
+                        TrackManager.Track(trackEventNames.pageExit, (int)pageTypes.upgrade);
                     }
                     else if (window == PrefabManager.instance.dailyWindow)
                     {
                         dailyWindowOpen = false;
-                        TrackManager.Track(trackEventNames.pageExit, 6);
+                        TrackManager.Track(trackEventNames.pageExit, (int)pageTypes.daily);
                     }
                     else if (window == PrefabManager.instance.sWindow)
                     {
-                        TrackManager.Track(trackEventNames.pageExit, 8);
+                        TrackManager.Track(trackEventNames.pageExit, (int)pageTypes.shop);
                     }
                     else if (window == PrefabManager.instance.aWindow)
                     {
-                        TrackManager.Track(trackEventNames.pageExit, 7);
+                        TrackManager.Track(trackEventNames.pageExit, (int)pageTypes.achievement);
                     }
                 }
                 PrefabManager.instance.mapMenu.gameObject.SetActive(true);

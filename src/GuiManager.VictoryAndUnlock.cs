@@ -470,7 +470,7 @@ public partial class GuiManager : MonoBehaviour
 		
 		GameManager.instance.gameScene=gameScenes.unlockMenu;
 
-		TrackManager.Track(trackEventNames.pageEnter, 4);
+		TrackManager.Track(trackEventNames.pageEnter, (int)pageTypes.unlockMenu);
 		
 		// Inventory rewards have no unlock window. They instead get an item slide, shown only if
 		// the item was never bought and its tooltip has not been seen, and a centred continue
