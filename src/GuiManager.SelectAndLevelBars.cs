@@ -442,7 +442,7 @@ public partial class GuiManager : MonoBehaviour
 		{
 			case buttonTypes.unit:
 				// The level bar prepares the unit object on layer 25 ahead of use.
-				GameManager.instance.PrepareObject(0, objectType, 25);
+				GameManager.instance.PrepareObject((int)objectKinds.unit, objectType, 25);
 
 				controller.fadeTimer = CreateFadeTimer(controller);
 
@@ -601,9 +601,9 @@ public partial class GuiManager : MonoBehaviour
 							// of side 0 on the field.
 							if(PlayerController.instance.thisTransform.position.x > 19)
 							{
-								if(!GameManager.instance.objectListTable[0].ContainsKey((int)objectTypes.ape) || GameManager.instance.objectListTable[0][(int)objectTypes.ape].Count == 0)
+								if(!GameManager.instance.objectListTable[(int)objectKinds.unit].ContainsKey((int)objectTypes.ape) || GameManager.instance.objectListTable[(int)objectKinds.unit][(int)objectTypes.ape].Count == 0)
 								{
-									if(!GameManager.instance.objectListTable[0].ContainsKey((int)objectTypes.gorilla) || GameManager.instance.objectListTable[0][(int)objectTypes.gorilla].Count == 0)
+									if(!GameManager.instance.objectListTable[(int)objectKinds.unit].ContainsKey((int)objectTypes.gorilla) || GameManager.instance.objectListTable[(int)objectKinds.unit][(int)objectTypes.gorilla].Count == 0)
 									{
 										NewTooltip(8);
 									}

@@ -406,15 +406,15 @@ public partial class GuiManager : MonoBehaviour {
 			}
 		}
 
-		if (GameManager.instance.objectListTable.ContainsKey (0)) {
-			foreach (KeyValuePair <int, List <Transform>> objectListTypes in GameManager.instance.objectListTable[0]) {
+		if (GameManager.instance.objectListTable.ContainsKey ((int)objectKinds.unit)) {
+			foreach (KeyValuePair <int, List <Transform>> objectListTypes in GameManager.instance.objectListTable[(int)objectKinds.unit]) {
 				for (int j=0; j < objectListTypes.Value.Count; j++) {
 					GameManager.instance.npcControllerTable [objectListTypes.Value [j]].NewActionState (NpcController.actionStates.runAway);
 				}
 			}
 		}
-		if (GameManager.instance.objectListTable.ContainsKey (1)) {
-			foreach (KeyValuePair <int, List <Transform>> objectListTypes in GameManager.instance.objectListTable[1]) {
+		if (GameManager.instance.objectListTable.ContainsKey ((int)objectKinds.enemy)) {
+			foreach (KeyValuePair <int, List <Transform>> objectListTypes in GameManager.instance.objectListTable[(int)objectKinds.enemy]) {
 				for (int j=0; j < objectListTypes.Value.Count; j++) {
 					npcController = GameManager.instance.npcControllerTable [objectListTypes.Value [j]];
 					if (npcController.actionState != NpcController.actionStates.dead) {

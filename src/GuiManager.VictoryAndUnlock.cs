@@ -65,9 +65,9 @@ public partial class GuiManager : MonoBehaviour
 		}
 		
 		//Cheer
-		if(GameManager.instance.objectListTable.ContainsKey(0))
+		if(GameManager.instance.objectListTable.ContainsKey((int)objectKinds.unit))
 		{
-			foreach(KeyValuePair<int, List<Transform>> objectListTypes in GameManager.instance.objectListTable[0])
+			foreach(KeyValuePair<int, List<Transform>> objectListTypes in GameManager.instance.objectListTable[(int)objectKinds.unit])
 			{
 				for(int o=0; o<objectListTypes.Value.Count; o++)
 				{
@@ -97,9 +97,9 @@ public partial class GuiManager : MonoBehaviour
 		
 		yield return new WaitForSeconds(0.5f);
 		
-		if(GameManager.instance.objectListTable.ContainsKey(2))
+		if(GameManager.instance.objectListTable.ContainsKey((int)objectKinds.collect))
 		{
-			foreach(KeyValuePair<int, List<Transform>> objectListTypes in GameManager.instance.objectListTable[2])
+			foreach(KeyValuePair<int, List<Transform>> objectListTypes in GameManager.instance.objectListTable[(int)objectKinds.collect])
 			{
 				for(int i=0; i<objectListTypes.Value.Count; i++)
 				{
