@@ -729,10 +729,10 @@ public partial class GuiManager : MonoBehaviour
         && GameManager.IntArrayContains(SManager.sList, (int) sItem.objectType))
         {
         	sItem.textMesh.text = (string) SManager.sData[GameManager.IndexOfInt(SManager.sList, (int) sItem.objectType)]["title"];
-			// When curr is 1, the price is a plain number. Otherwise the Arial font is used and
+			// When curr is soft, the price is a plain number. Otherwise the Arial font is used and
 			// the currency is appended. The font is swapped only when it differs, so repeated
 			// calls do not reset it.
-			if((int) SManager.sData[GameManager.IndexOfInt(SManager.sList, (int) sItem.objectType)]["curr"] == 1)
+			if((int) SManager.sData[GameManager.IndexOfInt(SManager.sList, (int) sItem.objectType)]["curr"] == (int) Curr.soft)
 			{
 				sItem.sp.text = "" + SManager.GetP((int) sItem.objectType);
 			}

@@ -236,8 +236,8 @@ public partial class GuiManager : MonoBehaviour
     internal void ShowSaleIcons()
     {
         // Sale icons show only while the shop button is on layer 25 and a sale is active; a sale
-        // value of 6 marks every category-0 item, while other values mark only the item whose
-        // position in SManager.sList plus one equals the sale value.
+        // value of 6 marks every item of category Scat.a, while other values mark only the item
+        // whose position in SManager.sList plus one equals the sale value.
         if(PrefabManager.instance.mapShopButton.gameObject.layer == 25 && SManager.sale > 0)
         {
             if(PrefabManager.instance.saleButtonIcon != null)
@@ -250,7 +250,7 @@ public partial class GuiManager : MonoBehaviour
             }
             for(int i = 0; i < sItemList.Count; i++)
             {
-                if((int)sItemList[i].sCat == 0)
+                if(sItemList[i].sCat == Scat.a)
                 {
                     if(SManager.sale == 6 || GameManager.IndexOfInt(SManager.sList, (int)sItemList[i].objectType) + 1 == SManager.sale)
                     {

@@ -453,7 +453,7 @@ public partial class GuiManager : MonoBehaviour {
                         newTooltipHere.parent = PrefabManager.instance.map;
                     } else if (DataManager.levelDataList[2]["status"] == 0) {
                         ShowContinueHere();
-                    } else if (DataManager.levelDataList[2]["status"] == 1 && !popUpShowing && (int)DataManager.language == 0 && !DataManager.goToMarket && !tooltipShowing) {
+                    } else if (DataManager.levelDataList[2]["status"] == 1 && !popUpShowing && DataManager.language == languages.en && !DataManager.goToMarket && !tooltipShowing) {
                         if (DataManager.levelDataList[3]["status"] == 1 || DataManager.levelDataList[6]["status"] == 1) {
                             CheckPopUp();
                         }
