@@ -232,7 +232,7 @@ public partial class GuiManager : MonoBehaviour
         detailsPromotedTitle.renderer.material.color = colorMilk;
 
         // The portrait is built before scaling, so it takes on the window's scale.
-        CreateUpgradePortrait((int)DataManager.levelDataList[GameManager.level]["unlockKind"], (int)DataManager.levelDataList[GameManager.level]["unlockType"], portraitT);
+        CreateUpgradePortrait(DataManager.levelDataList[GameManager.level]["unlockKind"], DataManager.levelDataList[GameManager.level]["unlockType"], portraitT);
 
         // Scales the window up when the camera is offset. The larger offset picks the formula.
         // Example: cameraVOffset 2.5 gives 7.5/10 = 0.75, so the scale is 1 + (0.98 - 0.75) =
@@ -252,7 +252,7 @@ public partial class GuiManager : MonoBehaviour
         float textLimit = 7.1f * unlockWindow.localScale.x;
         // Only kinds 0, 8 and 11 fill in the texts. Any other kind leaves the prefab's own text in
         // place.
-        switch ((int)DataManager.levelDataList[GameManager.level]["unlockKind"])
+        switch (DataManager.levelDataList[GameManager.level]["unlockKind"])
         {
             case 0: //new animal
                 title.text = TextManager.GetText("new animal");
