@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using SaveModels;
 using UnityEngine;
 
 public partial class GuiManager : MonoBehaviour {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SaveModels;
 
 public partial class GuiManager : MonoBehaviour 
 {

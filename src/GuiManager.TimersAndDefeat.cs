@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using Rand = UnityEngine.Random;
-using Object = UnityEngine.Object;
 
 public partial class GuiManager : MonoBehaviour {
 

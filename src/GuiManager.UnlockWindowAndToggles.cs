@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using SaveModels;
-
 public partial class GuiManager : MonoBehaviour
 {
     /// <summary>
