@@ -359,7 +359,7 @@ public partial class GuiManager : MonoBehaviour {
                 });
             }
         } else if (progress == 3) {
-            // Stage 3 is skipped if the player berry unlock was already bought.
+            // Stage 3 is skipped if the map unlock was already bought.
             if (DataManager.unlockDataList [GameManager.IndexOfInt(DataManager.unlockList, (int)objectTypes.mapUnlock)] ["amount"] != 0) {
                 DataManager.mapTutorial = 4;
                 MapTutorialTooltip(4);

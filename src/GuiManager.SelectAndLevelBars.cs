@@ -440,7 +440,7 @@ public partial class GuiManager : MonoBehaviour
 		switch(buttonType)
 		{
 			case buttonTypes.unit:
-				// The level bar prepares the unit object on layer 25 ahead of use.
+				// The level bar pools 25 copies of the unit ahead of use.
 				GameManager.instance.PrepareObject((int)objectKinds.unit, objectType, 25);
 
 				controller.fadeTimer = CreateFadeTimer(controller);
@@ -596,8 +596,8 @@ public partial class GuiManager : MonoBehaviour
 						if(GameManager.instance.levelTime > 15 && GameManager.instance.foodAmount < 20)
 						{
 							// A hint is shown only when all of these hold: after 15 seconds, below
-							// 20 food, past x 19, with tooltips enabled and no mermaid or person
-							// of side 0 on the field.
+							// 20 food, past x 19, with tooltips enabled and no ape or gorilla on
+							// the field.
 							if(PlayerController.instance.thisTransform.position.x > 19)
 							{
 								if(!GameManager.instance.objectListTable[(int)objectKinds.unit].ContainsKey((int)objectTypes.ape) || GameManager.instance.objectListTable[(int)objectKinds.unit][(int)objectTypes.ape].Count == 0)
