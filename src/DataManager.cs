@@ -806,10 +806,10 @@ public class DataManager : MonoBehaviour
 		leafAmount = Mathf.Clamp((leafAmountTotal + leafAmountAchieved) - leafAmountSpent, 0, 999999999);
 		if (leafAmount > tempLeaf){
 			// Green when the amount grew.
-			GuiManager.instance.UpdateFFields(GuiManager.colorGreen); // Green
+			GuiManager.instance.UpdateLeafFields(GuiManager.colorGreen); // Green
 		}
 		else{
-			GuiManager.instance.UpdateFFields(GuiManager.colorRed); // Red
+			GuiManager.instance.UpdateLeafFields(GuiManager.colorRed); // Red
 		}
 		// Leaf achievement check.
 		AchievementManager.CheckAStatus(4);
@@ -828,10 +828,10 @@ public class DataManager : MonoBehaviour
 		// Colours only on the map.
 		if (GameManager.instance.gameScene == gameScenes.mapMenu){
 			if (acornAmount > tempAcorn){
-				GuiManager.instance.UpdateAFields(GuiManager.colorGreen); // Green
+				GuiManager.instance.UpdateAcornFields(GuiManager.colorGreen); // Green
 			}
 			else{
-				GuiManager.instance.UpdateAFields(GuiManager.colorRed); // Red
+				GuiManager.instance.UpdateAcornFields(GuiManager.colorRed); // Red
 			}
 		}
 		// Acorn achievement check.

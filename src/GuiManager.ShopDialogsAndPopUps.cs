@@ -245,7 +245,7 @@ public partial class GuiManager : MonoBehaviour {
         }
     }
 
-    internal void UpdateFFields(Color color) {
+    internal void UpdateLeafFields(Color color) {
         UpdateLeafFieldsAmount();
 
         if (GameManager.instance.gameScene == gameScenes.mapMenu && upgradeWindowOpen) {
@@ -255,7 +255,7 @@ public partial class GuiManager : MonoBehaviour {
 
     }
 
-    internal void UpdateAFields(Color color) {
+    internal void UpdateAcornFields(Color color) {
         UpdateAcornFieldsAmount();
 
         if (GameManager.instance.gameScene == gameScenes.mapMenu && sWindowOpen) {
