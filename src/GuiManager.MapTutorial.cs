@@ -417,14 +417,14 @@ public partial class GuiManager : MonoBehaviour {
             // Refreshes the achievement status before reading it.
             AchievementManager.CheckAStatus(0);
 
-            int aFirstIndex = GameManager.IndexOfInt(AchievementManager.achievementList, (int)achievement.tutorialComplete);
-            int aDoubleIndex = GameManager.IndexOfInt(AchievementManager.achievementList, (int)achievement.ape);
+            int aTutorialIndex = GameManager.IndexOfInt(AchievementManager.achievementList, (int)achievement.tutorialComplete);
+            int aApeIndex = GameManager.IndexOfInt(AchievementManager.achievementList, (int)achievement.ape);
             // If either index falls outside the status array, the check is skipped and the stage
             // goes on.
-            if (AchievementManager.achievementStatus.Length > aFirstIndex && AchievementManager.achievementStatus.Length > aDoubleIndex) {
+            if (AchievementManager.achievementStatus.Length > aTutorialIndex && AchievementManager.achievementStatus.Length > aApeIndex) {
                 // Stage 4 needs both achievements completed and all four done and accept objects
                 // present. Without them the tutorial ends instead of guiding.
-                if (AchievementManager.achievementStatus [aFirstIndex] != 1 || AchievementManager.achievementStatus [aDoubleIndex] != 1 || PrefabManager.instance.aDoneButton == null || PrefabManager.instance.aDoneButton.thisMesh == null || PrefabManager.instance.aAcceptButton == null || PrefabManager.instance.aAcceptButton.thisMesh == null) {
+                if (AchievementManager.achievementStatus [aTutorialIndex] != 1 || AchievementManager.achievementStatus [aApeIndex] != 1 || PrefabManager.instance.aDoneButton == null || PrefabManager.instance.aDoneButton.thisMesh == null || PrefabManager.instance.aAcceptButton == null || PrefabManager.instance.aAcceptButton.thisMesh == null) {
                     DataManager.mapTutorial = 0;
                     MapTutorialButtonsReset();
                     return;
