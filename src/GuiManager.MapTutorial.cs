@@ -422,9 +422,9 @@ public partial class GuiManager : MonoBehaviour {
             // If either index falls outside the status array, the check is skipped and the stage
             // goes on.
             if (AchievementManager.achievementStatus.Length > aTutorialIndex && AchievementManager.achievementStatus.Length > aApeIndex) {
-                // Stage 4 needs both achievements completed and all four done and accept objects
-                // present. Without them the tutorial ends instead of guiding.
-                if (AchievementManager.achievementStatus [aTutorialIndex] != 1 || AchievementManager.achievementStatus [aApeIndex] != 1 || PrefabManager.instance.aDoneButton == null || PrefabManager.instance.aDoneButton.thisMesh == null || PrefabManager.instance.aAcceptButton == null || PrefabManager.instance.aAcceptButton.thisMesh == null) {
+                // Stage 4 needs both achievements ready to claim and all four done and accept
+                // objects present. Without them the tutorial ends instead of guiding.
+                if (AchievementManager.achievementStatus [aTutorialIndex] != AchievementManager.aSTATUS_READY || AchievementManager.achievementStatus [aApeIndex] != AchievementManager.aSTATUS_READY || PrefabManager.instance.aDoneButton == null || PrefabManager.instance.aDoneButton.thisMesh == null || PrefabManager.instance.aAcceptButton == null || PrefabManager.instance.aAcceptButton.thisMesh == null) {
                     DataManager.mapTutorial = 0;
                     MapTutorialButtonsReset();
                     return;
