@@ -415,7 +415,7 @@ public partial class GuiManager : MonoBehaviour {
             }
         } else if (progress == 4) {
             // Refreshes the achievement status before reading it.
-            AchievementManager.CheckAStatus(0);
+            AchievementManager.CheckAStatus((int)achievementCat.tutorial);
 
             int aTutorialIndex = GameManager.IndexOfInt(AchievementManager.achievementList, (int)achievement.tutorialComplete);
             int aApeIndex = GameManager.IndexOfInt(AchievementManager.achievementList, (int)achievement.ape);
