@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using SaveModels;
 using UnityEngine;
 
 public partial class GuiManager : MonoBehaviour {
@@ -122,7 +121,7 @@ public partial class GuiManager : MonoBehaviour {
     /// This is a debug-only forced win. It does nothing unless debugMode is on and the level is not
     /// already finished.
     /// </summary>
-    internal void FakeV() {
+    internal void ForceVictory() {
         if (Loader.debugMode && GameManager.instance.gameState != gameStates.finished) {
             // All enemies count as killed. On levels above 2, acorns are granted at the drop
             // percentage read from dropDataList[2][0]. For example, 40 enemies at 25 give
@@ -133,9 +132,9 @@ public partial class GuiManager : MonoBehaviour {
             }
 
             if (GameManager.instance.objectListTable.ContainsKey((int)objectKinds.enemy)) {
-                foreach (KeyValuePair<int, List<Transform>> eagleIndex in GameManager.instance.objectListTable[(int)objectKinds.enemy]) {
-                    for (int i = 0; i < eagleIndex.Value.Count; i++) {
-                        npcController = GameManager.instance.npcControllerTable[eagleIndex.Value[i]];
+                foreach (KeyValuePair<int, List<Transform>> enemiesOfType in GameManager.instance.objectListTable[(int)objectKinds.enemy]) {
+                    for (int i = 0; i < enemiesOfType.Value.Count; i++) {
+                        npcController = GameManager.instance.npcControllerTable[enemiesOfType.Value[i]];
                         if (npcController.actionState != NpcController.actionStates.dead) {
                             // Parachuting units still above their ground height are skipped, so
                             // they keep falling instead of freezing mid-air.
@@ -143,7 +142,7 @@ public partial class GuiManager : MonoBehaviour {
                                 continue;
                             }
                             // Pending invokes are stopped so that queued actions cannot pull the
-                            // unit out of idle after the win. FakeD leaves them running.
+                            // unit out of idle after the win. ForceDefeat leaves them running.
                             npcController.StopAllInvokes();
                             npcController.NewActionState(NpcController.actionStates.idle);
                         }
@@ -152,9 +151,9 @@ public partial class GuiManager : MonoBehaviour {
             }
 
             if (GameManager.instance.objectListTable.ContainsKey((int)objectKinds.unit)) {
-                foreach (KeyValuePair<int, List<Transform>> animalIndex in GameManager.instance.objectListTable[(int)objectKinds.unit]) {
-                    for (int i = 0; i < animalIndex.Value.Count; i++) {
-                        npcController = GameManager.instance.npcControllerTable[animalIndex.Value[i]];
+                foreach (KeyValuePair<int, List<Transform>> unitsOfType in GameManager.instance.objectListTable[(int)objectKinds.unit]) {
+                    for (int i = 0; i < unitsOfType.Value.Count; i++) {
+                        npcController = GameManager.instance.npcControllerTable[unitsOfType.Value[i]];
                         if (npcController.actionState != NpcController.actionStates.dead) {
                             npcController.NewActionState(NpcController.actionStates.cheer);
                         }
@@ -172,15 +171,15 @@ public partial class GuiManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// This is a debug-only forced loss. It freezes and cheers NPCs the same way FakeV does, but
-    /// sets no kills or acorns.
+    /// This is a debug-only forced loss. It freezes and cheers NPCs the same way ForceVictory does,
+    /// but sets no kills or acorns.
     /// </summary>
-    internal void FakeD() {
+    internal void ForceDefeat() {
         if (Loader.debugMode && GameManager.instance.gameState != gameStates.finished) {
             if (GameManager.instance.objectListTable.ContainsKey((int)objectKinds.enemy)) {
-                foreach (KeyValuePair<int, List<Transform>> eagleIndex in GameManager.instance.objectListTable[(int)objectKinds.enemy]) {
-                    for (int i = 0; i < eagleIndex.Value.Count; i++) {
-                        npcController = GameManager.instance.npcControllerTable[eagleIndex.Value[i]];
+                foreach (KeyValuePair<int, List<Transform>> enemiesOfType in GameManager.instance.objectListTable[(int)objectKinds.enemy]) {
+                    for (int i = 0; i < enemiesOfType.Value.Count; i++) {
+                        npcController = GameManager.instance.npcControllerTable[enemiesOfType.Value[i]];
                         if (npcController.actionState != NpcController.actionStates.dead) {
                             if (npcController.objectType == objectTypes.jackParachute && npcController.thisTransform.position.y > npcController.enemyController.thisGroundPosY) {
                                 continue;
@@ -192,9 +191,9 @@ public partial class GuiManager : MonoBehaviour {
             }
 
             if (GameManager.instance.objectListTable.ContainsKey((int)objectKinds.unit)) {
-                foreach (KeyValuePair<int, List<Transform>> animalIndex in GameManager.instance.objectListTable[(int)objectKinds.unit]) {
-                    for (int i = 0; i < animalIndex.Value.Count; i++) {
-                        npcController = GameManager.instance.npcControllerTable[animalIndex.Value[i]];
+                foreach (KeyValuePair<int, List<Transform>> unitsOfType in GameManager.instance.objectListTable[(int)objectKinds.unit]) {
+                    for (int i = 0; i < unitsOfType.Value.Count; i++) {
+                        npcController = GameManager.instance.npcControllerTable[unitsOfType.Value[i]];
                         if (npcController.actionState != NpcController.actionStates.dead) {
                             npcController.NewActionState(NpcController.actionStates.cheer);
                         }
@@ -430,9 +429,9 @@ public partial class GuiManager : MonoBehaviour {
         if (DataManager.mapTutorial == 0) {
             if (!DataManager.goToMarket) {
                 // The survival tutorial is shown once, only before any endless score exists, and
-                // only after level 16 is cleared or special unlock 48 is owned.
+                // only after level 16 is cleared or the endless unlock is owned.
                 if (DataManager.tooltipStatus[24] == 0 && DataManager.endlessTimeScore == 0 &&
-                    (DataManager.levelDataList[16]["status"] == 1 || DataManager.specialUnlockDataList[GameManager.IndexOfInt(DataManager.specialUnlockList, 48)]["lv"] > 0)) {
+                    (DataManager.levelDataList[16]["status"] == 1 || DataManager.specialUnlockDataList[GameManager.IndexOfInt(DataManager.specialUnlockList, (int)objectTypes.endlessUnlock)]["lv"] > 0)) {
                     MapTutorialButtons(5);
                     survivalTutorial = true;
                 } else {
@@ -453,7 +452,7 @@ public partial class GuiManager : MonoBehaviour {
                         newTooltipHere.parent = PrefabManager.instance.map;
                     } else if (DataManager.levelDataList[2]["status"] == 0) {
                         ShowContinueHere();
-                    } else if (DataManager.levelDataList[2]["status"] == 1 && !popUpShowing && (int)DataManager.language == 0 && !DataManager.goToMarket && !tooltipShowing) {
+                    } else if (DataManager.levelDataList[2]["status"] == 1 && !popUpShowing && DataManager.language == languages.en && !DataManager.goToMarket && !tooltipShowing) {
                         if (DataManager.levelDataList[3]["status"] == 1 || DataManager.levelDataList[6]["status"] == 1) {
                             CheckPopUp();
                         }

@@ -65,9 +65,9 @@ public partial class GuiManager : MonoBehaviour
 		}
 		
 		//Cheer
-		if(GameManager.instance.objectListTable.ContainsKey(0))
+		if(GameManager.instance.objectListTable.ContainsKey((int)objectKinds.unit))
 		{
-			foreach(KeyValuePair<int, List<Transform>> objectListTypes in GameManager.instance.objectListTable[0])
+			foreach(KeyValuePair<int, List<Transform>> objectListTypes in GameManager.instance.objectListTable[(int)objectKinds.unit])
 			{
 				for(int o=0; o<objectListTypes.Value.Count; o++)
 				{
@@ -97,9 +97,9 @@ public partial class GuiManager : MonoBehaviour
 		
 		yield return new WaitForSeconds(0.5f);
 		
-		if(GameManager.instance.objectListTable.ContainsKey(2))
+		if(GameManager.instance.objectListTable.ContainsKey((int)objectKinds.collect))
 		{
-			foreach(KeyValuePair<int, List<Transform>> objectListTypes in GameManager.instance.objectListTable[2])
+			foreach(KeyValuePair<int, List<Transform>> objectListTypes in GameManager.instance.objectListTable[(int)objectKinds.collect])
 			{
 				for(int i=0; i<objectListTypes.Value.Count; i++)
 				{
@@ -200,13 +200,13 @@ public partial class GuiManager : MonoBehaviour
 		
 		if(GameManager.level==16)
 		{
-			// If 48 is not found, the index may be negative. The length check only guards the
-			// upper bound.
-			int fistAchieveListIndex=GameManager.IndexOfInt(DataManager.specialUnlockList, 48);
+			// If the endless unlock is not found, the index may be negative. The length check only
+			// guards the upper bound.
+			int endlessUnlockIndex=GameManager.IndexOfInt(DataManager.specialUnlockList, (int)objectTypes.endlessUnlock);
 			
-			if( DataManager.specialUnlockDataList.Length>fistAchieveListIndex && DataManager.specialUnlockDataList[fistAchieveListIndex]!=null)
+			if( DataManager.specialUnlockDataList.Length>endlessUnlockIndex && DataManager.specialUnlockDataList[endlessUnlockIndex]!=null)
 			{
-				DataManager.specialUnlockDataList[fistAchieveListIndex]["lv"]=1;
+				DataManager.specialUnlockDataList[endlessUnlockIndex]["lv"]=1;
 			}
 		}
 		
@@ -241,10 +241,10 @@ public partial class GuiManager : MonoBehaviour
 						DataManager.levelDataList[GameManager.level]["leaf"]+=2;
 					}
 
-					//Unlock Jack
-					if(DataManager.unitDataList[GameManager.IndexOfInt(DataManager.unitList, 14)]["lv"]<2)
+					//Unlock Ape
+					if(DataManager.unitDataList[GameManager.IndexOfInt(DataManager.unitList, (int)objectTypes.ape)]["lv"]<2)
 					{
-						DataManager.unitDataList[GameManager.IndexOfInt(DataManager.unitList, 14)]["lv"]=1;
+						DataManager.unitDataList[GameManager.IndexOfInt(DataManager.unitList, (int)objectTypes.ape)]["lv"]=1;
 					}
 
 					showUnlock=true;
@@ -470,7 +470,7 @@ public partial class GuiManager : MonoBehaviour
 		
 		GameManager.instance.gameScene=gameScenes.unlockMenu;
 
-		TrackManager.Track(trackEventNames.pageEnter, 4);
+		TrackManager.Track(trackEventNames.pageEnter, (int)pageTypes.unlockMenu);
 		
 		// Inventory rewards have no unlock window. They instead get an item slide, shown only if
 		// the item was never bought and its tooltip has not been seen, and a centred continue

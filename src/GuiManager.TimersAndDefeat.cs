@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using Rand = UnityEngine.Random;
-using Object = UnityEngine.Object;
 
 public partial class GuiManager : MonoBehaviour {
 
@@ -305,14 +303,14 @@ public partial class GuiManager : MonoBehaviour {
 	}
 	
 	private void StopFadeTimerButtons () {
-		foreach (KeyValuePair <int, ButtonController> unitActionButtons in selectedUnitButtonTable) {
-			if (!unitActionButtons.Value.buttonActive && unitActionButtons.Value.fadeTimer != null) {
-				unitActionButtons.Value.fadeTimer.animation.Stop ();
+		foreach (KeyValuePair <int, ButtonController> unitButton in selectedUnitButtonTable) {
+			if (!unitButton.Value.buttonActive && unitButton.Value.fadeTimer != null) {
+				unitButton.Value.fadeTimer.animation.Stop ();
 			}
 		}
-		foreach (KeyValuePair <int, ButtonController> treeUnitButtons in selectedActionButtonTable) {
-			if (!treeUnitButtons.Value.buttonActive && treeUnitButtons.Value.fadeTimer != null) {
-				treeUnitButtons.Value.fadeTimer.animation.Stop ();
+		foreach (KeyValuePair <int, ButtonController> actionButton in selectedActionButtonTable) {
+			if (!actionButton.Value.buttonActive && actionButton.Value.fadeTimer != null) {
+				actionButton.Value.fadeTimer.animation.Stop ();
 			}
 		}
 	}
@@ -406,15 +404,15 @@ public partial class GuiManager : MonoBehaviour {
 			}
 		}
 
-		if (GameManager.instance.objectListTable.ContainsKey (0)) {
-			foreach (KeyValuePair <int, List <Transform>> objectListTypes in GameManager.instance.objectListTable[0]) {
+		if (GameManager.instance.objectListTable.ContainsKey ((int)objectKinds.unit)) {
+			foreach (KeyValuePair <int, List <Transform>> objectListTypes in GameManager.instance.objectListTable[(int)objectKinds.unit]) {
 				for (int j=0; j < objectListTypes.Value.Count; j++) {
 					GameManager.instance.npcControllerTable [objectListTypes.Value [j]].NewActionState (NpcController.actionStates.runAway);
 				}
 			}
 		}
-		if (GameManager.instance.objectListTable.ContainsKey (1)) {
-			foreach (KeyValuePair <int, List <Transform>> objectListTypes in GameManager.instance.objectListTable[1]) {
+		if (GameManager.instance.objectListTable.ContainsKey ((int)objectKinds.enemy)) {
+			foreach (KeyValuePair <int, List <Transform>> objectListTypes in GameManager.instance.objectListTable[(int)objectKinds.enemy]) {
 				for (int j=0; j < objectListTypes.Value.Count; j++) {
 					npcController = GameManager.instance.npcControllerTable [objectListTypes.Value [j]];
 					if (npcController.actionState != NpcController.actionStates.dead) {

@@ -337,7 +337,7 @@ public partial class GuiManager : MonoBehaviour {
                     playerCapButton.onReleaseProcedure = sItemProcedure;
                 });
 
-                Procedure sDoneButton = PrefabManager.instance.sDoneButton.onReleaseProcedure;
+                Procedure sDoneProcedure = PrefabManager.instance.sDoneButton.onReleaseProcedure;
                 PrefabManager.instance.sDoneButton.onReleaseProcedure += new Procedure(() => {
                     HideTooltip();
                     PulsateButton(PrefabManager.instance.sDoneButton.thisMesh.renderer, false);
@@ -355,11 +355,11 @@ public partial class GuiManager : MonoBehaviour {
 
                     DataManager.mapTutorial = 3;
                     MapTutorialTooltip(3);
-                    PrefabManager.instance.sDoneButton.onReleaseProcedure = sDoneButton;
+                    PrefabManager.instance.sDoneButton.onReleaseProcedure = sDoneProcedure;
                 });
             }
         } else if (progress == 3) {
-            // Stage 3 is skipped if the player berry unlock was already bought.
+            // Stage 3 is skipped if the map unlock was already bought.
             if (DataManager.unlockDataList [GameManager.IndexOfInt(DataManager.unlockList, (int)objectTypes.mapUnlock)] ["amount"] != 0) {
                 DataManager.mapTutorial = 4;
                 MapTutorialTooltip(4);
@@ -415,16 +415,16 @@ public partial class GuiManager : MonoBehaviour {
             }
         } else if (progress == 4) {
             // Refreshes the achievement status before reading it.
-            AchievementManager.CheckAStatus(0);
+            AchievementManager.CheckAStatus((int)achievementCat.tutorial);
 
-            int aFirstIndex = GameManager.IndexOfInt(AchievementManager.achievementList, (int)achievement.tutorialComplete);
-            int aDoubleIndex = GameManager.IndexOfInt(AchievementManager.achievementList, (int)achievement.ape);
+            int aTutorialIndex = GameManager.IndexOfInt(AchievementManager.achievementList, (int)achievement.tutorialComplete);
+            int aApeIndex = GameManager.IndexOfInt(AchievementManager.achievementList, (int)achievement.ape);
             // If either index falls outside the status array, the check is skipped and the stage
             // goes on.
-            if (AchievementManager.achievementStatus.Length > aFirstIndex && AchievementManager.achievementStatus.Length > aDoubleIndex) {
-                // Stage 4 needs both achievements completed and all four done and accept objects
-                // present. Without them the tutorial ends instead of guiding.
-                if (AchievementManager.achievementStatus [aFirstIndex] != 1 || AchievementManager.achievementStatus [aDoubleIndex] != 1 || PrefabManager.instance.aDoneButton == null || PrefabManager.instance.aDoneButton.thisMesh == null || PrefabManager.instance.aAcceptButton == null || PrefabManager.instance.aAcceptButton.thisMesh == null) {
+            if (AchievementManager.achievementStatus.Length > aTutorialIndex && AchievementManager.achievementStatus.Length > aApeIndex) {
+                // Stage 4 needs both achievements ready to claim and all four done and accept
+                // objects present. Without them the tutorial ends instead of guiding.
+                if (AchievementManager.achievementStatus [aTutorialIndex] != AchievementManager.aSTATUS_READY || AchievementManager.achievementStatus [aApeIndex] != AchievementManager.aSTATUS_READY || PrefabManager.instance.aDoneButton == null || PrefabManager.instance.aDoneButton.thisMesh == null || PrefabManager.instance.aAcceptButton == null || PrefabManager.instance.aAcceptButton.thisMesh == null) {
                     DataManager.mapTutorial = 0;
                     MapTutorialButtonsReset();
                     return;

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using SaveModels;
-
 public partial class GuiManager : MonoBehaviour
 {
     /// <summary>
@@ -232,7 +230,7 @@ public partial class GuiManager : MonoBehaviour
         detailsPromotedTitle.renderer.material.color = colorMilk;
 
         // The portrait is built before scaling, so it takes on the window's scale.
-        CreateUpgradePortrait((int)DataManager.levelDataList[GameManager.level]["unlockKind"], (int)DataManager.levelDataList[GameManager.level]["unlockType"], portraitT);
+        CreateUpgradePortrait(DataManager.levelDataList[GameManager.level]["unlockKind"], DataManager.levelDataList[GameManager.level]["unlockType"], portraitT);
 
         // Scales the window up when the camera is offset. The larger offset picks the formula.
         // Example: cameraVOffset 2.5 gives 7.5/10 = 0.75, so the scale is 1 + (0.98 - 0.75) =
@@ -252,7 +250,7 @@ public partial class GuiManager : MonoBehaviour
         float textLimit = 7.1f * unlockWindow.localScale.x;
         // Only kinds 0, 8 and 11 fill in the texts. Any other kind leaves the prefab's own text in
         // place.
-        switch ((int)DataManager.levelDataList[GameManager.level]["unlockKind"])
+        switch (DataManager.levelDataList[GameManager.level]["unlockKind"])
         {
             case 0: //new animal
                 title.text = TextManager.GetText("new animal");
@@ -500,13 +498,13 @@ public partial class GuiManager : MonoBehaviour
                     StartCoroutine(ToggleWindow(window));
                 };
             }
-            // Page numbers 5 to 8 are tracked on entry and again on exit for the same window, so
-            // both lists must change together.
+            // The upgrade, daily, shop and achievement pages are tracked on entry and again on
+            // exit for the same window, so both lists must change together.
             if (window == PrefabManager.instance.upgradeWindow)
             {
                 upgradeWindowOpen = true;
                 ToggleUpgradeTabs((int)objectKinds.unit);
-                TrackManager.Track(trackEventNames.pageEnter, 5);
+                TrackManager.Track(trackEventNames.pageEnter, (int)pageTypes.upgrade);
             }
             else if (window == PrefabManager.instance.dailyWindow)
             {
@@ -519,7 +517,7 @@ public partial class GuiManager : MonoBehaviour
                         button.Value.DailyStatusCheck();
                     }
                 }
-                TrackManager.Track(trackEventNames.pageEnter, 6);
+                TrackManager.Track(trackEventNames.pageEnter, (int)pageTypes.daily);
             }
             else if (window == PrefabManager.instance.sWindow)
             {
@@ -529,7 +527,7 @@ public partial class GuiManager : MonoBehaviour
                 {
                     ToggleSWindow(Scat.i, -1);
                 };
-                TrackManager.Track(trackEventNames.pageEnter, 8);
+                TrackManager.Track(trackEventNames.pageEnter, (int)pageTypes.shop);
             }
             else if (window == PrefabManager.instance.aWindow)
             {
@@ -537,7 +535,7 @@ public partial class GuiManager : MonoBehaviour
                 {
                     ToggleAWindow(aCategories.unClaimed);
                 };
-                TrackManager.Track(trackEventNames.pageEnter, 7);
+                TrackManager.Track(trackEventNames.pageEnter, (int)pageTypes.achievement);
             }
         }
         else
@@ -557,20 +555,20 @@ public partial class GuiManager : MonoBehaviour
                         {
                             PrefabManager.instance.mapUpgradeButton.UpgradeNotification();
                         }
-                        TrackManager.Track(trackEventNames.pageExit, 5);
+                        TrackManager.Track(trackEventNames.pageExit, (int)pageTypes.upgrade);
                     }
                     else if (window == PrefabManager.instance.dailyWindow)
                     {
                         dailyWindowOpen = false;
-                        TrackManager.Track(trackEventNames.pageExit, 6);
+                        TrackManager.Track(trackEventNames.pageExit, (int)pageTypes.daily);
                     }
                     else if (window == PrefabManager.instance.sWindow)
                     {
-                        TrackManager.Track(trackEventNames.pageExit, 8);
+                        TrackManager.Track(trackEventNames.pageExit, (int)pageTypes.shop);
                     }
                     else if (window == PrefabManager.instance.aWindow)
                     {
-                        TrackManager.Track(trackEventNames.pageExit, 7);
+                        TrackManager.Track(trackEventNames.pageExit, (int)pageTypes.achievement);
                     }
                 }
                 PrefabManager.instance.mapMenu.gameObject.SetActive(true);

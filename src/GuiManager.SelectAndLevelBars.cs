@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SaveModels;
 
 public partial class GuiManager : MonoBehaviour 
 {
@@ -356,8 +355,8 @@ public partial class GuiManager : MonoBehaviour
 
 		Transform objButton = null;
 
-		int index = 0;
-		// Level 1 always shows one fixed unit button of type 14, whatever was selected.
+		int selectedCount = 0;
+		// Level 1 always shows one fixed ape button, whatever was selected.
 		if(GameManager.level != 1)
 		{
 			for(int i = 0; i < selectedUnitsMax; i++)
@@ -365,7 +364,7 @@ public partial class GuiManager : MonoBehaviour
 				// This first pass counts the filled slots. The count is passed as the total, so
 				// shrinking depends on how many units are actually used, not on the number of
 				// slots.
-				if(DataManager.selectedUnits[i] != 0) index++;
+				if(DataManager.selectedUnits[i] != 0) selectedCount++;
 			}
 			
 			for(int i = 0; i < selectedUnitsMax; i++)
@@ -373,7 +372,7 @@ public partial class GuiManager : MonoBehaviour
 				if(DataManager.selectedUnits[i] != 0)
 				{
 					objButton = CreateUnitButton(DataManager.selectedUnits[i], buttonTypes.unit, new Vector3(unitBar.position.x + (xPos + PrefabManager.instance.unitButtonEmpty.localScale.x * 0.5f), unitBar.position.y, unitBar.position.z));
-					UnitSlotResize(objButton, i, index);
+					UnitSlotResize(objButton, i, selectedCount);
 					objButton.parent = unitBar;
 
 					xPos = objButton.localPosition.x + objButton.localScale.x * 0.5f + buttonMargin;
@@ -382,7 +381,7 @@ public partial class GuiManager : MonoBehaviour
 		}
 		else
 		{
-			objButton = CreateUnitButton(14, buttonTypes.unit, new Vector3(unitBar.position.x + (PrefabManager.instance.unitButtonEmpty.localScale.x * 0.5f), unitBar.position.y, unitBar.position.z));
+			objButton = CreateUnitButton((int)objectTypes.ape, buttonTypes.unit, new Vector3(unitBar.position.x + (PrefabManager.instance.unitButtonEmpty.localScale.x * 0.5f), unitBar.position.y, unitBar.position.z));
 			objButton.parent = unitBar;
 		}
 	}
@@ -396,7 +395,7 @@ public partial class GuiManager : MonoBehaviour
 		float xPos = 0;
 
 		Transform objButton = null;
-		// Level 1 always shows one fixed action button of type 31.
+		// Level 1 always shows one fixed coconut boost button.
 		if(GameManager.level != 1)
 		{
 			for(int i = 0; i < selectedActionsMax; i++)
@@ -415,7 +414,7 @@ public partial class GuiManager : MonoBehaviour
 		}
 		else
 		{
-			objButton = CreateActionButton(31, buttonTypes.action, new Vector3(actionBar.position.x + (-(PrefabManager.instance.unitButtonEmpty.localScale.x * 0.5f)), actionBar.position.y, actionBar.position.z));
+			objButton = CreateActionButton((int)objectTypes.coconutBoost, buttonTypes.action, new Vector3(actionBar.position.x + (-(PrefabManager.instance.unitButtonEmpty.localScale.x * 0.5f)), actionBar.position.y, actionBar.position.z));
 			objButton.parent = actionBar;
 		}
 	}
@@ -441,8 +440,8 @@ public partial class GuiManager : MonoBehaviour
 		switch(buttonType)
 		{
 			case buttonTypes.unit:
-				// The level bar prepares the unit object on layer 25 ahead of use.
-				GameManager.instance.PrepareObject(0, objectType, 25);
+				// The level bar pools 25 copies of the unit ahead of use.
+				GameManager.instance.PrepareObject((int)objectKinds.unit, objectType, 25);
 
 				controller.fadeTimer = CreateFadeTimer(controller);
 
@@ -597,13 +596,13 @@ public partial class GuiManager : MonoBehaviour
 						if(GameManager.instance.levelTime > 15 && GameManager.instance.foodAmount < 20)
 						{
 							// A hint is shown only when all of these hold: after 15 seconds, below
-							// 20 food, past x 19, with tooltips enabled and no mermaid or person
-							// of side 0 on the field.
+							// 20 food, past x 19, with tooltips enabled and no ape or gorilla on
+							// the field.
 							if(PlayerController.instance.thisTransform.position.x > 19)
 							{
-								if(!GameManager.instance.objectListTable[0].ContainsKey((int)objectTypes.ape) || GameManager.instance.objectListTable[0][(int)objectTypes.ape].Count == 0)
+								if(!GameManager.instance.objectListTable[(int)objectKinds.unit].ContainsKey((int)objectTypes.ape) || GameManager.instance.objectListTable[(int)objectKinds.unit][(int)objectTypes.ape].Count == 0)
 								{
-									if(!GameManager.instance.objectListTable[0].ContainsKey((int)objectTypes.gorilla) || GameManager.instance.objectListTable[0][(int)objectTypes.gorilla].Count == 0)
+									if(!GameManager.instance.objectListTable[(int)objectKinds.unit].ContainsKey((int)objectTypes.gorilla) || GameManager.instance.objectListTable[(int)objectKinds.unit][(int)objectTypes.gorilla].Count == 0)
 									{
 										NewTooltip(8);
 									}
