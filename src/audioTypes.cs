@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// none is 0, so default(audioTypes) selects no sound. Every other value follows declaration order.
 /// Inserting a member renumbers all later entries, so add new sounds only at the end.

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Values follow declaration order from 0. Inserting or reordering renumbers every later button,
 /// which breaks any stored or serialized button value. Add new buttons only at the end. facebook

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// en is 0 and so is the default language value.
 /// </summary>

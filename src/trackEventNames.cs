@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Values follow declaration order from 0. Append new event names at the end so existing numbers
 /// stay stable.
