@@ -758,9 +758,9 @@ public class ButtonController : MonoBehaviour {
         };
         break;
       case buttonTypes.unlockMap:
-        // Map unlocks are counted through unlock id 65. Four or more means all are bought and the
-        // button is moved to layer 1.
-        int levelUnlocks = DataManager.unlockDataList[GameManager.IndexOfInt(DataManager.unlockList, 65)]["amount"];
+        // Map unlocks are counted through the mapUnlock entry. Four or more means all are bought and
+        // the button is moved to layer 1.
+        int levelUnlocks = DataManager.unlockDataList[GameManager.IndexOfInt(DataManager.unlockList, (int)objectTypes.mapUnlock)]["amount"];
         if (levelUnlocks < 4) {
           if (textMesh != null) {
             // show the amount of map unlocks bought so far
@@ -1200,10 +1200,10 @@ public class ButtonController : MonoBehaviour {
         };
         break;
       case buttonTypes.endless:
-        // Endless mode opens when level entry 16 has status 1 or special unlock 48 has a level
-        // above 0. Level 0 is used for it.
+        // Endless mode opens when level entry 16 has status 1 or the endlessUnlock special unlock has
+        // a level above 0. Level 0 is used for it.
         if (DataManager.levelDataList[16]["status"] == 1 ||
-            DataManager.specialUnlockDataList[GameManager.IndexOfInt(DataManager.specialUnlockList, 48)]["lv"] > 0) {
+            DataManager.specialUnlockDataList[GameManager.IndexOfInt(DataManager.specialUnlockList, (int)objectTypes.endlessUnlock)]["lv"] > 0) {
           onReleaseProcedure += delegate {
             GameManager.level = 0;
             StartCoroutine(MapLevelSelect());
