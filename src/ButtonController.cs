@@ -173,7 +173,7 @@ public class ButtonController : MonoBehaviour {
               // The boost registers with the player, and objects are pre-created with
               // PrepareObject so that the first boost press doesn't have to build them.
               PlayerController.instance.AddCoconutBoost(this);
-              GameManager.instance.PrepareObject(4, 19, 4);
+              GameManager.instance.PrepareObject((int)objectKinds.bullet, (int)objectTypes.coconut, 4);
               onReleaseProcedure += delegate {
                 if (!PlayerController.instance.boost) {
                   PlayerController.instance.CoconutBoost();
@@ -201,40 +201,40 @@ public class ButtonController : MonoBehaviour {
             // Collectable items are pre-created for the drop, and unitCheckCollect lets units pick
             // them up. The same applies to coconuts below.
             GameManager.instance.unitCheckCollect = true;
-            GameManager.instance.PrepareObject(8, (int)objectType, 4);
-            GameManager.instance.PrepareObject(0, 15, 25);
+            GameManager.instance.PrepareObject((int)objectKinds.action, (int)objectType, 4);
+            GameManager.instance.PrepareObject((int)objectKinds.unit, (int)objectTypes.apeStick, 25);
             onReleaseProcedure += delegate {
-              PlayerController.instance.ActionDrop(16);
+              PlayerController.instance.ActionDrop((int)objectTypes.bambooSticks);
             };
             break;
           case objectTypes.coconuts:
             GameManager.instance.unitCheckCollect = true;
-            GameManager.instance.PrepareObject(8, (int)objectType, 4);
-            GameManager.instance.PrepareObject(0, 18, 25);
+            GameManager.instance.PrepareObject((int)objectKinds.action, (int)objectType, 4);
+            GameManager.instance.PrepareObject((int)objectKinds.unit, (int)objectTypes.apeCoconut, 25);
             onReleaseProcedure += delegate {
-              PlayerController.instance.ActionDrop(17);
+              PlayerController.instance.ActionDrop((int)objectTypes.coconuts);
             };
             break;
           case objectTypes.instantBanana:
-            GameManager.instance.PrepareObject(8, (int)objectType, 1);
+            GameManager.instance.PrepareObject((int)objectKinds.action, (int)objectType, 1);
             PlayerController.instance.AddInstantBanana();
             onReleaseProcedure += delegate {
               PlayerController.instance.InstantBanana();
             };
             break;
           case objectTypes.beeHive:
-            GameManager.instance.PrepareObject(8, (int)objectType, 1);
+            GameManager.instance.PrepareObject((int)objectKinds.action, (int)objectType, 1);
             onReleaseProcedure += delegate {
-              PlayerController.instance.ActionThrow(20);
+              PlayerController.instance.ActionThrow((int)objectTypes.beeHive);
             };
             break;
           case objectTypes.beaver:
             PlayerController.instance.AddBeaver(this);
-            GameManager.instance.PrepareObject(8, (int)objectType, 1);
+            GameManager.instance.PrepareObject((int)objectKinds.action, (int)objectType, 1);
             onReleaseProcedure += delegate {
               // The beaver is placed 0.3 to the right of the trunk the player stands on, using the
               // trunk collider's right edge.
-              GameManager.instance.AddObject(8, 36,
+              GameManager.instance.AddObject((int)objectKinds.action, (int)objectTypes.beaver,
                                              new Vector3(
                                                GameManager.instance.
                                                treeControllerTable[PlayerController.instance.treeGround].trunk.collider
@@ -245,9 +245,9 @@ public class ButtonController : MonoBehaviour {
             // The fish starts on cooldown at level load, so it can first be used only after one
             // full refresh period.
             ButtonTimer();
-            GameManager.instance.PrepareObject(8, (int)objectType, 1);
+            GameManager.instance.PrepareObject((int)objectKinds.action, (int)objectType, 1);
             onReleaseProcedure += delegate {
-              PlayerController.instance.ActionThrow(22);
+              PlayerController.instance.ActionThrow((int)objectTypes.fish);
             };
             break;
         }
