@@ -2053,7 +2053,7 @@ public class ButtonController : MonoBehaviour {
 
   /// <summary>
   /// For Chinese, store text gets the bold font, a small downward shift and tighter sizes. Prices
-  /// paid in currency 1 use the number font.
+  /// paid in the soft currency use the number font.
   /// </summary>
   void StyleSitemText() {
     if (DataManager.language == languages.cn) {
@@ -2067,7 +2067,7 @@ public class ButtonController : MonoBehaviour {
       textMesh.transform.position = new Vector3(textMesh.transform.position.x, textMesh.transform.position.y - 0.03f, textMesh.transform.position.z);
       if (PrefabManager.instance.fontNumber != null && PrefabManager.instance.helsinkiWhite != null &&
           GameManager.IntArrayContains(SManager.sList, (int)objectType) &&
-          (int)SManager.sData[GameManager.IndexOfInt(SManager.sList, (int)objectType)]["curr"] == 1) {
+          (int)SManager.sData[GameManager.IndexOfInt(SManager.sList, (int)objectType)]["curr"] == (int)Curr.soft) {
         sp.font = PrefabManager.instance.fontNumber.font;
         sp.renderer.sharedMaterial = PrefabManager.instance.helsinkiWhite;
         sp.characterSize = 0.07f;
@@ -2199,8 +2199,8 @@ public class ButtonController : MonoBehaviour {
 
   internal void sItemUnLock() {
     // fade on the button
-    if (DataManager.mapTutorial != 2) {
-      // if the story mode animal tutorial is not yet completed, do not active the button and keep it faded out
+    if (DataManager.mapTutorial != (int)mapTutorialPhases.shop) {
+      // during the map tutorial's shop step, do not active the button and keep it faded out
       ActivateButton();
     }
     sItemFade(false);
@@ -2835,7 +2835,7 @@ public class ButtonController : MonoBehaviour {
     }
     StartCoroutine("UpgradeEffect");
     // check the upgrade achievement
-    AchievementManager.CheckAStatus(6);
+    AchievementManager.CheckAStatus((int)achievementCat.upgrade);
   }
 
   /// <summary>
