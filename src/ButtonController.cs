@@ -167,7 +167,7 @@ public class ButtonController : MonoBehaviour {
             // handler.
             if (GameManager.level == 1 && DataManager.tutorialLevel == 0) {
               if (thisTransform != null) {
-                GameManager.SetLayer(thisTransform, 1);
+                GameManager.SetLayer(thisTransform, (int)layerTypes.hidden);
               }
             } else {
               // The boost registers with the player, and objects are pre-created with
@@ -545,25 +545,25 @@ public class ButtonController : MonoBehaviour {
         // Debug-only buttons are placed on layer 25 and enabled only in debug mode. Otherwise they
         // are moved to layer 1 and disabled.
         if (Loader.debugMode) {
-          GameManager.SetLayer(thisTransform, 25);
+          GameManager.SetLayer(thisTransform, (int)layerTypes.UI);
           buttonActive = true;
           onReleaseProcedure += delegate {
             GameManager.instance.MapDebug();
           };
         } else {
-          GameManager.SetLayer(thisTransform, 1);
+          GameManager.SetLayer(thisTransform, (int)layerTypes.hidden);
           buttonActive = false;
         }
         break;
       case buttonTypes.mapNumbers:
         if (Loader.debugMode) {
-          GameManager.SetLayer(thisTransform, 25);
+          GameManager.SetLayer(thisTransform, (int)layerTypes.UI);
           buttonActive = true;
           onReleaseProcedure += delegate {
             GameManager.instance.MapNumbers();
           };
         } else {
-          GameManager.SetLayer(thisTransform, 1);
+          GameManager.SetLayer(thisTransform, (int)layerTypes.hidden);
           buttonActive = false;
         }
         break;
@@ -637,8 +637,8 @@ public class ButtonController : MonoBehaviour {
             GuiManager.instance.HideTooltip();
           }
           // hide the tooltip arrow if it is showing
-          if (PrefabManager.instance.tooltipArrow.gameObject.layer != 1) {
-            GameManager.SetLayer(PrefabManager.instance.tooltipArrow, 1);
+          if (PrefabManager.instance.tooltipArrow.gameObject.layer != (int)layerTypes.hidden) {
+            GameManager.SetLayer(PrefabManager.instance.tooltipArrow, (int)layerTypes.hidden);
           }
           // fade the overlay scren out
           GuiManager.instance.StartCoroutine(GuiManager.instance.SelectWindowContinue());
@@ -663,9 +663,9 @@ public class ButtonController : MonoBehaviour {
         break;
       case buttonTypes.closeBuyItem:
         onReleaseProcedure += delegate {
-          GameManager.SetLayer(thisTransform.parent, 1);
+          GameManager.SetLayer(thisTransform.parent, (int)layerTypes.hidden);
           GuiManager.instance.StartCoroutine(GuiManager.instance.ToggleFadeScreen(true));
-          GuiManager.instance.buttonLayer = 25;
+          GuiManager.instance.buttonLayer = (int)layerTypes.UI;
           if (GameManager.instance.gameScene == gameScenes.mapMenu) {
             // On the map, dragging is restored and the back-button override cleared, undoing what
             // opening the window set.
@@ -676,7 +676,7 @@ public class ButtonController : MonoBehaviour {
         break;
       case buttonTypes.unlockObject:
         onReleaseProcedure += delegate {
-          thisTransform.gameObject.layer = 1;
+          thisTransform.gameObject.layer = (int)layerTypes.hidden;
           GuiManager.instance.StartCoroutine(GuiManager.instance.UnlockObject());
         };
         break;
@@ -784,7 +784,7 @@ public class ButtonController : MonoBehaviour {
           };
         } else {
           // all map unlocks are bought, hide it
-          GameManager.SetLayer(thisTransform, 1);
+          GameManager.SetLayer(thisTransform, (int)layerTypes.hidden);
         }
         break;
       case buttonTypes.rateStar:
@@ -793,7 +793,7 @@ public class ButtonController : MonoBehaviour {
           // tapping star 3 changes stars 1 to 3.
           foreach (ButtonController item in PrefabManager.instance.rateStars) {
             if (item.rateValue <= rateValue) {
-              item.thisMesh.gameObject.layer = 1;
+              item.thisMesh.gameObject.layer = (int)layerTypes.hidden;
             }
           }
           // Ratings of 4 or 5 go on to the store submit, while 1 to 3 only close the window. Both
@@ -854,7 +854,7 @@ public class ButtonController : MonoBehaviour {
         // Without billing the acorn amount button on the map is moved to layer 1 and disabled.
         if (this == PrefabManager.instance.mapAcornAmountButton) {
           if (!DataManager.billing && thisMesh != null) {
-            thisMesh.gameObject.layer = 1;
+            thisMesh.gameObject.layer = (int)layerTypes.hidden;
             buttonActive = false;
           }
         }
@@ -1025,7 +1025,7 @@ public class ButtonController : MonoBehaviour {
         onReleaseProcedure += delegate {
           // The failed window is moved to layer 1 before the retry, so a fresh failure can show it
           // again.
-          GameManager.SetLayer(PrefabManager.instance.sFailedRetry.transform.parent, 1);
+          GameManager.SetLayer(PrefabManager.instance.sFailedRetry.transform.parent, (int)layerTypes.hidden);
           SManager.B(sItem);
         };
         break;
@@ -1110,9 +1110,9 @@ public class ButtonController : MonoBehaviour {
               GuiManager.instance.backButtonProcedure = delegate {
                 GuiManager.instance.StartCoroutine(GuiManager.instance.ToggleFadeScreen(false));
                 if (PrefabManager.instance.tutorialText != null) {
-                  GameManager.SetLayer(PrefabManager.instance.tutorialText.transform.parent, 1);
+                  GameManager.SetLayer(PrefabManager.instance.tutorialText.transform.parent, (int)layerTypes.hidden);
                 }
-                GuiManager.instance.buttonLayer = 25;
+                GuiManager.instance.buttonLayer = (int)layerTypes.UI;
                 GuiManager.instance.backButtonProcedure = null;
               };
             }
@@ -1144,10 +1144,10 @@ public class ButtonController : MonoBehaviour {
           textMesh.text = TextManager.GetText("okay");
         }
         onReleaseProcedure += delegate {
-          GuiManager.instance.buttonLayer = 25;
+          GuiManager.instance.buttonLayer = (int)layerTypes.UI;
           GuiManager.instance.dragLayer = 27;
           GuiManager.instance.StartCoroutine(GuiManager.instance.ToggleFadeScreen(true));
-          GameManager.SetLayer(thisTransform.parent, 1);
+          GameManager.SetLayer(thisTransform.parent, (int)layerTypes.hidden);
         };
         break;
       case buttonTypes.tutorialContinue:
@@ -1164,9 +1164,9 @@ public class ButtonController : MonoBehaviour {
           onReleaseProcedure += delegate {
             GuiManager.instance.backButtonProcedure = null;
             GuiManager.instance.StartCoroutine(GuiManager.instance.ToggleFadeScreen(false));
-            GameManager.SetLayer(thisTransform.parent, 1);
+            GameManager.SetLayer(thisTransform.parent, (int)layerTypes.hidden);
             // set the button layer back 
-            GuiManager.instance.buttonLayer = 25;
+            GuiManager.instance.buttonLayer = (int)layerTypes.UI;
           };
         } else {
           // this is the continue button since he has not completed the level (this button is used to go to the map menu)
@@ -1179,7 +1179,7 @@ public class ButtonController : MonoBehaviour {
           onReleaseProcedure += delegate {
             GuiManager.instance.backButtonProcedure = null;
             GuiManager.instance.StartCoroutine(GuiManager.instance.ToggleFadeScreen(false));
-            GameManager.SetLayer(thisTransform.parent, 1);
+            GameManager.SetLayer(thisTransform.parent, (int)layerTypes.hidden);
             GameManager.level = 1;
             StartCoroutine(MapLevelSelect());
           };
@@ -1192,7 +1192,7 @@ public class ButtonController : MonoBehaviour {
         onReleaseProcedure += delegate {
           GuiManager.instance.backButtonProcedure = null;
           GuiManager.instance.StartCoroutine(GuiManager.instance.ToggleFadeScreen(false));
-          GameManager.SetLayer(thisTransform.parent, 1);
+          GameManager.SetLayer(thisTransform.parent, (int)layerTypes.hidden);
           // A restart resets the tutorial to stage 0 before loading level 1.
           DataManager.tutorialLevel = 0;
           GameManager.level = 1;
@@ -1234,7 +1234,7 @@ public class ButtonController : MonoBehaviour {
         onReleaseProcedure += delegate {
           GuiManager.instance.StartCoroutine(GuiManager.instance.ToggleFadeScreen(false));
           if (PrefabManager.instance.endlessWindow != null) {
-            GameManager.SetLayer(PrefabManager.instance.endlessWindow, 1);
+            GameManager.SetLayer(PrefabManager.instance.endlessWindow, (int)layerTypes.hidden);
           }
           GuiManager.instance.buttonLayer = GuiManager.instance.oldButtonLayer;
         };
@@ -1344,8 +1344,8 @@ public class ButtonController : MonoBehaviour {
       case buttonTypes.facebookQuesionYes:
         onReleaseProcedure += delegate {
           // set the question layer to hidden and the second layer to shown
-          PrefabManager.instance.facebookQuestionText1.gameObject.layer = 1;
-          PrefabManager.instance.facebookQuestionText2.gameObject.layer = 25;
+          PrefabManager.instance.facebookQuestionText1.gameObject.layer = (int)layerTypes.hidden;
+          PrefabManager.instance.facebookQuestionText2.gameObject.layer = (int)layerTypes.UI;
           DataManager.settings["facebook"] = 1;
           DataManager.settings["facebookQuestion"] = 1;
           if (GuiManager.instance.buttonList.ContainsKey(PrefabManager.instance.facebookSettingsButton)) {
@@ -1360,8 +1360,8 @@ public class ButtonController : MonoBehaviour {
       case buttonTypes.facebookQuestionNo:
         onReleaseProcedure += delegate {
           // set the question layer to hidden and the second layer to shown
-          PrefabManager.instance.facebookQuestionText1.gameObject.layer = 1;
-          PrefabManager.instance.facebookQuestionText3.gameObject.layer = 25;
+          PrefabManager.instance.facebookQuestionText1.gameObject.layer = (int)layerTypes.hidden;
+          PrefabManager.instance.facebookQuestionText3.gameObject.layer = (int)layerTypes.UI;
           DataManager.settings["facebook"] = 0;
           DataManager.settings["facebookQuestion"] = 1;
           if (GuiManager.instance.buttonList.ContainsKey(PrefabManager.instance.facebookSettingsButton)) {
@@ -1473,7 +1473,7 @@ public class ButtonController : MonoBehaviour {
         } else {
           onReleaseProcedure += delegate {
           };
-          GameManager.SetLayer(thisTransform, 1);
+          GameManager.SetLayer(thisTransform, (int)layerTypes.hidden);
         }
 
         break;
@@ -1492,7 +1492,7 @@ public class ButtonController : MonoBehaviour {
         } else {
           onReleaseProcedure += delegate {
           };
-          GameManager.SetLayer(thisTransform, 1);
+          GameManager.SetLayer(thisTransform, (int)layerTypes.hidden);
         }
         break;
       case buttonTypes.score:
@@ -1564,7 +1564,7 @@ public class ButtonController : MonoBehaviour {
           };
           // On Kindle the leaderboard toggle is wired to the Amazon setting but moved to layer 1,
           // and the settings text is replaced.
-          GameManager.SetLayer(thisTransform, 1);
+          GameManager.SetLayer(thisTransform, (int)layerTypes.hidden);
 
           if (PrefabManager.instance.settingsText != null) {
             PrefabManager.instance.settingsText.text = TextManager.GetText("settingsTextKindle");
@@ -1678,7 +1678,7 @@ public class ButtonController : MonoBehaviour {
         //basicly is the same as back button, but load level completely new, so the game movie wont be played again on level load
         onReleaseProcedure += delegate {
           // Layer 40 matches no button while the level reloads, so no further presses get through.
-          GuiManager.instance.buttonLayer = 40;
+          GuiManager.instance.buttonLayer = (int)layerTypes.noButtons;
           GameManager.instance.StartCoroutine(GameManager.instance.LoadScene("Level"));
         };
         break;
@@ -1712,17 +1712,17 @@ public class ButtonController : MonoBehaviour {
   }
 
   public void HideFacebookQuestion() {
-    GameManager.SetLayer(PrefabManager.instance.facebookQuestion, 1);
+    GameManager.SetLayer(PrefabManager.instance.facebookQuestion, (int)layerTypes.hidden);
   }
 
   void InventoryTextDisplay() {
-    GameManager.SetLayer(inventoryText.parent, 1);
-    inventoryText.gameObject.layer = 25;
+    GameManager.SetLayer(inventoryText.parent, (int)layerTypes.hidden);
+    inventoryText.gameObject.layer = (int)layerTypes.UI;
     Invoke("InventoryTextHide", 2);
   }
 
   public void InventoryTextHide() {
-    inventoryText.gameObject.layer = 1;
+    inventoryText.gameObject.layer = (int)layerTypes.hidden;
   }
 
   /// <summary>
@@ -1738,8 +1738,8 @@ public class ButtonController : MonoBehaviour {
       ChangeInventoryNumber(0);
     } else {
       // The old tens digit is reset to 0 once moved, so the next two-digit amount redraws it.
-      if (inventoryNumber[0, oldInventoryAmountArray[0]].gameObject.layer != 1) {
-        inventoryNumber[0, oldInventoryAmountArray[0]].gameObject.layer = 1;
+      if (inventoryNumber[0, oldInventoryAmountArray[0]].gameObject.layer != (int)layerTypes.hidden) {
+        inventoryNumber[0, oldInventoryAmountArray[0]].gameObject.layer = (int)layerTypes.hidden;
         oldInventoryAmountArray[0] = 0;
       }
     }
@@ -1753,9 +1753,9 @@ public class ButtonController : MonoBehaviour {
     if ((inventoryAmountArray[digitSlot] != oldInventoryAmountArray[digitSlot]) ||
         oldInventoryAmountArray[digitSlot] == 0) {
       //if this number is currently visible hide it
-      inventoryNumber[digitSlot, oldInventoryAmountArray[digitSlot]].gameObject.layer = 1;
+      inventoryNumber[digitSlot, oldInventoryAmountArray[digitSlot]].gameObject.layer = (int)layerTypes.hidden;
       //show number
-      inventoryNumber[digitSlot, inventoryAmountArray[digitSlot]].gameObject.layer = 25;
+      inventoryNumber[digitSlot, inventoryAmountArray[digitSlot]].gameObject.layer = (int)layerTypes.UI;
       //set old number amount to current number amount
       oldInventoryAmountArray[digitSlot] = inventoryAmountArray[digitSlot];
     }
@@ -1781,8 +1781,8 @@ public class ButtonController : MonoBehaviour {
         }
       }
       if (thisMesh2 != null) {
-        if (thisMesh2.gameObject.layer != 25) {
-          thisMesh2.gameObject.layer = 25;
+        if (thisMesh2.gameObject.layer != (int)layerTypes.UI) {
+          thisMesh2.gameObject.layer = (int)layerTypes.UI;
         }
       }
       if (thisMesh3 != null) {
@@ -1792,7 +1792,7 @@ public class ButtonController : MonoBehaviour {
         }
       }
       if (dailyEffect != null) {
-        GameManager.SetLayer(dailyEffect, 1);
+        GameManager.SetLayer(dailyEffect, (int)layerTypes.hidden);
       }
       buttonActive = false;
     }
@@ -1808,8 +1808,8 @@ public class ButtonController : MonoBehaviour {
         }
       }
       if (thisMesh2 != null) {
-        if (thisMesh2.gameObject.layer != 1) {
-          thisMesh2.gameObject.layer = 1;
+        if (thisMesh2.gameObject.layer != (int)layerTypes.hidden) {
+          thisMesh2.gameObject.layer = (int)layerTypes.hidden;
         }
       }
       if (thisMesh3 != null) {
@@ -1819,7 +1819,7 @@ public class ButtonController : MonoBehaviour {
         }
       }
       if (dailyEffect != null) {
-        GameManager.SetLayer(dailyEffect, 1);
+        GameManager.SetLayer(dailyEffect, (int)layerTypes.hidden);
       }
       buttonActive = false;
     }
@@ -1835,8 +1835,8 @@ public class ButtonController : MonoBehaviour {
         }
       }
       if (thisMesh2 != null) {
-        if (thisMesh2.gameObject.layer != 1) {
-          thisMesh2.gameObject.layer = 1;
+        if (thisMesh2.gameObject.layer != (int)layerTypes.hidden) {
+          thisMesh2.gameObject.layer = (int)layerTypes.hidden;
         }
       }
       if (thisMesh3 != null) {
@@ -1910,11 +1910,11 @@ public class ButtonController : MonoBehaviour {
       if (PrefabManager.instance.aTabsControllers[i] != this) {
         // set all tabs that are not this tab to light brown
         PrefabManager.instance.aTabsControllers[i].thisMesh.renderer.sharedMaterial = PrefabManager.instance.guiMaterial;
-        PrefabManager.instance.aTabsControllers[i].thisMesh2.gameObject.layer = 1;
+        PrefabManager.instance.aTabsControllers[i].thisMesh2.gameObject.layer = (int)layerTypes.hidden;
         PrefabManager.instance.aTabsControllers[i].textMesh.renderer.material.color = GuiManager.colorBrownLight;
         PrefabManager.instance.aTabsControllers[i].thisTransform.localPosition = new Vector2(PrefabManager.instance.aTabsControllers[i].thisTransform.localPosition.x, 0);
         // set all windows (containers with the respective items) that are not this to hidden
-        GameManager.SetLayer(PrefabManager.instance.aTabsControllers[i].acTransform, 1);
+        GameManager.SetLayer(PrefabManager.instance.aTabsControllers[i].acTransform, (int)layerTypes.hidden);
         PrefabManager.instance.aTabsControllers[i].buttonActive = true;
       }
     }
@@ -1980,11 +1980,11 @@ public class ButtonController : MonoBehaviour {
       if (PrefabManager.instance.sTabsControllers[i] != this) {
         // set all tabs that are not this tab to light brown
         PrefabManager.instance.sTabsControllers[i].thisMesh.renderer.sharedMaterial = PrefabManager.instance.guiMaterial;
-        PrefabManager.instance.sTabsControllers[i].thisMesh2.gameObject.layer = 1;
+        PrefabManager.instance.sTabsControllers[i].thisMesh2.gameObject.layer = (int)layerTypes.hidden;
         PrefabManager.instance.sTabsControllers[i].textMesh.renderer.material.color = GuiManager.colorBrownLight;
         PrefabManager.instance.sTabsControllers[i].thisTransform.localPosition = new Vector2(PrefabManager.instance.sTabsControllers[i].thisTransform.localPosition.x, 0);
         // set all windows (containers with the respective items) that are not this to hidden
-        GameManager.SetLayer(PrefabManager.instance.sTabsControllers[i].scTransform, 1);
+        GameManager.SetLayer(PrefabManager.instance.sTabsControllers[i].scTransform, (int)layerTypes.hidden);
         PrefabManager.instance.sTabsControllers[i].buttonActive = true;
       }
     }
@@ -1999,9 +1999,9 @@ public class ButtonController : MonoBehaviour {
     sSetDragCat();
     // show the tooltip only on the items catalogue
     if (sCat == Scat.i) {
-      GameManager.SetLayer(PrefabManager.instance.sInventory, 25);
+      GameManager.SetLayer(PrefabManager.instance.sInventory, (int)layerTypes.UI);
     } else {
-      GameManager.SetLayer(PrefabManager.instance.sInventory, 1);
+      GameManager.SetLayer(PrefabManager.instance.sInventory, (int)layerTypes.hidden);
     }
   }
 
@@ -2286,7 +2286,7 @@ public class ButtonController : MonoBehaviour {
   /// waits 0.3 seconds for them before loading. Level 0 skips the axe.
   /// </summary>
   IEnumerator MapLevelSelect() {
-    GuiManager.instance.buttonLayer = 40;
+    GuiManager.instance.buttonLayer = (int)layerTypes.noButtons;
     // the axe drop effect woould fail if the map menu is not shown yet, so if this is the map menu first tutorial, skip it
     if (GameManager.level != 0) {
       // The tutorial buttons drop the axe on the stored level button instead of on themselves. If
@@ -2300,7 +2300,7 @@ public class ButtonController : MonoBehaviour {
                                                                     levelButton.position.y + 0.07f,
                                                                     levelButton.position.z - 0.1f);
       }
-      GameManager.SetLayer(PrefabManager.instance.mapAxe.parent, 25);
+      GameManager.SetLayer(PrefabManager.instance.mapAxe.parent, (int)layerTypes.UI);
       PrefabManager.instance.mapAxe.animation.Play("spawn");
       yield return new WaitForSeconds(0.02f);
     }
@@ -2421,7 +2421,7 @@ public class ButtonController : MonoBehaviour {
   /// on a stale slot. Input drops back to the save window's layer 26.
   /// </summary>
   void SaveSlotConfirmHide() {
-    GameManager.SetLayer(PrefabManager.instance.saveSlotConfirmDelete.transform.parent, 1);
+    GameManager.SetLayer(PrefabManager.instance.saveSlotConfirmDelete.transform.parent, (int)layerTypes.hidden);
     if (saveSlotButton != null) {
       saveSlotButton.CheckSaveSlot();
       saveSlotButton = null;
@@ -2487,12 +2487,12 @@ public class ButtonController : MonoBehaviour {
   internal void SettingsButtonsToggle() {
     //toggles the visibility of the linked buttons which are used to toggle a settings state
     if (thisMesh != null && thisMesh2 != null) {
-      if (thisMesh.gameObject.layer != 1) {
-        thisMesh.gameObject.layer = 1;
+      if (thisMesh.gameObject.layer != (int)layerTypes.hidden) {
+        thisMesh.gameObject.layer = (int)layerTypes.hidden;
         thisMesh2.gameObject.layer = 26;
       } else {
         thisMesh.gameObject.layer = 26;
-        thisMesh2.gameObject.layer = 1;
+        thisMesh2.gameObject.layer = (int)layerTypes.hidden;
       }
     }
   }
@@ -2582,7 +2582,7 @@ public class ButtonController : MonoBehaviour {
   void ButtonTimer() {
     DeActivateButton();
     timerRunning = true;
-    fadeTimer.gameObject.layer = 25;
+    fadeTimer.gameObject.layer = (int)layerTypes.UI;
     fadeTimer.animation.Play(fadeTimerAnim);
     // Invoke works on the method name, so ButtonTimerStop must keep that exact name.
     // currentRefreshTime is in seconds. ChangeTimer keeps it at 2 or more.
@@ -2594,7 +2594,7 @@ public class ButtonController : MonoBehaviour {
   /// them, presumably against the food amount.
   /// </summary>
   public void ButtonTimerStop() {
-    fadeTimer.gameObject.layer = 1;
+    fadeTimer.gameObject.layer = (int)layerTypes.hidden;
     timerRunning = false;
     if (buttonType == buttonTypes.unit) {
       GuiManager.instance.UnitButtonCheck();
@@ -2720,7 +2720,7 @@ public class ButtonController : MonoBehaviour {
         thisMesh.transform.renderer.sharedMaterial = PrefabManager.instance.guiMaterialHighlight;
         // if the button has several materials, maker them highlight as well. This was added for the Sitem window 
         // for z fighting with the button filter texture
-        if (thisMesh2 != null && thisMesh2.gameObject.layer != 1) {
+        if (thisMesh2 != null && thisMesh2.gameObject.layer != (int)layerTypes.hidden) {
           thisMesh2.transform.renderer.sharedMaterial = PrefabManager.instance.guiMaterialHighlight;
         }
       } else if (!highlight &&

@@ -93,7 +93,7 @@ public class MovieController : MonoBehaviour
 
         // Switch to scene 2 and wait until it has finished
 
-        GameManager.SetLayer(scene1, 1);
+        GameManager.SetLayer(scene1, (int)layerTypes.hidden);
         // Only the scene on layer 24 is shown. The old scene is moved to layer 1 before the next
         // one is raised, so exactly one scene is visible at a time.
         GameManager.SetLayer(scene2, 24);
@@ -103,7 +103,7 @@ public class MovieController : MonoBehaviour
 
         // Switch to scene 3 and wait until it has finished
 
-        GameManager.SetLayer(scene2, 1);
+        GameManager.SetLayer(scene2, (int)layerTypes.hidden);
         GameManager.SetLayer(scene3, 24);
 
         thisTransform.animation.Play("MovieIntro_Scene3");
@@ -113,7 +113,7 @@ public class MovieController : MonoBehaviour
         // Switch to scene 4 and wait until it has finished.
         // Then load the level.
 
-		GameManager.SetLayer(scene3, 1);
+		GameManager.SetLayer(scene3, (int)layerTypes.hidden);
         GameManager.SetLayer(scene4, 24);
 
         thisTransform.animation.Play("MovieIntro_Scene4");
@@ -123,7 +123,7 @@ public class MovieController : MonoBehaviour
         StartCoroutine(FadeOutTruckSound());
         yield return new WaitForSeconds(thisTransform.animation["MovieIntro_Scene4"].length);
 
-        GuiManager.instance.buttonLayer = 40;
+        GuiManager.instance.buttonLayer = (int)layerTypes.noButtons;
         // Runs on the GameManager so the load keeps going after this object is unloaded with the
         // scene.
         GameManager.instance.StartCoroutine(GameManager.instance.LoadScene("Level"));
