@@ -2443,16 +2443,16 @@ public class ButtonController : MonoBehaviour {
       textMesh.lineSpacing = 0.9f;
     }
     textMesh.text = TextManager.GetText("delete slot");
-    Transform thisButton =
+    Transform yesButton =
       (Transform)Instantiate(PrefabManager.instance.deleteSaveSlotYes,
                              new Vector3(thisTransform.position.x + 0.38f, thisTransform.position.y,
                                          thisTransform.position.z - 0.01f), Quaternion.identity);
-    thisButton.parent = thisTransform;
-    Transform thisButton2 =
+    yesButton.parent = thisTransform;
+    Transform noButton =
       (Transform)Instantiate(PrefabManager.instance.deleteSaveSlotNo,
                              new Vector3(thisTransform.position.x + 1.4f, thisTransform.position.y,
                                          thisTransform.position.z - 0.01f), Quaternion.identity);
-    thisButton2.parent = thisTransform;
+    noButton.parent = thisTransform;
     buttonActive = false;
   }
 
