@@ -2825,9 +2825,9 @@ public class ButtonController : MonoBehaviour {
     GuiManager.instance.ToggleUpgradeArrows();
     AudioManager.instance.PlayCollection(audioTypes.upgrade);
     // upgrade effect
-    Material upgradeBG = PrefabManager.instance.guiMaterialDark;
-    PrefabManager.instance.upgradeBG.renderer.sharedMaterial = upgradeBG;
-    if (upgradeBG) {
+    Material darkMaterial = PrefabManager.instance.guiMaterialDark;
+    PrefabManager.instance.upgradeBG.renderer.sharedMaterial = darkMaterial;
+    if (darkMaterial) {
       // The effect is stopped and started by name, because only coroutines started by string can
       // be stopped by string. This restarts the flash on rapid upgrades.
       StopCoroutine("UpgradeEffect");
