@@ -187,16 +187,16 @@ public class AudioManager : MonoBehaviour
         }
 	}
 	
-	internal void PlayfromString(string theString, Vector3 pos) {
-		int theInt;
+	internal void PlayfromString(string audioName, Vector3 pos) {
+		int audioType;
 		try {
-			theInt = (int)System.Enum.Parse(typeof(audioTypes), theString);
+			audioType = (int)System.Enum.Parse(typeof(audioTypes), audioName);
 		} catch (System.Exception) {
-			theInt = 0;
+			audioType = 0;
 		}
 		// Unknown names map to 0, which plays nothing except a click on the map menu.
-		if (theInt != 0) {
-			PlayCollection((audioTypes)theInt, pos);
+		if (audioType != 0) {
+			PlayCollection((audioTypes)audioType, pos);
 		} else if (GameManager.instance.gameScene == gameScenes.mapMenu) {
 			PlayCollection(audioTypes.click);
 		}
