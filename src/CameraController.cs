@@ -49,8 +49,7 @@ public class CameraController : MonoBehaviour{
 				// Below a 1.5 aspect the vertical field of view is widened so the horizontal view
 				// matches a 1.5 screen; at aspect 1.2 and 60 degrees it becomes 75.
 				float fieldOfView = thisTransform.camera.fieldOfView * 1.5f / thisTransform.camera.aspect;
-				Matrix4x4 matrix = Matrix4x4.Perspective(fieldOfView * 0.97f, thisTransform.camera.aspect, thisTransform.camera.nearClipPlane, thisTransform.camera.farClipPlane);
-				thisTransform.camera.projectionMatrix = matrix;	
+				thisTransform.camera.projectionMatrix = Matrix4x4.Perspective(fieldOfView * 0.97f, thisTransform.camera.aspect, thisTransform.camera.nearClipPlane, thisTransform.camera.farClipPlane);
 				
 				// widthOffset is only scaled here, so on this path it keeps whatever value it
 				// already had.
