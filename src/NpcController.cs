@@ -2,8 +2,6 @@ using UnityEngine;
 
 using System.Collections;
 
-using System.Collections.Generic;
-
 public class NpcController: MonoBehaviour {public float health = 100;
  public float speed = 0.4f;
  public float damage = 6;

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Takes no arguments and returns nothing. Invoking a null instance throws NullReferenceException.
 /// </summary>

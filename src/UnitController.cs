@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using System.Collections.Generic;
 
 /// <summary>
 /// A player unit. In a level scene its stats come from upgrade levels, unlock bonuses and DB

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// spawn is 0, so a freshly defaulted state is spawn.
 /// </summary>

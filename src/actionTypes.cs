@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Skill portraits that no object type of this game has. The values lie past objectTypes, so
 /// these cases match no skill.

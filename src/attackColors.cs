@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Values follow declaration order from 0. Reordering changes any stored numbers.
 /// </summary>

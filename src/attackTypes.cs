@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// melee is 0 and is therefore the default.
 /// </summary>

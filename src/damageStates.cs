@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Here none is 0 and is the default, unlike damageTypes where none comes last.
 /// </summary>

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// none is the last member (4), so an unset damageTypes field defaults to dd, not none.
 /// </summary>

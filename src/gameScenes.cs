@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Values follow declaration order from 0 and need not match any scene build index.
 /// </summary>

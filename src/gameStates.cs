@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// start is 0, so a defaulted state reads as start.
 /// </summary>

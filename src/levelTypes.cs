@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Indexes into DataManager.levelDataList. vine and pier are the two paths that open after nest.
 /// </summary>

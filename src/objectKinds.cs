@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Values follow declaration order. specialUnlock and sUnlock are separate members with different
 /// numbers.

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Values follow declaration order. sacorn7 to sacorn9 are appended after leaf, so the sacorn
 /// members do not form one contiguous numeric range.
