@@ -78,20 +78,20 @@ public class EnemyController : NpcController
 			{
 				// Early tutorial steps take a quarter of the health and zero damage, so jacks
 				// cannot hurt anything yet.
-				health = Mathf.RoundToInt((float)health * 0.25F);
-				damage = Mathf.RoundToInt((float)damage * 0F);
+				health = Mathf.RoundToInt(health * 0.25F);
+				damage = Mathf.RoundToInt(damage * 0F);
 			}
 			else
 			{
-				health = Mathf.RoundToInt((float)health * 0.5F);
-				damage = Mathf.RoundToInt((float)damage * 0.6F);
+				health = Mathf.RoundToInt(health * 0.5F);
+				damage = Mathf.RoundToInt(damage * 0.6F);
 			}
 		}
 		// Health and damage rounds
 		else if (GameManager.level == 2)
 		{
-			health = Mathf.RoundToInt((float)health * 0.6F);
-			damage = Mathf.RoundToInt((float)damage * 0.7F);
+			health = Mathf.RoundToInt(health * 0.6F);
+			damage = Mathf.RoundToInt(damage * 0.7F);
 		}
 		else if (GameManager.level == 3 || GameManager.level == 6)
 		{
@@ -99,70 +99,70 @@ public class EnemyController : NpcController
 			// 60 rather than 70.
 			if (objectType == objectTypes.jackAxeHelmet  || objectType == objectTypes.jackSawHelmet)
 			{
-				health = Mathf.RoundToInt((float)health * 0.6F);
+				health = Mathf.RoundToInt(health * 0.6F);
 			}
 			else
 			{
-				health = Mathf.RoundToInt((float)health * 0.7F);
+				health = Mathf.RoundToInt(health * 0.7F);
 			}
 
-			damage = Mathf.RoundToInt((float)damage * 0.8F);
+			damage = Mathf.RoundToInt(damage * 0.8F);
 		}
 		else if (GameManager.level == 4 || GameManager.level == 7 || GameManager.level == 8)
 		{
 			if (objectType == objectTypes.jackAxeHelmet  || objectType == objectTypes.jackSawHelmet || objectType == objectTypes.jackChainsaw)
 			{
-				health = Mathf.RoundToInt((float)health * 0.7F);
+				health = Mathf.RoundToInt(health * 0.7F);
 			}
 			else
 			{
-				health = Mathf.RoundToInt((float)health * 0.8F);
+				health = Mathf.RoundToInt(health * 0.8F);
 			}
 
-			damage = Mathf.RoundToInt((float)damage * 0.8F);
+			damage = Mathf.RoundToInt(damage * 0.8F);
 		}
 		else if (GameManager.level == 5 || GameManager.level == 9 || GameManager.level == 12)
 		{
 			if (objectType == objectTypes.jackAxeHelmet  || objectType == objectTypes.jackSawHelmet || objectType == objectTypes.jackChainsaw)
 			{
-				health = Mathf.RoundToInt((float)health * 0.8F);
+				health = Mathf.RoundToInt(health * 0.8F);
 			}
 			else
 			{
-				health = Mathf.RoundToInt((float)health * 0.9F);
+				health = Mathf.RoundToInt(health * 0.9F);
 			}
 
-			damage = Mathf.RoundToInt((float)damage * 0.9F);
+			damage = Mathf.RoundToInt(damage * 0.9F);
 		}
 		else if (GameManager.level == 10 || GameManager.level == 11 || GameManager.level == 13)
 		{
 			if (objectType == objectTypes.jackAxeHelmet  || objectType == objectTypes.jackSawHelmet || objectType == objectTypes.jackChainsaw)
 			{
-				health = Mathf.RoundToInt((float)health * 0.9F);
+				health = Mathf.RoundToInt(health * 0.9F);
 			}
 		}
 		else if (GameManager.level >= 30 && GameManager.level < 35)
 		{
-			health = Mathf.RoundToInt((float)health * 1.05F);
+			health = Mathf.RoundToInt(health * 1.05F);
 		}
 		else if (GameManager.level >= 35 && GameManager.level < 40)
 		{
-			health = Mathf.RoundToInt((float)health * 1.1F);
+			health = Mathf.RoundToInt(health * 1.1F);
 		}
 		else if (GameManager.level >= 40 && GameManager.level < 45)
 		{
-			health = Mathf.RoundToInt((float)health * 1.15F);
-			damage = Mathf.RoundToInt((float)damage * 1.05F);
+			health = Mathf.RoundToInt(health * 1.15F);
+			damage = Mathf.RoundToInt(damage * 1.05F);
 		}
 		else if (GameManager.level >= 45 && GameManager.level < 50)
 		{
-			health = Mathf.RoundToInt((float)health * 1.2F);
-			damage = Mathf.RoundToInt((float)damage * 1.1F);
+			health = Mathf.RoundToInt(health * 1.2F);
+			damage = Mathf.RoundToInt(damage * 1.1F);
 		}
 		else if (GameManager.level >= 50 && GameManager.level <= 66)
 		{
-			health = Mathf.RoundToInt((float)health * 1.25F);
-			damage = Mathf.RoundToInt((float)damage * 1.15F);
+			health = Mathf.RoundToInt(health * 1.25F);
+			damage = Mathf.RoundToInt(damage * 1.15F);
 		}
 
 		// Captured after scaling so AddStart can restore damage to this value.
@@ -241,10 +241,10 @@ public class EnemyController : NpcController
 		{
 			// Level 0 scales by average upgrade level; for example an average of 5 gives health
 			// times 1.2 and damage times 1.15, capped at 1.5 and 1.4.
-			health = Mathf.RoundToInt((float)health * Mathf.Clamp(1F + GameManager.instance.avarageUpgradeLevel * 0.04F, 1F, 1.5F));
+			health = Mathf.RoundToInt(health * Mathf.Clamp(1F + GameManager.instance.avarageUpgradeLevel * 0.04F, 1F, 1.5F));
 			maxHealth = health;
 
-			this.baseDamage = Mathf.RoundToInt((float)damage * Mathf.Clamp(1F + GameManager.instance.avarageUpgradeLevel * 0.03F, 1F, 1.4F)); 
+			this.baseDamage = Mathf.RoundToInt(damage * Mathf.Clamp(1F + GameManager.instance.avarageUpgradeLevel * 0.03F, 1F, 1.4F)); 
 		}
 
 		// Damage Reset
@@ -389,7 +389,7 @@ public class EnemyController : NpcController
 
 				// Delay of 0.5s plus attack speed plus up to 0.3s random jitter, so jacks near
 				// each other fall out of sync.
-				Invoke("CutTree", (float)(0.5F + currentAttackSpeed + UnityEngine.Random.Range(0F, 0.3F))); // cuttree speed based on attackspeed
+				Invoke("CutTree", 0.5F + currentAttackSpeed + UnityEngine.Random.Range(0F, 0.3F)); // cuttree speed based on attackspeed
 			}
 			else
 			{

@@ -795,8 +795,8 @@ public class GameManager : MonoBehaviour {
 	/// 24.2 gives 20, and a further hit at 20 gives 16.
 	/// </summary>
 	internal bool DropChanceItem(int enemyType, int objectType) {
-		int enemyIndex = IndexOfInt (DataManager.enemyList, (int)enemyType);
-		int objectIndex = IndexOfInt (DataManager.inventoryList, (int)objectType);
+		int enemyIndex = IndexOfInt (DataManager.enemyList, enemyType);
+		int objectIndex = IndexOfInt (DataManager.inventoryList, objectType);
 		// Enemy or item types missing from the lists, or tables that are too short, simply give no
 		// drop and leave the chances unchanged.
 		if(enemyIndex >= 0 && objectIndex >= 0 && DataManager.endlessDropDataListBase.Length > enemyIndex && DataManager.endlessDropDataListBase[enemyIndex].Length > objectIndex && DataManager.endlessDropDataListCurrent.Length > enemyIndex && DataManager.endlessDropDataListCurrent[enemyIndex].Length > objectIndex) {
@@ -831,7 +831,7 @@ public class GameManager : MonoBehaviour {
 	/// </summary>
 	internal bool DropChance(int objectType)
 	{
-		int index = IndexOfInt (DataManager.dropList, (int)objectType);
+		int index = IndexOfInt (DataManager.dropList, objectType);
 		var chance1 = DataManager.dropDataList [index][0];
 		var chance2 = DataManager.dropDataList [index][1];
 		int realChance = UnityEngine.Random.Range (0, 100) + 1;
@@ -938,13 +938,13 @@ public class GameManager : MonoBehaviour {
 		if (level == 0) {
 			// The texture is set on the shared material, so it changes every background tile at
 			// once. The random range 1..4 is exclusive at 5.
-			trans.renderer.sharedMaterial.mainTexture = (Texture)Resources.Load ("Background_0" + Mathf.FloorToInt((float)UnityEngine.Random.Range(1, 5)), typeof(Texture));
+			trans.renderer.sharedMaterial.mainTexture = (Texture)Resources.Load ("Background_0" + UnityEngine.Random.Range(1, 5), typeof(Texture));
 			int treePos = 0;
 			for (int i = 0; i < DataManager.levelTreePos[0].Length; i++) {
 				// Endless trees are re-rolled each time. Gaps are 7 to 10 units, accumulated from
 				// x 0, and are written back into levelTreePos[0] before the last tree is read
 				// below.
-				treePos += Mathf.FloorToInt ((float)UnityEngine.Random.Range (7, 11));
+				treePos += UnityEngine.Random.Range (7, 11);
 				DataManager.levelTreePos[0][i] = treePos;
 			}
 		} else if (level > 0 && level < 7 || level > 7 && level < 10 || level == 30 || level == 31 || level > 39 && level < 42 || level == 44 || level > 50 && level < 57) {
@@ -1513,10 +1513,10 @@ public class GameManager : MonoBehaviour {
 	internal void PowerTime ()
 	{
 		foreach (KeyValuePair<int, ButtonController> button in GuiManager.instance.selectedUnitButtonTable){
-			button.Value.ChangeTimer(Mathf.CeilToInt((float)button.Value.refreshTime * 0.5f));
+			button.Value.ChangeTimer(Mathf.CeilToInt(button.Value.refreshTime * 0.5f));
 		}
 		foreach (KeyValuePair<int, ButtonController> button in GuiManager.instance.selectedActionButtonTable){
-			button.Value.ChangeTimer(Mathf.CeilToInt((float)button.Value.refreshTime * 0.5f));
+			button.Value.ChangeTimer(Mathf.CeilToInt(button.Value.refreshTime * 0.5f));
 		}
 	}
 
