@@ -343,7 +343,7 @@ public class GameManager : MonoBehaviour {
 	/// the default 0.1 becomes 0.05, and for 7..13 it becomes 0.15. Other levels use the upgrade
 	/// level, kept within 0.25..0.5.
 	/// </summary>
-	internal void SetCarDorDmg ()
+	internal void SetCarDotDmg ()
 	{
 		if (level > 0 && level < 7) {
 			

@@ -770,7 +770,7 @@ public partial class GuiManager : MonoBehaviour
 		TrackManager.TrackUnitAndActionSelect ();
 		
 		GameManager.instance.SetAvarageUpgradeLevel ();
-		GameManager.instance.SetCarDorDmg ();
+		GameManager.instance.SetCarDotDmg ();
 		
 		// In level 1 the player cannot move or steer until the tutorial allows it, and no power-up
 		// select is shown.
