@@ -125,16 +125,16 @@ public class BulletController : MonoBehaviour
 				target = parentController.target;
 				targetController = parentController.targetController;
 				
-				float targetZPosz;
+				float targetZPos;
 				if (targetController.objectType == objectTypes.player) {
-					targetZPosz = targetController.thisMesh.position.z - 0.05f;
+					targetZPos = targetController.thisMesh.position.z - 0.05f;
 				} else {
-					targetZPosz = targetController.thisSkeleton.position.z - 0.05f;
+					targetZPos = targetController.thisSkeleton.position.z - 0.05f;
 				}
 				if (objectType == objectTypes.dynamite) {
-					targetPos = new Vector3 (target.collider.bounds.center.x - .1f, target.collider.bounds.min.y, targetZPosz);
+					targetPos = new Vector3 (target.collider.bounds.center.x - .1f, target.collider.bounds.min.y, targetZPos);
 				} else {
-					targetPos = new Vector3 (target.collider.bounds.center.x, target.collider.bounds.max.y - .2f, targetZPosz);
+					targetPos = new Vector3 (target.collider.bounds.center.x, target.collider.bounds.max.y - .2f, targetZPos);
 				}
 			}
 			startPos = thisTransform.position;

@@ -115,7 +115,7 @@ public class NpcController: MonoBehaviour {public float health = 100;
  private float defaultAttackRange;
  private Vector3 hpBarPosition;
  private RaycastHit[] attackCheckSpherecast;
- private RaycastHit attacCheckkHitInfo;
+ private RaycastHit attackCheckHitInfo;
  private RaycastHit stopHitInfo;
  private RaycastHit[] hitList;
  internal float speedModifier = 1;
