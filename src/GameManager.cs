@@ -832,21 +832,21 @@ public class GameManager : MonoBehaviour {
 	internal bool DropChance(int objectType)
 	{
 		int index = IndexOfInt (DataManager.dropList, objectType);
-		var chance1 = DataManager.dropDataList [index][0];
-		var chance2 = DataManager.dropDataList [index][1];
+		var chanceBase = DataManager.dropDataList [index][0];
+		var chanceCurrent = DataManager.dropDataList [index][1];
 		int realChance = UnityEngine.Random.Range (0, 100) + 1;
-		if (realChance < chance2) {
-			if (chance2 > chance1) {
-				DataManager.dropDataList [index][1] = chance1;
+		if (realChance < chanceCurrent) {
+			if (chanceCurrent > chanceBase) {
+				DataManager.dropDataList [index][1] = chanceBase;
 			} else {
-				DataManager.dropDataList [index][1] = Mathf.RoundToInt(chance1 * 0.8f);
+				DataManager.dropDataList [index][1] = Mathf.RoundToInt(chanceBase * 0.8f);
 			}
 			return true;
 		} else {
-			if (chance2 < chance1) {
-				DataManager.dropDataList [index][1] = chance1;
+			if (chanceCurrent < chanceBase) {
+				DataManager.dropDataList [index][1] = chanceBase;
 			} else {
-				DataManager.dropDataList [index][1] = Mathf.RoundToInt (chance2 * 1.1f);
+				DataManager.dropDataList [index][1] = Mathf.RoundToInt (chanceCurrent * 1.1f);
 			}
 			return false;
 		}
