@@ -25,42 +25,42 @@ public class UnitController : NpcController {
 					
 					// Both ape forms use unit entry 14 for health and unlock lookup. Damage comes
 					// from action 17 (coconut) or 16 (stick).
-					int tempType=(int)objectType;
+					int unlockType=(int)objectType;
 					if(objectType==objectTypes.apeCoconut){
-						tempType=14;
+						unlockType=14;
 						//health
-							int tempID=GameManager.IndexOfInt(DataManager.unitList,14);
-							int tempID2=GameManager.IndexOfInt(DataManager.actionList,17);
-							health=GameManager.CalculateUnitHp(DataManager.unitDataList[tempID]["lv"],DataManager.unitDataList[tempID]["hp"]);
+							int unitIndex=GameManager.IndexOfInt(DataManager.unitList,14);
+							int actionIndex=GameManager.IndexOfInt(DataManager.actionList,17);
+							health=GameManager.CalculateUnitHp(DataManager.unitDataList[unitIndex]["lv"],DataManager.unitDataList[unitIndex]["hp"]);
 						//damage 
-							damage=(GameManager.CalculateUnitDamage(DataManager.unitDataList[tempID]["lv"],DataManager.unitDataList[tempID]["dmg"])+GameManager.CalculateUnitDamage(DataManager.actionDataList[tempID2]["lv"],DataManager.actionDataList[tempID2]["dmg"]-2))*0.35f;
+							damage=(GameManager.CalculateUnitDamage(DataManager.unitDataList[unitIndex]["lv"],DataManager.unitDataList[unitIndex]["dmg"])+GameManager.CalculateUnitDamage(DataManager.actionDataList[actionIndex]["lv"],DataManager.actionDataList[actionIndex]["dmg"]-2))*0.35f;
 					}else if(objectType==objectTypes.apeStick){
-						tempType=14;
+						unlockType=14;
 						//health
-							int tempID=GameManager.IndexOfInt(DataManager.unitList,14);
-							int tempID2=GameManager.IndexOfInt(DataManager.actionList,16);
-							health=GameManager.CalculateUnitHp(DataManager.unitDataList[tempID]["lv"],DataManager.unitDataList[tempID]["hp"]);
+							int unitIndex=GameManager.IndexOfInt(DataManager.unitList,14);
+							int actionIndex=GameManager.IndexOfInt(DataManager.actionList,16);
+							health=GameManager.CalculateUnitHp(DataManager.unitDataList[unitIndex]["lv"],DataManager.unitDataList[unitIndex]["hp"]);
 						//damage 
-							damage=(GameManager.CalculateUnitDamage(DataManager.unitDataList[tempID]["lv"],DataManager.unitDataList[tempID]["dmg"])+GameManager.CalculateUnitDamage(DataManager.actionDataList[tempID2]["lv"],DataManager.actionDataList[tempID2]["dmg"]-2))*0.35f;
+							damage=(GameManager.CalculateUnitDamage(DataManager.unitDataList[unitIndex]["lv"],DataManager.unitDataList[unitIndex]["dmg"])+GameManager.CalculateUnitDamage(DataManager.actionDataList[actionIndex]["lv"],DataManager.actionDataList[actionIndex]["dmg"]-2))*0.35f;
 						//knock
 							knockBackPowerBase=20;
 							// lv times 25 clamped to 30..50: lv 0 or 1 gives 30, lv 2 or more
 							// gives 50.
-							knockBackChance=Mathf.Clamp(DataManager.actionDataList[tempID2]["lv"]*25,30,50);
+							knockBackChance=Mathf.Clamp(DataManager.actionDataList[actionIndex]["lv"]*25,30,50);
 					}else{
 						//health
-							int tempID=GameManager.IndexOfInt(DataManager.unitList,(int)objectType);
-							health=GameManager.CalculateUnitHp(DataManager.unitDataList[tempID]["lv"],DataManager.unitDataList[tempID]["hp"]);
+							int unitIndex=GameManager.IndexOfInt(DataManager.unitList,(int)objectType);
+							health=GameManager.CalculateUnitHp(DataManager.unitDataList[unitIndex]["lv"],DataManager.unitDataList[unitIndex]["hp"]);
 						//damage 
-							damage=GameManager.CalculateUnitDamage(DataManager.unitDataList[tempID]["lv"],DataManager.unitDataList[tempID]["dmg"]);
+							damage=GameManager.CalculateUnitDamage(DataManager.unitDataList[unitIndex]["lv"],DataManager.unitDataList[unitIndex]["dmg"]);
 						//healPower
-							healPower=GameManager.CalculateUnitDamage(DataManager.unitDataList[tempID]["lv"],DataManager.unitDataList[tempID]["healPower"]);
+							healPower=GameManager.CalculateUnitDamage(DataManager.unitDataList[unitIndex]["lv"],DataManager.unitDataList[unitIndex]["healPower"]);
 						//boostPower
-							boostPower=Mathf.Clamp(DataManager.unitDataList[tempID]["lv"]*0.03f,0.1f,0.4f);
+							boostPower=Mathf.Clamp(DataManager.unitDataList[unitIndex]["lv"]*0.03f,0.1f,0.4f);
 						//knock
 							if(objectType==objectTypes.kangaroo || objectType==objectTypes.deer){
 								knockBackPowerBase=20;
-								knockBackChance=Mathf.Clamp(DataManager.unitDataList[tempID]["lv"]*25,30,50);
+								knockBackChance=Mathf.Clamp(DataManager.unitDataList[unitIndex]["lv"]*25,30,50);
 							}
 					}
 					//GORILLA NERF!
@@ -70,16 +70,16 @@ public class UnitController : NpcController {
 							damage=Mathf.RoundToInt(damage*0.9f);
 					}
 					
-					if(GameManager.IntArrayContains(DataManager.unlockList,tempType)){
+					if(GameManager.IntArrayContains(DataManager.unlockList,unlockType)){
 						if(!thisUnlockMesh && thisMesh.Find(GameManager.UppercaseFirst(objectType.ToString())+"Unlock")){
 								thisUnlockMesh=thisMesh.Find(GameManager.UppercaseFirst(objectType.ToString())+"Unlock");
 						}
 						// With at least one unlock the unlock mesh becomes the renderer and its
 						// bonus applies. Otherwise the unlock mesh is hidden.
-						if(DataManager.unlockDataList[GameManager.IndexOfInt(DataManager.unlockList,tempType)]["amount"]>0){
+						if(DataManager.unlockDataList[GameManager.IndexOfInt(DataManager.unlockList,unlockType)]["amount"]>0){
 								thisMeshRenderer.gameObject.SetActive(false);
 								thisMeshRenderer=thisUnlockMesh;
-								UnitUnlockEffect(tempType);
+								UnitUnlockEffect(unlockType);
 						}else{
 								thisUnlockMesh.gameObject.SetActive(false);
 						}
