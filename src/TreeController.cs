@@ -397,13 +397,13 @@ public class TreeController : MonoBehaviour {
 		private void NotifyRopeChange(){
 			// Neighbours in list order: the next tree loses its left rope and the previous one its
 			// right rope.
-			var index = GameManager.instance.levelTreeList.IndexOf(thisTransform)+1;
-			var index2 = GameManager.instance.levelTreeList.IndexOf(thisTransform)-1;
-			if(GameManager.instance.levelTreeList.Count>index&&GameManager.instance.treeControllerTable[GameManager.instance.levelTreeList[index]]!=null){
-				GameManager.instance.treeControllerTable[GameManager.instance.levelTreeList[index]].haveLeftRope=false;
+			var nextIndex = GameManager.instance.levelTreeList.IndexOf(thisTransform)+1;
+			var previousIndex = GameManager.instance.levelTreeList.IndexOf(thisTransform)-1;
+			if(GameManager.instance.levelTreeList.Count>nextIndex&&GameManager.instance.treeControllerTable[GameManager.instance.levelTreeList[nextIndex]]!=null){
+				GameManager.instance.treeControllerTable[GameManager.instance.levelTreeList[nextIndex]].haveLeftRope=false;
 			}
-			if(index2>=0 && GameManager.instance.treeControllerTable[GameManager.instance.levelTreeList[index2]]!=null){
-				GameManager.instance.treeControllerTable[GameManager.instance.levelTreeList[index2]].haveRightRope=false;
+			if(previousIndex>=0 && GameManager.instance.treeControllerTable[GameManager.instance.levelTreeList[previousIndex]]!=null){
+				GameManager.instance.treeControllerTable[GameManager.instance.levelTreeList[previousIndex]].haveRightRope=false;
 			}
 		}
 		public void AnimationCulling(){
