@@ -527,12 +527,12 @@ public class GameManager : MonoBehaviour {
 				} else if (objectType == 27) {
 					// Type 27 uses lane 1 on level 66 and lane 0 otherwise. Each lane lowers the
 					// spawn by 0.1.
-					var temp = 0;
+					var posOffset = 0;
 					if (level == 66) {
-						temp = 1;
+						posOffset = 1;
 					}
-					addNpcController.SetMeshOffset (temp, NewZOffset (temp));
-					newPos = new Vector3 (levelWidth + 4f + objectPoolTable [objectKind] [objectType] [0].collider.bounds.size.x, objectPoolTable [objectKind] [objectType] [0].collider.bounds.size.y * 0.5f - 0.3f - temp * 0.1f, 0);
+					addNpcController.SetMeshOffset (posOffset, NewZOffset (posOffset));
+					newPos = new Vector3 (levelWidth + 4f + objectPoolTable [objectKind] [objectType] [0].collider.bounds.size.x, objectPoolTable [objectKind] [objectType] [0].collider.bounds.size.y * 0.5f - 0.3f - posOffset * 0.1f, 0);
 				} else {
 					// The lane is taken from the least-used left slot. The lane index both lowers
 					// the body (lane 2 gives -0.2 in y) and selects the depth slot table for the
