@@ -925,14 +925,14 @@ public class GameManager : MonoBehaviour {
 		// Everything built here is parented to this transform, so the whole level can be dropped
 		// as one object.
 		levelTransform = new GameObject ("Level").transform;
-		float posZ = -10;
-		Transform trans = (Transform)Instantiate (PrefabManager.instance.background, new Vector3 (posZ, 2.7f, 30), Quaternion.identity);
+		float backgroundPosX = -10;
+		Transform trans = (Transform)Instantiate (PrefabManager.instance.background, new Vector3 (backgroundPosX, 2.7f, 30), Quaternion.identity);
 		trans.parent = levelTransform;
 		// Background tiles, one before the loop plus the tree count plus 2 inside it, are placed
 		// side by side at the prefab's x scale starting from x -10.
 		for (int i = 0; i < DataManager.levelTreePos[level].Length + 2; i++) {
-			posZ += PrefabManager.instance.background.localScale.x;
-			trans = (Transform)Instantiate (PrefabManager.instance.background, new Vector3 (posZ, 2.7f, 30), Quaternion.identity);
+			backgroundPosX += PrefabManager.instance.background.localScale.x;
+			trans = (Transform)Instantiate (PrefabManager.instance.background, new Vector3 (backgroundPosX, 2.7f, 30), Quaternion.identity);
 			trans.parent = levelTransform;
 		}
 		if (level == 0) {
@@ -974,16 +974,16 @@ public class GameManager : MonoBehaviour {
 			factoryBig = (Transform)Instantiate (PrefabManager.instance.factoryBigMesh, new Vector3 (DataManager.levelTreePos [level][DataManager.levelTreePos [level].Length - 1] + 13, 4.3f, 1), Quaternion.identity);
 			factoryBig.parent = levelTransform;
 		} else {
-			Transform trans2 = (Transform)Instantiate (PrefabManager.instance.lumberTruck, new Vector3 (DataManager.levelTreePos [level][DataManager.levelTreePos [level].Length - 1] + 13, 1.85f, 1), Quaternion.identity);
-			lumberTruckMesh = trans2.Find ("LumberTruck");
-			trans2.parent = levelTransform;
+			Transform truck = (Transform)Instantiate (PrefabManager.instance.lumberTruck, new Vector3 (DataManager.levelTreePos [level][DataManager.levelTreePos [level].Length - 1] + 13, 1.85f, 1), Quaternion.identity);
+			lumberTruckMesh = truck.Find ("LumberTruck");
+			truck.parent = levelTransform;
 		}
 		
-		Transform trans3 = (Transform)Instantiate (PrefabManager.instance.stopSign, new Vector3 (DataManager.levelTreePos [level][DataManager.levelTreePos [level].Length - 1] + 9.15f, -0.6f, -5.5f), Quaternion.identity);
-		trans3.parent = levelTransform;
+		Transform stopSign = (Transform)Instantiate (PrefabManager.instance.stopSign, new Vector3 (DataManager.levelTreePos [level][DataManager.levelTreePos [level].Length - 1] + 9.15f, -0.6f, -5.5f), Quaternion.identity);
+		stopSign.parent = levelTransform;
 
-		Transform trans4 = (Transform)Instantiate (PrefabManager.instance.playerGround, new Vector3 (0, -0.68f, 0), Quaternion.identity);
-		trans4.parent = levelTransform;
+		Transform ground = (Transform)Instantiate (PrefabManager.instance.playerGround, new Vector3 (0, -0.68f, 0), Quaternion.identity);
+		ground.parent = levelTransform;
 
 
 		// Play width ends 7.5 past the last tree. Spawns, balance checks and completion bounds are
@@ -1011,14 +1011,14 @@ public class GameManager : MonoBehaviour {
 		// Tree health scale is 1 + 0.1 per tree, capped at 1.6, and each later tree gets 0.1 less.
 		// With 4 trees the factors are 1.4, 1.3, 1.2, 1.1. The clamp keeps health at least the
 		// prefab value and at most 900.
-		float trunkMinimumHPlossPercent = Mathf.Clamp(DataManager.levelTreePos[level].Length * 0.1f + 1, 1, 1.6f);
+		float treeHealthScale = Mathf.Clamp(DataManager.levelTreePos[level].Length * 0.1f + 1, 1, 1.6f);
 		
 		for (int i = 0; i < DataManager.levelTreePos[level].Length; i++) {
-			Transform newGo = (Transform)Instantiate (PrefabManager.instance.tree, new Vector3 (DataManager.levelTreePos [level] [i], 4.1f, posOffset), Quaternion.identity);
-			levelTreeList.Add (newGo);
-			TreeController newTrunkController = newGo.GetComponent<TreeController> ();
-			treeControllerTable.Add (newGo, newTrunkController);
-			newGo.parent = levelTransform;
+			Transform newTree = (Transform)Instantiate (PrefabManager.instance.tree, new Vector3 (DataManager.levelTreePos [level] [i], 4.1f, posOffset), Quaternion.identity);
+			levelTreeList.Add (newTree);
+			TreeController newTrunkController = newTree.GetComponent<TreeController> ();
+			treeControllerTable.Add (newTree, newTrunkController);
+			newTree.parent = levelTransform;
 			// Depth cycles 0, 0.01, 0.02 so that neighbouring trees do not share the same z.
 			if (posOffset == 0) {
 				posOffset = 0.01f;
@@ -1027,7 +1027,7 @@ public class GameManager : MonoBehaviour {
 			} else {
 				posOffset = 0;
 			}
-			newTrunkController.health = Mathf.Clamp (Mathf.FloorToInt (newTrunkController.health * (trunkMinimumHPlossPercent - i * 0.1f)), newTrunkController.health, 900);
+			newTrunkController.health = Mathf.Clamp (Mathf.FloorToInt (newTrunkController.health * (treeHealthScale - i * 0.1f)), newTrunkController.health, 900);
 			newTrunkController.maxHealth = newTrunkController.health;
 			
 			// The last tree has no tree to its right, so it gets no right rope.
