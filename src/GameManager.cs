@@ -1537,7 +1537,7 @@ public class GameManager : MonoBehaviour {
 
 	internal void PowerPepper ()
 	{
-		NpcController act = null;
+		NpcController unit = null;
 		var defaultAmount = 0.3f;
 		if (objectListTable.ContainsKey (0)) {
 			// Pepper changes pooled units, not active ones, so every unit spawned afterwards
@@ -1545,19 +1545,19 @@ public class GameManager : MonoBehaviour {
 			foreach (KeyValuePair<int, List<Transform>> tuple in objectPoolTable[0]) {
 				for (int j = 0; j < tuple.Value.Count; j++) {
 					if (npcControllerTable.ContainsKey (tuple.Value [j])) {
-						act = npcControllerTable [tuple.Value [j]];
-						if (act != null) {
-							act.speed += defaultAmount;
-							act.attackSpeed = Mathf.Clamp(act.attackSpeed - defaultAmount, 0.1f, 100);
-							act.healSpeed = Mathf.Clamp(act.healSpeed - defaultAmount, 0.1f, 100);
-							act.animationWalkSpeed += defaultAmount * 0.5f;
-							act.thisMesh.animation ["walk"].speed = act.animationWalkSpeed;
+						unit = npcControllerTable [tuple.Value [j]];
+						if (unit != null) {
+							unit.speed += defaultAmount;
+							unit.attackSpeed = Mathf.Clamp(unit.attackSpeed - defaultAmount, 0.1f, 100);
+							unit.healSpeed = Mathf.Clamp(unit.healSpeed - defaultAmount, 0.1f, 100);
+							unit.animationWalkSpeed += defaultAmount * 0.5f;
+							unit.thisMesh.animation ["walk"].speed = unit.animationWalkSpeed;
 	
-							if (act.thisMesh.animation ["attack1"] != null) {
-								act.thisMesh.animation ["attack1"].speed += defaultAmount * 0.5f;
+							if (unit.thisMesh.animation ["attack1"] != null) {
+								unit.thisMesh.animation ["attack1"].speed += defaultAmount * 0.5f;
 							}
-							if (act.thisMesh.animation ["attack2"] != null) {
-								act.thisMesh.animation ["attack2"].speed += defaultAmount * 0.5f;
+							if (unit.thisMesh.animation ["attack2"] != null) {
+								unit.thisMesh.animation ["attack2"].speed += defaultAmount * 0.5f;
 							}
 						}
 					}

@@ -1430,15 +1430,15 @@ public class NpcController: MonoBehaviour {public float health = 100;
  }
 
  internal void NpcFadeMaterial (bool fadeOut) {
-  int tempValue;
+  int fade;
   if (fadeOut) {
-   tempValue = 1;
+   fade = 1;
   } else {
-   tempValue = 0;
+   fade = 0;
   }
   // Fading sprites take turns through 7 shared fade materials, indexes 0..6. More than 7 fading at
   // once share a material and fade together.
-  PrefabManager.instance.unitMaterialFade[GameManager.instance.npcFadeMaterial].SetFloat("_Fade", tempValue);
+  PrefabManager.instance.unitMaterialFade[GameManager.instance.npcFadeMaterial].SetFloat("_Fade", fade);
   thisMeshRenderer.renderer.sharedMaterial = PrefabManager.instance.unitMaterialFade[GameManager.instance.npcFadeMaterial];
   GameManager.instance.npcFadeMaterial++;
   if (GameManager.instance.npcFadeMaterial > 6) {
