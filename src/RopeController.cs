@@ -129,8 +129,7 @@ public class RopeController : MonoBehaviour
 
         for (var i = 0; i < segments; i++)
         {
-            var currentSegment = segmentDistance*i + pointA.transform.position;
-            segmentPos[i] = currentSegment;
+            segmentPos[i] = segmentDistance*i + pointA.transform.position;
 
             // The first and last points reuse the anchor objects themselves, so they also receive
             // a rigidbody, collider and joint in AddGameObject.
