@@ -630,19 +630,15 @@ public class GameManager : MonoBehaviour {
 			// objects, so pooled objects are always out of view.
 			prepareTransform = (Transform)Instantiate (PrefabManager.instance.prefabTable [objectType], new Vector2 (0, -50), Quaternion.identity);
 			if (!objectPoolTable.ContainsKey (objectKind)) {
-				Dictionary<int, List<Transform>> objectPoolTypeTable = new Dictionary<int, List<Transform>> ();
 				// objectPoolTable and objectListTable are always created together per kind and per
 				// type. AddObject and RemoveObject index both without checks.
-				objectPoolTable.Add (objectKind, objectPoolTypeTable);
-				Dictionary<int, List<Transform>> objectListTypeTable = new Dictionary<int, List<Transform>> ();
-				objectListTable.Add (objectKind, objectListTypeTable);
+				objectPoolTable.Add (objectKind, new Dictionary<int, List<Transform>> ());
+				objectListTable.Add (objectKind, new Dictionary<int, List<Transform>> ());
 			}
 			if (!objectPoolTable [objectKind].ContainsKey (objectType)) {
 				
-				List<Transform> objectPoolTransformList = new List<Transform> ();
-				objectPoolTable [objectKind].Add (objectType, objectPoolTransformList);
-				List<Transform> objectListTransformList = new List<Transform> ();
-				objectListTable [objectKind].Add (objectType, objectListTransformList);
+				objectPoolTable [objectKind].Add (objectType, new List<Transform> ());
+				objectListTable [objectKind].Add (objectType, new List<Transform> ());
 				preSampleAnim = true;
 			}
 
