@@ -999,8 +999,7 @@ public class GameManager : MonoBehaviour {
 		// The home tree is always index 0 of levelTreeList, so tree i of levelTreePos sits at list
 		// index i+1.
 		levelTreeList.Add (homeTree);
-		TreeController newTreeController = homeTree.GetComponent<TreeController> ();
-		treeControllerTable.Add (homeTree, newTreeController);
+		treeControllerTable.Add (homeTree, homeTree.GetComponent<TreeController> ());
 		homeTree.parent = levelTransform;
 
 		float posOffset = 0;
