@@ -194,7 +194,7 @@ public class EnemyController : NpcController
 		thisShadow.localScale = new Vector3(thisShadow.localScale.x, thisShadow.localScale.y + 0.1F, thisShadow.localScale.z);
 
 		// Jack GrÅ«ntiem
-		if (objectType != objectTypes.jackTruck && objectType != objectTypes.jackBigTruck && audioGrunt != 0)
+		if (objectType != objectTypes.jackTruck && objectType != objectTypes.jackBigTruck && audioGrunt != audioTypes.none)
 		{
 			this.addStart += delegate
 			{
