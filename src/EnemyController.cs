@@ -193,7 +193,7 @@ public class EnemyController : NpcController
 		// Shadow effect
 		thisShadow.localScale = new Vector3(thisShadow.localScale.x, thisShadow.localScale.y + 0.1F, thisShadow.localScale.z);
 
-		// Jack GrÅ«ntiem
+		// Jack grunts
 		if (objectType != objectTypes.jackTruck && objectType != objectTypes.jackBigTruck && audioGrunt != audioTypes.none)
 		{
 			this.addStart += delegate

@@ -100,7 +100,7 @@ public class UnitController : NpcController {
 					attackSpeed=Mathf.Clamp(attackSpeed*(1-(amount*2*0.1f)),0.2f,attackSpeed);
 				break;
 				case (int)objectTypes.gorilla:
-					#region talent: ape lv
+					#region talent: gorilla
 						damageType=damageTypes.knockBack;
 						// Amounts outside 1 to 3 leave these values unchanged here and in the
 						// other amount switches.
@@ -212,7 +212,7 @@ public class UnitController : NpcController {
 		}
 	}
 	
-	#region talent: rhino
+	#region talent: panda
 	public void PandaSit(){
 		thisMesh.animation.CrossFade("sit",0.1f);
 		Invoke("PandaSitAnim",0.2f);
