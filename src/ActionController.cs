@@ -248,7 +248,7 @@ public class ActionController : MonoBehaviour {
 	}
 	
 	internal void Collect(NpcController apeController) {
-		// At most five pickups start, but DespawN is queued from the third pickup on, so later
+		// At most five pickups start, but DeSpawn is queued from the third pickup on, so later
 		// ones race the despawn.
 		if (collectAmount < 5) {
 			collectAmount++;
@@ -312,8 +312,8 @@ public class ActionController : MonoBehaviour {
 
         npcController.NewActionState(NpcController.actionStates.walk);
 
-        // The offset is cleared before Remove, presumably so the freed slot is not released twice;
-        // the shown code only sets it to -1.
+        // The offset is cleared before Remove, so the lane slots the new unit took over are not
+        // released with the ape.
         apeController.thisOffset = -1;
         apeController.Remove();
 
