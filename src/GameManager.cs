@@ -510,22 +510,22 @@ public class GameManager : MonoBehaviour {
 		if (!objectPoolTable.ContainsKey (objectKind) || !objectPoolTable [objectKind].ContainsKey (objectType) || objectPoolTable [objectKind] [objectType].Count < 1) {
 			PrepareObject (objectKind, objectType, 1);
 		}
-		if (objectKind == 1 || objectKind == 0) {
+		if (objectKind == (int)objectKinds.enemy || objectKind == (int)objectKinds.unit) {
 			// The instance handed out is always index 0 of the pool list. It is moved to the
 			// active list and removed from the pool only at the end of this method, so every step
 			// until then reads it through [0].
 			addNpcController = npcControllerTable [objectPoolTable [objectKind] [objectType] [0]];
 			// A y of 0 in newPos means "place automatically". Any other y keeps the caller's
-			// position. Enemies (kind 1) and unit type 5 enter from the right edge; types 38 and
-			// 45 are placed near a tree instead.
-			if ((objectKind == 1 || objectType == 5) && objectType != 38 && objectType != 45 && newPos.y == 0) {
-				if (objectType == 49) {
+			// position. Enemies and the crocodile unit enter from the right edge; parachuters and
+			// ninjas are placed near a tree instead.
+			if ((objectKind == (int)objectKinds.enemy || objectType == (int)objectTypes.crocodile) && objectType != (int)objectTypes.jackParachute && objectType != (int)objectTypes.jackNinja && newPos.y == 0) {
+				if (objectType == (int)objectTypes.jackBigTruck) {
 					addNpcController.SetMeshOffset (0, NewZOffset (0));
-					// Type 49 always uses lane 0 and sits 9.5 past levelWidth. Its height is half
+					// The big truck always uses lane 0 and sits 9.5 past levelWidth. Its height is half
 					// the collider height minus 0.3, so a collider 2 high gives y = 0.7.
 					newPos = new Vector3 (levelWidth + 9.5f, objectPoolTable [objectKind] [objectType] [0].collider.bounds.size.y  * 0.5f - 0.3f, 0);
-				} else if (objectType == 27) {
-					// Type 27 uses lane 1 on level 66 and lane 0 otherwise. Each lane lowers the
+				} else if (objectType == (int)objectTypes.jackTruck) {
+					// The truck uses lane 1 on level 66 and lane 0 otherwise. Each lane lowers the
 					// spawn by 0.1.
 					var posOffset = 0;
 					if (level == 66) {
@@ -541,18 +541,18 @@ public class GameManager : MonoBehaviour {
 					addNpcController.SetMeshOffset (posOffset, NewZOffset (posOffset));
 					newPos = new Vector3 (levelWidth + 4f + objectPoolTable [objectKind] [objectType] [0].collider.bounds.size.x, objectPoolTable [objectKind] [objectType] [0].collider.bounds.size.y * 0.5f - 0.3f - posOffset * 0.1f, 0);
 				}
-			} else if (objectKind == 0 && newPos.y == 0 && objectType != 18 && objectType != 15) {
-				// Units (kind 0) enter from the left at 0.2 minus their own width, so they start
-				// just off screen. Types 18 and 15 keep the caller's position.
+			} else if (objectKind == (int)objectKinds.unit && newPos.y == 0 && objectType != (int)objectTypes.apeCoconut && objectType != (int)objectTypes.apeStick) {
+				// Units enter from the left at 0.2 minus their own width, so they start just off
+				// screen. The armed apes (apeCoconut, apeStick) keep the caller's position.
 				var posOffset = NewOffset (rightPosOffsets);
 				addNpcController.SetMeshOffset (posOffset, NewZOffset (posOffset));
 				newPos = new Vector3 (0.2f - objectPoolTable [objectKind] [objectType] [0].collider.bounds.size.x, objectPoolTable [objectKind] [objectType] [0].collider.bounds.size.y * 0.5f - 0.3f - posOffset * 0.1f, 0);
-			} else if (objectType == 38 || objectType == 45) {
+			} else if (objectType == (int)objectTypes.jackParachute || objectType == (int)objectTypes.jackNinja) {
 				var posOffset = NewOffset (leftPosOffsets);
 				addNpcController.SetMeshOffset (posOffset, NewZOffset (posOffset));
 				var height = objectPoolTable [objectKind] [objectType] [0].collider.bounds.size.y * 0.5f - 0.3f - posOffset * 0.1f;
-				if (objectType == 38) {
-					// Type 38 always spawns at height 9, whatever lane it took.
+				if (objectType == (int)objectTypes.jackParachute) {
+					// A parachuter always spawns at height 9, whatever lane it took.
 					height = 9;
 				}
 				if (level == 15) {
@@ -585,11 +585,11 @@ public class GameManager : MonoBehaviour {
 				}
 			}
 		}
-		// From here on, newPos has its final value. Only kinds 0, 1, 4 and 8 get a controller
-		// start; other kinds are just positioned and listed.
+		// From here on, newPos has its final value. Only units, enemies, bullets and actions get a
+		// controller start; other kinds are just positioned and listed.
 		objectPoolTable [objectKind] [objectType] [0].position = newPos;
-		if (objectKind == 0 || objectKind == 1) {
-			if (objectKind == 1) {
+		if (objectKind == (int)objectKinds.unit || objectKind == (int)objectKinds.enemy) {
+			if (objectKind == (int)objectKinds.enemy) {
 				objectPoolTable [objectKind] [objectType] [0].rotation = Quaternion.AngleAxis (0, Vector3.forward);
 				// An enemy returns to the pool still carrying a coloured or faded material, so the
 				// shared unit material is restored before reuse.
@@ -601,11 +601,11 @@ public class GameManager : MonoBehaviour {
 			// Registering in activeNpcController is what makes CustomUpdate move the NPC each
 			// frame.
 			activeNpcController.Add (addNpcController);
-		} else if (objectKind == 4) {
+		} else if (objectKind == (int)objectKinds.bullet) {
 			addBulletController = bulletControllerTable [objectPoolTable [objectKind] [objectType] [0]];
 			addBulletController.DefaultStart ();
 			activeBulletController.Add (addBulletController);
-		} else if (objectKind == 8) {
+		} else if (objectKind == (int)objectKinds.action) {
 			actionControllerTable [objectPoolTable [objectKind] [objectType] [0]].DefaultStart ();
 		}
 		objectListTable [objectKind] [objectType].Add (objectPoolTable [objectKind] [objectType] [0]);
@@ -647,31 +647,31 @@ public class GameManager : MonoBehaviour {
 			objectPoolTable [objectKind] [objectType].Add (prepareTransform);
 
 			switch (objectKind) {
-			case 0:
+			case (int)objectKinds.unit:
 				npcControllerTable.Add (prepareTransform, prepareTransform.GetComponent<NpcController> ());
 				if (preSampleAnim) {
 					PreSampleAnimation (npcControllerTable [prepareTransform].thisMesh.animation);
 				}
 				break;
-			case 1:
+			case (int)objectKinds.enemy:
 				npcControllerTable.Add (prepareTransform, prepareTransform.GetComponent<NpcController> ());
 				if (preSampleAnim) {
 					PreSampleAnimation (npcControllerTable [prepareTransform].thisMesh.animation);
 				}
 				break;
-			case 2:
+			case (int)objectKinds.collect:
 				collectControllerTable.Add (prepareTransform, prepareTransform.GetComponent<CollectController> ());
 				if (preSampleAnim) {
 					PreSampleAnimation (collectControllerTable [prepareTransform].thisMesh.animation);
 				}
 				break;
-			case 8:
+			case (int)objectKinds.action:
 				actionControllerTable.Add (prepareTransform, prepareTransform.GetComponent<ActionController> ());
 				if (preSampleAnim) {
 					PreSampleAnimation (actionControllerTable [prepareTransform].thisMesh.animation);
 				}
 				break;
-			case 4:
+			case (int)objectKinds.bullet:
 				bulletControllerTable.Add (prepareTransform, prepareTransform.GetComponent<BulletController> ());
 				if (preSampleAnim) {
 					PreSampleAnimation (bulletControllerTable [prepareTransform].thisMesh.animation);
@@ -742,7 +742,7 @@ public class GameManager : MonoBehaviour {
 		objectListTable [objectKind] [objectType].Remove (objectTransform);
 		objectPoolTable [objectKind] [objectType].Add (objectTransform);
 
-		if (objectKind == 1 || objectKind == 0) {
+		if (objectKind == (int)objectKinds.enemy || objectKind == (int)objectKinds.unit) {
 			removeNpcController = npcControllerTable [objectTransform];
 			activeNpcController.Remove (removeNpcController);
 			
@@ -754,11 +754,11 @@ public class GameManager : MonoBehaviour {
 				zPosOffsets[objectOffset][removeNpcController.thisZOffset] = Mathf.Clamp (zPosOffsets[objectOffset][removeNpcController.thisZOffset] - 1, 0, 100);
 			}
 			
-			if (objectKind == 1 || objectType == 5) {
+			if (objectKind == (int)objectKinds.enemy || objectType == (int)objectTypes.crocodile) {
 				if (objectOffset >= 0) {
 					leftPosOffsets [objectOffset] = Mathf.Clamp (leftPosOffsets [objectOffset] - 1, 0, 100);
 				}
-				if (objectKind == 1) {
+				if (objectKind == (int)objectKinds.enemy) {
 
 					objectTransform.gameObject.layer = 13;
 					// Victory fires as soon as the kill count reaches the total, which also
@@ -769,17 +769,17 @@ public class GameManager : MonoBehaviour {
 				} else {
 					objectTransform.gameObject.layer = 16;
 				}
-			} else if (objectKind == 0) {
+			} else if (objectKind == (int)objectKinds.unit) {
 				objectTransform.gameObject.layer = 16;
 				if (objectOffset >= 0) {
 					rightPosOffsets [objectOffset] = Mathf.Clamp (rightPosOffsets [objectOffset] - 1, 0, 100);
 				}
 			}
-		} else if (objectKind == 2) {
+		} else if (objectKind == (int)objectKinds.collect) {
 			if (objectTransform.gameObject.layer != 0) {
 				SetLayer (objectTransform, 0);
 			}
-		} else if (objectKind == 4) {
+		} else if (objectKind == (int)objectKinds.bullet) {
 			activeBulletController.Remove (bulletControllerTable [objectTransform]);
 		}
 	}
@@ -885,7 +885,7 @@ public class GameManager : MonoBehaviour {
 			for (int i = 0; i < currentSpawnList.Length/2; i++) {
 				levelTotalTime += currentSpawnList[i, 0];
 				if (currentSpawnList[i, 1] >= 0) {
-					PrepareObject (1, currentSpawnList[i, 1], 1);
+					PrepareObject ((int)objectKinds.enemy, currentSpawnList[i, 1], 1);
 					enemiesAmount++;
 				}
 			}
@@ -893,25 +893,25 @@ public class GameManager : MonoBehaviour {
 			currentSpawnList = SpawnList.GetEndlessSpawnList (0);
 			// Endless mode pre-pools a fixed roster, because its spawn lists are swapped in while
 			// the level runs.
-			PrepareObject (1, 0, 14);
-			PrepareObject (1, 7, 14);
-			PrepareObject (1, 34, 14);
-			PrepareObject (1, 35, 14);
-			PrepareObject (1, 8, 14);
-			PrepareObject (1, 9, 14);
-			PrepareObject (1, 10, 14);
-			PrepareObject (1, 12, 14);
-			PrepareObject (1, 13, 14);
-			PrepareObject (1, 27, 8);
-			PrepareObject (1, 37, 18);
-			PrepareObject (1, 38, 14);
-			PrepareObject (1, 42, 14);
-			PrepareObject (1, 43, 14);
-			PrepareObject (1, 45, 14);
+			PrepareObject ((int)objectKinds.enemy, (int)objectTypes.jackAxe, 14);
+			PrepareObject ((int)objectKinds.enemy, (int)objectTypes.jackSaw, 14);
+			PrepareObject ((int)objectKinds.enemy, (int)objectTypes.jackAxeHelmet, 14);
+			PrepareObject ((int)objectKinds.enemy, (int)objectTypes.jackSawHelmet, 14);
+			PrepareObject ((int)objectKinds.enemy, (int)objectTypes.jackChainsaw, 14);
+			PrepareObject ((int)objectKinds.enemy, (int)objectTypes.jackMedic, 14);
+			PrepareObject ((int)objectKinds.enemy, (int)objectTypes.jackRifle, 14);
+			PrepareObject ((int)objectKinds.enemy, (int)objectTypes.jackBoss, 14);
+			PrepareObject ((int)objectKinds.enemy, (int)objectTypes.jackBigAxe, 14);
+			PrepareObject ((int)objectKinds.enemy, (int)objectTypes.jackTruck, 8);
+			PrepareObject ((int)objectKinds.enemy, (int)objectTypes.jackRunner, 18);
+			PrepareObject ((int)objectKinds.enemy, (int)objectTypes.jackParachute, 14);
+			PrepareObject ((int)objectKinds.enemy, (int)objectTypes.jackDynamite, 14);
+			PrepareObject ((int)objectKinds.enemy, (int)objectTypes.jackGun, 14);
+			PrepareObject ((int)objectKinds.enemy, (int)objectTypes.jackNinja, 14);
 		}
-		// Extra types 34 and 35 for BalanceSpawnCheck, on top of whatever the spawn list needs.
-		PrepareObject (1, 34, 24);
-		PrepareObject (1, 35, 24);
+		// Extra helmet jacks for BalanceSpawnCheck, on top of whatever the spawn list needs.
+		PrepareObject ((int)objectKinds.enemy, (int)objectTypes.jackAxeHelmet, 24);
+		PrepareObject ((int)objectKinds.enemy, (int)objectTypes.jackSawHelmet, 24);
 		PrepareScene ();
 		PrepareBasic ();
 	}
@@ -1071,22 +1071,22 @@ public class GameManager : MonoBehaviour {
 	private void PrepareBasic ()
 	{
 
-		// Type 6 pool size is 5 per tree plus 5.
-		PrepareObject (2, 6, 5 * (treeControllerTable.Count + 1));
-		PrepareObject (2, 28, 15);
-		PrepareObject (2, 30, 15);
-		PrepareObject (2, 29, 15);
-		PrepareObject (2, 66, 30);
+		// The banana pool holds 5 per tree plus 5.
+		PrepareObject ((int)objectKinds.collect, (int)objectTypes.banana, 5 * (treeControllerTable.Count + 1));
+		PrepareObject ((int)objectKinds.collect, (int)objectTypes.meat, 15);
+		PrepareObject ((int)objectKinds.collect, (int)objectTypes.meatBig, 15);
+		PrepareObject ((int)objectKinds.collect, (int)objectTypes.acorn, 15);
+		PrepareObject ((int)objectKinds.collect, (int)objectTypes.burger, 30);
 		
 		// Collectables that are only pooled for endless mode.
 		if(level == 0) {
-			PrepareObject (2, 68, 10);
-			PrepareObject (2, 52, 6);
-			PrepareObject (2, 67, 6);
-			PrepareObject (2, 50, 6);
-			PrepareObject (2, 51, 6);
-			PrepareObject (2, 54, 6);
-			PrepareObject (2, 53, 6);
+			PrepareObject ((int)objectKinds.collect, (int)objectTypes.leaf, 10);
+			PrepareObject ((int)objectKinds.collect, (int)objectTypes.inventoryBurger, 6);
+			PrepareObject ((int)objectKinds.collect, (int)objectTypes.inventoryMagnet, 6);
+			PrepareObject ((int)objectKinds.collect, (int)objectTypes.inventoryMelon, 6);
+			PrepareObject ((int)objectKinds.collect, (int)objectTypes.inventoryMushroom, 6);
+			PrepareObject ((int)objectKinds.collect, (int)objectTypes.inventoryPepper, 6);
+			PrepareObject ((int)objectKinds.collect, (int)objectTypes.inventoryTime, 6);
 		}
 	}
 
@@ -1124,7 +1124,7 @@ public class GameManager : MonoBehaviour {
 	/// <summary>
 	/// Every repeat interval, the coroutine sums unit health within 11 of the right edge
 	/// (crocodiles excluded) and enemy health within 12 of it (the big truck excluded). If units
-	/// are stronger, it adds a type 34 or 35 enemy with boosted damage.
+	/// are stronger, it adds a helmet jack (axe or saw) with boosted damage.
 	/// </summary>
 	public IEnumerator BalanceSpawnCheck ()
 	{
@@ -1138,8 +1138,8 @@ public class GameManager : MonoBehaviour {
 			float enemyHP = 0;
 			
 			//first unit than enemy
-			if (objectListTable.ContainsKey (0)) {
-				foreach (KeyValuePair<int, List<Transform>> tuple in objectListTable[0]) {
+			if (objectListTable.ContainsKey ((int)objectKinds.unit)) {
+				foreach (KeyValuePair<int, List<Transform>> tuple in objectListTable[(int)objectKinds.unit]) {
 					for (int j = 0; j < tuple.Value.Count; j++) {
 						if (npcControllerTable.ContainsKey (tuple.Value [j])) {
 							balanceNpcController = npcControllerTable [tuple.Value [j]];
@@ -1150,8 +1150,8 @@ public class GameManager : MonoBehaviour {
 					}
 				}
 				if (unitHP > 0) {
-					if (objectListTable.ContainsKey (1)) {
-						foreach (KeyValuePair<int, List<Transform>> tuple in objectListTable[1]) {
+					if (objectListTable.ContainsKey ((int)objectKinds.enemy)) {
+						foreach (KeyValuePair<int, List<Transform>> tuple in objectListTable[(int)objectKinds.enemy]) {
 							for (int j = 0; j < tuple.Value.Count; j++) {
 								if (npcControllerTable.ContainsKey (tuple.Value [j])) {
 									balanceNpcController = npcControllerTable [tuple.Value [j]];
@@ -1166,7 +1166,7 @@ public class GameManager : MonoBehaviour {
 					}
 					if (unitHP > enemyHP) {
 						if (UnityEngine.Random.Range (0, 100) > 50) {
-							enemy = AddObject (1, 34, new Vector3 (levelWidth + 10f, 0f, 0f));
+							enemy = AddObject ((int)objectKinds.enemy, (int)objectTypes.jackAxeHelmet, new Vector3 (levelWidth + 10f, 0f, 0f));
 							if (enemy != null && npcControllerTable.ContainsKey(enemy)) {						
 								// Damage multipliers are 1.4 on the first extra spawn in a row and
 								// grow by 0.1 each time up to about 1.8. The interval grows 1, 2,
@@ -1174,7 +1174,7 @@ public class GameManager : MonoBehaviour {
 								npcControllerTable [enemy].damage *= dmgRatio;
 							}
 						} else {
-							enemy = AddObject (1, 35, new Vector3 (levelWidth + 10f, 0f, 0f));
+							enemy = AddObject ((int)objectKinds.enemy, (int)objectTypes.jackSawHelmet, new Vector3 (levelWidth + 10f, 0f, 0f));
 							if (enemy != null && npcControllerTable.ContainsKey(enemy)) {
 								npcControllerTable [enemy].damage *= dmgRatio;
 							}
@@ -1267,7 +1267,7 @@ public class GameManager : MonoBehaviour {
 				} else if (currentSpawnList [i, 1] == -2) {
 					WaveMessage (true);
 				} else {
-					AddObject (1, currentSpawnList [i, 1], new Vector3 (levelWidth + 10, 0, 0));
+					AddObject ((int)objectKinds.enemy, currentSpawnList [i, 1], new Vector3 (levelWidth + 10, 0, 0));
 				}
 			} else {
 				// Leaving the running state ends spawning for good. Nothing restarts this
@@ -1329,10 +1329,10 @@ public class GameManager : MonoBehaviour {
 			}
 			bool complete = true;
 			
-			// objectListTable[1] has to exist here. It is created when PrepareObject adds the
-			// first enemy type. Scanning stops at the first enemy type that still has active
-			// enemies.
-			foreach (KeyValuePair<int, List<Transform>> tuple in objectListTable[1]) {
+			// The enemy kind of objectListTable has to exist here. It is created when PrepareObject
+			// adds the first enemy type. Scanning stops at the first enemy type that still has
+			// active enemies.
+			foreach (KeyValuePair<int, List<Transform>> tuple in objectListTable[(int)objectKinds.enemy]) {
 				foreach (Transform enemy in tuple.Value) {
 					if (npcControllerTable.ContainsKey (enemy)) {
 						if (npcControllerTable[enemy].thisCollider.bounds.min.x > levelWidth + 5 || npcControllerTable[enemy].thisCollider.bounds.max.x < 0 || npcControllerTable[enemy].thisCollider.bounds.min.y > 10 || npcControllerTable[enemy].thisCollider.bounds.max.y < -2) {
@@ -1534,10 +1534,10 @@ public class GameManager : MonoBehaviour {
 	{
 		NpcController unit = null;
 		var defaultAmount = 0.3f;
-		if (objectListTable.ContainsKey (0)) {
+		if (objectListTable.ContainsKey ((int)objectKinds.unit)) {
 			// Pepper changes pooled units, not active ones, so every unit spawned afterwards
 			// starts boosted. Attack and heal intervals never drop below 0.1.
-			foreach (KeyValuePair<int, List<Transform>> tuple in objectPoolTable[0]) {
+			foreach (KeyValuePair<int, List<Transform>> tuple in objectPoolTable[(int)objectKinds.unit]) {
 				for (int j = 0; j < tuple.Value.Count; j++) {
 					if (npcControllerTable.ContainsKey (tuple.Value [j])) {
 						unit = npcControllerTable [tuple.Value [j]];
@@ -1568,8 +1568,8 @@ public class GameManager : MonoBehaviour {
 		// by up to one second. Calls while the effect runs only extend it to 10 seconds from now.
 		if (!mushroomEffect) {
 			mushroomEffect = true;
-			if (objectListTable.ContainsKey (1)) {
-				foreach (KeyValuePair<int, List<Transform>> tuple in objectListTable[1]) {
+			if (objectListTable.ContainsKey ((int)objectKinds.enemy)) {
+				foreach (KeyValuePair<int, List<Transform>> tuple in objectListTable[(int)objectKinds.enemy]) {
 					for (int j = 0; j < tuple.Value.Count; j++) {
 						if (npcControllerTable.ContainsKey (tuple.Value [j])) {
 							npcControllerTable [tuple.Value [j]].Invoke ("MushroomDotDamage", UnityEngine.Random.value);
@@ -1591,8 +1591,8 @@ public class GameManager : MonoBehaviour {
 	internal void MelonEffect ()
 	{
 		AudioManager.instance.PlayCollection (audioTypes.melonMend);
-		if (objectListTable.ContainsKey (0)) {
-			foreach (KeyValuePair<int, List<Transform>> tuple in objectListTable[0]) {
+		if (objectListTable.ContainsKey ((int)objectKinds.unit)) {
+			foreach (KeyValuePair<int, List<Transform>> tuple in objectListTable[(int)objectKinds.unit]) {
 				for (int j = 0; j < tuple.Value.Count; j++) {
 					if (npcControllerTable.ContainsKey (tuple.Value [j])) {
 						// The large heal amount is meant to top up every active unit.
