@@ -284,7 +284,7 @@ public class GameManager : MonoBehaviour {
 			if (gameScene == gameScenes.mapMenu && GuiManager.instance != null && GuiManager.instance.popUpShowing && GuiManager.instance.popUpClicked) {
 				GuiManager.instance.PopUpHide (-1);
 			}
-			if (PrefabManager.instance.quitWindow != null && PrefabManager.instance.quitWindow.gameObject.layer != 1) {
+			if (PrefabManager.instance.quitWindow != null && PrefabManager.instance.quitWindow.gameObject.layer != (int)layerTypes.hidden) {
 				GuiManager.instance.ToggleQuitWindow (false, true);
 			}
 			ClearLocalNotification ();
@@ -403,7 +403,7 @@ public class GameManager : MonoBehaviour {
 				// The label sits 0.8 to the right of each map button.
 				trans = (Transform)Instantiate (PrefabManager.instance.fontNormal.transform, new Vector3 (buttons.position.x + 0.8f, buttons.position.y, buttons.position.z), Quaternion.identity);
 				trans.parent = PrefabManager.instance.map;
-				trans.gameObject.layer = 25;
+				trans.gameObject.layer = (int)layerTypes.UI;
 				txtMesh = trans.GetComponent<TextMesh> ();
 				txtMesh.characterSize = 0.1f;
 				txtMesh.text = string.Empty + num;
@@ -1093,7 +1093,7 @@ public class GameManager : MonoBehaviour {
 	public void WaveMessage (bool final)
 	{
 		AudioManager.instance.PlayCollection (audioTypes.waveMessage);
-		PrefabManager.instance.manyApproaching.gameObject.layer = 25;
+		PrefabManager.instance.manyApproaching.gameObject.layer = (int)layerTypes.UI;
 		PrefabManager.instance.manyApproaching.animation.Play ("show");
 		// Hide is timed to the length of the show clip. The final-wave banner follows one second
 		// after it.
@@ -1105,20 +1105,20 @@ public class GameManager : MonoBehaviour {
 
 	public void WaveMessageHide ()
 	{
-		PrefabManager.instance.manyApproaching.gameObject.layer = 1;
+		PrefabManager.instance.manyApproaching.gameObject.layer = (int)layerTypes.hidden;
 	}
 	
 	public void FinalMessage ()
 	{
 		AudioManager.instance.PlayCollection (audioTypes.waveFinal);
-		PrefabManager.instance.finalWave.gameObject.layer = 25;
+		PrefabManager.instance.finalWave.gameObject.layer = (int)layerTypes.UI;
 		PrefabManager.instance.finalWave.animation.Play ("show");
 		Invoke ("FinalMessageHide", PrefabManager.instance.finalWave.animation ["show"].length);
 	}
 	
 	public void FinalMessageHide ()
 	{
-		PrefabManager.instance.finalWave.gameObject.layer = 1;
+		PrefabManager.instance.finalWave.gameObject.layer = (int)layerTypes.hidden;
 	}
 
 	/// <summary>
@@ -1693,19 +1693,19 @@ public class GameManager : MonoBehaviour {
 	public void TooltipTrunkLeft(){
 		if (gameState == gameStates.running) {
 			if (tooltipTrunkLeftTimer > 0 && tooltipTrunkLeftTransform != null && !tooltipTrunkLeftTransform.renderer.isVisible) {
-				if (PrefabManager.instance.tooltipTrunkLeft.gameObject.layer != 25) {
-					if (PrefabManager.instance.tooltipFightLeft.gameObject.layer == 25) {
-						SetLayer (PrefabManager.instance.tooltipFightLeft, 1);
+				if (PrefabManager.instance.tooltipTrunkLeft.gameObject.layer != (int)layerTypes.UI) {
+					if (PrefabManager.instance.tooltipFightLeft.gameObject.layer == (int)layerTypes.UI) {
+						SetLayer (PrefabManager.instance.tooltipFightLeft, (int)layerTypes.hidden);
 					}
-					SetLayer (PrefabManager.instance.tooltipTrunkLeft, 25);
+					SetLayer (PrefabManager.instance.tooltipTrunkLeft, (int)layerTypes.UI);
 				}
 				if (tooltipTrunkLeftTimer > 0) {
 					tooltipTrunkLeftTimer--;
 				}
 			} else {
 				tooltipTrunkLeftTimer = 0;
-				if (PrefabManager.instance.tooltipTrunkLeft.gameObject.layer != 1) {
-					SetLayer (PrefabManager.instance.tooltipTrunkLeft, 1);
+				if (PrefabManager.instance.tooltipTrunkLeft.gameObject.layer != (int)layerTypes.hidden) {
+					SetLayer (PrefabManager.instance.tooltipTrunkLeft, (int)layerTypes.hidden);
 				}
 			}
 		}
@@ -1714,19 +1714,19 @@ public class GameManager : MonoBehaviour {
 	public void TooltipTrunkRight(){
 		if (gameState == gameStates.running) {
 			if (tooltipTrunkRightTimer > 0 && tooltipTrunkRightTransform != null && !tooltipTrunkRightTransform.renderer.isVisible) {
-				if (PrefabManager.instance.tooltipTrunkRight.gameObject.layer != 25) {
-					if (PrefabManager.instance.tooltipFightRight.gameObject.layer == 25) {
-						SetLayer (PrefabManager.instance.tooltipFightRight, 1);
+				if (PrefabManager.instance.tooltipTrunkRight.gameObject.layer != (int)layerTypes.UI) {
+					if (PrefabManager.instance.tooltipFightRight.gameObject.layer == (int)layerTypes.UI) {
+						SetLayer (PrefabManager.instance.tooltipFightRight, (int)layerTypes.hidden);
 					}
-					SetLayer (PrefabManager.instance.tooltipTrunkRight, 25);
+					SetLayer (PrefabManager.instance.tooltipTrunkRight, (int)layerTypes.UI);
 				}
 				if (tooltipTrunkRightTimer > 0) {
 					tooltipTrunkRightTimer--;
 				}
 			} else {
 				tooltipTrunkRightTimer = 0;
-				if (PrefabManager.instance.tooltipTrunkRight.gameObject.layer != 1) {
-					SetLayer (PrefabManager.instance.tooltipTrunkRight, 1);
+				if (PrefabManager.instance.tooltipTrunkRight.gameObject.layer != (int)layerTypes.hidden) {
+					SetLayer (PrefabManager.instance.tooltipTrunkRight, (int)layerTypes.hidden);
 				}
 			}
 		}
@@ -1735,16 +1735,16 @@ public class GameManager : MonoBehaviour {
 	public void TooltipFightLeft(){
 		if (gameState == gameStates.running) {
 			if (tooltipFightLeftTimer > 0 && tooltipFightLeftTransform != null && !tooltipFightLeftTransform.renderer.isVisible) {
-				if (PrefabManager.instance.tooltipTrunkLeft.gameObject.layer != 25 && PrefabManager.instance.tooltipFightLeft.gameObject.layer != 25) {
-					SetLayer (PrefabManager.instance.tooltipFightLeft, 25);
+				if (PrefabManager.instance.tooltipTrunkLeft.gameObject.layer != (int)layerTypes.UI && PrefabManager.instance.tooltipFightLeft.gameObject.layer != (int)layerTypes.UI) {
+					SetLayer (PrefabManager.instance.tooltipFightLeft, (int)layerTypes.UI);
 				}
 				if (tooltipFightLeftTimer > 0) {
 					tooltipFightLeftTimer--;
 				}
 			} else {
 				tooltipFightLeftTimer = 0;
-				if (PrefabManager.instance.tooltipFightLeft.gameObject.layer != 1) {
-					SetLayer (PrefabManager.instance.tooltipFightLeft, 1);
+				if (PrefabManager.instance.tooltipFightLeft.gameObject.layer != (int)layerTypes.hidden) {
+					SetLayer (PrefabManager.instance.tooltipFightLeft, (int)layerTypes.hidden);
 				}
 			}
 		}
@@ -1753,16 +1753,16 @@ public class GameManager : MonoBehaviour {
 	public void TooltipFightRight(){
 		if (gameState == gameStates.running) {
 			if (tooltipFightRightTimer > 0 && tooltipFightRightTransform != null && !tooltipFightRightTransform.renderer.isVisible) {
-				if (PrefabManager.instance.tooltipTrunkRight.gameObject.layer != 25 && PrefabManager.instance.tooltipFightRight.gameObject.layer != 25) {
-					SetLayer (PrefabManager.instance.tooltipFightRight, 25);
+				if (PrefabManager.instance.tooltipTrunkRight.gameObject.layer != (int)layerTypes.UI && PrefabManager.instance.tooltipFightRight.gameObject.layer != (int)layerTypes.UI) {
+					SetLayer (PrefabManager.instance.tooltipFightRight, (int)layerTypes.UI);
 				}
 				if (tooltipFightRightTimer > 0) {
 					tooltipFightRightTimer--;
 				}
 			} else {
 				tooltipFightRightTimer = 0;
-				if (PrefabManager.instance.tooltipFightRight.gameObject.layer != 1) {
-					SetLayer (PrefabManager.instance.tooltipFightRight, 1);
+				if (PrefabManager.instance.tooltipFightRight.gameObject.layer != (int)layerTypes.hidden) {
+					SetLayer (PrefabManager.instance.tooltipFightRight, (int)layerTypes.hidden);
 				}
 			}
 		}

@@ -1279,7 +1279,7 @@ public class NpcController: MonoBehaviour {public float health = 100;
    if (objectKind != objectKinds.player) {
     hpBarYellow.gameObject.layer = 0;
    } else {
-    hpBarYellow.gameObject.layer = 25;
+    hpBarYellow.gameObject.layer = (int)layerTypes.UI;
    }
    hpBarSlider = hpBarYellow;
   } else if (hpPercent >= 0.4f && hpBarSlider != hpBarGreen) {
@@ -1287,7 +1287,7 @@ public class NpcController: MonoBehaviour {public float health = 100;
    if (objectKind != objectKinds.player) {
     hpBarGreen.gameObject.layer = 0;
    } else {
-    hpBarGreen.gameObject.layer = 25;
+    hpBarGreen.gameObject.layer = (int)layerTypes.UI;
    }
    hpBarSlider = hpBarGreen;
   }
