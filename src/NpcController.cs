@@ -287,7 +287,7 @@ public class NpcController: MonoBehaviour {public float health = 100;
        }
        ;
       }
-      GameManager.instance.PrepareObject(4, ( int ) bulletType, 2);
+      GameManager.instance.PrepareObject((int)objectKinds.bullet, ( int ) bulletType, 2);
       // Enemies spawn bullets 0.8 to the left and units 0.8 to the right. jackGun overrides this
       // with its own offset.
       if (moveDirection == - Vector2.right) {
@@ -302,7 +302,7 @@ public class NpcController: MonoBehaviour {public float health = 100;
      }
      deadProcedure += new Procedure(NpcDead);
     } else {
-     GameManager.instance.PrepareObject(4, ( int ) bulletType, 2);
+     GameManager.instance.PrepareObject((int)objectKinds.bullet, ( int ) bulletType, 2);
      deadProcedure += new Procedure(PlayerDead);
      takeDamageProcedure += new Procedure(TakeDamagePlayer);
     }
@@ -753,7 +753,7 @@ public class NpcController: MonoBehaviour {public float health = 100;
     }
     targetController.TakeDamage(attackColor, damageType, damageTime, currentDamage, moveDirection, dotUnlock, stunUnlock, snareUnlock, knockBackPower);
    } else {
-    bullet = GameManager.instance.AddObject(4, ( int ) bulletType, new Vector2(thisCollider.bounds.center.x + bulletXOffset, thisCollider.bounds.max.y + bulletYOffset));
+    bullet = GameManager.instance.AddObject((int)objectKinds.bullet, ( int ) bulletType, new Vector2(thisCollider.bounds.center.x + bulletXOffset, thisCollider.bounds.max.y + bulletYOffset));
     if (GameManager.instance.bulletControllerTable.ContainsKey(bullet)) {
      GameManager.instance.bulletControllerTable[bullet].Shoot(npcController);
     }
@@ -1044,8 +1044,8 @@ public class NpcController: MonoBehaviour {public float health = 100;
      if (objectType == objectTypes.jackParachute) {
       enemyController.parachuteDead();
      } else if (objectType == objectTypes.player && PlayerController.instance.capActive) {
-      if (GameManager.IntArrayContains(DataManager.unlockList, 62)) {
-       int capAmount = DataManager.unlockDataList[GameManager.IndexOfInt(DataManager.unlockList, 62)]["amount"];
+      if (GameManager.IntArrayContains(DataManager.unlockList, (int)objectTypes.playerCap)) {
+       int capAmount = DataManager.unlockDataList[GameManager.IndexOfInt(DataManager.unlockList, (int)objectTypes.playerCap)]["amount"];
        if (capAmount < 2) {
         PlayerController.instance.capActive = false;
         PlayerController.instance.playerNormal = PlayerController.instance.playerNormalMesh;
@@ -1058,7 +1058,7 @@ public class NpcController: MonoBehaviour {public float health = 100;
          PlayerController.instance.playerNormalCapMesh.gameObject.layer = 1;
         }
        }
-       DataManager.unlockDataList[GameManager.IndexOfInt(DataManager.unlockList, 62)]["amount"] = Mathf.Clamp(capAmount - 1, 0, 9999);
+       DataManager.unlockDataList[GameManager.IndexOfInt(DataManager.unlockList, (int)objectTypes.playerCap)]["amount"] = Mathf.Clamp(capAmount - 1, 0, 9999);
       }
       // health is 0 at this point, so adding maxHealth and clamping restores exactly maxHealth.
       health = Mathf.Clamp(health + maxHealth, 0, maxHealth);
@@ -1316,8 +1316,8 @@ public class NpcController: MonoBehaviour {public float health = 100;
  private void DropTheLoot () {
   dropType = 0;
   if (GameManager.level == 0) {
-   if (GameManager.instance.DropChance(68)) {
-    dropTransform = GameManager.instance.AddObject(2, 68, new Vector3(thisCollider.bounds.center.x + 0.2f, thisCollider.bounds.center.y, thisSkeleton.position.z));
+   if (GameManager.instance.DropChance((int)objectTypes.leaf)) {
+    dropTransform = GameManager.instance.AddObject((int)objectKinds.collect, (int)objectTypes.leaf, new Vector3(thisCollider.bounds.center.x + 0.2f, thisCollider.bounds.center.y, thisSkeleton.position.z));
     GameManager.instance.collectControllerTable[dropTransform].GroundSpawn();
    }
    for (int i = 0; i < DataManager.inventoryList.Length; i++) {
@@ -1326,23 +1326,23 @@ public class NpcController: MonoBehaviour {public float health = 100;
      break;
     }
    }
-  } else if (GameManager.instance.acornLevelDrop < GameManager.instance.currentSpawnList.Length / 2 * 0.4f && GameManager.instance.DropChance(29)) {
-   dropType = 29;
+  } else if (GameManager.instance.acornLevelDrop < GameManager.instance.currentSpawnList.Length / 2 * 0.4f && GameManager.instance.DropChance((int)objectTypes.acorn)) {
+   dropType = (int)objectTypes.acorn;
    GameManager.instance.acornLevelDrop++;
   }
-  // A fallback drop is rolled only when no item was chosen. 66 is tried first, then 30, then 28,
-  // so at most one drop results.
+  // A fallback drop is rolled only when no item was chosen. The burger is tried first, then the
+  // big meat, then the meat, so at most one drop results.
   if (dropType == 0) {
-   if (GameManager.instance.DropChance(66)) {
-    dropType = 66;
-   } else if (GameManager.instance.DropChance(30)) {
-    dropType = 30;
-   } else if (GameManager.instance.DropChance(28)) {
-    dropType = 28;
+   if (GameManager.instance.DropChance((int)objectTypes.burger)) {
+    dropType = (int)objectTypes.burger;
+   } else if (GameManager.instance.DropChance((int)objectTypes.meatBig)) {
+    dropType = (int)objectTypes.meatBig;
+   } else if (GameManager.instance.DropChance((int)objectTypes.meat)) {
+    dropType = (int)objectTypes.meat;
    }
   }
   if (dropType != 0) {
-   dropTransform = GameManager.instance.AddObject(2, dropType, new Vector3(thisCollider.bounds.center.x + 0.2f, thisCollider.bounds.center.y, thisSkeleton.position.z));
+   dropTransform = GameManager.instance.AddObject((int)objectKinds.collect, dropType, new Vector3(thisCollider.bounds.center.x + 0.2f, thisCollider.bounds.center.y, thisSkeleton.position.z));
    GameManager.instance.collectControllerTable[dropTransform].GroundSpawn();
   }
  }
