@@ -147,17 +147,17 @@ public class PlayerController : NpcController
 		
 		maxHealth = health;
 	
-		coconutBoostDamage = GameManager.CalculateUnitDamage(DataManager.actionDataList[GameManager.IndexOfInt(DataManager.actionList, 31)]["lv"], DataManager.actionDataList[GameManager.IndexOfInt(DataManager.actionList, 31)]["dmg"] - 2);
-		playerBigDamage = GameManager.CalculateUnitDamage(DataManager.actionDataList[GameManager.IndexOfInt(DataManager.actionList, 39)]["lv"], DataManager.actionDataList[GameManager.IndexOfInt(DataManager.actionList, 39)]["dmg"]-2);
+		coconutBoostDamage = GameManager.CalculateUnitDamage(DataManager.actionDataList[GameManager.IndexOfInt(DataManager.actionList, (int)objectTypes.coconutBoost)]["lv"], DataManager.actionDataList[GameManager.IndexOfInt(DataManager.actionList, (int)objectTypes.coconutBoost)]["dmg"] - 2);
+		playerBigDamage = GameManager.CalculateUnitDamage(DataManager.actionDataList[GameManager.IndexOfInt(DataManager.actionList, (int)objectTypes.playerBig)]["lv"], DataManager.actionDataList[GameManager.IndexOfInt(DataManager.actionList, (int)objectTypes.playerBig)]["dmg"]-2);
 		knockBackPowerBase = Mathf.Clamp(playerBigDamage, 1, 10);
-		playerBigHp = GameManager.CalculateUnitHp(DataManager.actionDataList[GameManager.IndexOfInt(DataManager.actionList, 39)]["lv"], DataManager.actionDataList[GameManager.IndexOfInt(DataManager.actionList, 39)]["hp"]);
+		playerBigHp = GameManager.CalculateUnitHp(DataManager.actionDataList[GameManager.IndexOfInt(DataManager.actionList, (int)objectTypes.playerBig)]["lv"], DataManager.actionDataList[GameManager.IndexOfInt(DataManager.actionList, (int)objectTypes.playerBig)]["hp"]);
 		// The giant form gets 80% of the action's computed HP.
 		playerBigHp = playerBigHp*0.8f;
 		
 		
 		// When this unlock is owned, the cap meshes take the place of the normal and big meshes.
 		// The plain normal mesh is hidden on layer 1 and the cap mesh shown on layer 0.
-		if(DataManager.unlockDataList[GameManager.IndexOfInt(DataManager.unlockList, 62)]["amount"] > 0)
+		if(DataManager.unlockDataList[GameManager.IndexOfInt(DataManager.unlockList, (int)objectTypes.playerCap)]["amount"] > 0)
 		{
 			playerNormal = playerNormalCapMesh;
 			playerBig = playerBigCapMesh;
@@ -230,7 +230,7 @@ public class PlayerController : NpcController
 	{
 		// The magnet spawns at the collider's top right and is parented to the mesh, so it moves
 		// and flips with the player. It starts hidden on layer 1.
-		magnet = GameManager.instance.AddObject(8, 40, new Vector3(playerCollider.bounds.center.x+0.9f, playerCollider.bounds.max.y - 0.3f, thisMesh.position.z-0.01f));
+		magnet = GameManager.instance.AddObject((int)objectKinds.action, (int)objectTypes.instantBanana, new Vector3(playerCollider.bounds.center.x+0.9f, playerCollider.bounds.max.y - 0.3f, thisMesh.position.z-0.01f));
 		magnet.parent = thisMesh;
 		GameManager.SetLayer(magnet, 1);
 		
@@ -997,12 +997,12 @@ public class PlayerController : NpcController
 	{	
 		if(groundContact == groundContacts.ground)
 		{
-			actionTransform = GameManager.instance.AddObject(8, actionDropObjectType, new Vector3(playerCollider.bounds.center.x, playerCollider.bounds.center.y, 0));
+			actionTransform = GameManager.instance.AddObject((int)objectKinds.action, actionDropObjectType, new Vector3(playerCollider.bounds.center.x, playerCollider.bounds.center.y, 0));
 		}
 		else
 		{
 			// Off the ground, the object spawns at the collider's bottom instead of its centre.
-			actionTransform = GameManager.instance.AddObject(8, actionDropObjectType, new Vector3(playerCollider.bounds.center.x, playerCollider.bounds.min.y, 0));
+			actionTransform = GameManager.instance.AddObject((int)objectKinds.action, actionDropObjectType, new Vector3(playerCollider.bounds.center.x, playerCollider.bounds.min.y, 0));
 		}
 		GameManager.instance.actionControllerTable[actionTransform].DropStart();
 	}
@@ -1024,7 +1024,7 @@ public class PlayerController : NpcController
 	
 	public void ActionThrowObject()
 	{	
-		Transform localTransform = GameManager.instance.AddObject(8, actionThrowObjectType, new Vector3(playerCollider.bounds.center.x, playerCollider.bounds.max.y, 0));
+		Transform localTransform = GameManager.instance.AddObject((int)objectKinds.action, actionThrowObjectType, new Vector3(playerCollider.bounds.center.x, playerCollider.bounds.max.y, 0));
 		GameManager.instance.actionControllerTable[localTransform].FlyStart();
 	}
 		
@@ -1200,7 +1200,7 @@ public class PlayerController : NpcController
 			{
 				if(movable && !big)
 				{			
-					Transform thisBullet = GameManager.instance.AddObject(4, (int)bulletType, new Vector2(thisTransform.position.x + bulletXOffset, thisTransform.position.y + 0.3f));
+					Transform thisBullet = GameManager.instance.AddObject((int)objectKinds.bullet, (int)bulletType, new Vector2(thisTransform.position.x + bulletXOffset, thisTransform.position.y + 0.3f));
 					
 					if(thisBullet != null)
 					{
@@ -1562,11 +1562,11 @@ public class PlayerController : NpcController
 		InstantBananaCollected = 0;
 		// Only pooled food objects on layer 12 are taken, so items that are already hidden or in
 		// flight are skipped.
-		for(int i=0; i<GameManager.instance.objectListTable[2][6].Count; i++)
+		for(int i=0; i<GameManager.instance.objectListTable[(int)objectKinds.collect][(int)objectTypes.banana].Count; i++)
 		{
-			if(GameManager.instance.objectListTable[2][6][i].gameObject.layer == 12)
+			if(GameManager.instance.objectListTable[(int)objectKinds.collect][(int)objectTypes.banana][i].gameObject.layer == 12)
 			{
-				bananaController.Add(GameManager.instance.collectControllerTable[GameManager.instance.objectListTable[2][6][i]]);
+				bananaController.Add(GameManager.instance.collectControllerTable[GameManager.instance.objectListTable[(int)objectKinds.collect][(int)objectTypes.banana][i]]);
 			}
 		}
 		for(int i=0; i<bananaController.Count; i++)
@@ -1612,7 +1612,7 @@ public class PlayerController : NpcController
 					else
 					{
 						GameManager.SetLayer(bananaController[i].thisTransform, 1);
-						GameManager.instance.RemoveObject(2, 6, bananaController[i].thisTransform, 0);
+						GameManager.instance.RemoveObject((int)objectKinds.collect, (int)objectTypes.banana, bananaController[i].thisTransform, 0);
 						bananaController[i].treeController.AddFoodSlotDelayed(bananaController[i].oldPos);
 						
 						// The collect sound plays on every second banana, so a large batch does
@@ -1632,7 +1632,7 @@ public class PlayerController : NpcController
 		// Food from the magnet is 2.5 per banana, raised 7% per action level, then clamped between
 		// 2.5 and 4.5 per banana. Example: 4 bananas at level 3 give 10 + 10*0.21 = 12.1, which
 		// rounds up to 13 and lies inside the clamp of 10 to 18.
-		GuiManager.instance.UpdateFoodAmount(Mathf.Clamp(Mathf.CeilToInt(InstantBananaCollected*5*0.5f + InstantBananaCollected*5*0.5f*(DataManager.actionDataList[GameManager.IndexOfInt(DataManager.actionList, 40)]["lv"]*0.07f)), Mathf.CeilToInt(InstantBananaCollected*5*0.5f), Mathf.CeilToInt(InstantBananaCollected*5*0.9f)));
+		GuiManager.instance.UpdateFoodAmount(Mathf.Clamp(Mathf.CeilToInt(InstantBananaCollected*5*0.5f + InstantBananaCollected*5*0.5f*(DataManager.actionDataList[GameManager.IndexOfInt(DataManager.actionList, (int)objectTypes.instantBanana)]["lv"]*0.07f)), Mathf.CeilToInt(InstantBananaCollected*5*0.5f), Mathf.CeilToInt(InstantBananaCollected*5*0.9f)));
 		
 		if(magnetAnimation != null && actionState != actionStates.climbTree && actionState != actionStates.jump)
 		{
