@@ -287,7 +287,7 @@ public class ActionController : MonoBehaviour {
 	public void Remove() {
 		StopAllCoroutines();
 		CancelInvoke();
-		GameManager.instance.RemoveObject(8, (int)objectType, thisTransform, -1);
+		GameManager.instance.RemoveObject((int)objectKinds.action, (int)objectType, thisTransform, -1);
 	}
 	
 	IEnumerator BambooStick(NpcController apeController) {
@@ -296,9 +296,9 @@ public class ActionController : MonoBehaviour {
         AudioManager.instance.PlayCollection(audioPickup, thisTransform.position);
 		yield return new WaitForSeconds(0.2f);
 
-        // Swaps the ape for a new unit of type 15 at the same spot, copying health, max health and
+        // Swaps the ape for a new apeStick unit at the same spot, copying health, max health and
         // mesh offset so the upgrade keeps its state.
-        npcTransform = GameManager.instance.AddObject(0, 15, apeController.transform.position);
+        npcTransform = GameManager.instance.AddObject((int)objectKinds.unit, (int)objectTypes.apeStick, apeController.transform.position);
 		npcController = GameManager.instance.npcControllerTable[npcTransform];
         npcController.SetMeshOffset(apeController.thisOffset, apeController.thisZOffset);
 
@@ -328,7 +328,7 @@ public class ActionController : MonoBehaviour {
 		apeController.thisMesh.animation.CrossFade("getStick", 0.1f);
 		yield return new WaitForSeconds(0.2f);
 		
-        npcTransform = GameManager.instance.AddObject(0, 18, apeController.thisTransform.position);
+        npcTransform = GameManager.instance.AddObject((int)objectKinds.unit, (int)objectTypes.apeCoconut, apeController.thisTransform.position);
         // Unlike the bamboo path, a failed spawn or missing controller skips the whole swap and
         // leaves the ape in place.
         if (npcTransform != null && GameManager.instance.npcControllerTable.ContainsKey(npcTransform)) {

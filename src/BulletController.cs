@@ -229,7 +229,7 @@ public class BulletController : MonoBehaviour
 		CancelInvoke ();
 		// Resets speed so the next shot from the pool starts from the configured value.
 		currentSpeed = speed;
-		GameManager.instance.RemoveObject (4, (int)objectType, thisTransform, 0);
+		GameManager.instance.RemoveObject ((int)objectKinds.bullet, (int)objectType, thisTransform, 0);
 	}
 
 	public void DynamiteDamage ()

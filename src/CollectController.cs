@@ -263,6 +263,6 @@ public class CollectController : MonoBehaviour{
 		
 		// Detaching from the parent comes before handing the object back to the game manager.
 		thisTransform.parent = null;
-		GameManager.instance.RemoveObject(2, (int)objectType, thisTransform, 0);
+		GameManager.instance.RemoveObject((int)objectKinds.collect, (int)objectType, thisTransform, 0);
 	}
 }

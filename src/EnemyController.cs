@@ -381,7 +381,7 @@ public class EnemyController : NpcController
 						break;
 
 					case attackTypes.ranged:
-						Transform ownbullet = GameManager.instance.AddObject(4, (int)this.bulletType, new Vector2(thisCollider.bounds.center.x + bulletXOffset, thisCollider.bounds.max.y + bulletYOffset));
+						Transform ownbullet = GameManager.instance.AddObject((int)objectKinds.bullet, (int)this.bulletType, new Vector2(thisCollider.bounds.center.x + bulletXOffset, thisCollider.bounds.max.y + bulletYOffset));
 						
 						GameManager.instance.bulletControllerTable[ownbullet].Shoot(enemyController);
 						break;

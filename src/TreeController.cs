@@ -149,7 +149,7 @@ public class TreeController : MonoBehaviour {
 	}
 	private void SpawnFoodInstant(){
 		for(var i=0;i<foodSlotList.Count;i++){
-			Transform tempFoodTransform=GameManager.instance.AddObject(2,6,foodSlotList[i]);
+			Transform tempFoodTransform=GameManager.instance.AddObject((int)objectKinds.collect,(int)objectTypes.banana,foodSlotList[i]);
 			if(tempFoodTransform){
 				tempFoodTransform.parent=thisLeafFront;
 				collectController=GameManager.instance.collectControllerTable[tempFoodTransform];
@@ -168,7 +168,7 @@ public class TreeController : MonoBehaviour {
 			randomFoodSlot=Random.Range(0,foodSlotList.Count);
 			foodPos=foodSlotList[randomFoodSlot];
 			foodSlotList.RemoveAt(randomFoodSlot);
-			Transform tempFoodTransform=GameManager.instance.AddObject(2,6,foodPos);
+			Transform tempFoodTransform=GameManager.instance.AddObject((int)objectKinds.collect,(int)objectTypes.banana,foodPos);
 			if(tempFoodTransform){
 				collectController=GameManager.instance.collectControllerTable[tempFoodTransform];
 				foodControllers.Add(collectController);

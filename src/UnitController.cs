@@ -23,22 +23,22 @@ public class UnitController : NpcController {
 				targetLayer=8192;
 				if(GameManager.instance.gameScene==gameScenes.level){
 					
-					// Both ape forms use unit entry 14 for health and unlock lookup. Damage comes
-					// from action 17 (coconut) or 16 (stick).
+					// Both ape forms use the ape's unit entry for health and unlock lookup. Damage
+					// comes from the coconuts or the bamboo sticks action.
 					int unlockType=(int)objectType;
 					if(objectType==objectTypes.apeCoconut){
-						unlockType=14;
+						unlockType=(int)objectTypes.ape;
 						//health
-							int unitIndex=GameManager.IndexOfInt(DataManager.unitList,14);
-							int actionIndex=GameManager.IndexOfInt(DataManager.actionList,17);
+							int unitIndex=GameManager.IndexOfInt(DataManager.unitList,(int)objectTypes.ape);
+							int actionIndex=GameManager.IndexOfInt(DataManager.actionList,(int)objectTypes.coconuts);
 							health=GameManager.CalculateUnitHp(DataManager.unitDataList[unitIndex]["lv"],DataManager.unitDataList[unitIndex]["hp"]);
 						//damage 
 							damage=(GameManager.CalculateUnitDamage(DataManager.unitDataList[unitIndex]["lv"],DataManager.unitDataList[unitIndex]["dmg"])+GameManager.CalculateUnitDamage(DataManager.actionDataList[actionIndex]["lv"],DataManager.actionDataList[actionIndex]["dmg"]-2))*0.35f;
 					}else if(objectType==objectTypes.apeStick){
-						unlockType=14;
+						unlockType=(int)objectTypes.ape;
 						//health
-							int unitIndex=GameManager.IndexOfInt(DataManager.unitList,14);
-							int actionIndex=GameManager.IndexOfInt(DataManager.actionList,16);
+							int unitIndex=GameManager.IndexOfInt(DataManager.unitList,(int)objectTypes.ape);
+							int actionIndex=GameManager.IndexOfInt(DataManager.actionList,(int)objectTypes.bambooSticks);
 							health=GameManager.CalculateUnitHp(DataManager.unitDataList[unitIndex]["lv"],DataManager.unitDataList[unitIndex]["hp"]);
 						//damage 
 							damage=(GameManager.CalculateUnitDamage(DataManager.unitDataList[unitIndex]["lv"],DataManager.unitDataList[unitIndex]["dmg"])+GameManager.CalculateUnitDamage(DataManager.actionDataList[actionIndex]["lv"],DataManager.actionDataList[actionIndex]["dmg"]-2))*0.35f;
