@@ -25,7 +25,7 @@ public class CollectController : MonoBehaviour{
 	
 	internal float instantCollectRandomPosX;
 	internal float instantCollectRandomPosY;
-	private float InstantCollectWith = 9.0f;
+	private float InstantCollectWidth = 9.0f;
 	
 	internal Vector3 oldPos;
 	internal Quaternion collectRot;
@@ -52,7 +52,7 @@ public class CollectController : MonoBehaviour{
 		}
 		
 		// The pull-in area reaches half the screen width plus one unit on each side of the camera.
-		InstantCollectWith = 1.0f + GuiManager.instance.sWidth*0.5f;
+		InstantCollectWidth = 1.0f + GuiManager.instance.sWidth*0.5f;
 	
 		if(objectType == objectTypes.acorn && GameManager.level == 1 && DataManager.tutorialLevel == 1){
 			thisMeshGroundPos = new Vector3(0.1f,-0.3f,-1.8f);
@@ -227,11 +227,11 @@ public class CollectController : MonoBehaviour{
 		}
 		// Pickups beyond the pull-in area are moved to its edge, halfway in height toward the
 		// player, so the pull starts from on or near the screen.
-		if(thisTransform.position.x < CameraController.instance.thisTransform.position.x-InstantCollectWith){
-			thisTransform.position = new Vector3(CameraController.instance.thisTransform.position.x-InstantCollectWith, (thisTransform.position.y + PlayerController.instance.thisTransform.position.y) * 0.5f, zPos);
+		if(thisTransform.position.x < CameraController.instance.thisTransform.position.x-InstantCollectWidth){
+			thisTransform.position = new Vector3(CameraController.instance.thisTransform.position.x-InstantCollectWidth, (thisTransform.position.y + PlayerController.instance.thisTransform.position.y) * 0.5f, zPos);
 		}
-		else if(thisTransform.position.x > CameraController.instance.thisTransform.position.x+InstantCollectWith){
-			thisTransform.position = new Vector3(CameraController.instance.thisTransform.position.x+InstantCollectWith, (thisTransform.position.y + PlayerController.instance.thisTransform.position.y) * 0.5f, zPos);
+		else if(thisTransform.position.x > CameraController.instance.thisTransform.position.x+InstantCollectWidth){
+			thisTransform.position = new Vector3(CameraController.instance.thisTransform.position.x+InstantCollectWidth, (thisTransform.position.y + PlayerController.instance.thisTransform.position.y) * 0.5f, zPos);
 		}
 		else if(zPos != thisTransform.position.z){
 			thisTransform.position = new Vector3(thisTransform.position.x, thisTransform.position.y, zPos);
