@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using System;
 using System.Collections.Generic;
 
 
@@ -285,7 +284,7 @@ public class GameManager : MonoBehaviour {
 			if (gameScene == gameScenes.mapMenu && GuiManager.instance != null && GuiManager.instance.popUpShowing && GuiManager.instance.popUpClicked) {
 				GuiManager.instance.PopUpHide (-1);
 			}
-			if (PrefabManager.instance.quitWindow != null && PrefabManager.instance.quitWindow.gameObject.layer != 1) {
+			if (PrefabManager.instance.quitWindow != null && PrefabManager.instance.quitWindow.gameObject.layer != (int)layerTypes.hidden) {
 				GuiManager.instance.ToggleQuitWindow (false, true);
 			}
 			ClearLocalNotification ();
@@ -344,7 +343,7 @@ public class GameManager : MonoBehaviour {
 	/// the default 0.1 becomes 0.05, and for 7..13 it becomes 0.15. Other levels use the upgrade
 	/// level, kept within 0.25..0.5.
 	/// </summary>
-	internal void SetCarDorDmg ()
+	internal void SetCarDotDmg ()
 	{
 		if (level > 0 && level < 7) {
 			
@@ -404,7 +403,7 @@ public class GameManager : MonoBehaviour {
 				// The label sits 0.8 to the right of each map button.
 				trans = (Transform)Instantiate (PrefabManager.instance.fontNormal.transform, new Vector3 (buttons.position.x + 0.8f, buttons.position.y, buttons.position.z), Quaternion.identity);
 				trans.parent = PrefabManager.instance.map;
-				trans.gameObject.layer = 25;
+				trans.gameObject.layer = (int)layerTypes.UI;
 				txtMesh = trans.GetComponent<TextMesh> ();
 				txtMesh.characterSize = 0.1f;
 				txtMesh.text = string.Empty + num;
@@ -511,29 +510,29 @@ public class GameManager : MonoBehaviour {
 		if (!objectPoolTable.ContainsKey (objectKind) || !objectPoolTable [objectKind].ContainsKey (objectType) || objectPoolTable [objectKind] [objectType].Count < 1) {
 			PrepareObject (objectKind, objectType, 1);
 		}
-		if (objectKind == 1 || objectKind == 0) {
+		if (objectKind == (int)objectKinds.enemy || objectKind == (int)objectKinds.unit) {
 			// The instance handed out is always index 0 of the pool list. It is moved to the
 			// active list and removed from the pool only at the end of this method, so every step
 			// until then reads it through [0].
 			addNpcController = npcControllerTable [objectPoolTable [objectKind] [objectType] [0]];
 			// A y of 0 in newPos means "place automatically". Any other y keeps the caller's
-			// position. Enemies (kind 1) and unit type 5 enter from the right edge; types 38 and
-			// 45 are placed near a tree instead.
-			if ((objectKind == 1 || objectType == 5) && objectType != 38 && objectType != 45 && newPos.y == 0) {
-				if (objectType == 49) {
+			// position. Enemies and the crocodile unit enter from the right edge; parachuters and
+			// ninjas are placed near a tree instead.
+			if ((objectKind == (int)objectKinds.enemy || objectType == (int)objectTypes.crocodile) && objectType != (int)objectTypes.jackParachute && objectType != (int)objectTypes.jackNinja && newPos.y == 0) {
+				if (objectType == (int)objectTypes.jackBigTruck) {
 					addNpcController.SetMeshOffset (0, NewZOffset (0));
-					// Type 49 always uses lane 0 and sits 9.5 past levelWidth. Its height is half
+					// The big truck always uses lane 0 and sits 9.5 past levelWidth. Its height is half
 					// the collider height minus 0.3, so a collider 2 high gives y = 0.7.
 					newPos = new Vector3 (levelWidth + 9.5f, objectPoolTable [objectKind] [objectType] [0].collider.bounds.size.y  * 0.5f - 0.3f, 0);
-				} else if (objectType == 27) {
-					// Type 27 uses lane 1 on level 66 and lane 0 otherwise. Each lane lowers the
+				} else if (objectType == (int)objectTypes.jackTruck) {
+					// The truck uses lane 1 on level 66 and lane 0 otherwise. Each lane lowers the
 					// spawn by 0.1.
-					var temp = 0;
+					var posOffset = 0;
 					if (level == 66) {
-						temp = 1;
+						posOffset = 1;
 					}
-					addNpcController.SetMeshOffset (temp, NewZOffset (temp));
-					newPos = new Vector3 (levelWidth + 4f + objectPoolTable [objectKind] [objectType] [0].collider.bounds.size.x, objectPoolTable [objectKind] [objectType] [0].collider.bounds.size.y * 0.5f - 0.3f - temp * 0.1f, 0);
+					addNpcController.SetMeshOffset (posOffset, NewZOffset (posOffset));
+					newPos = new Vector3 (levelWidth + 4f + objectPoolTable [objectKind] [objectType] [0].collider.bounds.size.x, objectPoolTable [objectKind] [objectType] [0].collider.bounds.size.y * 0.5f - 0.3f - posOffset * 0.1f, 0);
 				} else {
 					// The lane is taken from the least-used left slot. The lane index both lowers
 					// the body (lane 2 gives -0.2 in y) and selects the depth slot table for the
@@ -542,18 +541,18 @@ public class GameManager : MonoBehaviour {
 					addNpcController.SetMeshOffset (posOffset, NewZOffset (posOffset));
 					newPos = new Vector3 (levelWidth + 4f + objectPoolTable [objectKind] [objectType] [0].collider.bounds.size.x, objectPoolTable [objectKind] [objectType] [0].collider.bounds.size.y * 0.5f - 0.3f - posOffset * 0.1f, 0);
 				}
-			} else if (objectKind == 0 && newPos.y == 0 && objectType != 18 && objectType != 15) {
-				// Units (kind 0) enter from the left at 0.2 minus their own width, so they start
-				// just off screen. Types 18 and 15 keep the caller's position.
+			} else if (objectKind == (int)objectKinds.unit && newPos.y == 0 && objectType != (int)objectTypes.apeCoconut && objectType != (int)objectTypes.apeStick) {
+				// Units enter from the left at 0.2 minus their own width, so they start just off
+				// screen. The armed apes (apeCoconut, apeStick) keep the caller's position.
 				var posOffset = NewOffset (rightPosOffsets);
 				addNpcController.SetMeshOffset (posOffset, NewZOffset (posOffset));
 				newPos = new Vector3 (0.2f - objectPoolTable [objectKind] [objectType] [0].collider.bounds.size.x, objectPoolTable [objectKind] [objectType] [0].collider.bounds.size.y * 0.5f - 0.3f - posOffset * 0.1f, 0);
-			} else if (objectType == 38 || objectType == 45) {
+			} else if (objectType == (int)objectTypes.jackParachute || objectType == (int)objectTypes.jackNinja) {
 				var posOffset = NewOffset (leftPosOffsets);
 				addNpcController.SetMeshOffset (posOffset, NewZOffset (posOffset));
 				var height = objectPoolTable [objectKind] [objectType] [0].collider.bounds.size.y * 0.5f - 0.3f - posOffset * 0.1f;
-				if (objectType == 38) {
-					// Type 38 always spawns at height 9, whatever lane it took.
+				if (objectType == (int)objectTypes.jackParachute) {
+					// A parachuter always spawns at height 9, whatever lane it took.
 					height = 9;
 				}
 				if (level == 15) {
@@ -586,11 +585,11 @@ public class GameManager : MonoBehaviour {
 				}
 			}
 		}
-		// From here on, newPos has its final value. Only kinds 0, 1, 4 and 8 get a controller
-		// start; other kinds are just positioned and listed.
+		// From here on, newPos has its final value. Only units, enemies, bullets and actions get a
+		// controller start; other kinds are just positioned and listed.
 		objectPoolTable [objectKind] [objectType] [0].position = newPos;
-		if (objectKind == 0 || objectKind == 1) {
-			if (objectKind == 1) {
+		if (objectKind == (int)objectKinds.unit || objectKind == (int)objectKinds.enemy) {
+			if (objectKind == (int)objectKinds.enemy) {
 				objectPoolTable [objectKind] [objectType] [0].rotation = Quaternion.AngleAxis (0, Vector3.forward);
 				// An enemy returns to the pool still carrying a coloured or faded material, so the
 				// shared unit material is restored before reuse.
@@ -602,11 +601,11 @@ public class GameManager : MonoBehaviour {
 			// Registering in activeNpcController is what makes CustomUpdate move the NPC each
 			// frame.
 			activeNpcController.Add (addNpcController);
-		} else if (objectKind == 4) {
+		} else if (objectKind == (int)objectKinds.bullet) {
 			addBulletController = bulletControllerTable [objectPoolTable [objectKind] [objectType] [0]];
 			addBulletController.DefaultStart ();
 			activeBulletController.Add (addBulletController);
-		} else if (objectKind == 8) {
+		} else if (objectKind == (int)objectKinds.action) {
 			actionControllerTable [objectPoolTable [objectKind] [objectType] [0]].DefaultStart ();
 		}
 		objectListTable [objectKind] [objectType].Add (objectPoolTable [objectKind] [objectType] [0]);
@@ -631,19 +630,15 @@ public class GameManager : MonoBehaviour {
 			// objects, so pooled objects are always out of view.
 			prepareTransform = (Transform)Instantiate (PrefabManager.instance.prefabTable [objectType], new Vector2 (0, -50), Quaternion.identity);
 			if (!objectPoolTable.ContainsKey (objectKind)) {
-				Dictionary<int, List<Transform>> objectPoolTypeTable = new Dictionary<int, List<Transform>> ();
 				// objectPoolTable and objectListTable are always created together per kind and per
 				// type. AddObject and RemoveObject index both without checks.
-				objectPoolTable.Add (objectKind, objectPoolTypeTable);
-				Dictionary<int, List<Transform>> objectListTypeTable = new Dictionary<int, List<Transform>> ();
-				objectListTable.Add (objectKind, objectListTypeTable);
+				objectPoolTable.Add (objectKind, new Dictionary<int, List<Transform>> ());
+				objectListTable.Add (objectKind, new Dictionary<int, List<Transform>> ());
 			}
 			if (!objectPoolTable [objectKind].ContainsKey (objectType)) {
 				
-				List<Transform> objectPoolTransformList = new List<Transform> ();
-				objectPoolTable [objectKind].Add (objectType, objectPoolTransformList);
-				List<Transform> objectListTransformList = new List<Transform> ();
-				objectListTable [objectKind].Add (objectType, objectListTransformList);
+				objectPoolTable [objectKind].Add (objectType, new List<Transform> ());
+				objectListTable [objectKind].Add (objectType, new List<Transform> ());
 				preSampleAnim = true;
 			}
 
@@ -652,31 +647,31 @@ public class GameManager : MonoBehaviour {
 			objectPoolTable [objectKind] [objectType].Add (prepareTransform);
 
 			switch (objectKind) {
-			case 0:
+			case (int)objectKinds.unit:
 				npcControllerTable.Add (prepareTransform, prepareTransform.GetComponent<NpcController> ());
 				if (preSampleAnim) {
 					PreSampleAnimation (npcControllerTable [prepareTransform].thisMesh.animation);
 				}
 				break;
-			case 1:
+			case (int)objectKinds.enemy:
 				npcControllerTable.Add (prepareTransform, prepareTransform.GetComponent<NpcController> ());
 				if (preSampleAnim) {
 					PreSampleAnimation (npcControllerTable [prepareTransform].thisMesh.animation);
 				}
 				break;
-			case 2:
+			case (int)objectKinds.collect:
 				collectControllerTable.Add (prepareTransform, prepareTransform.GetComponent<CollectController> ());
 				if (preSampleAnim) {
 					PreSampleAnimation (collectControllerTable [prepareTransform].thisMesh.animation);
 				}
 				break;
-			case 8:
+			case (int)objectKinds.action:
 				actionControllerTable.Add (prepareTransform, prepareTransform.GetComponent<ActionController> ());
 				if (preSampleAnim) {
 					PreSampleAnimation (actionControllerTable [prepareTransform].thisMesh.animation);
 				}
 				break;
-			case 4:
+			case (int)objectKinds.bullet:
 				bulletControllerTable.Add (prepareTransform, prepareTransform.GetComponent<BulletController> ());
 				if (preSampleAnim) {
 					PreSampleAnimation (bulletControllerTable [prepareTransform].thisMesh.animation);
@@ -747,7 +742,7 @@ public class GameManager : MonoBehaviour {
 		objectListTable [objectKind] [objectType].Remove (objectTransform);
 		objectPoolTable [objectKind] [objectType].Add (objectTransform);
 
-		if (objectKind == 1 || objectKind == 0) {
+		if (objectKind == (int)objectKinds.enemy || objectKind == (int)objectKinds.unit) {
 			removeNpcController = npcControllerTable [objectTransform];
 			activeNpcController.Remove (removeNpcController);
 			
@@ -759,11 +754,11 @@ public class GameManager : MonoBehaviour {
 				zPosOffsets[objectOffset][removeNpcController.thisZOffset] = Mathf.Clamp (zPosOffsets[objectOffset][removeNpcController.thisZOffset] - 1, 0, 100);
 			}
 			
-			if (objectKind == 1 || objectType == 5) {
+			if (objectKind == (int)objectKinds.enemy || objectType == (int)objectTypes.crocodile) {
 				if (objectOffset >= 0) {
 					leftPosOffsets [objectOffset] = Mathf.Clamp (leftPosOffsets [objectOffset] - 1, 0, 100);
 				}
-				if (objectKind == 1) {
+				if (objectKind == (int)objectKinds.enemy) {
 
 					objectTransform.gameObject.layer = 13;
 					// Victory fires as soon as the kill count reaches the total, which also
@@ -774,17 +769,17 @@ public class GameManager : MonoBehaviour {
 				} else {
 					objectTransform.gameObject.layer = 16;
 				}
-			} else if (objectKind == 0) {
+			} else if (objectKind == (int)objectKinds.unit) {
 				objectTransform.gameObject.layer = 16;
 				if (objectOffset >= 0) {
 					rightPosOffsets [objectOffset] = Mathf.Clamp (rightPosOffsets [objectOffset] - 1, 0, 100);
 				}
 			}
-		} else if (objectKind == 2) {
+		} else if (objectKind == (int)objectKinds.collect) {
 			if (objectTransform.gameObject.layer != 0) {
 				SetLayer (objectTransform, 0);
 			}
-		} else if (objectKind == 4) {
+		} else if (objectKind == (int)objectKinds.bullet) {
 			activeBulletController.Remove (bulletControllerTable [objectTransform]);
 		}
 	}
@@ -796,8 +791,8 @@ public class GameManager : MonoBehaviour {
 	/// 24.2 gives 20, and a further hit at 20 gives 16.
 	/// </summary>
 	internal bool DropChanceItem(int enemyType, int objectType) {
-		int enemyIndex = IndexOfInt (DataManager.enemyList, (int)enemyType);
-		int objectIndex = IndexOfInt (DataManager.inventoryList, (int)objectType);
+		int enemyIndex = IndexOfInt (DataManager.enemyList, enemyType);
+		int objectIndex = IndexOfInt (DataManager.inventoryList, objectType);
 		// Enemy or item types missing from the lists, or tables that are too short, simply give no
 		// drop and leave the chances unchanged.
 		if(enemyIndex >= 0 && objectIndex >= 0 && DataManager.endlessDropDataListBase.Length > enemyIndex && DataManager.endlessDropDataListBase[enemyIndex].Length > objectIndex && DataManager.endlessDropDataListCurrent.Length > enemyIndex && DataManager.endlessDropDataListCurrent[enemyIndex].Length > objectIndex) {
@@ -832,22 +827,22 @@ public class GameManager : MonoBehaviour {
 	/// </summary>
 	internal bool DropChance(int objectType)
 	{
-		int index = IndexOfInt (DataManager.dropList, (int)objectType);
-		var chance1 = DataManager.dropDataList [index][0];
-		var chance2 = DataManager.dropDataList [index][1];
+		int index = IndexOfInt (DataManager.dropList, objectType);
+		var chanceBase = DataManager.dropDataList [index][0];
+		var chanceCurrent = DataManager.dropDataList [index][1];
 		int realChance = UnityEngine.Random.Range (0, 100) + 1;
-		if (realChance < chance2) {
-			if (chance2 > chance1) {
-				DataManager.dropDataList [index][1] = chance1;
+		if (realChance < chanceCurrent) {
+			if (chanceCurrent > chanceBase) {
+				DataManager.dropDataList [index][1] = chanceBase;
 			} else {
-				DataManager.dropDataList [index][1] = Mathf.RoundToInt(chance1 * 0.8f);
+				DataManager.dropDataList [index][1] = Mathf.RoundToInt(chanceBase * 0.8f);
 			}
 			return true;
 		} else {
-			if (chance2 < chance1) {
-				DataManager.dropDataList [index][1] = chance1;
+			if (chanceCurrent < chanceBase) {
+				DataManager.dropDataList [index][1] = chanceBase;
 			} else {
-				DataManager.dropDataList [index][1] = Mathf.RoundToInt (chance2 * 1.1f);
+				DataManager.dropDataList [index][1] = Mathf.RoundToInt (chanceCurrent * 1.1f);
 			}
 			return false;
 		}
@@ -890,7 +885,7 @@ public class GameManager : MonoBehaviour {
 			for (int i = 0; i < currentSpawnList.Length/2; i++) {
 				levelTotalTime += currentSpawnList[i, 0];
 				if (currentSpawnList[i, 1] >= 0) {
-					PrepareObject (1, currentSpawnList[i, 1], 1);
+					PrepareObject ((int)objectKinds.enemy, currentSpawnList[i, 1], 1);
 					enemiesAmount++;
 				}
 			}
@@ -898,25 +893,25 @@ public class GameManager : MonoBehaviour {
 			currentSpawnList = SpawnList.GetEndlessSpawnList (0);
 			// Endless mode pre-pools a fixed roster, because its spawn lists are swapped in while
 			// the level runs.
-			PrepareObject (1, 0, 14);
-			PrepareObject (1, 7, 14);
-			PrepareObject (1, 34, 14);
-			PrepareObject (1, 35, 14);
-			PrepareObject (1, 8, 14);
-			PrepareObject (1, 9, 14);
-			PrepareObject (1, 10, 14);
-			PrepareObject (1, 12, 14);
-			PrepareObject (1, 13, 14);
-			PrepareObject (1, 27, 8);
-			PrepareObject (1, 37, 18);
-			PrepareObject (1, 38, 14);
-			PrepareObject (1, 42, 14);
-			PrepareObject (1, 43, 14);
-			PrepareObject (1, 45, 14);
+			PrepareObject ((int)objectKinds.enemy, (int)objectTypes.jackAxe, 14);
+			PrepareObject ((int)objectKinds.enemy, (int)objectTypes.jackSaw, 14);
+			PrepareObject ((int)objectKinds.enemy, (int)objectTypes.jackAxeHelmet, 14);
+			PrepareObject ((int)objectKinds.enemy, (int)objectTypes.jackSawHelmet, 14);
+			PrepareObject ((int)objectKinds.enemy, (int)objectTypes.jackChainsaw, 14);
+			PrepareObject ((int)objectKinds.enemy, (int)objectTypes.jackMedic, 14);
+			PrepareObject ((int)objectKinds.enemy, (int)objectTypes.jackRifle, 14);
+			PrepareObject ((int)objectKinds.enemy, (int)objectTypes.jackBoss, 14);
+			PrepareObject ((int)objectKinds.enemy, (int)objectTypes.jackBigAxe, 14);
+			PrepareObject ((int)objectKinds.enemy, (int)objectTypes.jackTruck, 8);
+			PrepareObject ((int)objectKinds.enemy, (int)objectTypes.jackRunner, 18);
+			PrepareObject ((int)objectKinds.enemy, (int)objectTypes.jackParachute, 14);
+			PrepareObject ((int)objectKinds.enemy, (int)objectTypes.jackDynamite, 14);
+			PrepareObject ((int)objectKinds.enemy, (int)objectTypes.jackGun, 14);
+			PrepareObject ((int)objectKinds.enemy, (int)objectTypes.jackNinja, 14);
 		}
-		// Extra types 34 and 35 for BalanceSpawnCheck, on top of whatever the spawn list needs.
-		PrepareObject (1, 34, 24);
-		PrepareObject (1, 35, 24);
+		// Extra helmet jacks for BalanceSpawnCheck, on top of whatever the spawn list needs.
+		PrepareObject ((int)objectKinds.enemy, (int)objectTypes.jackAxeHelmet, 24);
+		PrepareObject ((int)objectKinds.enemy, (int)objectTypes.jackSawHelmet, 24);
 		PrepareScene ();
 		PrepareBasic ();
 	}
@@ -926,26 +921,26 @@ public class GameManager : MonoBehaviour {
 		// Everything built here is parented to this transform, so the whole level can be dropped
 		// as one object.
 		levelTransform = new GameObject ("Level").transform;
-		float posZ = -10;
-		Transform trans = (Transform)Instantiate (PrefabManager.instance.background, new Vector3 (posZ, 2.7f, 30), Quaternion.identity);
+		float backgroundPosX = -10;
+		Transform trans = (Transform)Instantiate (PrefabManager.instance.background, new Vector3 (backgroundPosX, 2.7f, 30), Quaternion.identity);
 		trans.parent = levelTransform;
 		// Background tiles, one before the loop plus the tree count plus 2 inside it, are placed
 		// side by side at the prefab's x scale starting from x -10.
 		for (int i = 0; i < DataManager.levelTreePos[level].Length + 2; i++) {
-			posZ += PrefabManager.instance.background.localScale.x;
-			trans = (Transform)Instantiate (PrefabManager.instance.background, new Vector3 (posZ, 2.7f, 30), Quaternion.identity);
+			backgroundPosX += PrefabManager.instance.background.localScale.x;
+			trans = (Transform)Instantiate (PrefabManager.instance.background, new Vector3 (backgroundPosX, 2.7f, 30), Quaternion.identity);
 			trans.parent = levelTransform;
 		}
 		if (level == 0) {
 			// The texture is set on the shared material, so it changes every background tile at
 			// once. The random range 1..4 is exclusive at 5.
-			trans.renderer.sharedMaterial.mainTexture = (Texture)Resources.Load ("Background_0" + Mathf.FloorToInt((float)UnityEngine.Random.Range(1, 5)), typeof(Texture));
+			trans.renderer.sharedMaterial.mainTexture = (Texture)Resources.Load ("Background_0" + UnityEngine.Random.Range(1, 5), typeof(Texture));
 			int treePos = 0;
 			for (int i = 0; i < DataManager.levelTreePos[0].Length; i++) {
 				// Endless trees are re-rolled each time. Gaps are 7 to 10 units, accumulated from
 				// x 0, and are written back into levelTreePos[0] before the last tree is read
 				// below.
-				treePos += Mathf.FloorToInt ((float)UnityEngine.Random.Range (7, 11));
+				treePos += UnityEngine.Random.Range (7, 11);
 				DataManager.levelTreePos[0][i] = treePos;
 			}
 		} else if (level > 0 && level < 7 || level > 7 && level < 10 || level == 30 || level == 31 || level > 39 && level < 42 || level == 44 || level > 50 && level < 57) {
@@ -975,16 +970,16 @@ public class GameManager : MonoBehaviour {
 			factoryBig = (Transform)Instantiate (PrefabManager.instance.factoryBigMesh, new Vector3 (DataManager.levelTreePos [level][DataManager.levelTreePos [level].Length - 1] + 13, 4.3f, 1), Quaternion.identity);
 			factoryBig.parent = levelTransform;
 		} else {
-			Transform trans2 = (Transform)Instantiate (PrefabManager.instance.lumberTruck, new Vector3 (DataManager.levelTreePos [level][DataManager.levelTreePos [level].Length - 1] + 13, 1.85f, 1), Quaternion.identity);
-			lumberTruckMesh = trans2.Find ("LumberTruck");
-			trans2.parent = levelTransform;
+			Transform truck = (Transform)Instantiate (PrefabManager.instance.lumberTruck, new Vector3 (DataManager.levelTreePos [level][DataManager.levelTreePos [level].Length - 1] + 13, 1.85f, 1), Quaternion.identity);
+			lumberTruckMesh = truck.Find ("LumberTruck");
+			truck.parent = levelTransform;
 		}
 		
-		Transform trans3 = (Transform)Instantiate (PrefabManager.instance.stopSign, new Vector3 (DataManager.levelTreePos [level][DataManager.levelTreePos [level].Length - 1] + 9.15f, -0.6f, -5.5f), Quaternion.identity);
-		trans3.parent = levelTransform;
+		Transform stopSign = (Transform)Instantiate (PrefabManager.instance.stopSign, new Vector3 (DataManager.levelTreePos [level][DataManager.levelTreePos [level].Length - 1] + 9.15f, -0.6f, -5.5f), Quaternion.identity);
+		stopSign.parent = levelTransform;
 
-		Transform trans4 = (Transform)Instantiate (PrefabManager.instance.playerGround, new Vector3 (0, -0.68f, 0), Quaternion.identity);
-		trans4.parent = levelTransform;
+		Transform ground = (Transform)Instantiate (PrefabManager.instance.playerGround, new Vector3 (0, -0.68f, 0), Quaternion.identity);
+		ground.parent = levelTransform;
 
 
 		// Play width ends 7.5 past the last tree. Spawns, balance checks and completion bounds are
@@ -1004,22 +999,21 @@ public class GameManager : MonoBehaviour {
 		// The home tree is always index 0 of levelTreeList, so tree i of levelTreePos sits at list
 		// index i+1.
 		levelTreeList.Add (homeTree);
-		TreeController newTreeController = homeTree.GetComponent<TreeController> ();
-		treeControllerTable.Add (homeTree, newTreeController);
+		treeControllerTable.Add (homeTree, homeTree.GetComponent<TreeController> ());
 		homeTree.parent = levelTransform;
 
 		float posOffset = 0;
 		// Tree health scale is 1 + 0.1 per tree, capped at 1.6, and each later tree gets 0.1 less.
 		// With 4 trees the factors are 1.4, 1.3, 1.2, 1.1. The clamp keeps health at least the
 		// prefab value and at most 900.
-		float trunkMinimumHPlossPercent = Mathf.Clamp(DataManager.levelTreePos[level].Length * 0.1f + 1, 1, 1.6f);
+		float treeHealthScale = Mathf.Clamp(DataManager.levelTreePos[level].Length * 0.1f + 1, 1, 1.6f);
 		
 		for (int i = 0; i < DataManager.levelTreePos[level].Length; i++) {
-			Transform newGo = (Transform)Instantiate (PrefabManager.instance.tree, new Vector3 (DataManager.levelTreePos [level] [i], 4.1f, posOffset), Quaternion.identity);
-			levelTreeList.Add (newGo);
-			TreeController newTrunkController = newGo.GetComponent<TreeController> ();
-			treeControllerTable.Add (newGo, newTrunkController);
-			newGo.parent = levelTransform;
+			Transform newTree = (Transform)Instantiate (PrefabManager.instance.tree, new Vector3 (DataManager.levelTreePos [level] [i], 4.1f, posOffset), Quaternion.identity);
+			levelTreeList.Add (newTree);
+			TreeController newTrunkController = newTree.GetComponent<TreeController> ();
+			treeControllerTable.Add (newTree, newTrunkController);
+			newTree.parent = levelTransform;
 			// Depth cycles 0, 0.01, 0.02 so that neighbouring trees do not share the same z.
 			if (posOffset == 0) {
 				posOffset = 0.01f;
@@ -1028,7 +1022,7 @@ public class GameManager : MonoBehaviour {
 			} else {
 				posOffset = 0;
 			}
-			newTrunkController.health = Mathf.Clamp (Mathf.FloorToInt (newTrunkController.health * (trunkMinimumHPlossPercent - i * 0.1f)), newTrunkController.health, 900);
+			newTrunkController.health = Mathf.Clamp (Mathf.FloorToInt (newTrunkController.health * (treeHealthScale - i * 0.1f)), newTrunkController.health, 900);
 			newTrunkController.maxHealth = newTrunkController.health;
 			
 			// The last tree has no tree to its right, so it gets no right rope.
@@ -1077,29 +1071,29 @@ public class GameManager : MonoBehaviour {
 	private void PrepareBasic ()
 	{
 
-		// Type 6 pool size is 5 per tree plus 5.
-		PrepareObject (2, 6, 5 * (treeControllerTable.Count + 1));
-		PrepareObject (2, 28, 15);
-		PrepareObject (2, 30, 15);
-		PrepareObject (2, 29, 15);
-		PrepareObject (2, 66, 30);
+		// The banana pool holds 5 per tree plus 5.
+		PrepareObject ((int)objectKinds.collect, (int)objectTypes.banana, 5 * (treeControllerTable.Count + 1));
+		PrepareObject ((int)objectKinds.collect, (int)objectTypes.meat, 15);
+		PrepareObject ((int)objectKinds.collect, (int)objectTypes.meatBig, 15);
+		PrepareObject ((int)objectKinds.collect, (int)objectTypes.acorn, 15);
+		PrepareObject ((int)objectKinds.collect, (int)objectTypes.burger, 30);
 		
 		// Collectables that are only pooled for endless mode.
 		if(level == 0) {
-			PrepareObject (2, 68, 10);
-			PrepareObject (2, 52, 6);
-			PrepareObject (2, 67, 6);
-			PrepareObject (2, 50, 6);
-			PrepareObject (2, 51, 6);
-			PrepareObject (2, 54, 6);
-			PrepareObject (2, 53, 6);
+			PrepareObject ((int)objectKinds.collect, (int)objectTypes.leaf, 10);
+			PrepareObject ((int)objectKinds.collect, (int)objectTypes.inventoryBurger, 6);
+			PrepareObject ((int)objectKinds.collect, (int)objectTypes.inventoryMagnet, 6);
+			PrepareObject ((int)objectKinds.collect, (int)objectTypes.inventoryMelon, 6);
+			PrepareObject ((int)objectKinds.collect, (int)objectTypes.inventoryMushroom, 6);
+			PrepareObject ((int)objectKinds.collect, (int)objectTypes.inventoryPepper, 6);
+			PrepareObject ((int)objectKinds.collect, (int)objectTypes.inventoryTime, 6);
 		}
 	}
 
 	public void WaveMessage (bool final)
 	{
 		AudioManager.instance.PlayCollection (audioTypes.waveMessage);
-		PrefabManager.instance.manyApproaching.gameObject.layer = 25;
+		PrefabManager.instance.manyApproaching.gameObject.layer = (int)layerTypes.UI;
 		PrefabManager.instance.manyApproaching.animation.Play ("show");
 		// Hide is timed to the length of the show clip. The final-wave banner follows one second
 		// after it.
@@ -1111,26 +1105,26 @@ public class GameManager : MonoBehaviour {
 
 	public void WaveMessageHide ()
 	{
-		PrefabManager.instance.manyApproaching.gameObject.layer = 1;
+		PrefabManager.instance.manyApproaching.gameObject.layer = (int)layerTypes.hidden;
 	}
 	
 	public void FinalMessage ()
 	{
 		AudioManager.instance.PlayCollection (audioTypes.waveFinal);
-		PrefabManager.instance.finalWave.gameObject.layer = 25;
+		PrefabManager.instance.finalWave.gameObject.layer = (int)layerTypes.UI;
 		PrefabManager.instance.finalWave.animation.Play ("show");
 		Invoke ("FinalMessageHide", PrefabManager.instance.finalWave.animation ["show"].length);
 	}
 	
 	public void FinalMessageHide ()
 	{
-		PrefabManager.instance.finalWave.gameObject.layer = 1;
+		PrefabManager.instance.finalWave.gameObject.layer = (int)layerTypes.hidden;
 	}
 
 	/// <summary>
 	/// Every repeat interval, the coroutine sums unit health within 11 of the right edge
 	/// (crocodiles excluded) and enemy health within 12 of it (the big truck excluded). If units
-	/// are stronger, it adds a type 34 or 35 enemy with boosted damage.
+	/// are stronger, it adds a helmet jack (axe or saw) with boosted damage.
 	/// </summary>
 	public IEnumerator BalanceSpawnCheck ()
 	{
@@ -1144,8 +1138,8 @@ public class GameManager : MonoBehaviour {
 			float enemyHP = 0;
 			
 			//first unit than enemy
-			if (objectListTable.ContainsKey (0)) {
-				foreach (KeyValuePair<int, List<Transform>> tuple in objectListTable[0]) {
+			if (objectListTable.ContainsKey ((int)objectKinds.unit)) {
+				foreach (KeyValuePair<int, List<Transform>> tuple in objectListTable[(int)objectKinds.unit]) {
 					for (int j = 0; j < tuple.Value.Count; j++) {
 						if (npcControllerTable.ContainsKey (tuple.Value [j])) {
 							balanceNpcController = npcControllerTable [tuple.Value [j]];
@@ -1156,8 +1150,8 @@ public class GameManager : MonoBehaviour {
 					}
 				}
 				if (unitHP > 0) {
-					if (objectListTable.ContainsKey (1)) {
-						foreach (KeyValuePair<int, List<Transform>> tuple in objectListTable[1]) {
+					if (objectListTable.ContainsKey ((int)objectKinds.enemy)) {
+						foreach (KeyValuePair<int, List<Transform>> tuple in objectListTable[(int)objectKinds.enemy]) {
 							for (int j = 0; j < tuple.Value.Count; j++) {
 								if (npcControllerTable.ContainsKey (tuple.Value [j])) {
 									balanceNpcController = npcControllerTable [tuple.Value [j]];
@@ -1172,7 +1166,7 @@ public class GameManager : MonoBehaviour {
 					}
 					if (unitHP > enemyHP) {
 						if (UnityEngine.Random.Range (0, 100) > 50) {
-							enemy = AddObject (1, 34, new Vector3 (levelWidth + 10f, 0f, 0f));
+							enemy = AddObject ((int)objectKinds.enemy, (int)objectTypes.jackAxeHelmet, new Vector3 (levelWidth + 10f, 0f, 0f));
 							if (enemy != null && npcControllerTable.ContainsKey(enemy)) {						
 								// Damage multipliers are 1.4 on the first extra spawn in a row and
 								// grow by 0.1 each time up to about 1.8. The interval grows 1, 2,
@@ -1180,7 +1174,7 @@ public class GameManager : MonoBehaviour {
 								npcControllerTable [enemy].damage *= dmgRatio;
 							}
 						} else {
-							enemy = AddObject (1, 35, new Vector3 (levelWidth + 10f, 0f, 0f));
+							enemy = AddObject ((int)objectKinds.enemy, (int)objectTypes.jackSawHelmet, new Vector3 (levelWidth + 10f, 0f, 0f));
 							if (enemy != null && npcControllerTable.ContainsKey(enemy)) {
 								npcControllerTable [enemy].damage *= dmgRatio;
 							}
@@ -1273,7 +1267,7 @@ public class GameManager : MonoBehaviour {
 				} else if (currentSpawnList [i, 1] == -2) {
 					WaveMessage (true);
 				} else {
-					AddObject (1, currentSpawnList [i, 1], new Vector3 (levelWidth + 10, 0, 0));
+					AddObject ((int)objectKinds.enemy, currentSpawnList [i, 1], new Vector3 (levelWidth + 10, 0, 0));
 				}
 			} else {
 				// Leaving the running state ends spawning for good. Nothing restarts this
@@ -1335,10 +1329,10 @@ public class GameManager : MonoBehaviour {
 			}
 			bool complete = true;
 			
-			// objectListTable[1] has to exist here. It is created when PrepareObject adds the
-			// first enemy type. Scanning stops at the first enemy type that still has active
-			// enemies.
-			foreach (KeyValuePair<int, List<Transform>> tuple in objectListTable[1]) {
+			// The enemy kind of objectListTable has to exist here. It is created when PrepareObject
+			// adds the first enemy type. Scanning stops at the first enemy type that still has
+			// active enemies.
+			foreach (KeyValuePair<int, List<Transform>> tuple in objectListTable[(int)objectKinds.enemy]) {
 				foreach (Transform enemy in tuple.Value) {
 					if (npcControllerTable.ContainsKey (enemy)) {
 						if (npcControllerTable[enemy].thisCollider.bounds.min.x > levelWidth + 5 || npcControllerTable[enemy].thisCollider.bounds.max.x < 0 || npcControllerTable[enemy].thisCollider.bounds.min.y > 10 || npcControllerTable[enemy].thisCollider.bounds.max.y < -2) {
@@ -1514,10 +1508,10 @@ public class GameManager : MonoBehaviour {
 	internal void PowerTime ()
 	{
 		foreach (KeyValuePair<int, ButtonController> button in GuiManager.instance.selectedUnitButtonTable){
-			button.Value.ChangeTimer(Mathf.CeilToInt((float)button.Value.refreshTime * 0.5f));
+			button.Value.ChangeTimer(Mathf.CeilToInt(button.Value.refreshTime * 0.5f));
 		}
 		foreach (KeyValuePair<int, ButtonController> button in GuiManager.instance.selectedActionButtonTable){
-			button.Value.ChangeTimer(Mathf.CeilToInt((float)button.Value.refreshTime * 0.5f));
+			button.Value.ChangeTimer(Mathf.CeilToInt(button.Value.refreshTime * 0.5f));
 		}
 	}
 
@@ -1538,27 +1532,27 @@ public class GameManager : MonoBehaviour {
 
 	internal void PowerPepper ()
 	{
-		NpcController act = null;
+		NpcController unit = null;
 		var defaultAmount = 0.3f;
-		if (objectListTable.ContainsKey (0)) {
+		if (objectListTable.ContainsKey ((int)objectKinds.unit)) {
 			// Pepper changes pooled units, not active ones, so every unit spawned afterwards
 			// starts boosted. Attack and heal intervals never drop below 0.1.
-			foreach (KeyValuePair<int, List<Transform>> tuple in objectPoolTable[0]) {
+			foreach (KeyValuePair<int, List<Transform>> tuple in objectPoolTable[(int)objectKinds.unit]) {
 				for (int j = 0; j < tuple.Value.Count; j++) {
 					if (npcControllerTable.ContainsKey (tuple.Value [j])) {
-						act = npcControllerTable [tuple.Value [j]];
-						if (act != null) {
-							act.speed += defaultAmount;
-							act.attackSpeed = Mathf.Clamp(act.attackSpeed - defaultAmount, 0.1f, 100);
-							act.healSpeed = Mathf.Clamp(act.healSpeed - defaultAmount, 0.1f, 100);
-							act.animationWalkSpeed += defaultAmount * 0.5f;
-							act.thisMesh.animation ["walk"].speed = act.animationWalkSpeed;
+						unit = npcControllerTable [tuple.Value [j]];
+						if (unit != null) {
+							unit.speed += defaultAmount;
+							unit.attackSpeed = Mathf.Clamp(unit.attackSpeed - defaultAmount, 0.1f, 100);
+							unit.healSpeed = Mathf.Clamp(unit.healSpeed - defaultAmount, 0.1f, 100);
+							unit.animationWalkSpeed += defaultAmount * 0.5f;
+							unit.thisMesh.animation ["walk"].speed = unit.animationWalkSpeed;
 	
-							if (act.thisMesh.animation ["attack1"] != null) {
-								act.thisMesh.animation ["attack1"].speed += defaultAmount * 0.5f;
+							if (unit.thisMesh.animation ["attack1"] != null) {
+								unit.thisMesh.animation ["attack1"].speed += defaultAmount * 0.5f;
 							}
-							if (act.thisMesh.animation ["attack2"] != null) {
-								act.thisMesh.animation ["attack2"].speed += defaultAmount * 0.5f;
+							if (unit.thisMesh.animation ["attack2"] != null) {
+								unit.thisMesh.animation ["attack2"].speed += defaultAmount * 0.5f;
 							}
 						}
 					}
@@ -1574,8 +1568,8 @@ public class GameManager : MonoBehaviour {
 		// by up to one second. Calls while the effect runs only extend it to 10 seconds from now.
 		if (!mushroomEffect) {
 			mushroomEffect = true;
-			if (objectListTable.ContainsKey (1)) {
-				foreach (KeyValuePair<int, List<Transform>> tuple in objectListTable[1]) {
+			if (objectListTable.ContainsKey ((int)objectKinds.enemy)) {
+				foreach (KeyValuePair<int, List<Transform>> tuple in objectListTable[(int)objectKinds.enemy]) {
 					for (int j = 0; j < tuple.Value.Count; j++) {
 						if (npcControllerTable.ContainsKey (tuple.Value [j])) {
 							npcControllerTable [tuple.Value [j]].Invoke ("MushroomDotDamage", UnityEngine.Random.value);
@@ -1597,8 +1591,8 @@ public class GameManager : MonoBehaviour {
 	internal void MelonEffect ()
 	{
 		AudioManager.instance.PlayCollection (audioTypes.melonMend);
-		if (objectListTable.ContainsKey (0)) {
-			foreach (KeyValuePair<int, List<Transform>> tuple in objectListTable[0]) {
+		if (objectListTable.ContainsKey ((int)objectKinds.unit)) {
+			foreach (KeyValuePair<int, List<Transform>> tuple in objectListTable[(int)objectKinds.unit]) {
 				for (int j = 0; j < tuple.Value.Count; j++) {
 					if (npcControllerTable.ContainsKey (tuple.Value [j])) {
 						// The large heal amount is meant to top up every active unit.
@@ -1699,19 +1693,19 @@ public class GameManager : MonoBehaviour {
 	public void TooltipTrunkLeft(){
 		if (gameState == gameStates.running) {
 			if (tooltipTrunkLeftTimer > 0 && tooltipTrunkLeftTransform != null && !tooltipTrunkLeftTransform.renderer.isVisible) {
-				if (PrefabManager.instance.tooltipTrunkLeft.gameObject.layer != 25) {
-					if (PrefabManager.instance.tooltipFightLeft.gameObject.layer == 25) {
-						SetLayer (PrefabManager.instance.tooltipFightLeft, 1);
+				if (PrefabManager.instance.tooltipTrunkLeft.gameObject.layer != (int)layerTypes.UI) {
+					if (PrefabManager.instance.tooltipFightLeft.gameObject.layer == (int)layerTypes.UI) {
+						SetLayer (PrefabManager.instance.tooltipFightLeft, (int)layerTypes.hidden);
 					}
-					SetLayer (PrefabManager.instance.tooltipTrunkLeft, 25);
+					SetLayer (PrefabManager.instance.tooltipTrunkLeft, (int)layerTypes.UI);
 				}
 				if (tooltipTrunkLeftTimer > 0) {
 					tooltipTrunkLeftTimer--;
 				}
 			} else {
 				tooltipTrunkLeftTimer = 0;
-				if (PrefabManager.instance.tooltipTrunkLeft.gameObject.layer != 1) {
-					SetLayer (PrefabManager.instance.tooltipTrunkLeft, 1);
+				if (PrefabManager.instance.tooltipTrunkLeft.gameObject.layer != (int)layerTypes.hidden) {
+					SetLayer (PrefabManager.instance.tooltipTrunkLeft, (int)layerTypes.hidden);
 				}
 			}
 		}
@@ -1720,19 +1714,19 @@ public class GameManager : MonoBehaviour {
 	public void TooltipTrunkRight(){
 		if (gameState == gameStates.running) {
 			if (tooltipTrunkRightTimer > 0 && tooltipTrunkRightTransform != null && !tooltipTrunkRightTransform.renderer.isVisible) {
-				if (PrefabManager.instance.tooltipTrunkRight.gameObject.layer != 25) {
-					if (PrefabManager.instance.tooltipFightRight.gameObject.layer == 25) {
-						SetLayer (PrefabManager.instance.tooltipFightRight, 1);
+				if (PrefabManager.instance.tooltipTrunkRight.gameObject.layer != (int)layerTypes.UI) {
+					if (PrefabManager.instance.tooltipFightRight.gameObject.layer == (int)layerTypes.UI) {
+						SetLayer (PrefabManager.instance.tooltipFightRight, (int)layerTypes.hidden);
 					}
-					SetLayer (PrefabManager.instance.tooltipTrunkRight, 25);
+					SetLayer (PrefabManager.instance.tooltipTrunkRight, (int)layerTypes.UI);
 				}
 				if (tooltipTrunkRightTimer > 0) {
 					tooltipTrunkRightTimer--;
 				}
 			} else {
 				tooltipTrunkRightTimer = 0;
-				if (PrefabManager.instance.tooltipTrunkRight.gameObject.layer != 1) {
-					SetLayer (PrefabManager.instance.tooltipTrunkRight, 1);
+				if (PrefabManager.instance.tooltipTrunkRight.gameObject.layer != (int)layerTypes.hidden) {
+					SetLayer (PrefabManager.instance.tooltipTrunkRight, (int)layerTypes.hidden);
 				}
 			}
 		}
@@ -1741,16 +1735,16 @@ public class GameManager : MonoBehaviour {
 	public void TooltipFightLeft(){
 		if (gameState == gameStates.running) {
 			if (tooltipFightLeftTimer > 0 && tooltipFightLeftTransform != null && !tooltipFightLeftTransform.renderer.isVisible) {
-				if (PrefabManager.instance.tooltipTrunkLeft.gameObject.layer != 25 && PrefabManager.instance.tooltipFightLeft.gameObject.layer != 25) {
-					SetLayer (PrefabManager.instance.tooltipFightLeft, 25);
+				if (PrefabManager.instance.tooltipTrunkLeft.gameObject.layer != (int)layerTypes.UI && PrefabManager.instance.tooltipFightLeft.gameObject.layer != (int)layerTypes.UI) {
+					SetLayer (PrefabManager.instance.tooltipFightLeft, (int)layerTypes.UI);
 				}
 				if (tooltipFightLeftTimer > 0) {
 					tooltipFightLeftTimer--;
 				}
 			} else {
 				tooltipFightLeftTimer = 0;
-				if (PrefabManager.instance.tooltipFightLeft.gameObject.layer != 1) {
-					SetLayer (PrefabManager.instance.tooltipFightLeft, 1);
+				if (PrefabManager.instance.tooltipFightLeft.gameObject.layer != (int)layerTypes.hidden) {
+					SetLayer (PrefabManager.instance.tooltipFightLeft, (int)layerTypes.hidden);
 				}
 			}
 		}
@@ -1759,16 +1753,16 @@ public class GameManager : MonoBehaviour {
 	public void TooltipFightRight(){
 		if (gameState == gameStates.running) {
 			if (tooltipFightRightTimer > 0 && tooltipFightRightTransform != null && !tooltipFightRightTransform.renderer.isVisible) {
-				if (PrefabManager.instance.tooltipTrunkRight.gameObject.layer != 25 && PrefabManager.instance.tooltipFightRight.gameObject.layer != 25) {
-					SetLayer (PrefabManager.instance.tooltipFightRight, 25);
+				if (PrefabManager.instance.tooltipTrunkRight.gameObject.layer != (int)layerTypes.UI && PrefabManager.instance.tooltipFightRight.gameObject.layer != (int)layerTypes.UI) {
+					SetLayer (PrefabManager.instance.tooltipFightRight, (int)layerTypes.UI);
 				}
 				if (tooltipFightRightTimer > 0) {
 					tooltipFightRightTimer--;
 				}
 			} else {
 				tooltipFightRightTimer = 0;
-				if (PrefabManager.instance.tooltipFightRight.gameObject.layer != 1) {
-					SetLayer (PrefabManager.instance.tooltipFightRight, 1);
+				if (PrefabManager.instance.tooltipFightRight.gameObject.layer != (int)layerTypes.hidden) {
+					SetLayer (PrefabManager.instance.tooltipFightRight, (int)layerTypes.hidden);
 				}
 			}
 		}

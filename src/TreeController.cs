@@ -149,7 +149,7 @@ public class TreeController : MonoBehaviour {
 	}
 	private void SpawnFoodInstant(){
 		for(var i=0;i<foodSlotList.Count;i++){
-			Transform tempFoodTransform=GameManager.instance.AddObject(2,6,foodSlotList[i]);
+			Transform tempFoodTransform=GameManager.instance.AddObject((int)objectKinds.collect,(int)objectTypes.banana,foodSlotList[i]);
 			if(tempFoodTransform){
 				tempFoodTransform.parent=thisLeafFront;
 				collectController=GameManager.instance.collectControllerTable[tempFoodTransform];
@@ -168,7 +168,7 @@ public class TreeController : MonoBehaviour {
 			randomFoodSlot=Random.Range(0,foodSlotList.Count);
 			foodPos=foodSlotList[randomFoodSlot];
 			foodSlotList.RemoveAt(randomFoodSlot);
-			Transform tempFoodTransform=GameManager.instance.AddObject(2,6,foodPos);
+			Transform tempFoodTransform=GameManager.instance.AddObject((int)objectKinds.collect,(int)objectTypes.banana,foodPos);
 			if(tempFoodTransform){
 				collectController=GameManager.instance.collectControllerTable[tempFoodTransform];
 				foodControllers.Add(collectController);
@@ -397,13 +397,13 @@ public class TreeController : MonoBehaviour {
 		private void NotifyRopeChange(){
 			// Neighbours in list order: the next tree loses its left rope and the previous one its
 			// right rope.
-			var index = GameManager.instance.levelTreeList.IndexOf(thisTransform)+1;
-			var index2 = GameManager.instance.levelTreeList.IndexOf(thisTransform)-1;
-			if(GameManager.instance.levelTreeList.Count>index&&GameManager.instance.treeControllerTable[GameManager.instance.levelTreeList[index]]!=null){
-				GameManager.instance.treeControllerTable[GameManager.instance.levelTreeList[index]].haveLeftRope=false;
+			var nextIndex = GameManager.instance.levelTreeList.IndexOf(thisTransform)+1;
+			var previousIndex = GameManager.instance.levelTreeList.IndexOf(thisTransform)-1;
+			if(GameManager.instance.levelTreeList.Count>nextIndex&&GameManager.instance.treeControllerTable[GameManager.instance.levelTreeList[nextIndex]]!=null){
+				GameManager.instance.treeControllerTable[GameManager.instance.levelTreeList[nextIndex]].haveLeftRope=false;
 			}
-			if(index2>=0 && GameManager.instance.treeControllerTable[GameManager.instance.levelTreeList[index2]]!=null){
-				GameManager.instance.treeControllerTable[GameManager.instance.levelTreeList[index2]].haveRightRope=false;
+			if(previousIndex>=0 && GameManager.instance.treeControllerTable[GameManager.instance.levelTreeList[previousIndex]]!=null){
+				GameManager.instance.treeControllerTable[GameManager.instance.levelTreeList[previousIndex]].haveRightRope=false;
 			}
 		}
 		public void AnimationCulling(){
