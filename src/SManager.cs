@@ -4,9 +4,7 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 using System.Collections;
-using System.Collections.Generic;
 using System.Text.RegularExpressions;
-using System.Linq;
 
 public class SManager : MonoBehaviour
 {
