@@ -723,19 +723,19 @@ public class DataManager : MonoBehaviour
 			default:
 				break;
 		}
-		int tmpLeafAmount = 0;
+		int tmpTreeAmount = 0;
 		if (tmpSaveSlot != null){
 			// Only active slots count.
 			if (tmpSaveSlot["active"][0] == 1 && tmpSaveSlot["levelStatus"] != null){
 					for (int i=0; i<tmpSaveSlot["levelStatus"].Count; i++){
 						// Only levels that were won and have a percent.
 						if (tmpSaveSlot["levelStatus"][i] > 0 && tmpSaveSlot["levelPercent"][i] > 0){// Only Victory
-							tmpLeafAmount += Mathf.RoundToInt(levelTreePos[i].Length * (tmpSaveSlot["levelPercent"][i] * 0.01f));
+							tmpTreeAmount += Mathf.RoundToInt(levelTreePos[i].Length * (tmpSaveSlot["levelPercent"][i] * 0.01f));
 						}
 					}
 			}
 		}
-		return tmpLeafAmount;
+		return tmpTreeAmount;
 	}
 
 	/// <summary>
