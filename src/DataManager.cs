@@ -811,7 +811,7 @@ public class DataManager : MonoBehaviour
 			GuiManager.instance.UpdateFFields(GuiManager.colorRed); // Red
 		}
 		// Leaf achievement check.
-		AchievementManager.CheckAStatus(4);
+		AchievementManager.CheckAStatus((int)achievementCat.leaf);
 	}
 
 	internal void UpdateAcornAmount()
@@ -834,7 +834,7 @@ public class DataManager : MonoBehaviour
 			}
 		}
 		// Acorn achievement check.
-		AchievementManager.CheckAStatus(15);
+		AchievementManager.CheckAStatus((int)achievementCat.consume);
 	}
 
 	// Save and load data functions
