@@ -673,7 +673,7 @@ public class DataManager : MonoBehaviour
 		int cost = 0;
 		int index = 0;
 		// Kind 0 is units, anything else is actions.
-		if (objectKind == 0){
+		if (objectKind == (int)objectKinds.unit){
 			// If objectType is not in the list, the index is passed on unchecked.
 			index = GameManager.IndexOfInt(DataManager.unitList, objectType);
 			if (unitDataList.Length > index && unitDataList[index] != null){
