@@ -380,7 +380,7 @@ public class ScoreManager : MonoBehaviour {
 							// entries from index 1 with a level above 0 become unlocks.
 							if(j != 0) {
 								if(newData["unitLevels"][j] > 0) {
-									PostUnlock(DataManager.unitList[j], 0, true);
+									PostUnlock(DataManager.unitList[j], (int)objectKinds.unit, true);
 								}
 							}
 						}
@@ -389,7 +389,7 @@ public class ScoreManager : MonoBehaviour {
 						for(int j = 0; j < newData["actionLevels"].Count; ++j) {
 							if(j != 0) {
 								if(newData["actionLevels"][j] > 0) {
-									PostUnlock(DataManager.actionList[j], 8, true);
+									PostUnlock(DataManager.actionList[j], (int)objectKinds.action, true);
 								}
 							}
 						}
@@ -398,8 +398,8 @@ public class ScoreManager : MonoBehaviour {
 						for(int j = 0; j < newData["specialUnlockLevels"].Count; ++j) {
 							// Of the special unlocks, only the one whose list value is 48 is
 							// replayed. This matches the only special key in googleUnlockAList.
-							if(newData["specialUnlockLevels"][j] > 0 && DataManager.specialUnlockList[j] == 48) {
-								PostUnlock(DataManager.specialUnlockList[j], 11, true);
+							if(newData["specialUnlockLevels"][j] > 0 && DataManager.specialUnlockList[j] == (int)objectTypes.endlessUnlock) {
+								PostUnlock(DataManager.specialUnlockList[j], (int)objectKinds.specialUnlock, true);
 							}
 						}
 					}
