@@ -1027,51 +1027,51 @@ public class ScoreManager : MonoBehaviour {
 	}//GoogleOnUnlockAC
 
 	public void LoginFacebook() {
-		if(DataManager.language == 0) {
+		if(DataManager.language == languages.en) {
 		}
 	}//LoginFacebook
 
 	void GetFacebookPermissions() {
-		if(DataManager.language == 0) {
+		if(DataManager.language == languages.en) {
 		}
 	}//GetFacebookPermissions
 
 	void CheckFacebookPermission() {
-		if(DataManager.language == 0) {
+		if(DataManager.language == languages.en) {
 		}
 	}//CheckFacebookPermission
 
 	internal void FacebookPostAchievement(string kind, string type) {
-		if(DataManager.language == 0) {
+		if(DataManager.language == languages.en) {
 		}
 	}//FacebookPostAchievement
 
 	internal void FacebookPostScore(string type, int tree, int acorn, int jack, int time) {
-		if(DataManager.language == 0) {
+		if(DataManager.language == languages.en) {
 		}
 	}//FacebookPostScore
 
 	internal void FacebookShare() {
-		if(DataManager.language == 0) {
+		if(DataManager.language == languages.en) {
 		}
 	}//FacebookShare
 
 	internal void DBFacebookShare() {
-		if(DataManager.language == 0) {
+		if(DataManager.language == languages.en) {
 		}
 	}//DBFacebookShare
 
 	internal void FacebookPostUnlock(int kind, int type) {
-		if(DataManager.language == 0) {
+		if(DataManager.language == languages.en) {
 		}
 	}//FacebookPostUnlock
 
 	/// <summary>
 	/// Each milestone flag in amountAchievement is set before posting, so a tier posts to Facebook
-	/// at most once while those flags persist. Runs only when language is 0.
+	/// at most once while those flags persist. Runs only when language is en.
 	/// </summary>
 	void FBCheckAcornAchievement(int amount) {
-		if(DataManager.language == 0 && amount >= 100) {
+		if(DataManager.language == languages.en && amount >= 100) {
 			if(DataManager.amountAchievement["leaf"][0] == 0) {
 				DataManager.amountAchievement["leaf"][0] = 1;
 				FacebookPostAchievement("acorn", "acorn100");
@@ -1102,7 +1102,7 @@ public class ScoreManager : MonoBehaviour {
 	}//FBCheckAcornAchievement
 
 	void FBCheckTreeAchievement(int amount) {
-		if(DataManager.language == 0 && amount >= 10) {
+		if(DataManager.language == languages.en && amount >= 10) {
 			if(DataManager.amountAchievement["tree"][0] == 0) {
 				DataManager.amountAchievement["tree"][0] = 1;
 				FacebookPostAchievement("tree", "tree10");
@@ -1133,7 +1133,7 @@ public class ScoreManager : MonoBehaviour {
 	}//FBCheckTreeAchievement
 
 	void FBCheckJackAchievement(int amount) {
-		if(DataManager.language == 0 && amount >= 100) {
+		if(DataManager.language == languages.en && amount >= 100) {
 			if(DataManager.amountAchievement["jack"][0] == 0) {
 				DataManager.amountAchievement["jack"][0] = 1;
 				FacebookPostAchievement("jack", "jack100");
@@ -1164,7 +1164,7 @@ public class ScoreManager : MonoBehaviour {
 	}//FBCheckJackAchievement
 
 	void FBCheckTimeAchievement(int amount) {
-		if(DataManager.language == 0 && amount >= 300) {
+		if(DataManager.language == languages.en && amount >= 300) {
 			if(DataManager.amountAchievement["time"][0] == 0) {
 				DataManager.amountAchievement["time"][0] = 1;
 				FacebookPostAchievement("time", "time5");
