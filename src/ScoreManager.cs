@@ -1201,10 +1201,10 @@ public class ScoreManager : MonoBehaviour {
 	}//FacebookPermissionSuccess
 
 	/// <summary>
-	/// Records a completed share in settings and moves the share object to layer 1.
+	/// Records a completed share in settings and moves the share object to the hidden layer (1).
 	/// </summary>
 	internal void shareDialogSucceeded(Dictionary<string, object> dict) {
-		GameManager.SetLayer(PrefabManager.instance.facebookShare, 1);
+		GameManager.SetLayer(PrefabManager.instance.facebookShare, (int)layerTypes.hidden);
 		DataManager.settings["facebookShare"] = 1;
 	}//shareDialogSucceeded
 
