@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using ProtoBuf.Meta;
 using SaveModels;
 
 public class DataManager : MonoBehaviour
@@ -674,7 +673,7 @@ public class DataManager : MonoBehaviour
 		int cost = 0;
 		int index = 0;
 		// Kind 0 is units, anything else is actions.
-		if (objectKind == 0){
+		if (objectKind == (int)objectKinds.unit){
 			// If objectType is not in the list, the index is passed on unchecked.
 			index = GameManager.IndexOfInt(DataManager.unitList, objectType);
 			if (unitDataList.Length > index && unitDataList[index] != null){
@@ -724,19 +723,19 @@ public class DataManager : MonoBehaviour
 			default:
 				break;
 		}
-		int tmpLeafAmount = 0;
+		int tmpTreeAmount = 0;
 		if (tmpSaveSlot != null){
 			// Only active slots count.
 			if (tmpSaveSlot["active"][0] == 1 && tmpSaveSlot["levelStatus"] != null){
 					for (int i=0; i<tmpSaveSlot["levelStatus"].Count; i++){
 						// Only levels that were won and have a percent.
 						if (tmpSaveSlot["levelStatus"][i] > 0 && tmpSaveSlot["levelPercent"][i] > 0){// Only Victory
-							tmpLeafAmount += Mathf.RoundToInt(levelTreePos[i].Length * (tmpSaveSlot["levelPercent"][i] * 0.01f));
+							tmpTreeAmount += Mathf.RoundToInt(levelTreePos[i].Length * (tmpSaveSlot["levelPercent"][i] * 0.01f));
 						}
 					}
 			}
 		}
-		return tmpLeafAmount;
+		return tmpTreeAmount;
 	}
 
 	/// <summary>
@@ -812,7 +811,7 @@ public class DataManager : MonoBehaviour
 			GuiManager.instance.UpdateLeafFields(GuiManager.colorRed); // Red
 		}
 		// Leaf achievement check.
-		AchievementManager.CheckAStatus(4);
+		AchievementManager.CheckAStatus((int)achievementCat.leaf);
 	}
 
 	internal void UpdateAcornAmount()
@@ -835,7 +834,7 @@ public class DataManager : MonoBehaviour
 			}
 		}
 		// Acorn achievement check.
-		AchievementManager.CheckAStatus(15);
+		AchievementManager.CheckAStatus((int)achievementCat.consume);
 	}
 
 	// Save and load data functions
