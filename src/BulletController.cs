@@ -86,7 +86,7 @@ public class BulletController : MonoBehaviour
 				startProcedure += delegate {
 					// Starts with the hit effect on layer 1 and the visible mesh on layer 0. Hit
 					// and HideBullet swap these.
-					dmgEffect.gameObject.layer = 1;
+					dmgEffect.gameObject.layer = (int)layerTypes.hidden;
 					thisMeshRenderer.gameObject.layer = 0;
 						                     
 				};
@@ -212,7 +212,7 @@ public class BulletController : MonoBehaviour
 	
 	public void HideBullet ()
 	{
-		thisMeshRenderer.gameObject.layer = 1;
+		thisMeshRenderer.gameObject.layer = (int)layerTypes.hidden;
 	}
 
 	private void DynamiteHit ()

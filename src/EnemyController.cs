@@ -398,7 +398,7 @@ public class EnemyController : NpcController
 				{
 					// Moving the effect to layer 1 hides the cut-tree indicator once cutting
 					// stops.
-					dmgEffects.gameObject.layer = 1;
+					dmgEffects.gameObject.layer = (int)layerTypes.hidden;
 				}
 
 				Invoke("CutTreeEnd", 0.2F);
@@ -409,7 +409,7 @@ public class EnemyController : NpcController
 			// [DISABLE INDICATOR EFFECT] disable indicator/cutTree effect layer
 			if (dmgEffects != null)
 			{
-				dmgEffects.gameObject.layer = 1;
+				dmgEffects.gameObject.layer = (int)layerTypes.hidden;
 			}
 
 			Invoke("CutTreeEnd", 0.2F);

@@ -450,7 +450,7 @@ public class GameManager : MonoBehaviour {
 							AudioManager.instance.PlayCollection (audioTypes.playerCollect);
 							audioCollectTime = Time.time;
 						}
-						SetLayer (bananaCollect[i].thisTransform, 1);
+						SetLayer (bananaCollect[i].thisTransform, (int)layerTypes.hidden);
 
 						if (bananaCollect[i].objectType == objectTypes.banana) {
 							GuiManager.instance.UpdateFoodAmount (bananaCollect[i].foodAmount);

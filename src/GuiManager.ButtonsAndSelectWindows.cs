@@ -177,7 +177,7 @@ public partial class GuiManager : MonoBehaviour {
 		tempPortrait.localScale = tempPortrait.localScale * 1.2f;
 		
 		// Layer 25 is the layer used for the non-interactive GUI pieces in this file.
-		GameManager.SetLayer(tempPortrait, 25);
+		GameManager.SetLayer(tempPortrait, (int)layerTypes.UI);
 		
 		return tempPortrait;
 	}
@@ -211,13 +211,13 @@ public partial class GuiManager : MonoBehaviour {
 							lockedSelect.renderer.sharedMaterial = PrefabManager.instance.guiMaterialOpaqueDark;
 							lockedSelect.renderer.material.color = colorSelectButtonLock;
 							lockedSelect.parent = newObject;
-							lockedSelect.gameObject.layer = 25;
+							lockedSelect.gameObject.layer = (int)layerTypes.UI;
 							
 							// The lock icon sits 0.01 nearer along z than the dimmed button, so it
 							// draws on top.
 							lockedIcon = (Transform) Instantiate(PrefabManager.instance.lockedIcon, new Vector3(pos.x, pos.y, pos.z - 0.01f), Quaternion.identity);
 							lockedIcon.parent = newObject;
-							lockedIcon.gameObject.layer = 25;
+							lockedIcon.gameObject.layer = (int)layerTypes.UI;
 						}
 						
 						break;
@@ -230,11 +230,11 @@ public partial class GuiManager : MonoBehaviour {
 							lockedSelect.renderer.sharedMaterial = PrefabManager.instance.guiMaterialOpaqueDark;
 							lockedSelect.renderer.material.color = colorSelectButtonLock;
 							lockedSelect.parent = newObject;
-							lockedSelect.gameObject.layer = 25;
+							lockedSelect.gameObject.layer = (int)layerTypes.UI;
 							
 							lockedIcon = (Transform) Instantiate(PrefabManager.instance.lockedIcon, new Vector3(pos.x, pos.y, pos.z - 0.01f), Quaternion.identity);
 							lockedIcon.parent = newObject;
-							lockedIcon.gameObject.layer = 25;
+							lockedIcon.gameObject.layer = (int)layerTypes.UI;
 						}
 						
 						break;
@@ -282,10 +282,10 @@ public partial class GuiManager : MonoBehaviour {
 	
 	private void ToggleButtonLayer() {
 		// buttonLayer switches between 25 and 26, and any other value becomes 25.
-		if(buttonLayer == 25) {
+		if(buttonLayer == (int)layerTypes.UI) {
 			buttonLayer = 26;
 		} else {
-			buttonLayer = 25;
+			buttonLayer = (int)layerTypes.UI;
 		}
 	}
 	
@@ -298,7 +298,7 @@ public partial class GuiManager : MonoBehaviour {
 			buttonPrefab = PrefabManager.instance.defaultButton;
 		}
 		Transform newButton = (Transform) Instantiate(buttonPrefab, new Vector3(parent.position.x + pos.x, parent.position.y + pos.y, parent.position.z + pos.z), Quaternion.identity);
-		newButton.gameObject.layer = 25;
+		newButton.gameObject.layer = (int)layerTypes.UI;
 		newButton.parent = parent;
 		
 		Transform newText = (Transform)Instantiate(PrefabManager.instance.fontTitle.transform, newButton.position, Quaternion.identity);
@@ -327,7 +327,7 @@ public partial class GuiManager : MonoBehaviour {
 	
 	private Transform CreateCustomButton(buttonTypes buttonType, Transform buttonPrefab, Vector3 pos) {
 		Transform newButton = (Transform) Instantiate(buttonPrefab, new Vector3(pos.x, pos.y, pos.z), Quaternion.identity);
-		newButton.gameObject.layer = 25;
+		newButton.gameObject.layer = (int)layerTypes.UI;
 		
 		newButton.parent = thisTransform;
 		
@@ -344,7 +344,7 @@ public partial class GuiManager : MonoBehaviour {
 	
 	private Transform CreateCheckButton(buttonTypes buttonType, Vector3 pos) {
 		Transform newButton = (Transform) Instantiate(PrefabManager.instance.checkButton, new Vector3(pos.x, pos.y, pos.z), Quaternion.identity);
-		newButton.gameObject.layer = 25;
+		newButton.gameObject.layer = (int)layerTypes.UI;
 		
 		newButton.parent = thisTransform;
 		
@@ -362,7 +362,7 @@ public partial class GuiManager : MonoBehaviour {
 	private IEnumerator ToggleSelectWindow() {
 		// Layer 40 marks a window transition. It goes back to 25 only after the slide and tooltip
 		// check are done.
-		buttonLayer = 40;
+		buttonLayer = (int)layerTypes.noButtons;
 		
 		if(unitSelectWindow != null && !unitSelectWindowShowing) {
 			if(unitSelectedButtons != null) {
@@ -406,7 +406,7 @@ public partial class GuiManager : MonoBehaviour {
 				NewTooltip((int) tooltipTypes.selectUnits, false);
 			}
 			
-			buttonLayer = 25;
+			buttonLayer = (int)layerTypes.UI;
 		} else if(unitSelectWindow == null || unitSelectWindowShowing) {
 			if(actionSelectedButtons != null) {
 				SelectedButtonsStatus(actionSelectedButtons);
@@ -447,7 +447,7 @@ public partial class GuiManager : MonoBehaviour {
 				NewTooltip((int) tooltipTypes.selectActions, false);
 			}
 			
-			buttonLayer = 25;
+			buttonLayer = (int)layerTypes.UI;
 		}
 	}
 	
@@ -473,7 +473,7 @@ public partial class GuiManager : MonoBehaviour {
 		
 		// A tooltip arrow left on layer 26 is moved to layer 1.
 		if(PrefabManager.instance.tooltipArrow.gameObject.layer == 26) {
-			GameManager.SetLayer(PrefabManager.instance.tooltipArrow, 1);
+			GameManager.SetLayer(PrefabManager.instance.tooltipArrow, (int)layerTypes.hidden);
 		}
 		
 		// Back from the unit window, or when no unit window exists, leaves for the map. Back from
@@ -558,11 +558,11 @@ public partial class GuiManager : MonoBehaviour {
 				lockedSelect.renderer.sharedMaterial = PrefabManager.instance.guiMaterialOpaqueDark;
 				lockedSelect.renderer.material.color = colorSelectButtonLock;
 				lockedSelect.parent = selectButtons;
-				lockedSelect.gameObject.layer = 25;
+				lockedSelect.gameObject.layer = (int)layerTypes.UI;
 				
 				lockedIcon = (Transform) Instantiate(PrefabManager.instance.lockedIcon, new Vector3(pos.x, pos.y, pos.z - 0.01f), Quaternion.identity);
 				lockedIcon.parent = selectButtons;
-				lockedIcon.gameObject.layer = 25;
+				lockedIcon.gameObject.layer = (int)layerTypes.UI;
 			}
 			
 			offsetX += selectButtonMarginX;
@@ -609,11 +609,11 @@ public partial class GuiManager : MonoBehaviour {
 				lockedSelect.renderer.sharedMaterial = PrefabManager.instance.guiMaterialOpaqueDark;
 				lockedSelect.renderer.material.color = colorSelectButtonLock;
 				lockedSelect.parent = selectButtons;
-				lockedSelect.gameObject.layer = 25;
+				lockedSelect.gameObject.layer = (int)layerTypes.UI;
 				
 				lockedIcon = (Transform) Instantiate(PrefabManager.instance.lockedIcon, new Vector3(pos.x, pos.y, pos.z - 0.01f), Quaternion.identity);
 				lockedIcon.parent = selectButtons;
-				lockedIcon.gameObject.layer = 25;
+				lockedIcon.gameObject.layer = (int)layerTypes.UI;
 			}
 			
 			offsetX += selectButtonMarginX;

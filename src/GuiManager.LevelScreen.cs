@@ -31,33 +31,33 @@ public partial class GuiManager : MonoBehaviour
                 // Each step puts one timer object on layer 25 for one second and returns it to
                 // layer 1, replaying the parent animation each time, giving a four-second
                 // countdown.
-                PrefabManager.instance.powerUpTimer[0].gameObject.layer = 25;
+                PrefabManager.instance.powerUpTimer[0].gameObject.layer = (int)layerTypes.UI;
                 AudioManager.instance.PlayCollection(audioTypes.waveMessage);
                 PrefabManager.instance.powerUpTimer[0].parent.animation.Play();
                 yield return new WaitForSeconds(1f);
-                PrefabManager.instance.powerUpTimer[0].gameObject.layer = 1;
-                PrefabManager.instance.powerUpTimer[1].gameObject.layer = 25;
+                PrefabManager.instance.powerUpTimer[0].gameObject.layer = (int)layerTypes.hidden;
+                PrefabManager.instance.powerUpTimer[1].gameObject.layer = (int)layerTypes.UI;
                 AudioManager.instance.PlayCollection(audioTypes.waveMessage);
                 PrefabManager.instance.powerUpTimer[0].parent.animation.Play();
                 yield return new WaitForSeconds(1f);
-                PrefabManager.instance.powerUpTimer[1].gameObject.layer = 1;
-                PrefabManager.instance.powerUpTimer[2].gameObject.layer = 25;
+                PrefabManager.instance.powerUpTimer[1].gameObject.layer = (int)layerTypes.hidden;
+                PrefabManager.instance.powerUpTimer[2].gameObject.layer = (int)layerTypes.UI;
                 AudioManager.instance.PlayCollection(audioTypes.waveMessage);
                 PrefabManager.instance.powerUpTimer[0].parent.animation.Play();
                 yield return new WaitForSeconds(1f);
-                PrefabManager.instance.powerUpTimer[2].gameObject.layer = 1;
-                PrefabManager.instance.powerUpTimer[3].gameObject.layer = 25;
+                PrefabManager.instance.powerUpTimer[2].gameObject.layer = (int)layerTypes.hidden;
+                PrefabManager.instance.powerUpTimer[3].gameObject.layer = (int)layerTypes.UI;
                 AudioManager.instance.PlayCollection(audioTypes.waveMessage);
                 PrefabManager.instance.powerUpTimer[0].parent.animation.Play();
                 yield return new WaitForSeconds(1f);
-                PrefabManager.instance.powerUpTimer[3].gameObject.layer = 1;
+                PrefabManager.instance.powerUpTimer[3].gameObject.layer = (int)layerTypes.hidden;
                 // After the countdown the whole power-up group goes back to layer 1 and the fade
                 // set by PreparePowerUpSelect is cleared.
-                GameManager.SetLayer(PrefabManager.instance.powerUpTimer[0].parent.parent.parent, 1);
+                GameManager.SetLayer(PrefabManager.instance.powerUpTimer[0].parent.parent.parent, (int)layerTypes.hidden);
                 if(PrefabManager.instance.fadeScreen != null)
                 {
                     PrefabManager.instance.fadeScreen.renderer.sharedMaterial.SetFloat("_Fade", 0f);
-                    PrefabManager.instance.fadeScreen.gameObject.layer = 1;
+                    PrefabManager.instance.fadeScreen.gameObject.layer = (int)layerTypes.hidden;
                 }
                 // The icons are placed only after the countdown, and power-ups are activated once
                 // they are showing.
@@ -95,7 +95,7 @@ public partial class GuiManager : MonoBehaviour
     {
         foreach(ButtonController button in consumeButtons)
         {
-            GameManager.SetLayer(button.transform, 25);
+            GameManager.SetLayer(button.transform, (int)layerTypes.UI);
         }
         if(levelBottomBar != null)
         {
@@ -163,8 +163,8 @@ public partial class GuiManager : MonoBehaviour
             if(DataManager.inventoryData[GameManager.IndexOfInt(DataManager.inventoryList, (int)objectTypes.inventoryMagnet)]["amount"] > 0 || DataManager.inventoryData[GameManager.IndexOfInt(DataManager.inventoryList, (int)objectTypes.inventoryBurger)]["amount"] > 0 || DataManager.inventoryData[GameManager.IndexOfInt(DataManager.inventoryList, (int)objectTypes.inventoryPepper)]["amount"] > 0 || DataManager.inventoryData[GameManager.IndexOfInt(DataManager.inventoryList, (int)objectTypes.inventoryTime)]["amount"] > 0)
             {
                 powerUpAvailable = true;
-                GameManager.SetLayer(PrefabManager.instance.powerUpTimer[0].parent.parent.parent, 25);
-                GameManager.SetLayer(PrefabManager.instance.powerUpTimer[0].parent.parent, 1);
+                GameManager.SetLayer(PrefabManager.instance.powerUpTimer[0].parent.parent.parent, (int)layerTypes.UI);
+                GameManager.SetLayer(PrefabManager.instance.powerUpTimer[0].parent.parent, (int)layerTypes.hidden);
                 // Once tooltip 36 has been seen, only the second text is recoloured; before that
                 // both texts are moved to layer 1.
                 if(DataManager.tooltipStatus[36] != 0)
@@ -178,18 +178,18 @@ public partial class GuiManager : MonoBehaviour
                 {
                     if(PrefabManager.instance.powerUpText1 != null)
                     {
-                        PrefabManager.instance.powerUpText1.gameObject.layer= 1;
+                        PrefabManager.instance.powerUpText1.gameObject.layer= (int)layerTypes.hidden;
                     }
                     if(PrefabManager.instance.powerUpText2 != null)
                     {
-                        PrefabManager.instance.powerUpText2.gameObject.layer= 1;
+                        PrefabManager.instance.powerUpText2.gameObject.layer= (int)layerTypes.hidden;
                     }
                 }
                 if(PrefabManager.instance.fadeScreen != null)
                 {
                     // A light 0.2 fade is raised behind the power-up selection.
                     PrefabManager.instance.fadeScreen.renderer.sharedMaterial.SetFloat("_Fade", 0.2f);
-                    PrefabManager.instance.fadeScreen.gameObject.layer = 25;
+                    PrefabManager.instance.fadeScreen.gameObject.layer = (int)layerTypes.UI;
                 }
             }
         }
@@ -205,7 +205,7 @@ public partial class GuiManager : MonoBehaviour
         {
             Transform newItem = (Transform)Instantiate(powerUpIcons[i], new Vector3(playerHpBar.position.x + posx, playerHpBar.position.y + 0.36f, playerHpBar.position.z), Quaternion.identity);
             newItem.localScale = new Vector3(newItem.localScale.x * 0.5f, newItem.localScale.y * 0.5f, 1f);
-            newItem.gameObject.layer = 25;
+            newItem.gameObject.layer = (int)layerTypes.UI;
             newItem.parent = playerHpBar;
             posx += 0.48f;
         }
@@ -218,18 +218,18 @@ public partial class GuiManager : MonoBehaviour
         // still unset.
         if(DataManager.update)
         {
-            if(PrefabManager.instance.newVersion != null && PrefabManager.instance.newVersion.gameObject.layer != 25)
+            if(PrefabManager.instance.newVersion != null && PrefabManager.instance.newVersion.gameObject.layer != (int)layerTypes.UI)
             {
-                if(PrefabManager.instance.facebookShare != null && PrefabManager.instance.facebookShare.gameObject.layer == 25)
+                if(PrefabManager.instance.facebookShare != null && PrefabManager.instance.facebookShare.gameObject.layer == (int)layerTypes.UI)
                 {
-                    GameManager.SetLayer(PrefabManager.instance.facebookShare, 1);
+                    GameManager.SetLayer(PrefabManager.instance.facebookShare, (int)layerTypes.hidden);
                 }
-                GameManager.SetLayer(PrefabManager.instance.newVersion, 25);
+                GameManager.SetLayer(PrefabManager.instance.newVersion, (int)layerTypes.UI);
             }
         }
-        else if(PrefabManager.instance.facebookShare != null && PrefabManager.instance.facebookQuestion != null && PrefabManager.instance.facebookQuestion.gameObject.layer != 25 && DataManager.settings["facebookShare"] == 0)
+        else if(PrefabManager.instance.facebookShare != null && PrefabManager.instance.facebookQuestion != null && PrefabManager.instance.facebookQuestion.gameObject.layer != (int)layerTypes.UI && DataManager.settings["facebookShare"] == 0)
         {
-            GameManager.SetLayer(PrefabManager.instance.facebookShare, 25);
+            GameManager.SetLayer(PrefabManager.instance.facebookShare, (int)layerTypes.UI);
         }
     }
 
@@ -238,7 +238,7 @@ public partial class GuiManager : MonoBehaviour
         // Sale icons show only while the shop button is on layer 25 and a sale is active; a sale
         // value of 6 marks every item of category Scat.a, while other values mark only the item
         // whose position in SManager.sList plus one equals the sale value.
-        if(PrefabManager.instance.mapShopButton.gameObject.layer == 25 && SManager.sale > 0)
+        if(PrefabManager.instance.mapShopButton.gameObject.layer == (int)layerTypes.UI && SManager.sale > 0)
         {
             if(PrefabManager.instance.saleButtonIcon != null)
             {
@@ -345,12 +345,12 @@ public partial class GuiManager : MonoBehaviour
         if(Loader.debugMode && PrefabManager.instance.victoryButton != null && GameManager.level != 1)
         {
             PrefabManager.instance.victoryButton.transform.parent = levelTopBar;
-            GameManager.SetLayer(PrefabManager.instance.victoryButton.transform, 25);
+            GameManager.SetLayer(PrefabManager.instance.victoryButton.transform, (int)layerTypes.UI);
             PrefabManager.instance.victoryButton.buttonActive = true;
         }
         else if(PrefabManager.instance.victoryButton != null)
         {
-            GameManager.SetLayer(PrefabManager.instance.victoryButton.transform, 1);
+            GameManager.SetLayer(PrefabManager.instance.victoryButton.transform, (int)layerTypes.hidden);
             PrefabManager.instance.victoryButton.buttonActive = false;
         }
     }
@@ -433,7 +433,7 @@ public partial class GuiManager : MonoBehaviour
     {
         Transform pauseButton = (Transform)Instantiate(PrefabManager.instance.pauseButton, new Vector2(pauseButtonPos.x, levelTopBar.position.y + pauseButtonPos.y), Quaternion.identity);
         pauseButton.renderer.sharedMaterial = PrefabManager.instance.guiMaterialOpaque;
-        pauseButton.gameObject.layer = 25;
+        pauseButton.gameObject.layer = (int)layerTypes.UI;
         pauseButton.parent = levelTopBar;
         // The kinematic rigidbody and box collider let the pause button receive touches without
         // being moved by physics.
@@ -456,7 +456,7 @@ public partial class GuiManager : MonoBehaviour
             {
                 buttonLayer = 26;
                 PrefabManager.instance.fadeScreen.renderer.sharedMaterial.SetFloat("_Fade", 0.5f);
-                PrefabManager.instance.fadeScreen.gameObject.layer = 25;
+                PrefabManager.instance.fadeScreen.gameObject.layer = (int)layerTypes.UI;
                 AudioManager.instance.MuteMusic(true);
                 AudioManager.instance.MuteLoopingSound(true);
                 AudioManager.instance.MuteSfx(true);
@@ -474,9 +474,9 @@ public partial class GuiManager : MonoBehaviour
                 AudioManager.instance.MuteMusic(false);
                 AudioManager.instance.MuteLoopingSound(false);
                 AudioManager.instance.MuteSfx(false);
-                PrefabManager.instance.fadeScreen.gameObject.layer = 1;
+                PrefabManager.instance.fadeScreen.gameObject.layer = (int)layerTypes.hidden;
                 PrefabManager.instance.fadeScreen.renderer.sharedMaterial.SetFloat("_Fade", 0f);
-                buttonLayer = 25;
+                buttonLayer = (int)layerTypes.UI;
                 Time.timeScale = oldTimeScale;
             }
         }
@@ -494,8 +494,8 @@ public partial class GuiManager : MonoBehaviour
         // Opening is refused when the window is already off layer 1, when QuitApp has set the
         // button layer to 40, or while the loading screen is off layer 1, so a quit cannot be
         // opened twice or during loading.
-        if(state && PrefabManager.instance.quitWindow != null && PrefabManager.instance.quitWindow.gameObject.layer == 1 &&
-        buttonLayer != 40 && PrefabManager.instance.loadingScreen.gameObject.layer == 1)
+        if(state && PrefabManager.instance.quitWindow != null && PrefabManager.instance.quitWindow.gameObject.layer == (int)layerTypes.hidden &&
+        buttonLayer != (int)layerTypes.noButtons && PrefabManager.instance.loadingScreen.gameObject.layer == (int)layerTypes.hidden)
         {
             // The previous button layer and touch camera are saved so closing the quit window can
             // hand input back to whatever was active before.
@@ -511,11 +511,11 @@ public partial class GuiManager : MonoBehaviour
                 // The fade is only raised when it was down and no s window is open, and
                 // fadeWasShowing records this so the close path lowers only a fade this method
                 // raised.
-                if(PrefabManager.instance.fadeScreen.gameObject.layer == 1 && !sWindowOpen)
+                if(PrefabManager.instance.fadeScreen.gameObject.layer == (int)layerTypes.hidden && !sWindowOpen)
                 {
                     fadeWasShowing = false;
                     PrefabManager.instance.fadeScreen.renderer.sharedMaterial.SetFloat("_Fade", 0.5f);
-                    PrefabManager.instance.fadeScreen.gameObject.layer = 25;
+                    PrefabManager.instance.fadeScreen.gameObject.layer = (int)layerTypes.UI;
                 }
                 else
                 {
@@ -531,15 +531,15 @@ public partial class GuiManager : MonoBehaviour
             quitOldTimeScale = Time.timeScale;
             Time.timeScale = 0f;
         }
-        else if(!state && PrefabManager.instance.quitWindow != null && PrefabManager.instance.quitWindow.gameObject.layer != 1)
+        else if(!state && PrefabManager.instance.quitWindow != null && PrefabManager.instance.quitWindow.gameObject.layer != (int)layerTypes.hidden)
         {
             Time.timeScale = quitOldTimeScale;
             if(!fadeWasShowing && PrefabManager.instance.fadeScreen != null)
             {
-                PrefabManager.instance.fadeScreen.gameObject.layer = 1;
+                PrefabManager.instance.fadeScreen.gameObject.layer = (int)layerTypes.hidden;
                 PrefabManager.instance.fadeScreen.renderer.sharedMaterial.SetFloat("_Fade", 0f);
             }
-            GameManager.SetLayer(PrefabManager.instance.quitWindow, 1);
+            GameManager.SetLayer(PrefabManager.instance.quitWindow, (int)layerTypes.hidden);
             if(oldTouchCamera != null)
             {
                 touchCamera = oldTouchCamera;
@@ -567,11 +567,11 @@ public partial class GuiManager : MonoBehaviour
         instance.ToggleQuitWindow(false, false);
         // Button layer 40 blocks any further quit window from opening, because ToggleQuitWindow
         // checks for it.
-        buttonLayer = 40;
+        buttonLayer = (int)layerTypes.noButtons;
         if(PrefabManager.instance.loadingScreen != null)
         {
             PrefabManager.instance.loadingScreen.renderer.sharedMaterial.SetFloat("_Fade", 1f);
-            PrefabManager.instance.loadingScreen.gameObject.layer = 25;
+            PrefabManager.instance.loadingScreen.gameObject.layer = (int)layerTypes.UI;
         }
         if(PrefabManager.instance.sCamera != null && PrefabManager.instance.sCamera.gameObject.activeSelf)
         {

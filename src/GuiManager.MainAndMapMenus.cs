@@ -208,7 +208,7 @@ public partial class GuiManager : MonoBehaviour {
     void MainMenuUI() {
         // Layer 40 keeps the regular buttons inactive until the intro animation ends in
         // MainMenuUIRoutine.
-        buttonLayer = 40;
+        buttonLayer = (int)layerTypes.noButtons;
         // _Fade is set on the shared material, so every renderer using it starts fully faded.
         // ToggleLoadingScreen later fades it out.
         if (PrefabManager.instance.loadingScreen.renderer.sharedMaterial.GetFloat("_Fade") != 1) {
@@ -239,9 +239,9 @@ public partial class GuiManager : MonoBehaviour {
                 if (this.cameraHOffset != 0 || this.cameraVOffset != 0) {
                     PrefabManager.instance.facebookQuestion.position = new Vector2(PrefabManager.instance.facebookQuestion.position.x + this.cameraHOffset, PrefabManager.instance.facebookQuestion.position.y);
                 }
-                GameManager.SetLayer(PrefabManager.instance.facebookQuestion, 25);
-                PrefabManager.instance.facebookQuestionText2.gameObject.layer = 1;
-                PrefabManager.instance.facebookQuestionText3.gameObject.layer = 1;
+                GameManager.SetLayer(PrefabManager.instance.facebookQuestion, (int)layerTypes.UI);
+                PrefabManager.instance.facebookQuestionText2.gameObject.layer = (int)layerTypes.hidden;
+                PrefabManager.instance.facebookQuestionText3.gameObject.layer = (int)layerTypes.hidden;
                 askedFacebookQuestion = true;
             }
             ShowMessageBubble();
@@ -309,7 +309,7 @@ public partial class GuiManager : MonoBehaviour {
         // Buttons become live when the play button's show animation ends, unless a popup has taken
         // input meanwhile.
         if (!popUpShowing) {
-            buttonLayer = 25;
+            buttonLayer = (int)layerTypes.UI;
         }
     }
 
@@ -518,7 +518,7 @@ public partial class GuiManager : MonoBehaviour {
     internal IEnumerator MapMenuBack() {
         // Buttons are disabled while the bars hide, so no taps can land during the 0.5-second
         // exit.
-        buttonLayer = 40;
+        buttonLayer = (int)layerTypes.noButtons;
         HideTooltip();
         PrefabManager.instance.mapMenuTopBar.animation.Play("TopBarHide");
         PrefabManager.instance.mapMenuBottomBar.animation.Play("BottomBarHide");

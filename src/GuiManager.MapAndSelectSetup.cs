@@ -17,7 +17,7 @@ public partial class GuiManager : MonoBehaviour
 		if (!PrefabManager.instance.mapAchievementButton.buttonActive)
 		{
 			PrefabManager.instance.mapAchievementButton.buttonActive						= true;
-			GameManager.SetLayer (PrefabManager.instance.mapAchievementButton.notif, 25);
+			GameManager.SetLayer (PrefabManager.instance.mapAchievementButton.notif, (int)layerTypes.UI);
 			PrefabManager.instance.mapAchievementButton.AchievementNotification ();
 			PrefabManager.instance.mapAchievementButton.thisMesh.renderer.sharedMaterial	= PrefabManager.instance.guiMaterial;
 		}
@@ -39,7 +39,7 @@ public partial class GuiManager : MonoBehaviour
 		if (!PrefabManager.instance.mapUpgradeButton.buttonActive)
 		{
 			PrefabManager.instance.mapUpgradeButton.buttonActive							= true;
-			GameManager.SetLayer (PrefabManager.instance.mapUpgradeButton.notif, 25);
+			GameManager.SetLayer (PrefabManager.instance.mapUpgradeButton.notif, (int)layerTypes.UI);
 			PrefabManager.instance.mapUpgradeButton.UpgradeNotification ();
 			PrefabManager.instance.mapUpgradeButton.thisMesh.renderer.sharedMaterial		= PrefabManager.instance.guiMaterial;
 		}
@@ -47,9 +47,9 @@ public partial class GuiManager : MonoBehaviour
 		
 		foreach (KeyValuePair<Transform,ButtonController> entry in buttonList) 
 		{
-		    if (entry.Value.buttonType == buttonTypes.levelSelect && entry.Value.gameObject.layer != 25)
+		    if (entry.Value.buttonType == buttonTypes.levelSelect && entry.Value.gameObject.layer != (int)layerTypes.UI)
 		    {
-		    	GameManager.SetLayer (entry.Key, 25);
+		    	GameManager.SetLayer (entry.Key, (int)layerTypes.UI);
 		    }
 		}
 		TrackManager.Track (trackEventNames.tutorialFinish);
@@ -167,7 +167,7 @@ public partial class GuiManager : MonoBehaviour
 				{
 					foreach (Transform child2 in child)
 					{
-						child2.gameObject.layer		= 25;
+						child2.gameObject.layer		= (int)layerTypes.UI;
 					}
 					if (level == 1)//Tutorial
 					{
@@ -218,14 +218,14 @@ public partial class GuiManager : MonoBehaviour
 							if (levelParent != null)
 							{
 								dot1 = levelParent.Find ("Level" + level + "Dot1");
-								if (dot1 != null && dot1.gameObject.layer != 25)
+								if (dot1 != null && dot1.gameObject.layer != (int)layerTypes.UI)
 								{
-									dot1.gameObject.layer	= 25;
+									dot1.gameObject.layer	= (int)layerTypes.UI;
 								}
 								dot2 = levelParent.Find ("Level" + level + "Dot2");
-								if (dot2 != null && dot2.gameObject.layer != 25)
+								if (dot2 != null && dot2.gameObject.layer != (int)layerTypes.UI)
 								{
-									dot2.gameObject.layer	= 25;
+									dot2.gameObject.layer	= (int)layerTypes.UI;
 								}
 								
 								if (DataManager.levelDataList[DataManager.levelPaths[level][i]]["status"] == 0)
@@ -234,7 +234,7 @@ public partial class GuiManager : MonoBehaviour
 									// on layer 1. That is the layer before anything is revealed,
 									// and is likely what stops a second button being made for the
 									// same slot.
-									if (levelParent.gameObject.layer == 1)
+									if (levelParent.gameObject.layer == (int)layerTypes.hidden)
 									{
 										// unlockKind 0 uses the animal icon, and kinds 8, 11 and
 										// 12 use the item icon. Every other kind uses the plain
@@ -306,7 +306,7 @@ public partial class GuiManager : MonoBehaviour
 	{
 		// Layer 25 is the layer used for every visible map element in this file. The collider and
 		// the kinematic Rigidbody let the button receive hits without being moved by physics.
-		button.gameObject.layer				= 25;
+		button.gameObject.layer				= (int)layerTypes.UI;
 		
 		BoxCollider boxCollider				= button.gameObject.AddComponent<BoxCollider>();
 		boxCollider.size					= new Vector3 (1,1,1);
@@ -325,18 +325,18 @@ public partial class GuiManager : MonoBehaviour
 		// continents 2 to 4, for 29 shows 2 and 3, and for 17 shows only 2.
 		if (buttonLevelsAdded.Contains (57))
 		{
-			PrefabManager.instance.continent2.gameObject.layer	= 25;
-			PrefabManager.instance.continent3.gameObject.layer	= 25;
-			PrefabManager.instance.continent4.gameObject.layer	= 25;
+			PrefabManager.instance.continent2.gameObject.layer	= (int)layerTypes.UI;
+			PrefabManager.instance.continent3.gameObject.layer	= (int)layerTypes.UI;
+			PrefabManager.instance.continent4.gameObject.layer	= (int)layerTypes.UI;
 		}
 		else if (buttonLevelsAdded.Contains (29))
 		{
-			PrefabManager.instance.continent2.gameObject.layer	= 25;
-			PrefabManager.instance.continent3.gameObject.layer	= 25;
+			PrefabManager.instance.continent2.gameObject.layer	= (int)layerTypes.UI;
+			PrefabManager.instance.continent3.gameObject.layer	= (int)layerTypes.UI;
 		}
 		else if (buttonLevelsAdded.Contains (17))
 		{
-			PrefabManager.instance.continent2.gameObject.layer	= 25;
+			PrefabManager.instance.continent2.gameObject.layer	= (int)layerTypes.UI;
 		}
 	}
 	
@@ -458,7 +458,7 @@ public partial class GuiManager : MonoBehaviour
 				{
 					foreach (Transform child2 in child)
 					{
-						child2.gameObject.layer	= 25;
+						child2.gameObject.layer	= (int)layerTypes.UI;
 					}
 					
 					// Levels that already have a coloured button from PrepareMap are in
@@ -484,7 +484,7 @@ public partial class GuiManager : MonoBehaviour
 							unlockItem.parent				= PrefabManager.instance.map;
 							// The grey button is pushed 0.05 further along z than its button slot.
 							unlockItem.localPosition		= new Vector3 (unlockItem.localPosition.x, unlockItem.localPosition.y, unlockItem.localPosition.z+0.05f);
-							GameManager.SetLayer (unlockItem, 25);
+							GameManager.SetLayer (unlockItem, (int)layerTypes.UI);
 							buttonLevelsAdded.Add (level);
 						}
 					}

@@ -41,7 +41,7 @@ public partial class GuiManager : MonoBehaviour {
             PrefabManager.instance.mapUpgradeButton.buttonActive = false;
             // Moving the notification to layer 1 hides it along with the greyed button; the
             // tooltip steps later move it back to 25 to show it.
-            GameManager.SetLayer(PrefabManager.instance.mapUpgradeButton.notif, 1);
+            GameManager.SetLayer(PrefabManager.instance.mapUpgradeButton.notif, (int)layerTypes.hidden);
             PrefabManager.instance.mapUpgradeButton.thisMesh.renderer.sharedMaterial = PrefabManager.instance.guiMaterialGreyscale;
         }
 
@@ -52,7 +52,7 @@ public partial class GuiManager : MonoBehaviour {
 
         if (progress == 1 || progress == 2 || progress == 3 || progress == 5) {
             PrefabManager.instance.mapAchievementButton.buttonActive = false;
-            GameManager.SetLayer(PrefabManager.instance.mapAchievementButton.notif, 1);
+            GameManager.SetLayer(PrefabManager.instance.mapAchievementButton.notif, (int)layerTypes.hidden);
             PrefabManager.instance.mapAchievementButton.thisMesh.renderer.sharedMaterial = PrefabManager.instance.guiMaterialGreyscale;
         }
     }
@@ -78,7 +78,7 @@ public partial class GuiManager : MonoBehaviour {
                     PrefabManager.instance.mapUpgradeButton.buttonActive = true;
                     // Layer 25 makes the notification visible again, undoing the layer 1 set while
                     // the button was locked.
-                    GameManager.SetLayer(PrefabManager.instance.mapUpgradeButton.notif, 25);
+                    GameManager.SetLayer(PrefabManager.instance.mapUpgradeButton.notif, (int)layerTypes.UI);
                     PrefabManager.instance.mapUpgradeButton.UpgradeNotification();
                     PrefabManager.instance.mapUpgradeButton.thisMesh.renderer.sharedMaterial = PrefabManager.instance.guiMaterial;
                 }
@@ -124,7 +124,7 @@ public partial class GuiManager : MonoBehaviour {
                 PrefabManager.instance.tooltipArrowWhiteMesh.parent.parent = PrefabManager.instance.upgradeWindow;
                 PrefabManager.instance.tooltipArrowWhiteMesh.parent.localRotation = Quaternion.AngleAxis(180, Vector3.forward);
                 PrefabManager.instance.tooltipArrowWhiteMesh.parent.position = new Vector3(PrefabManager.instance.upgradeButtonController.transform.position.x - 1.9f, PrefabManager.instance.upgradeButtonController.transform.position.y, -2);
-                PrefabManager.instance.tooltipArrowWhiteMesh.gameObject.layer = 25;
+                PrefabManager.instance.tooltipArrowWhiteMesh.gameObject.layer = (int)layerTypes.UI;
 
                 // The guided path, in order, is upgrade, then ape, then upgrade, then the actions
                 // tab, then upgrade, then done. Only the button for the current step is on layer
@@ -224,7 +224,7 @@ public partial class GuiManager : MonoBehaviour {
                 PrefabManager.instance.upgradeDone.onReleaseProcedure += new Procedure(() => {
                     PulsateButton(PrefabManager.instance.upgradeDone.thisMesh.renderer, false);
                     // Layer 1 takes the arrow out of view, as it does for the notifications.
-                    PrefabManager.instance.tooltipArrowWhiteMesh.gameObject.layer = 1;
+                    PrefabManager.instance.tooltipArrowWhiteMesh.gameObject.layer = (int)layerTypes.hidden;
 
                     //  Go to next tutorial stage
                     DataManager.mapTutorial = 2;
@@ -257,7 +257,7 @@ public partial class GuiManager : MonoBehaviour {
                 //  Disable upgrade button
                 if (PrefabManager.instance.mapUpgradeButton.buttonActive) {
                     PrefabManager.instance.mapUpgradeButton.buttonActive = false;
-                    GameManager.SetLayer(PrefabManager.instance.mapUpgradeButton.notif, 1);
+                    GameManager.SetLayer(PrefabManager.instance.mapUpgradeButton.notif, (int)layerTypes.hidden);
                     PrefabManager.instance.mapUpgradeButton.thisMesh.renderer.sharedMaterial = PrefabManager.instance.guiMaterialGreyscale;
                 }
 
@@ -272,7 +272,7 @@ public partial class GuiManager : MonoBehaviour {
                 // until that purchase.
                 PrefabManager.instance.sDoneButton.DeActivateButton();
                 foreach (ButtonController sTabButtonController in PrefabManager.instance.sTabsControllers) {
-                    sTabButtonController.gameObject.layer = 25;
+                    sTabButtonController.gameObject.layer = (int)layerTypes.UI;
                     sTabButtonController.buttonActive = false;
                 }
 
@@ -311,7 +311,7 @@ public partial class GuiManager : MonoBehaviour {
                 // the shop window's vertical scale, e.g. 3.65 units at scale 1 and about 1.83 at
                 // scale 0.5.
                 PrefabManager.instance.tooltipArrowWhiteMesh.parent.position = new Vector3(playerCapButton.thisMesh.transform.position.x, playerCapButton.thisMesh.transform.position.y + 3.65f * PrefabManager.instance.sWindow.localScale.y, -2);
-                PrefabManager.instance.tooltipArrowWhiteMesh.gameObject.layer = 25;
+                PrefabManager.instance.tooltipArrowWhiteMesh.gameObject.layer = (int)layerTypes.UI;
 
                 Procedure sItemProcedure = playerCapButton.onReleaseProcedure;
                 // Replaces the item's handler instead of adding to it, so the buy goes only
@@ -374,7 +374,7 @@ public partial class GuiManager : MonoBehaviour {
 
                 if (PrefabManager.instance.mapUpgradeButton.buttonActive) {
                     PrefabManager.instance.mapUpgradeButton.buttonActive = false;
-                    GameManager.SetLayer(PrefabManager.instance.mapUpgradeButton.notif, 1);
+                    GameManager.SetLayer(PrefabManager.instance.mapUpgradeButton.notif, (int)layerTypes.hidden);
                     PrefabManager.instance.mapUpgradeButton.thisMesh.renderer.sharedMaterial = PrefabManager.instance.guiMaterialGreyscale;
                 }
 
@@ -441,7 +441,7 @@ public partial class GuiManager : MonoBehaviour {
 
             if (PrefabManager.instance.mapUpgradeButton.buttonActive) {
                 PrefabManager.instance.mapUpgradeButton.buttonActive = false;
-                GameManager.SetLayer(PrefabManager.instance.mapUpgradeButton.notif, 1);
+                GameManager.SetLayer(PrefabManager.instance.mapUpgradeButton.notif, (int)layerTypes.hidden);
                 PrefabManager.instance.mapUpgradeButton.thisMesh.renderer.sharedMaterial = PrefabManager.instance.guiMaterialGreyscale;
             }
 
@@ -453,7 +453,7 @@ public partial class GuiManager : MonoBehaviour {
             //  Enable Achievement button
             if (!PrefabManager.instance.mapAchievementButton.buttonActive) {
                 PrefabManager.instance.mapAchievementButton.buttonActive = true;
-                GameManager.SetLayer(PrefabManager.instance.mapAchievementButton.notif, 25);
+                GameManager.SetLayer(PrefabManager.instance.mapAchievementButton.notif, (int)layerTypes.UI);
                 PrefabManager.instance.mapAchievementButton.AchievementNotification();
                 PrefabManager.instance.mapAchievementButton.thisMesh.renderer.sharedMaterial = PrefabManager.instance.guiMaterial;
             }
@@ -462,7 +462,7 @@ public partial class GuiManager : MonoBehaviour {
             // inside the claim sequence until its end.
             PrefabManager.instance.aDoneButton.DeActivateButton();
             foreach (ButtonController aTabButtonController in PrefabManager.instance.aTabsControllers) {
-                aTabButtonController.gameObject.layer = 25;
+                aTabButtonController.gameObject.layer = (int)layerTypes.UI;
             }
 
             // These are assigned only when the achievement window opens, so the accept handler
@@ -565,7 +565,7 @@ public partial class GuiManager : MonoBehaviour {
                 }
 
                 PulsateButton(PrefabManager.instance.aDoneButton.thisMesh.renderer, false);
-                PrefabManager.instance.tooltipArrowWhiteMesh.gameObject.layer = 1;
+                PrefabManager.instance.tooltipArrowWhiteMesh.gameObject.layer = (int)layerTypes.hidden;
 
                 // Zero marks the tutorial finished; all map buttons are then restored.
                 DataManager.mapTutorial = 0;

@@ -31,7 +31,7 @@ public partial class GuiManager : MonoBehaviour
 
 			xPos = objButton.localPosition.x + objButton.localScale.x * 0.5f + buttonMargin;
 
-			objButton.gameObject.layer = 25;
+			objButton.gameObject.layer = (int)layerTypes.UI;
 		}
 
 		SetOldUnitSelect();
@@ -169,7 +169,7 @@ public partial class GuiManager : MonoBehaviour
 	
 			xPos = objButton.localPosition.x + objButton.localScale.x * 0.5f + buttonMargin;
 
-			objButton.gameObject.layer = 25;
+			objButton.gameObject.layer = (int)layerTypes.UI;
 		}
 
 		SetOldActionSelect();
@@ -425,7 +425,7 @@ public partial class GuiManager : MonoBehaviour
 		// The type is turned into a list index once. That index selects both the prefab and the
 		// data row, so the lists must stay in the same order.
 		Transform objButton = (Transform)Instantiate(unitButtonList[index], pos, Quaternion.identity);
-		objButton.gameObject.layer = 25;
+		objButton.gameObject.layer = (int)layerTypes.UI;
 		objButton.renderer.sharedMaterial = PrefabManager.instance.guiMaterialOpaque;
 		BoxCollider col = objButton.gameObject.AddComponent<BoxCollider>();
 		Rigidbody rb = objButton.gameObject.AddComponent<Rigidbody>();
@@ -484,7 +484,7 @@ public partial class GuiManager : MonoBehaviour
 	{
 		int index = GameManager.IndexOfInt(DataManager.actionList, objectType);
 		Transform objButton = (Transform)Instantiate(actionButtonList[index], pos, Quaternion.identity);
-		objButton.gameObject.layer = 25;
+		objButton.gameObject.layer = (int)layerTypes.UI;
 		objButton.renderer.sharedMaterial = PrefabManager.instance.guiMaterialOpaque;
 		BoxCollider col = objButton.gameObject.AddComponent<BoxCollider>();
 		Rigidbody rb = objButton.gameObject.AddComponent<Rigidbody>();
@@ -577,7 +577,7 @@ public partial class GuiManager : MonoBehaviour
 				SetFoodNumber(GameManager.instance.foodAmount, getAnim);
 			}
 
-			foodFieldEffect.gameObject.layer = 25;
+			foodFieldEffect.gameObject.layer = (int)layerTypes.UI;
 			CancelInvoke("HideFoodEffect");
 			// The hide call is cancelled first, so the food effect stays visible until 0.2 seconds
 			// after the last change, not the first.
@@ -632,7 +632,7 @@ public partial class GuiManager : MonoBehaviour
 						}
 						else
 						{
-							GameManager.SetLayer(PrefabManager.instance.tooltipArrow, 1);
+							GameManager.SetLayer(PrefabManager.instance.tooltipArrow, (int)layerTypes.hidden);
 						}
 					}
 				}
@@ -656,9 +656,9 @@ public partial class GuiManager : MonoBehaviour
 		{
 			// Below 10 the tens digit is hidden instead of showing a leading zero. Resetting the
 			// stored digit to 0 means a later ChangeFoodNumber on this slot always redraws.
-			if(foodNumber[1, oldFoodAmountArray[1]].gameObject.layer != 1)
+			if(foodNumber[1, oldFoodAmountArray[1]].gameObject.layer != (int)layerTypes.hidden)
 			{
-				foodNumber[1, oldFoodAmountArray[1]].gameObject.layer = 1;
+				foodNumber[1, oldFoodAmountArray[1]].gameObject.layer = (int)layerTypes.hidden;
 				oldFoodAmountArray[1] = 0;
 			}
 		}
@@ -670,9 +670,9 @@ public partial class GuiManager : MonoBehaviour
 		}
 		else
 		{
-			if(foodNumber[0, oldFoodAmountArray[0]].gameObject.layer != 1)
+			if(foodNumber[0, oldFoodAmountArray[0]].gameObject.layer != (int)layerTypes.hidden)
 			{
-				foodNumber[0, oldFoodAmountArray[0]].gameObject.layer = 1;
+				foodNumber[0, oldFoodAmountArray[0]].gameObject.layer = (int)layerTypes.hidden;
 				oldFoodAmountArray[0] = 0;
 			}
 		}
@@ -688,8 +688,8 @@ public partial class GuiManager : MonoBehaviour
 			{
 				// Layer 1 takes the old digit mesh off the GUI layer and layer 25 puts the new one
 				// on it. Only one mesh per slot is ever on layer 25.
-				foodNumber[digitSlot, oldFoodAmountArray[digitSlot]].gameObject.layer = 1;
-				foodNumber[digitSlot, foodAmountArray[digitSlot]].gameObject.layer = 25;
+				foodNumber[digitSlot, oldFoodAmountArray[digitSlot]].gameObject.layer = (int)layerTypes.hidden;
+				foodNumber[digitSlot, foodAmountArray[digitSlot]].gameObject.layer = (int)layerTypes.UI;
 
 				oldFoodAmountArray[digitSlot] = foodAmountArray[digitSlot];
 

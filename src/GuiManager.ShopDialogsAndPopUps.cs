@@ -11,7 +11,7 @@ public partial class GuiManager : MonoBehaviour {
         //Buy Window
         if (show && (objectKind >= 0) && (objectType >= 0)) {
 
-            if (PrefabManager.instance.fadeScreen.gameObject.layer == 1) {
+            if (PrefabManager.instance.fadeScreen.gameObject.layer == (int)layerTypes.hidden) {
                 StartCoroutine(ToggleFadeScreen(true));
             }
 
@@ -19,7 +19,7 @@ public partial class GuiManager : MonoBehaviour {
             // higher button and shop layers there.
             if (sWindowOpen) {
                 buttonLayer = 29;
-                sLayer = 40;
+                sLayer = (int)layerTypes.noButtons;
             }
             else buttonLayer = 27;
 
@@ -60,7 +60,7 @@ public partial class GuiManager : MonoBehaviour {
             else {
                 PrefabManager.instance.sConfirmText.text = TextManager.GetText("not enough acorns");
                 GameManager.SetLayer(PrefabManager.instance.sConfirmText.transform.parent, buttonLayer);
-                GameManager.SetLayer(PrefabManager.instance.sConfirmBuy.transform, 1);
+                GameManager.SetLayer(PrefabManager.instance.sConfirmBuy.transform, (int)layerTypes.hidden);
                 PrefabManager.instance.sConfirmCancel.sItemButton = sItem;
 
                 if (DataManager.billing) {
@@ -83,7 +83,7 @@ public partial class GuiManager : MonoBehaviour {
         //Close Window
         else if (!show) {
 
-            GameManager.SetLayer(PrefabManager.instance.sConfirmText.transform.parent, 1);
+            GameManager.SetLayer(PrefabManager.instance.sConfirmText.transform.parent, (int)layerTypes.hidden);
 
             if (PrefabManager.instance.sConfirmBuyAcorn.gameObject.activeSelf)
                 PrefabManager.instance.sConfirmBuyAcorn.gameObject.SetActive(false);
@@ -101,16 +101,16 @@ public partial class GuiManager : MonoBehaviour {
             }
             else {
                 if (sItem != null)
-                    GameManager.SetLayer(sItem.transform, 1);
+                    GameManager.SetLayer(sItem.transform, (int)layerTypes.hidden);
 
-                buttonLayer = 25;
+                buttonLayer = (int)layerTypes.UI;
                 if (GameManager.instance.gameScene == gameScenes.mapMenu)
                     dragLayer = 27;
             }
 
             // Layer 1 is used here to mean "hidden", so the fade is toggled only while it is
             // showing.
-            if (PrefabManager.instance.fadeScreen.gameObject.layer != 1) {
+            if (PrefabManager.instance.fadeScreen.gameObject.layer != (int)layerTypes.hidden) {
                 StartCoroutine(ToggleFadeScreen(true));
             }
         }
@@ -135,7 +135,7 @@ public partial class GuiManager : MonoBehaviour {
                 backButtonProcedure = delegate() { ToggleSWindow(Scat.i, -1, true, true); };
 
                 StartCoroutine(ToggleFadeScreen(false));
-                GameManager.SetLayer(PrefabManager.instance.sWaitText.transform.parent, 1);
+                GameManager.SetLayer(PrefabManager.instance.sWaitText.transform.parent, (int)layerTypes.hidden);
                 if (PrefabManager.instance.sWaitCancel.gameObject != null)
                     PrefabManager.instance.sWaitCancel.gameObject.SetActive(false);
                 sLayer = 28;
@@ -223,7 +223,7 @@ public partial class GuiManager : MonoBehaviour {
 
             if (show) {
                 StartCoroutine(ToggleFadeScreen(true));
-                sLayer = 40;
+                sLayer = (int)layerTypes.noButtons;
                 buttonLayer = 29;
 
                 PrefabManager.instance.sFailedRetry.sItem = item;
@@ -238,7 +238,7 @@ public partial class GuiManager : MonoBehaviour {
                 GameManager.SetLayer(PrefabManager.instance.sFailedRetry.transform.parent, 29);
             } else {
                 StartCoroutine(ToggleFadeScreen(false));
-                GameManager.SetLayer(PrefabManager.instance.sFailedRetry.transform.parent, 1);
+                GameManager.SetLayer(PrefabManager.instance.sFailedRetry.transform.parent, (int)layerTypes.hidden);
                 sLayer = 28;
                 buttonLayer = 26;
             }
@@ -399,7 +399,7 @@ public partial class GuiManager : MonoBehaviour {
 
 
             PrefabManager.instance.fadeScreen.renderer.sharedMaterial.SetFloat("_Fade", .8f);
-            PrefabManager.instance.fadeScreen.gameObject.layer = 25;
+            PrefabManager.instance.fadeScreen.gameObject.layer = (int)layerTypes.UI;
 
             // The pop-up is shown by moving its parent to y 0; PopUpHide checks y == 0 to know it
             // is visible and moves it to y 22 to hide it.
@@ -427,7 +427,7 @@ public partial class GuiManager : MonoBehaviour {
                 if (PrefabManager.instance.popUpButton.transform.parent.position.y == 0f) {
                     PrefabManager.instance.popUpButton.transform.parent.position = new Vector3(0f, 22f, -2f);
                     PrefabManager.instance.popUpButton.thisMesh.renderer.sharedMaterial.mainTexture = null;
-                    PrefabManager.instance.fadeScreen.gameObject.layer = 1;
+                    PrefabManager.instance.fadeScreen.gameObject.layer = (int)layerTypes.hidden;
                     PrefabManager.instance.fadeScreen.renderer.sharedMaterial.SetFloat("_Fade", 0f);
                     if (PrefabManager.instance.popUpFeedback != null) {
                         PrefabManager.instance.popUpFeedback.gameObject.SetActive(false);
@@ -443,7 +443,7 @@ public partial class GuiManager : MonoBehaviour {
         popUpShowing = false;
         // Buttons are restored to the base layer only when no other window is holding them.
         if (buttonLayer != 30 && !sWindowOpen && !upgradeWindowOpen && !dailyWindowOpen) {
-            buttonLayer = 25;
+            buttonLayer = (int)layerTypes.UI;
         }
     }
 
@@ -476,7 +476,7 @@ public partial class GuiManager : MonoBehaviour {
     }
 
     public void HideFoodEffect() {
-        foodFieldEffect.gameObject.layer = 1;
+        foodFieldEffect.gameObject.layer = (int)layerTypes.hidden;
     }
 
     void ClearGui() {
@@ -605,9 +605,9 @@ public partial class GuiManager : MonoBehaviour {
     internal void ToggleRateWindow(bool show = true) {
         if (PrefabManager.instance.rateSubmitYes.transform.parent != null) {
             // The window opens only from the hidden layer 1; any other call closes it.
-            if (show && PrefabManager.instance.rateSubmitYes.transform.parent.gameObject.layer == 1) {
+            if (show && PrefabManager.instance.rateSubmitYes.transform.parent.gameObject.layer == (int)layerTypes.hidden) {
                 PrefabManager.instance.fadeScreen.renderer.sharedMaterial.SetFloat("_Fade", .8f);
-                PrefabManager.instance.fadeScreen.gameObject.layer = 25;
+                PrefabManager.instance.fadeScreen.gameObject.layer = (int)layerTypes.UI;
 
                 GameManager.SetLayer(PrefabManager.instance.rateSubmitYes.transform.parent, 26);
                 // Saving -1 marks the rate pop-up as shown, so CheckPopUp never offers it again.
@@ -617,13 +617,13 @@ public partial class GuiManager : MonoBehaviour {
                 DataManager.popUpDate = DateTime.Now.AddMinutes(30);
             } else {
                 PrefabManager.instance.fadeScreen.renderer.sharedMaterial.SetFloat("_Fade", 0f);
-                PrefabManager.instance.fadeScreen.gameObject.layer = 1;
+                PrefabManager.instance.fadeScreen.gameObject.layer = (int)layerTypes.hidden;
 
-                GameManager.SetLayer(PrefabManager.instance.rateSubmitYes.transform.parent, 1);
+                GameManager.SetLayer(PrefabManager.instance.rateSubmitYes.transform.parent, (int)layerTypes.hidden);
 
                 popUpShowing = false;
                 if (buttonLayer != 30 && !sWindowOpen && !upgradeWindowOpen && !dailyWindowOpen) {
-                    buttonLayer = 25;
+                    buttonLayer = (int)layerTypes.UI;
                 }
             }
         }
@@ -635,7 +635,7 @@ public partial class GuiManager : MonoBehaviour {
     public void RateWindowSubmit() {
         if (PrefabManager.instance.rateText != null && PrefabManager.instance.rateStars[0].transform.parent != null) {
             if (PrefabManager.instance.rateSubmitNo != null && PrefabManager.instance.rateSubmitYes != null) {
-                GameManager.SetLayer(PrefabManager.instance.rateStars[0].transform.parent, 1);
+                GameManager.SetLayer(PrefabManager.instance.rateStars[0].transform.parent, (int)layerTypes.hidden);
                 PrefabManager.instance.rateSubmitNo.gameObject.SetActive(true);
                 PrefabManager.instance.rateSubmitYes.gameObject.SetActive(true);
 

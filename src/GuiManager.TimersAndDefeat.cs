@@ -9,12 +9,12 @@ public partial class GuiManager : MonoBehaviour {
 		if (tooltipShowing) {
 			StopCoroutine ("ShowTooltip");
 	
-			GameManager.SetLayer (PrefabManager.instance.tooltipText.transform, 1);
-			GameManager.SetLayer (PrefabManager.instance.tooltipBG, 1);
+			GameManager.SetLayer (PrefabManager.instance.tooltipText.transform, (int)layerTypes.hidden);
+			GameManager.SetLayer (PrefabManager.instance.tooltipBG, (int)layerTypes.hidden);
 			
-			GameManager.SetLayer (PrefabManager.instance.tooltipHead, 1);
+			GameManager.SetLayer (PrefabManager.instance.tooltipHead, (int)layerTypes.hidden);
 			if (PrefabManager.instance.tooltipCap != null) {
-				PrefabManager.instance.tooltipCap.gameObject.layer = 1;
+				PrefabManager.instance.tooltipCap.gameObject.layer = (int)layerTypes.hidden;
 			}
 
 			if (GameManager.instance.gameScene != gameScenes.mapMenu) {
@@ -35,11 +35,11 @@ public partial class GuiManager : MonoBehaviour {
 			tooltipShowing = false;
 		}
 
-		if (PrefabManager.instance.tooltipArrow != null && PrefabManager.instance.tooltipArrow.gameObject.layer != 1) {
-			GameManager.SetLayer (PrefabManager.instance.tooltipArrow, 1);
+		if (PrefabManager.instance.tooltipArrow != null && PrefabManager.instance.tooltipArrow.gameObject.layer != (int)layerTypes.hidden) {
+			GameManager.SetLayer (PrefabManager.instance.tooltipArrow, (int)layerTypes.hidden);
 		}
-		if (PrefabManager.instance.tooltipHandGesture != null && PrefabManager.instance.tooltipHandGesture.gameObject.layer != 1) {
-			GameManager.SetLayer (PrefabManager.instance.tooltipHandGesture, 1);
+		if (PrefabManager.instance.tooltipHandGesture != null && PrefabManager.instance.tooltipHandGesture.gameObject.layer != (int)layerTypes.hidden) {
+			GameManager.SetLayer (PrefabManager.instance.tooltipHandGesture, (int)layerTypes.hidden);
 			PrefabManager.instance.tooltipHandGesture.animation.Stop ();
 		}
 	}
@@ -64,7 +64,7 @@ public partial class GuiManager : MonoBehaviour {
 				// (0.5 - 0.25 of the scale).
 				Transform icon = (Transform) Instantiate (PrefabManager.instance.timerIcon, new Vector3 (newTimer.position.x + timer.localScale.x * 0.5f - timer.localScale.x * (eventTime / GameManager.instance.levelTotalTime), newTimer.position.y + 0.015f, newTimer.position.z), Quaternion.identity);
 				icon.parent = newTimer;
-				icon.gameObject.layer = 25;
+				icon.gameObject.layer = (int)layerTypes.UI;
 				timerEventIcons.Add (icon);
 			}
 		}
@@ -191,8 +191,8 @@ public partial class GuiManager : MonoBehaviour {
 		// new one, which keeps per-second work to two layer writes per slot. oldEndlessTimeArray
 		// has to start out matching what is actually visible, or the wrong mesh stays shown.
 		if (endlessTimeArray [digitSlot] != oldEndlessTimeArray [digitSlot]) {
-			endlessNumber [digitSlot, oldEndlessTimeArray [digitSlot]].gameObject.layer = 1;
-			endlessNumber [digitSlot, endlessTimeArray [digitSlot]].gameObject.layer = 25;
+			endlessNumber [digitSlot, oldEndlessTimeArray [digitSlot]].gameObject.layer = (int)layerTypes.hidden;
+			endlessNumber [digitSlot, endlessTimeArray [digitSlot]].gameObject.layer = (int)layerTypes.UI;
 			oldEndlessTimeArray [digitSlot] = endlessTimeArray [digitSlot];
 		}
 	}
@@ -215,20 +215,20 @@ public partial class GuiManager : MonoBehaviour {
 			ChangeJackNumber (3);
 			if (amount >= 10)
 				ChangeJackNumber (2);
-			else if (jackNumber [2, oldJackArray [2]].gameObject.layer != 1) {
-				jackNumber [2, oldJackArray [2]].gameObject.layer = 1;
+			else if (jackNumber [2, oldJackArray [2]].gameObject.layer != (int)layerTypes.hidden) {
+				jackNumber [2, oldJackArray [2]].gameObject.layer = (int)layerTypes.hidden;
 				oldJackArray [2] = 0;
 			}
 			if (amount >= 100)
 				ChangeJackNumber (1);
-			else if (jackNumber [1, oldJackArray [1]].gameObject.layer != 1) {
-				jackNumber [1, oldJackArray [1]].gameObject.layer = 1;
+			else if (jackNumber [1, oldJackArray [1]].gameObject.layer != (int)layerTypes.hidden) {
+				jackNumber [1, oldJackArray [1]].gameObject.layer = (int)layerTypes.hidden;
 				oldJackArray [1] = 0;
 			}
 			if (amount >= 1000)
 				ChangeJackNumber (0);
-			else if (jackNumber [0, oldJackArray [0]].gameObject.layer != 1) {
-				jackNumber [0, oldJackArray [0]].gameObject.layer = 1;
+			else if (jackNumber [0, oldJackArray [0]].gameObject.layer != (int)layerTypes.hidden) {
+				jackNumber [0, oldJackArray [0]].gameObject.layer = (int)layerTypes.hidden;
 				oldJackArray [0] = 0;
 			}
 		}
@@ -241,8 +241,8 @@ public partial class GuiManager : MonoBehaviour {
 			// An old value of 0 forces a redraw, because 0 also means the slot was reset as
 			// hidden. Without this a real 0 digit, such as the tens in 100, would never appear.
 			if (jackArray [digitSlot] != oldJackArray [digitSlot] || oldJackArray [digitSlot] == 0) {
-				jackNumber [digitSlot, oldJackArray [digitSlot]].gameObject.layer = 1;
-				jackNumber [digitSlot, jackArray [digitSlot]].gameObject.layer = 25;
+				jackNumber [digitSlot, oldJackArray [digitSlot]].gameObject.layer = (int)layerTypes.hidden;
+				jackNumber [digitSlot, jackArray [digitSlot]].gameObject.layer = (int)layerTypes.UI;
 				oldJackArray [digitSlot] = jackArray [digitSlot];
 			}
 		}
@@ -279,26 +279,26 @@ public partial class GuiManager : MonoBehaviour {
 		GameManager.instance.CancelInvoke ("TooltipFightLeft");
 		GameManager.instance.CancelInvoke ("TooltipFightRight");
 		HideTooltip ();
-		if (PrefabManager.instance.manyApproaching.gameObject.layer != 1) {
-			GameManager.SetLayer (PrefabManager.instance.manyApproaching, 1);
+		if (PrefabManager.instance.manyApproaching.gameObject.layer != (int)layerTypes.hidden) {
+			GameManager.SetLayer (PrefabManager.instance.manyApproaching, (int)layerTypes.hidden);
 		}
-		if (PrefabManager.instance.finalWave.gameObject.layer != 1) {
-			GameManager.SetLayer (PrefabManager.instance.finalWave, 1);
+		if (PrefabManager.instance.finalWave.gameObject.layer != (int)layerTypes.hidden) {
+			GameManager.SetLayer (PrefabManager.instance.finalWave, (int)layerTypes.hidden);
 		}
-		if (PrefabManager.instance.tooltipTrunkLeft.gameObject.layer != 1) {
-			GameManager.SetLayer (PrefabManager.instance.tooltipTrunkLeft, 1);
+		if (PrefabManager.instance.tooltipTrunkLeft.gameObject.layer != (int)layerTypes.hidden) {
+			GameManager.SetLayer (PrefabManager.instance.tooltipTrunkLeft, (int)layerTypes.hidden);
 		}
-		if (PrefabManager.instance.tooltipTrunkRight.gameObject.layer != 1) {
-			GameManager.SetLayer (PrefabManager.instance.tooltipTrunkRight, 1);
+		if (PrefabManager.instance.tooltipTrunkRight.gameObject.layer != (int)layerTypes.hidden) {
+			GameManager.SetLayer (PrefabManager.instance.tooltipTrunkRight, (int)layerTypes.hidden);
 		}
-		if (PrefabManager.instance.tooltipFightLeft.gameObject.layer != 1) {
-			GameManager.SetLayer (PrefabManager.instance.tooltipFightLeft, 1);
+		if (PrefabManager.instance.tooltipFightLeft.gameObject.layer != (int)layerTypes.hidden) {
+			GameManager.SetLayer (PrefabManager.instance.tooltipFightLeft, (int)layerTypes.hidden);
 		}
-		if (PrefabManager.instance.tooltipFightRight.gameObject.layer != 1) {
-			GameManager.SetLayer (PrefabManager.instance.tooltipFightRight, 1);
+		if (PrefabManager.instance.tooltipFightRight.gameObject.layer != (int)layerTypes.hidden) {
+			GameManager.SetLayer (PrefabManager.instance.tooltipFightRight, (int)layerTypes.hidden);
 		}
 		if (PrefabManager.instance.victoryButton != null) {
-			GameManager.SetLayer (PrefabManager.instance.victoryButton.transform, 1);
+			GameManager.SetLayer (PrefabManager.instance.victoryButton.transform, (int)layerTypes.hidden);
 		}
 	}
 	
@@ -337,8 +337,8 @@ public partial class GuiManager : MonoBehaviour {
 		}
 		StartCoroutine ("DetectTouch");
 		
-		if (PrefabManager.instance.tooltipArrow != null && PrefabManager.instance.tooltipArrow.gameObject.layer != 1) {
-			GameManager.SetLayer (PrefabManager.instance.tooltipArrow, 1);
+		if (PrefabManager.instance.tooltipArrow != null && PrefabManager.instance.tooltipArrow.gameObject.layer != (int)layerTypes.hidden) {
+			GameManager.SetLayer (PrefabManager.instance.tooltipArrow, (int)layerTypes.hidden);
 		}
 		
 		// Level 0 is endless mode. A defeat there still counts as completed (percent 100, status
@@ -394,7 +394,7 @@ public partial class GuiManager : MonoBehaviour {
 			PlayerController.instance.CancelInvoke ();
 			if (PlayerController.instance.bananaController.Count > 0) {
 				for (int i=0; i < PlayerController.instance.bananaController.Count; i++) {
-					PlayerController.instance.bananaController [i].thisTransform.gameObject.layer = 1;
+					PlayerController.instance.bananaController [i].thisTransform.gameObject.layer = (int)layerTypes.hidden;
 				}
 			}
 			if (PlayerController.instance.groundContact == PlayerController.groundContacts.rope) {
@@ -478,7 +478,7 @@ public partial class GuiManager : MonoBehaviour {
 		yield return new WaitForSeconds (0.1f);
 
 		PrefabManager.instance.defeatWindow.animation.Play ("WindowPopUp");
-		GameManager.SetLayer (PrefabManager.instance.defeatWindow, 25);
+		GameManager.SetLayer (PrefabManager.instance.defeatWindow, (int)layerTypes.UI);
 		PrefabManager.instance.defeatWindow.parent.gameObject.layer = 26;
 		
 		yield return new WaitForSeconds (0.5f);
@@ -489,36 +489,36 @@ public partial class GuiManager : MonoBehaviour {
 		}
 
 		if (GameManager.level == 0) {
-			GameManager.SetLayer (PrefabManager.instance.timeAmountText.transform.parent, 25);
+			GameManager.SetLayer (PrefabManager.instance.timeAmountText.transform.parent, (int)layerTypes.UI);
 			AudioManager.instance.PlayCollection (audioTypes.playerCollect);
 			// skipAwardDisplay removes the pauses between the stat reveals, but the sounds and
 			// layer changes still happen.
 			if (!skipAwardDisplay) {
 				yield return new WaitForSeconds (0.4f);
 			}
-			GameManager.SetLayer (PrefabManager.instance.jacksWhackedAmountText.transform.parent, 25);
+			GameManager.SetLayer (PrefabManager.instance.jacksWhackedAmountText.transform.parent, (int)layerTypes.UI);
 			AudioManager.instance.PlayCollection (audioTypes.playerCollect);
 			if (!skipAwardDisplay) {
 				yield return new WaitForSeconds (0.4f);
 			}
 		} else {
-			GameManager.SetLayer (PrefabManager.instance.collectedAmountText.transform.parent, 25);
+			GameManager.SetLayer (PrefabManager.instance.collectedAmountText.transform.parent, (int)layerTypes.UI);
 			AudioManager.instance.PlayCollection (audioTypes.playerCollect);
 			if (!skipAwardDisplay) {
 				yield return new WaitForSeconds (0.4f);
 			}
-			GameManager.SetLayer (PrefabManager.instance.jacksWhackedAmountText.transform.parent, 25);
+			GameManager.SetLayer (PrefabManager.instance.jacksWhackedAmountText.transform.parent, (int)layerTypes.UI);
 			AudioManager.instance.PlayCollection (audioTypes.playerCollect);
 			if (!skipAwardDisplay) {
 				yield return new WaitForSeconds (0.4f);
 			}
-			GameManager.SetLayer (PrefabManager.instance.treesSavedAmountText.transform.parent, 25);
+			GameManager.SetLayer (PrefabManager.instance.treesSavedAmountText.transform.parent, (int)layerTypes.UI);
 			AudioManager.instance.PlayCollection (audioTypes.playerCollect);
 			if (!skipAwardDisplay) {
 				yield return new WaitForSeconds (0.4f);
 			}
 		}
-		PrefabManager.instance.acornAwardText.gameObject.layer = 25;
+		PrefabManager.instance.acornAwardText.gameObject.layer = (int)layerTypes.UI;
 		AudioManager.instance.PlayCollection (audioTypes.playerCollect);
 		if (!skipAwardDisplay) {
 			yield return new WaitForSeconds (0.5f);
@@ -583,7 +583,7 @@ public partial class GuiManager : MonoBehaviour {
 				slideContainer.transform.localScale = new Vector3 (scale, scale, 1);
 			}
 			slideContainer.transform.localPosition = new Vector3 ((1.9f - inventoryToolTipShow.Count * 1.9f) * scale, 0, 0);
-			GameManager.SetLayer (PrefabManager.instance.defeatWindow.parent, 1);
+			GameManager.SetLayer (PrefabManager.instance.defeatWindow.parent, (int)layerTypes.hidden);
 			for (int i = 0; i < itemSlides.Length; i++) {
 				itemSlides [i].gameObject.SetActive (true);
 				AudioManager.instance.PlayCollection (audioTypes.foodDrop, CameraController.instance.audioListener.transform.position);
@@ -599,7 +599,7 @@ public partial class GuiManager : MonoBehaviour {
 			// The continue button is hidden through its layer and not destroyed, so it stays a
 			// child of the bar.
 			foreach (Transform child in levelContinueBar) {
-				GameManager.SetLayer (child, 1);
+				GameManager.SetLayer (child, (int)layerTypes.hidden);
 			}
 			Transform menuButton = CreateGuiButton (buttonTypes.pauseMapMenu, TextManager.GetText ("quit"), new Vector3 (levelContinueBar.localPosition.x - 1.28f, levelContinueBar.position.y, levelContinueBar.position.z - 2.5f), thisTransform);
 			menuButton.gameObject.layer = 26;

@@ -18,7 +18,7 @@ public partial class GuiManager : MonoBehaviour {
 			PrefabManager.instance.tooltipText.transform.localPosition = new Vector2(-5.19f - cameraHOffset, PrefabManager.instance.tooltipText.transform.localPosition.y);
 		}
 		//if tutorial is not activated:  
-		if(PrefabManager.instance.tooltipBG.gameObject.layer == 1){
+		if(PrefabManager.instance.tooltipBG.gameObject.layer == (int)layerTypes.hidden){
 			//bring up ToolTip - display layers change (cause tt - is also used for Levelresults & powerUp info popups, so only display layer change)
 			if(PrefabManager.instance.tooltipText != null) GameManager.SetLayer(PrefabManager.instance.tooltipText.transform, 26);
 			if(PrefabManager.instance.tooltipBG != null) GameManager.SetLayer(PrefabManager.instance.tooltipBG, 26);
@@ -27,7 +27,7 @@ public partial class GuiManager : MonoBehaviour {
 				if(GameManager.instance.gameScene == gameScenes.mapMenu){
 					if(DataManager.unlockDataList[GameManager.IndexOfInt(DataManager.unlockList, (int)objectTypes.playerCap)]["amount"] > 0 && PrefabManager.instance.tooltipCap != null) {
 						PrefabManager.instance.tooltipHead.localPosition = new Vector3(PrefabManager.instance.tooltipHead.localPosition.x, 0.2f, PrefabManager.instance.tooltipHead.localPosition.z);
-						PrefabManager.instance.tooltipCap.gameObject.layer = 25;
+						PrefabManager.instance.tooltipCap.gameObject.layer = (int)layerTypes.UI;
 					}else if(PrefabManager.instance.tooltipHead.localPosition.y != 0.35f){
 						PrefabManager.instance.tooltipHead.localPosition = new Vector3(PrefabManager.instance.tooltipHead.localPosition.x, 0.35f, PrefabManager.instance.tooltipHead.localPosition.z);
 					}
@@ -39,8 +39,8 @@ public partial class GuiManager : MonoBehaviour {
 			//hide tooltip-extra's
 			//delay
 			if(n != 6)yield return new WaitForSeconds(1f);
-			if(PrefabManager.instance.tooltipArrow != null) GameManager.SetLayer(PrefabManager.instance.tooltipArrow, 1);
-			if(PrefabManager.instance.tooltipHandGesture != null) GameManager.SetLayer(PrefabManager.instance.tooltipHandGesture, 1);
+			if(PrefabManager.instance.tooltipArrow != null) GameManager.SetLayer(PrefabManager.instance.tooltipArrow, (int)layerTypes.hidden);
+			if(PrefabManager.instance.tooltipHandGesture != null) GameManager.SetLayer(PrefabManager.instance.tooltipHandGesture, (int)layerTypes.hidden);
 			if(PrefabManager.instance.tooltipText != null) PrefabManager.instance.tooltipText.text = string.Empty;
 			//small delay
 			yield return new WaitForSeconds(0.1f);
@@ -338,7 +338,7 @@ public partial class GuiManager : MonoBehaviour {
 			break;
 		case 26:
 			// Any upgrade marker from step 20 or 25 is hidden on layer 1 rather than destroyed.
-			if(tooltipUpgrade != null) GameManager.SetLayer(tooltipUpgrade, 1);
+			if(tooltipUpgrade != null) GameManager.SetLayer(tooltipUpgrade, (int)layerTypes.hidden);
 			//wait for shop to be in proper position
 			if(PrefabManager.instance.mapShopButton.transform.position.y < -4f) yield return new WaitForSeconds(0.3f);
 			//arrow thing
@@ -375,15 +375,15 @@ public partial class GuiManager : MonoBehaviour {
 				if(DataManager.language != languages.en) PrefabManager.instance.toolTipAnimal.text = TextManager.GetText("animals") + "!";
 				// The layer is set on the grandparent so the whole label group shows, not only the
 				// text mesh.
-				GameManager.SetLayer(PrefabManager.instance.toolTipAnimal.transform.parent.parent, 25);
+				GameManager.SetLayer(PrefabManager.instance.toolTipAnimal.transform.parent.parent, (int)layerTypes.UI);
 				//item
 				if(DataManager.language != languages.en) PrefabManager.instance.toolTipItem.text = TextManager.GetText("items") + "!";
-				GameManager.SetLayer(PrefabManager.instance.toolTipItem.transform.parent.parent, 25);
+				GameManager.SetLayer(PrefabManager.instance.toolTipItem.transform.parent.parent, (int)layerTypes.UI);
 				
 				yield return new WaitForSeconds(4f);
 				//Hide
-				GameManager.SetLayer(PrefabManager.instance.toolTipAnimal.transform.parent.parent, 1);
-				GameManager.SetLayer(PrefabManager.instance.toolTipItem.transform.parent.parent, 1);
+				GameManager.SetLayer(PrefabManager.instance.toolTipAnimal.transform.parent.parent, (int)layerTypes.hidden);
+				GameManager.SetLayer(PrefabManager.instance.toolTipItem.transform.parent.parent, (int)layerTypes.hidden);
 			}
 				HideTooltip();
 				//bring up next tt
@@ -438,7 +438,7 @@ public partial class GuiManager : MonoBehaviour {
 			//set the preload done mark
 			PrefabManager.instance.tooltipButtonController.nextTooltip = 13;
 			//bring up the BG
-			GameManager.SetLayer(PrefabManager.instance.tooltipBG, 25);
+			GameManager.SetLayer(PrefabManager.instance.tooltipBG, (int)layerTypes.UI);
 			//wait for 4 sec
 			yield return new WaitForSeconds(4f);
 			// The continue bar shows before the tooltip hides, so the player always has a way
@@ -457,7 +457,7 @@ public partial class GuiManager : MonoBehaviour {
 			//set the preload done mark
 			PrefabManager.instance.tooltipButtonController.nextTooltip = 17;
 			//bring up the BG
-			GameManager.SetLayer(PrefabManager.instance.tooltipBG, 25);
+			GameManager.SetLayer(PrefabManager.instance.tooltipBG, (int)layerTypes.UI);
 			//wait for 4 sec
 			yield return new WaitForSeconds(4f);
 			NewTooltip(17, false);
@@ -485,7 +485,7 @@ public partial class GuiManager : MonoBehaviour {
 			//set the preload done mark
 			PrefabManager.instance.tooltipButtonController.nextTooltip = 18;
 			//bring up the BG
-			GameManager.SetLayer(PrefabManager.instance.tooltipBG, 25);
+			GameManager.SetLayer(PrefabManager.instance.tooltipBG, (int)layerTypes.UI);
 			//wait for 4 sec
 			yield return new WaitForSeconds(4f);
 			NewTooltip(18, false);
@@ -495,7 +495,7 @@ public partial class GuiManager : MonoBehaviour {
 			//set the preload done mark
 			PrefabManager.instance.tooltipButtonController.nextTooltip = 100;			//wild number
 			//bring up the BG
-			GameManager.SetLayer(PrefabManager.instance.tooltipBG, 25);
+			GameManager.SetLayer(PrefabManager.instance.tooltipBG, (int)layerTypes.UI);
 			//wait for 3 sec
 			yield return new WaitForSeconds(3f);
 			GameManager.SetLayer(PrefabManager.instance.tooltipBG, 26);
@@ -552,8 +552,8 @@ public partial class GuiManager : MonoBehaviour {
 			break;
 
 		case 36:
-			if(PrefabManager.instance.powerUpText1 != null) PrefabManager.instance.powerUpText1.gameObject.layer = 1;
-			if(PrefabManager.instance.powerUpText2 != null) PrefabManager.instance.powerUpText2.gameObject.layer = 1;
+			if(PrefabManager.instance.powerUpText1 != null) PrefabManager.instance.powerUpText1.gameObject.layer = (int)layerTypes.hidden;
+			if(PrefabManager.instance.powerUpText2 != null) PrefabManager.instance.powerUpText2.gameObject.layer = (int)layerTypes.hidden;
 			// The panel is pushed 0.2 in front of the fade screen in z so it shows over the
 			// darkened game.
 			PrefabManager.instance.tooltipBG.parent.position = new Vector3(PrefabManager.instance.tooltipBG.parent.position.x, borderTop - 1.4f, PrefabManager.instance.fadeScreen.position.z - 0.2f);
@@ -568,7 +568,7 @@ public partial class GuiManager : MonoBehaviour {
 				// The arrow steps left 1.3 units per consume button from a 0.75 base; with 2
 				// buttons it sits 3.35 left of the action bar.
 				PrefabManager.instance.tooltipArrow.position = new Vector2(actionBar.position.x - (0.75f + consumeButtons.Count * 1.3f), actionBar.position.y - 1.3f);
-				GameManager.SetLayer(PrefabManager.instance.tooltipArrow, 25);
+				GameManager.SetLayer(PrefabManager.instance.tooltipArrow, (int)layerTypes.UI);
 				PlayAnimation(PrefabManager.instance.tooltipArrowMesh.animation["idle"]);
 				StartCoroutine("Animate");
 				//for pause
@@ -590,7 +590,7 @@ public partial class GuiManager : MonoBehaviour {
 				// Only the first timer event icon gets the arrow, 1 unit below it and turned 270
 				// degrees to point up at it.
 				PrefabManager.instance.tooltipArrow.position = new Vector2(timerEventIcons[0].position.x, timerEventIcons[0].position.y - 1f);
-				GameManager.SetLayer(PrefabManager.instance.tooltipArrow, 25);
+				GameManager.SetLayer(PrefabManager.instance.tooltipArrow, (int)layerTypes.UI);
 				PlayAnimation(PrefabManager.instance.tooltipArrowMesh.animation["idle"]);
 				StartCoroutine("Animate");
 				//for pause

@@ -85,8 +85,8 @@ public partial class GuiManager : MonoBehaviour
         AudioManager.instance.PlayCollection(audioTypes.explosion, factory1.position);
 
         // The shadows are moved to layer 1 before the fade starts.
-        shadow1.gameObject.layer = 1;
-        shadow2.gameObject.layer = 1;
+        shadow1.gameObject.layer = (int)layerTypes.hidden;
+        shadow2.gameObject.layer = (int)layerTypes.hidden;
 
         // Alpha drops by 0.1 every 0.05s, so a start of 1 takes about ten steps (about 0.5s). The
         // loop ends once alpha is no longer above zero.
@@ -256,7 +256,7 @@ public partial class GuiManager : MonoBehaviour
                 title.text = TextManager.GetText("new animal");
                 // The head mesh is picked by name from the unit type, with its first letter
                 // uppercased. Its layer is then set to 25.
-                unlockWindow.Find("HeadPortraits/UIHead" + GameManager.UppercaseFirst(((objectTypes)DataManager.levelDataList[GameManager.level]["unlockType"]).ToString()) + "Mesh").gameObject.layer = 25;
+                unlockWindow.Find("HeadPortraits/UIHead" + GameManager.UppercaseFirst(((objectTypes)DataManager.levelDataList[GameManager.level]["unlockType"]).ToString()) + "Mesh").gameObject.layer = (int)layerTypes.UI;
                 textTitle.text = DataManager.unitUpgradeDataList[GameManager.IndexOfInt(DataManager.unitList, DataManager.levelDataList[GameManager.level]["unlockType"])]["unlockTitle"];
                 WrapText(text, DataManager.unitUpgradeDataList[GameManager.IndexOfInt(DataManager.unitList, DataManager.levelDataList[GameManager.level]["unlockType"])]["unlockText"], textLimit - 2f);
                 detailsTextTitle.text = string.Empty + DataManager.unitUpgradeDataList[GameManager.IndexOfInt(DataManager.unitList, DataManager.levelDataList[GameManager.level]["unlockType"])]["title"];
@@ -272,7 +272,7 @@ public partial class GuiManager : MonoBehaviour
                 dmg.text = string.Empty + DataManager.unitDataList[GameManager.IndexOfInt(DataManager.unitList, DataManager.levelDataList[GameManager.level]["unlockType"])]["dmg"];
                 break;
             case 8: //skill
-                unlockWindow.Find("HeadPortraits/UITooltipHeadMesh").gameObject.layer = 25;
+                unlockWindow.Find("HeadPortraits/UITooltipHeadMesh").gameObject.layer = (int)layerTypes.UI;
                 title.text = TextManager.GetText("new skill");
                 textTitle.text = DataManager.actionUpgradeDataList[GameManager.IndexOfInt(DataManager.actionList, DataManager.levelDataList[GameManager.level]["unlockType"])]["unlockTitle"];
                 WrapText(text, DataManager.actionUpgradeDataList[GameManager.IndexOfInt(DataManager.actionList, DataManager.levelDataList[GameManager.level]["unlockType"])]["unlockText"], textLimit - 2f);
@@ -299,7 +299,7 @@ public partial class GuiManager : MonoBehaviour
                 detailsSpecialText.gameObject.SetActive(false);
                 break;
             case 11: //special
-                unlockWindow.Find("HeadPortraits/UITooltipHeadMesh").gameObject.layer = 25;
+                unlockWindow.Find("HeadPortraits/UITooltipHeadMesh").gameObject.layer = (int)layerTypes.UI;
                 // Level 66 gets the "you win" title in place of the usual reward title.
                 if (GameManager.level == 66)
                 {
@@ -328,7 +328,7 @@ public partial class GuiManager : MonoBehaviour
     /// </summary>
     internal IEnumerator ToggleFadeScreen(bool state = true)
     {
-        if (state && PrefabManager.instance.fadeScreen.gameObject.layer == 1)
+        if (state && PrefabManager.instance.fadeScreen.gameObject.layer == (int)layerTypes.hidden)
         {
             // _Fade is reset before the layer change, so the first visible frame starts from zero.
             PrefabManager.instance.fadeScreen.renderer.sharedMaterial.SetFloat("_Fade", 0f);
@@ -346,7 +346,7 @@ public partial class GuiManager : MonoBehaviour
                 PrefabManager.instance.fadeScreen.renderer.sharedMaterial.SetFloat("_Fade", i * 0.05f);
                 yield return 0;
             }
-            PrefabManager.instance.fadeScreen.gameObject.layer = 1;
+            PrefabManager.instance.fadeScreen.gameObject.layer = (int)layerTypes.hidden;
             PrefabManager.instance.fadeScreen.renderer.sharedMaterial.SetFloat("_Fade", 0f);
         }
     }
@@ -357,9 +357,9 @@ public partial class GuiManager : MonoBehaviour
     /// </summary>
     internal IEnumerator ToggleLoadingScreen()
     {
-        buttonLayer = 40;
+        buttonLayer = (int)layerTypes.noButtons;
 
-        if (PrefabManager.instance.loadingScreen.gameObject.layer == 1)
+        if (PrefabManager.instance.loadingScreen.gameObject.layer == (int)layerTypes.hidden)
         {
             PrefabManager.instance.loadingScreen.renderer.sharedMaterial.SetFloat("_Fade", 0f);
             PrefabManager.instance.loadingScreen.gameObject.layer = 23;
@@ -376,7 +376,7 @@ public partial class GuiManager : MonoBehaviour
                 PrefabManager.instance.loadingScreen.renderer.sharedMaterial.SetFloat("_Fade", i * 0.05f);
                 yield return 0;
             }
-            PrefabManager.instance.loadingScreen.gameObject.layer = 1;
+            PrefabManager.instance.loadingScreen.gameObject.layer = (int)layerTypes.hidden;
             // _Fade is left at 1 after hiding, unlike the fade screen, which is left at 0.
             PrefabManager.instance.loadingScreen.renderer.sharedMaterial.SetFloat("_Fade", 1f);
             // After hiding, the button layer is 26 if a popup is still shown on the map, and 25
@@ -387,7 +387,7 @@ public partial class GuiManager : MonoBehaviour
             }
             else
             {
-                buttonLayer = 25;
+                buttonLayer = (int)layerTypes.UI;
             }
         }
         // Adds a short pause after each fade so callers that yield on this wait a little longer.
@@ -400,7 +400,7 @@ public partial class GuiManager : MonoBehaviour
     /// </summary>
     internal IEnumerator ToggleSmallWindow(Transform window)
     {
-        buttonLayer = 40;
+        buttonLayer = (int)layerTypes.noButtons;
         if (window.position.y >= 10f)
         {
             if (GameManager.instance.gameScene == gameScenes.mainMenu)
@@ -462,7 +462,7 @@ public partial class GuiManager : MonoBehaviour
             {
                 dragLayer = 27;
             }
-            buttonLayer = 25;
+            buttonLayer = (int)layerTypes.UI;
         }
     }
 
@@ -473,8 +473,8 @@ public partial class GuiManager : MonoBehaviour
     /// </summary>
     internal IEnumerator ToggleWindow(Transform window, bool fadeOut = true, bool fadeIn = true)
     {
-        buttonLayer = 40;
-        int bLayer = 25;
+        buttonLayer = (int)layerTypes.noButtons;
+        int bLayer = (int)layerTypes.UI;
 
         if (fadeOut)
         {
@@ -587,10 +587,10 @@ public partial class GuiManager : MonoBehaviour
 
         // Any fade screen left showing is hidden at once here, with no animation, while the
         // loading screen still covers it.
-        if (PrefabManager.instance.fadeScreen.gameObject.layer != 1)
+        if (PrefabManager.instance.fadeScreen.gameObject.layer != (int)layerTypes.hidden)
         {
             PrefabManager.instance.fadeScreen.renderer.sharedMaterial.SetFloat("_Fade", 0f);
-            PrefabManager.instance.fadeScreen.gameObject.layer = 1;
+            PrefabManager.instance.fadeScreen.gameObject.layer = (int)layerTypes.hidden;
         }
 
         if (fadeIn)
@@ -609,8 +609,8 @@ public partial class GuiManager : MonoBehaviour
     /// </summary>
     internal IEnumerator ToggleWindowAnimation(Transform window)
     {
-        buttonLayer = 40;
-        int bLayer = 25;
+        buttonLayer = (int)layerTypes.noButtons;
+        int bLayer = (int)layerTypes.UI;
 
         float startY = 10f;
         float targetY = borderTop - (window.localScale.y * 0.5f);

@@ -171,15 +171,15 @@ public partial class GuiManager : MonoBehaviour {
             if(dataRow["hp"] != 0)
                 PrefabManager.instance.upgradeNextHp.text = string.Empty + GameManager.CalculateUnitHp(dataRow["lv"] + 1, dataRow["hp"]);
             else
-                GameManager.SetLayer(PrefabManager.instance.upgradeNextHp.transform, 1);
+                GameManager.SetLayer(PrefabManager.instance.upgradeNextHp.transform, (int)layerTypes.hidden);
             if(dataRow["dmg"] != 0)
                 PrefabManager.instance.upgradeNextDmg.text = string.Empty + GameManager.CalculateUnitDamage(dataRow["lv"] + 1, dataRow["dmg"]);
             else
-                GameManager.SetLayer(PrefabManager.instance.upgradeNextDmg.transform, 1);
+                GameManager.SetLayer(PrefabManager.instance.upgradeNextDmg.transform, (int)layerTypes.hidden);
         }
         else {
-            GameManager.SetLayer(PrefabManager.instance.upgradeNextHp.transform, 1);
-            GameManager.SetLayer(PrefabManager.instance.upgradeNextDmg.transform, 1);
+            GameManager.SetLayer(PrefabManager.instance.upgradeNextHp.transform, (int)layerTypes.hidden);
+            GameManager.SetLayer(PrefabManager.instance.upgradeNextDmg.transform, (int)layerTypes.hidden);
         }
         
         // The cost is stored on the controller because the buy button reads it and the cost label
@@ -190,7 +190,7 @@ public partial class GuiManager : MonoBehaviour {
         if(dataRow["lv"] < DataManager.maxUpgradeLevel) {
             // Layer 1 hides the "max" badge while further levels can still be bought. Layer 26
             // shows it at max level.
-            PrefabManager.instance.upgradeButtonMax.gameObject.layer = 1;
+            PrefabManager.instance.upgradeButtonMax.gameObject.layer = (int)layerTypes.hidden;
             
             // check if player has enough currency to buy upgrade, if not, deactivate button
             if(PrefabManager.instance.upgradeButtonController.upgradeCost > DataManager.leafAmount)
@@ -270,16 +270,16 @@ public partial class GuiManager : MonoBehaviour {
                             if(starAmount > 0) {
                                 // hide bought stars and move buy mesh to the next free one
                                 if(starAmount == 1) {
-                                    buyButton.stars[1].gameObject.layer = 1;
-                                    buyButton.stars[2].gameObject.layer = 1;
+                                    buyButton.stars[1].gameObject.layer = (int)layerTypes.hidden;
+                                    buyButton.stars[2].gameObject.layer = (int)layerTypes.hidden;
                                     buyButton.thisMesh.transform.position = buyButton.stars[1].position;
                                 }
                                 else if(starAmount == 2) {
-                                    buyButton.stars[2].gameObject.layer = 1;
+                                    buyButton.stars[2].gameObject.layer = (int)layerTypes.hidden;
                                     buyButton.thisMesh.transform.position = buyButton.stars[2].position;
                                 }
                                 else if(starAmount == 3) {
-                                    buyButton.thisMesh.gameObject.layer = 1;
+                                    buyButton.thisMesh.gameObject.layer = (int)layerTypes.hidden;
                                     buyButton.buttonActive = false;
                                 }
 
@@ -294,9 +294,9 @@ public partial class GuiManager : MonoBehaviour {
                             else {
                                 // With no stars bought, all stars are hidden and the buy mesh sits
                                 // on the first slot.
-                                buyButton.stars[0].gameObject.layer = 1;
-                                buyButton.stars[1].gameObject.layer = 1;
-                                buyButton.stars[2].gameObject.layer = 1;
+                                buyButton.stars[0].gameObject.layer = (int)layerTypes.hidden;
+                                buyButton.stars[1].gameObject.layer = (int)layerTypes.hidden;
+                                buyButton.stars[2].gameObject.layer = (int)layerTypes.hidden;
                                 buyButton.thisMesh.gameObject.layer = 26;
                                 buyButton.thisMesh.transform.position = buyButton.stars[0].position;
                             }
@@ -336,11 +336,11 @@ public partial class GuiManager : MonoBehaviour {
             case (int)objectKinds.unit:
                 // Layer 25 shows the front or back tab graphic and layer 1 hides it. Each tab has
                 // a pair, and exactly one of each pair is visible.
-                PrefabManager.instance.upgradeTabUnitsBehind.gameObject.layer = 1;
-                PrefabManager.instance.upgradeTabUnits.gameObject.layer = 25;
+                PrefabManager.instance.upgradeTabUnitsBehind.gameObject.layer = (int)layerTypes.hidden;
+                PrefabManager.instance.upgradeTabUnits.gameObject.layer = (int)layerTypes.UI;
 
-                PrefabManager.instance.upgradeTabActions.gameObject.layer = 1;
-                PrefabManager.instance.upgradeTabActionsBehind.gameObject.layer = 25;
+                PrefabManager.instance.upgradeTabActions.gameObject.layer = (int)layerTypes.hidden;
+                PrefabManager.instance.upgradeTabActionsBehind.gameObject.layer = (int)layerTypes.UI;
 
                 if(buttonList.ContainsKey(PrefabManager.instance.upgradeTabActions.parent)) {
                     buttonList[PrefabManager.instance.upgradeTabActions.parent].upgradeTabDeActive();
@@ -353,11 +353,11 @@ public partial class GuiManager : MonoBehaviour {
                 ToggleUpgradeDetails(kind, (int)objectTypes.player, true);
                 break;
             case (int)objectKinds.action:
-                PrefabManager.instance.upgradeTabUnitsBehind.gameObject.layer = 25;
-                PrefabManager.instance.upgradeTabUnits.gameObject.layer = 1;
+                PrefabManager.instance.upgradeTabUnitsBehind.gameObject.layer = (int)layerTypes.UI;
+                PrefabManager.instance.upgradeTabUnits.gameObject.layer = (int)layerTypes.hidden;
                 
-                PrefabManager.instance.upgradeTabActions.gameObject.layer = 25;
-                PrefabManager.instance.upgradeTabActionsBehind.gameObject.layer = 1;
+                PrefabManager.instance.upgradeTabActions.gameObject.layer = (int)layerTypes.UI;
+                PrefabManager.instance.upgradeTabActionsBehind.gameObject.layer = (int)layerTypes.hidden;
 
                 if(buttonList.ContainsKey(PrefabManager.instance.upgradeTabUnits.parent)) {
                     buttonList[PrefabManager.instance.upgradeTabUnits.parent].upgradeTabDeActive();
@@ -399,7 +399,7 @@ public partial class GuiManager : MonoBehaviour {
             backButtonProcedure = new Procedure(() => StartCoroutine(ToggleWindow(PrefabManager.instance.upgradeWindow, true, true)));
             
             // re-hide confirm/cancel buttons
-            GameManager.SetLayer(PrefabManager.instance.upgradeResetText.transform.parent, 1);
+            GameManager.SetLayer(PrefabManager.instance.upgradeResetText.transform.parent, (int)layerTypes.hidden);
             if(PrefabManager.instance.upgradeResetBuy.gameObject.activeSelf) {
                 PrefabManager.instance.upgradeResetCancel.transform.localPosition = new Vector3(PrefabManager.instance.upgradeResetCancel.transform.localPosition.x + .34f, PrefabManager.instance.upgradeResetCancel.transform.localPosition.y, PrefabManager.instance.upgradeResetCancel.transform.localPosition.z);
                 PrefabManager.instance.upgradeResetBuy.gameObject.SetActive(false);
@@ -459,8 +459,8 @@ public partial class GuiManager : MonoBehaviour {
     internal void UpgradeTooltip() {
         // Layer 1 hides the upgrade tooltip. A tooltip already hidden exits early, so this runs at
         // most once per showing.
-        if(tooltipUpgrade != null && tooltipUpgrade.gameObject.layer != 1) {
-            GameManager.SetLayer(tooltipUpgrade, 1);
+        if(tooltipUpgrade != null && tooltipUpgrade.gameObject.layer != (int)layerTypes.hidden) {
+            GameManager.SetLayer(tooltipUpgrade, (int)layerTypes.hidden);
             
             // only create if path buttons haven't been pressed
             if(tooltipPath == null && DataManager.levelDataList[(int)levelTypes.vine]["status"] == 0 && DataManager.levelDataList[(int)levelTypes.pier]["status"] == 0 && DataManager.levelDataList[(int)levelTypes.city]["status"] != 0 && DataManager.levelDataList[(int)levelTypes.nest]["status"] != 0) {

@@ -44,9 +44,9 @@ public partial class GuiManager : MonoBehaviour
 		
 		StartCoroutine("DetectTouch");
 		
-		if(PrefabManager.instance.tooltipArrow != null && PrefabManager.instance.tooltipArrow.gameObject.layer != 1)
+		if(PrefabManager.instance.tooltipArrow != null && PrefabManager.instance.tooltipArrow.gameObject.layer != (int)layerTypes.hidden)
 		{
-			GameManager.SetLayer(PrefabManager.instance.tooltipArrow, 1);
+			GameManager.SetLayer(PrefabManager.instance.tooltipArrow, (int)layerTypes.hidden);
 		}
 		
 		for(int t=0; t<GameManager.instance.levelTreeList.Count; t++)
@@ -112,7 +112,7 @@ public partial class GuiManager : MonoBehaviour
 						// view.
 						if(collectController.objectType==objectTypes.acorn && collectController.thisTransform.position.x > PlayerController.instance.thisTransform.position.x-4 && collectController.thisTransform.position.x < PlayerController.instance.thisTransform.position.x+10)
 						{
-							GameManager.SetLayer(collectController.thisTransform, 1);
+							GameManager.SetLayer(collectController.thisTransform, (int)layerTypes.hidden);
 							GameManager.instance.acornLevelCollected++;
 
 							AudioManager.instance.PlayCollection(audioTypes.playerCollect);
@@ -397,12 +397,12 @@ public partial class GuiManager : MonoBehaviour
 		
 		// Items moved to layer 25 appear in the results, while layer 1 hides them. Each stat row
 		// is revealed one after another.
-		GameManager.SetLayer(PrefabManager.instance.victoryWindow, 25);
+		GameManager.SetLayer(PrefabManager.instance.victoryWindow, (int)layerTypes.UI);
 		PrefabManager.instance.victoryWindow.parent.gameObject.layer=26;
 
 		yield return new WaitForSeconds(0.5f);	
 		
-		GameManager.SetLayer(PrefabManager.instance.collectedAmountText.transform.parent, 25);
+		GameManager.SetLayer(PrefabManager.instance.collectedAmountText.transform.parent, (int)layerTypes.UI);
 		AudioManager.instance.PlayCollection(audioTypes.playerCollect);
 
 		if(!skipAwardDisplay)
@@ -416,7 +416,7 @@ public partial class GuiManager : MonoBehaviour
 			AudioManager.instance.StartCoroutine(AudioManager.instance.MusicFadeIn());
 		}
 
-		GameManager.SetLayer(PrefabManager.instance.jacksWhackedAmountText.transform.parent, 25);
+		GameManager.SetLayer(PrefabManager.instance.jacksWhackedAmountText.transform.parent, (int)layerTypes.UI);
 		AudioManager.instance.PlayCollection(audioTypes.playerCollect);
 		
 		if(!skipAwardDisplay)
@@ -424,7 +424,7 @@ public partial class GuiManager : MonoBehaviour
 			yield return new WaitForSeconds(0.3f);
 		}
 
-		GameManager.SetLayer(PrefabManager.instance.treesSavedAmountText.transform.parent, 25);
+		GameManager.SetLayer(PrefabManager.instance.treesSavedAmountText.transform.parent, (int)layerTypes.UI);
 		AudioManager.instance.PlayCollection(audioTypes.playerCollect);
 
 		if(!skipAwardDisplay)
@@ -432,7 +432,7 @@ public partial class GuiManager : MonoBehaviour
 			yield return new WaitForSeconds(0.3f);
 		}
 
-		PrefabManager.instance.acornAwardText.gameObject.layer=25;
+		PrefabManager.instance.acornAwardText.gameObject.layer=(int)layerTypes.UI;
 		AudioManager.instance.PlayCollection(audioTypes.playerCollect);
 
 		if(!skipAwardDisplay)
@@ -463,8 +463,8 @@ public partial class GuiManager : MonoBehaviour
 		
 		ClearGui();
 
-		GameManager.SetLayer(PrefabManager.instance.victoryWindow.parent, 1);
-		GameManager.SetLayer(levelContinueBar, 1);
+		GameManager.SetLayer(PrefabManager.instance.victoryWindow.parent, (int)layerTypes.hidden);
+		GameManager.SetLayer(levelContinueBar, (int)layerTypes.hidden);
 		
 		PrefabManager.instance.fadeScreen.gameObject.layer=(1);
 		
@@ -497,13 +497,13 @@ public partial class GuiManager : MonoBehaviour
 			{
 				foreach(Transform buttons in levelContinueBar)
 				{
-					GameManager.SetLayer(buttons, 1);
+					GameManager.SetLayer(buttons, (int)layerTypes.hidden);
 				}
 				
 				Transform continueButton;
 				continueButton=CreateGuiButton(buttonTypes.levelContinue, TextManager.GetText("continue"), new Vector3(0, levelContinueBar.position.y, levelContinueBar.position.z - 2.5f), thisTransform);
 				
-				continueButton.gameObject.layer=25;
+				continueButton.gameObject.layer=(int)layerTypes.UI;
 				continueButton.parent=levelContinueBar;
 			
 				levelContinueBar.position=new Vector3(levelContinueBar.position.x, -7.0f, levelContinueBar.position.z);
@@ -575,10 +575,10 @@ public partial class GuiManager : MonoBehaviour
 		
 		if(unlockArrow!=null)
 		{
-			unlockArrow.layer=1;
+			unlockArrow.layer=(int)layerTypes.hidden;
 		}
 		
-		buttonLayer=25;
+		buttonLayer=(int)layerTypes.UI;
 		
 		// Input goes back to the GUI camera while the reveal is playing.
 		touchCamera=thisTransform.camera;
@@ -599,7 +599,7 @@ public partial class GuiManager : MonoBehaviour
 		{//Show a unit
 			if(unlockFadeOut!=null)
 			{
-				GameManager.SetLayer(unlockFadeOut.transform, 1);
+				GameManager.SetLayer(unlockFadeOut.transform, (int)layerTypes.hidden);
 			}
 			
 			AudioManager.instance.PlayCollection(audioTypes.cageBreak);
@@ -633,7 +633,7 @@ public partial class GuiManager : MonoBehaviour
 		{
 			if(unlockFadeOut!=null)
 			{
-				GameManager.SetLayer(unlockFadeOut.transform, 1);
+				GameManager.SetLayer(unlockFadeOut.transform, (int)layerTypes.hidden);
 			}
 			
 			AudioManager.instance.PlayCollection(audioTypes.harp);
@@ -781,7 +781,7 @@ public partial class GuiManager : MonoBehaviour
 				
 				if(itemIconTransform!=null)
 				{
-					itemIconTransform.gameObject.layer=25;
+					itemIconTransform.gameObject.layer=(int)layerTypes.UI;
 				}
 				
 				item.gameObject.SetActive(false);

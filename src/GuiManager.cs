@@ -8,8 +8,8 @@ public partial class GuiManager : MonoBehaviour {
 	/// These layer numbers are used as bit shifts in touchLayerMask, so they must stay within
 	/// Unity's 32 layers.
 	/// </summary>
-	internal int buttonLayer = 25;
-	internal int oldButtonLayer = 25;
+	internal int buttonLayer = (int)layerTypes.UI;
+	internal int oldButtonLayer = (int)layerTypes.UI;
 	internal int dragLayer = 27;
 	internal int sLayer = 28;
 	private readonly float windowSpeed = 30f;

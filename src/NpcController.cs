@@ -185,7 +185,7 @@ public class NpcController: MonoBehaviour {public float health = 100;
       }
       ;
       deadProcedure += delegate {
-       GameManager.SetLayer(dmgEffects, 1);
+       GameManager.SetLayer(dmgEffects, (int)layerTypes.hidden);
       }
       ;
      }
@@ -252,7 +252,7 @@ public class NpcController: MonoBehaviour {public float health = 100;
       }
       ;
       deadProcedure += delegate {
-       healCircleEffect.transform.gameObject.layer = 1;
+       healCircleEffect.transform.gameObject.layer = (int)layerTypes.hidden;
       }
       ;
       GameManager.PreSampleAnimation(healEffect.animation);
@@ -266,7 +266,7 @@ public class NpcController: MonoBehaviour {public float health = 100;
       }
       ;
       deadProcedure += delegate {
-       boostEffect.transform.gameObject.layer = 1;
+       boostEffect.transform.gameObject.layer = (int)layerTypes.hidden;
       }
       ;
      } else if (attackType == attackTypes.ranged) {
@@ -283,7 +283,7 @@ public class NpcController: MonoBehaviour {public float health = 100;
        }
        ;
        deadProcedure += delegate {
-        shootEffect.transform.gameObject.layer = 1;
+        shootEffect.transform.gameObject.layer = (int)layerTypes.hidden;
        }
        ;
       }
@@ -763,7 +763,7 @@ public class NpcController: MonoBehaviour {public float health = 100;
    Invoke("Attack", 0.35f + currentAttackSpeed + Random.Range(0f, 0.3f));
   } else {
    if (dmgEffects != null) {
-    GameManager.SetLayer(dmgEffects, 1);
+    GameManager.SetLayer(dmgEffects, (int)layerTypes.hidden);
     Invoke("ShowDmgEffect", 0.4f);
    }
    Invoke("AttackEnd", 0.2f);
@@ -791,7 +791,7 @@ public class NpcController: MonoBehaviour {public float health = 100;
  private void KnockEffect (NpcController effectsController) {
   if (knockEffect != null) {
    if (dmgEffects != null) {
-    GameManager.SetLayer(dmgEffects, 1);
+    GameManager.SetLayer(dmgEffects, (int)layerTypes.hidden);
    }
    knockEffect.parent.position = new Vector3(effectsController.thisCollider.bounds.min.x - 0.6f - thisOffset * 0.05f, effectsController.thisSkeleton.position.y + 0.1f, effectsController.thisSkeleton.position.z - 0.01f);
    Invoke("ShowKnockEffect", 0.1f);
@@ -808,7 +808,7 @@ public class NpcController: MonoBehaviour {public float health = 100;
 
  public void HideKnockEffect () {
   if (knockEffect != null) {
-   knockEffect.gameObject.layer = 1;
+   knockEffect.gameObject.layer = (int)layerTypes.hidden;
    knockEffect.animation.Stop();
    ShowDmgEffect();
   }
@@ -816,7 +816,7 @@ public class NpcController: MonoBehaviour {public float health = 100;
 
  private void HideStunEffect () {
   if (stunEffect != null) {
-   GameManager.SetLayer(stunEffect, 1);
+   GameManager.SetLayer(stunEffect, (int)layerTypes.hidden);
    stunEffect.animation.Stop();
   }
  }
@@ -1052,10 +1052,10 @@ public class NpcController: MonoBehaviour {public float health = 100;
         PlayerController.instance.playerBig = PlayerController.instance.playerBigMesh;
         if (PlayerController.instance.big) {
          PlayerController.instance.playerBigMesh.gameObject.layer = 0;
-         PlayerController.instance.playerBigCapMesh.gameObject.layer = 1;
+         PlayerController.instance.playerBigCapMesh.gameObject.layer = (int)layerTypes.hidden;
         } else {
          PlayerController.instance.playerNormalMesh.gameObject.layer = 0;
-         PlayerController.instance.playerNormalCapMesh.gameObject.layer = 1;
+         PlayerController.instance.playerNormalCapMesh.gameObject.layer = (int)layerTypes.hidden;
         }
        }
        DataManager.unlockDataList[GameManager.IndexOfInt(DataManager.unlockList, (int)objectTypes.playerCap)]["amount"] = Mathf.Clamp(capAmount - 1, 0, 9999);
@@ -1225,7 +1225,7 @@ public class NpcController: MonoBehaviour {public float health = 100;
     CheckCurrentSlider();
     hpBarSlider.animation["idle"].normalizedTime = Mathf.Clamp(1 - hpPercent, 0, 1);
     hpBarSlider.animation.Play("idle");
-    if (hpBarFrame.gameObject.layer == 1) {
+    if (hpBarFrame.gameObject.layer == (int)layerTypes.hidden) {
      hpBarSlider.gameObject.layer = 0;
      hpBarRed.gameObject.layer = 0;
      hpBarFrame.gameObject.layer = 0;
@@ -1275,7 +1275,7 @@ public class NpcController: MonoBehaviour {public float health = 100;
   // Non-player bars switch to layer 0 and player bars to layer 25. Only one slider at a time is
   // visible.
   if (hpPercent < 0.4f && hpBarSlider == hpBarGreen) {
-   hpBarGreen.gameObject.layer = 1;
+   hpBarGreen.gameObject.layer = (int)layerTypes.hidden;
    if (objectKind != objectKinds.player) {
     hpBarYellow.gameObject.layer = 0;
    } else {
@@ -1283,7 +1283,7 @@ public class NpcController: MonoBehaviour {public float health = 100;
    }
    hpBarSlider = hpBarYellow;
   } else if (hpPercent >= 0.4f && hpBarSlider != hpBarGreen) {
-   hpBarYellow.gameObject.layer = 1;
+   hpBarYellow.gameObject.layer = (int)layerTypes.hidden;
    if (objectKind != objectKinds.player) {
     hpBarGreen.gameObject.layer = 0;
    } else {
@@ -1301,7 +1301,7 @@ public class NpcController: MonoBehaviour {public float health = 100;
  }
 
  public void HideHpBar () {
-  GameManager.SetLayer(hpBar, 1);
+  GameManager.SetLayer(hpBar, (int)layerTypes.hidden);
   hpBarRotationLock.enabled = false;
  }
 
@@ -1355,16 +1355,16 @@ public class NpcController: MonoBehaviour {public float health = 100;
   thisTransform.gameObject.layer = 2;
   thisMesh.animation.Rewind();
   thisMesh.animation.Stop();
-  GameManager.SetLayer(hpBar, 1);
-  thisShadow.gameObject.layer = 1;
+  GameManager.SetLayer(hpBar, (int)layerTypes.hidden);
+  thisShadow.gameObject.layer = (int)layerTypes.hidden;
   if (dmgEffects != null) {
-   GameManager.SetLayer(dmgEffects, 1);
+   GameManager.SetLayer(dmgEffects, (int)layerTypes.hidden);
   }
   if (boostEffect != null) {
-   GameManager.SetLayer(boostEffect, 1);
+   GameManager.SetLayer(boostEffect, (int)layerTypes.hidden);
   }
   if (healCircleEffect != null) {
-   GameManager.SetLayer(healCircleEffect, 1);
+   GameManager.SetLayer(healCircleEffect, (int)layerTypes.hidden);
   }
   birdMouth = birdMouthTransform;
   StartCoroutine(EatenByBirdAnim());
@@ -1410,12 +1410,12 @@ public class NpcController: MonoBehaviour {public float health = 100;
    PlayerController.instance.thisShadow.localScale = new Vector3(PlayerController.instance.thisShadow.localScale.x + 1f, PlayerController.instance.thisShadow.localScale.y + 0.1f, PlayerController.instance.thisShadow.localScale.z);
   }
   thisMesh.animation.Play("dead");
-  hpBarGreen.gameObject.layer = 1;
-  hpBarYellow.gameObject.layer = 1;
-  hpBarRed.gameObject.layer = 1;
+  hpBarGreen.gameObject.layer = (int)layerTypes.hidden;
+  hpBarYellow.gameObject.layer = (int)layerTypes.hidden;
+  hpBarRed.gameObject.layer = (int)layerTypes.hidden;
   if (PlayerController.instance.bananaController.Count > 0) {
    for (int i = 0; i < PlayerController.instance.bananaController.Count; i++) {
-    PlayerController.instance.bananaController[i].thisTransform.gameObject.layer = 1;
+    PlayerController.instance.bananaController[i].thisTransform.gameObject.layer = (int)layerTypes.hidden;
    }
   }
   GuiManager.instance.StartCoroutine(GuiManager.instance.DefeatUI());
@@ -1423,9 +1423,9 @@ public class NpcController: MonoBehaviour {public float health = 100;
 
  public void DeadFadeOut () {
   if (truckSmoke != null) {
-   GameManager.SetLayer(truckSmoke, 1);
+   GameManager.SetLayer(truckSmoke, (int)layerTypes.hidden);
   }
-  thisShadow.gameObject.layer = 1;
+  thisShadow.gameObject.layer = (int)layerTypes.hidden;
   StartCoroutine(FadeOut());
  }
 
@@ -1646,16 +1646,16 @@ public class NpcController: MonoBehaviour {public float health = 100;
     StopAllInvokes();
    }
    if (dmgEffects != null) {
-    GameManager.SetLayer(dmgEffects, 1);
+    GameManager.SetLayer(dmgEffects, (int)layerTypes.hidden);
    }
    if (healCircleEffect != null) {
-    healCircleEffect.gameObject.layer = 1;
+    healCircleEffect.gameObject.layer = (int)layerTypes.hidden;
    }
    if (hpBar != null) {
-    GameManager.SetLayer(hpBar, 1);
+    GameManager.SetLayer(hpBar, (int)layerTypes.hidden);
    }
    if (boostEffect != null) {
-    boostEffect.gameObject.layer = 1;
+    boostEffect.gameObject.layer = (int)layerTypes.hidden;
    }
    if (thisMeshRenderer.renderer.sharedMaterial != PrefabManager.instance.unitMaterial) {
     thisMeshRenderer.renderer.sharedMaterial = PrefabManager.instance.unitMaterial;

@@ -162,7 +162,7 @@ public class PlayerController : NpcController
 			playerNormal = playerNormalCapMesh;
 			playerBig = playerBigCapMesh;
 			playerNormalCapMesh.gameObject.layer = 0;
-			playerNormalMesh.gameObject.layer = 1;
+			playerNormalMesh.gameObject.layer = (int)layerTypes.hidden;
 			capActive = true;
 		}
 		
@@ -232,7 +232,7 @@ public class PlayerController : NpcController
 		// and flips with the player. It starts hidden on layer 1.
 		magnet = GameManager.instance.AddObject((int)objectKinds.action, (int)objectTypes.instantBanana, new Vector3(playerCollider.bounds.center.x+0.9f, playerCollider.bounds.max.y - 0.3f, thisMesh.position.z-0.01f));
 		magnet.parent = thisMesh;
-		GameManager.SetLayer(magnet, 1);
+		GameManager.SetLayer(magnet, (int)layerTypes.hidden);
 		
 		contactAirProcedure += HideMagnet;
 	}
@@ -514,7 +514,7 @@ public class PlayerController : NpcController
 			treeGround = hitInfo.transform;
 		}
 		
-		climbObject.gameObject.layer = 1;
+		climbObject.gameObject.layer = (int)layerTypes.hidden;
 	}
 	
 	void ContactRope()
@@ -530,7 +530,7 @@ public class PlayerController : NpcController
 	
 	void ContactAir()
 	{
-		climbObject.gameObject.layer = 1;
+		climbObject.gameObject.layer = (int)layerTypes.hidden;
 		
 		groundContact = groundContacts.air;
 		
@@ -676,7 +676,7 @@ public class PlayerController : NpcController
 	{
 		if(state)
 		{
-			if(thisShadow.gameObject.layer == 1)
+			if(thisShadow.gameObject.layer == (int)layerTypes.hidden)
 			{
 				thisShadow.gameObject.layer = 0;
 			}
@@ -685,7 +685,7 @@ public class PlayerController : NpcController
 		{
 			if(thisShadow.gameObject.layer == 0)
 			{
-				thisShadow.gameObject.layer = 1;
+				thisShadow.gameObject.layer = (int)layerTypes.hidden;
 			}
 		}
 	}
@@ -709,7 +709,7 @@ public class PlayerController : NpcController
 		movable = false;
 		if(magnet != null && magnet.gameObject.layer == 0)
 		{
-			GameManager.SetLayer(magnet, 1);
+			GameManager.SetLayer(magnet, (int)layerTypes.hidden);
 		}
 		
 		if(attacking)
@@ -835,7 +835,7 @@ public class PlayerController : NpcController
 		movable = false;
 		if(magnet != null && magnet.gameObject.layer == 0)
 		{
-			GameManager.SetLayer(magnet, 1);
+			GameManager.SetLayer(magnet, (int)layerTypes.hidden);
 		}
 			
 		if(attacking)
@@ -1443,7 +1443,7 @@ public class PlayerController : NpcController
 	
 	private void MonkeyBigShow()
 	{
-		playerNormal.gameObject.layer = 1;
+		playerNormal.gameObject.layer = (int)layerTypes.hidden;
 		playerBig.gameObject.layer = 0;
 		// Every show multiplies the scale by 1.1, and hide resets it to unit scale. Show and hide
 		// must therefore alternate, or the mesh keeps growing.
@@ -1454,7 +1454,7 @@ public class PlayerController : NpcController
 	private void MonkeyBigHide()
 	{
 		playerNormal.gameObject.layer = 0;
-		playerBig.gameObject.layer = 1;
+		playerBig.gameObject.layer = (int)layerTypes.hidden;
 		thisMeshRenderer = playerNormal;
 		if(moveDirection == Vector2.right)
 		{
@@ -1516,7 +1516,7 @@ public class PlayerController : NpcController
 	{
 		if(magnet.gameObject.layer == 0)
 		{
-			GameManager.SetLayer(magnet, 1);
+			GameManager.SetLayer(magnet, (int)layerTypes.hidden);
 			// Resumes the magnet pose that InstantBananaCollect froze at speed 0. This runs only
 			// while the magnet is visible (layer 0).
 			thisMesh.animation[magnetAnimation].speed = 1;
@@ -1611,7 +1611,7 @@ public class PlayerController : NpcController
 					}
 					else
 					{
-						GameManager.SetLayer(bananaController[i].thisTransform, 1);
+						GameManager.SetLayer(bananaController[i].thisTransform, (int)layerTypes.hidden);
 						GameManager.instance.RemoveObject((int)objectKinds.collect, (int)objectTypes.banana, bananaController[i].thisTransform, 0);
 						bananaController[i].treeController.AddFoodSlotDelayed(bananaController[i].oldPos);
 						
@@ -1638,7 +1638,7 @@ public class PlayerController : NpcController
 		{
 			thisMesh.animation[magnetAnimation].speed = 1;
 			yield return new WaitForSeconds(0.2f);
-			GameManager.SetLayer(magnet, 1);
+			GameManager.SetLayer(magnet, (int)layerTypes.hidden);
 			
 			attacking = false;
 			movable = true;
@@ -1657,7 +1657,7 @@ public class PlayerController : NpcController
 		StopAllInvokes();
 		if(dmgEffects != null)
 		{
-			GameManager.SetLayer(dmgEffects, 1);
+			GameManager.SetLayer(dmgEffects, (int)layerTypes.hidden);
 		}
 		instance.xSpeed = 0;
 		// XOR removes only the Y-position bit from FreezeAll, so the player can still fall or

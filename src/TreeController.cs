@@ -214,7 +214,7 @@ public class TreeController : MonoBehaviour {
 					hpBarSlider.animation.Play("idle");
 					// Layer 1 is the layer HideHpBar uses. A frame on it means the bar is hidden,
 					// so the bar parts are shown again.
-					if(hpBarFrame.gameObject.layer==1){
+					if(hpBarFrame.gameObject.layer==(int)layerTypes.hidden){
 						hpBarSlider.gameObject.layer=0;
 						hpBarRed.gameObject.layer=0;
 						hpBarFrame.gameObject.layer=0;
@@ -234,11 +234,11 @@ public class TreeController : MonoBehaviour {
 		// Below 40% the yellow bar is used; at 40% or more the green one is. The unused one goes
 		// to layer 1. A slider still null becomes the one for its percent.
 		if(hpPercent<0.4f && hpBarSlider!=hpBarYellow){
-					hpBarGreen.gameObject.layer=1;
+					hpBarGreen.gameObject.layer=(int)layerTypes.hidden;
 					hpBarYellow.gameObject.layer=0;
 					hpBarSlider=hpBarYellow;
 				}else if(hpPercent>=0.4f && hpBarSlider!=hpBarGreen){
-					hpBarYellow.gameObject.layer=1;
+					hpBarYellow.gameObject.layer=(int)layerTypes.hidden;
 					hpBarGreen.gameObject.layer=0;
 					hpBarSlider=hpBarGreen;
 				}
@@ -250,7 +250,7 @@ public class TreeController : MonoBehaviour {
 			}
 		}
 		public void HideHpBar(){
-			GameManager.SetLayer(hpBar,1);
+			GameManager.SetLayer(hpBar,(int)layerTypes.hidden);
 		}
 	#endregion
 	
@@ -304,7 +304,7 @@ public class TreeController : MonoBehaviour {
 			trunkLevel++;
 			// Shows the mesh for the new level and hides the previous one.
 			treeTrunk[trunkLevel].gameObject.layer=0;
-			treeTrunk[trunkLevel-1].gameObject.layer=1;
+			treeTrunk[trunkLevel-1].gameObject.layer=(int)layerTypes.hidden;
 
 			// The first step narrows by 0.2 and shifts 0.1. Later steps narrow by 0.4 and shift
 			// 0.2, always shifting half the width lost.
@@ -339,14 +339,14 @@ public class TreeController : MonoBehaviour {
 						PlayerController.instance.thisRigidbody.mass=20;
 						PlayerController.instance.thisRigidbody.drag=0;
 						if(PlayerController.instance.magnet!=null && PlayerController.instance.magnet.gameObject.layer==0){
-								GameManager.SetLayer(PlayerController.instance.magnet,1);
+								GameManager.SetLayer(PlayerController.instance.magnet,(int)layerTypes.hidden);
 						}
 					}
 					RemoveAllFood();
-					GameManager.SetLayer(hpBar,1);
-					visibleRenderer.gameObject.layer=1;
-					homeTreeLeafBack.gameObject.layer=1;
-					homeTreeBranch.gameObject.layer=1;
+					GameManager.SetLayer(hpBar,(int)layerTypes.hidden);
+					visibleRenderer.gameObject.layer=(int)layerTypes.hidden;
+					homeTreeLeafBack.gameObject.layer=(int)layerTypes.hidden;
+					homeTreeBranch.gameObject.layer=(int)layerTypes.hidden;
 					homeTreeBroken.gameObject.layer=0;
 					AudioManager.instance.PlayCollection(audioTypes.homeTreeBroken,thisTransform.position);
 					StartCoroutine(GuiManager.instance.DefeatUI());
