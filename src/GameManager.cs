@@ -224,14 +224,14 @@ public class GameManager : MonoBehaviour {
 				if (GA.SettingsGA != null) {
 					GA.SettingsGA.SetCustomArea ("MainMenu");
 				}
-				TrackManager.Track (trackEventNames.pageEnter, 0);
+				TrackManager.Track (trackEventNames.pageEnter, (int)pageTypes.mainMenu);
 				break;
 			case gameScenes.mapMenu:
 				if (GA.SettingsGA != null) {
 					GA.SettingsGA.SetCustomArea ("MapMenu");
 				}
 				DataManager.instance.GetLoadedData ();
-				TrackManager.Track (trackEventNames.pageEnter, 1);
+				TrackManager.Track (trackEventNames.pageEnter, (int)pageTypes.mapMenu);
 				break;
 			case gameScenes.selectMenu:
 				
@@ -247,7 +247,7 @@ public class GameManager : MonoBehaviour {
 				if (GA.SettingsGA != null) {
 					GA.SettingsGA.SetCustomArea ("SelectMenu");
 				}
-				TrackManager.Track (trackEventNames.pageEnter, 2);
+				TrackManager.Track (trackEventNames.pageEnter, (int)pageTypes.selectMenu);
 				break;
 		}
 	}
@@ -1440,7 +1440,7 @@ public class GameManager : MonoBehaviour {
 				scene = "MovieIntro";
 				TrackManager.Track(trackEventNames.newUser);
 			}
-			TrackManager.Track (trackEventNames.pageExit, 0);
+			TrackManager.Track (trackEventNames.pageExit, (int)pageTypes.mainMenu);
 			yield return new WaitForSeconds (0.1f);
 		} else if (gameScene == gameScenes.selectMenu || gameScene == gameScenes.level) {
 			if (PrefabManager.instance.background != null) {
@@ -1452,13 +1452,13 @@ public class GameManager : MonoBehaviour {
 			if (gameScene == gameScenes.level) {
 				DataManager.instance.SPP ();
 				TrackManager.Track (trackEventNames.levelExit);
-				TrackManager.Track (trackEventNames.pageExit, 3);
+				TrackManager.Track (trackEventNames.pageExit, (int)pageTypes.level);
 			} else {
-				TrackManager.Track (trackEventNames.pageExit, 2);
+				TrackManager.Track (trackEventNames.pageExit, (int)pageTypes.selectMenu);
 			}
 		} else if (gameScene == gameScenes.mapMenu) {
 			DataManager.oldMapPos = PrefabManager.instance.map.position;
-			TrackManager.Track (trackEventNames.pageExit, 1);
+			TrackManager.Track (trackEventNames.pageExit, (int)pageTypes.mapMenu);
 		}
 		// All scenes go through the Loader scene, which reads nextScene. The short delay lets this
 		// frame finish first.
